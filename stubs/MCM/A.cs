@@ -1,0 +1,1 @@
+namespace MCM.Common{} namespace UIX{}
