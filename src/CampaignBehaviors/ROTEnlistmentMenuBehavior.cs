@@ -148,8 +148,8 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         starter.AddGameMenuOption("enlistment_wait_at_settlement", "choose_equipment", "{=ROTEJJX3sGq}Equipment: {CURRENTTROOP}", EnlistmentChooseEquipmentCondition, EnlistmentChooseEquipmentConsequence);
         starter.AddGameMenuOption("enlistment_wait", "companion_equipment_submenu", "{=ROTGuy82wN3}Companion Equipment", EnlistmentCompanionEquipmentSubmenuCondition, EnlistmentCompanionEquipmentSubmenuConsequence);
         starter.AddGameMenuOption("enlistment_wait_at_settlement", "companion_equipment_submenu", "{=ROTGuy82wN3}Companion Equipment", EnlistmentCompanionEquipmentSubmenuCondition, EnlistmentCompanionEquipmentSubmenuConsequence);
-        starter.AddGameMenuOption("enlistment_wait", "choose_role", "{=ROTSunOuXn4}Party Role: {PartyRole}", EnlistmentChooseRoleCondition, EnlistmentChooseRoleConsequence);
-        starter.AddGameMenuOption("enlistment_wait_at_settlement", "choose_role", "{=ROTSunOuXn4}Party Role: {PartyRole}", EnlistmentChooseRoleCondition, EnlistmentChooseRoleConsequence);
+        starter.AddGameMenuOption("enlistment_wait", "choose_role", "{=ROTSunOuXn4}Party Role: {PARTYROLE}", EnlistmentChooseRoleCondition, EnlistmentChooseRoleConsequence);
+        starter.AddGameMenuOption("enlistment_wait_at_settlement", "choose_role", "{=ROTSunOuXn4}Party Role: {PARTYROLE}", EnlistmentChooseRoleCondition, EnlistmentChooseRoleConsequence);
         starter.AddGameMenuOption("enlistment_wait", "command_formation", "{=ROTBj9Gd1pH}Command Formation: {COMMANDFORMATION}", EnlistmentCommandFormationCondition, EnlistmentCommandFormationConsequence);
         starter.AddGameMenuOption("enlistment_wait_at_settlement", "command_formation", "{=ROTBj9Gd1pH}Command Formation: {COMMANDFORMATION}", EnlistmentCommandFormationCondition, EnlistmentCommandFormationConsequence);
         starter.AddGameMenuOption("enlistment_wait", "wait_in_towns", "{=ROT5Y4ZjEms}Pause in Towns: {WAITINTOWNS}", EnlistmentWaitInTownsCondition, EnlistmentWaitInTownsConsequence);

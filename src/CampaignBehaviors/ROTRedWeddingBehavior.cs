@@ -1,4 +1,4 @@
-using ROT.Events.RedWeddingEvent;
+using static ROT.Events.RedWeddingEvent;
 using ROT.Misc;
 using ROT.MissionBehaviors;
 using SandBox.Missions.MissionLogics.Towns;

@@ -2,16 +2,13 @@ using TaleWorlds.Engine;
 using TaleWorlds.Core;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.Library;
-using static ROT.Extensions.SkillExtensions;
 using static TaleWorlds.MountAndBlade.WeaponComponentData;
 using System;
 using System.Collections.Generic;
 using ROT.MissionBehaviors;
-using static ROT.Extensions.TexExtensions;
 using TaleWorlds.InputSystem;
 using SandBox.Missions.AgentBehaviors;
 using SandBox.Missions.MissionLogics;
-using static ROT.Extensions.FactionExtensions;
 using psai.net;
 using TaleWorlds.SaveSystem;
 using Timer = TaleWorlds.Core.Timer;
@@ -313,7 +310,7 @@ namespace ROT.Dragon
                     {
                         behavior.FireTick(mainAgent, particleEntity);
                     }
-                    ROTDragonMissionBehavior.DragonHeadMovement(mainAgent, true, false, hasTargetAngle: true);
+                    ROTDragonMissionBehavior.DragonHeadMovement(mainAgent, true, false, flight: true);
                     if (fireAirTimer.Check(TaleWorlds.MountAndBlade.Mission.Current.CurrentTime))
                     {
                         fireInProgress = false;

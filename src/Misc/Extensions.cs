@@ -1,4 +1,3 @@
-using ROT.Behaviors;
 using ROT.Models;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CharacterCreationContent;

@@ -18,12 +18,12 @@ namespace ROT.Misc
         /// segment and also north of the southern limit, so points far south of both segments never
         /// qualify.
         /// </summary>
-        public static bool IsBeyondTheWall(Vec2 pos)
+        public static bool IsBeyondTheWall(this Vec2 pos)
         {
             return (RelationToLine(_wallStart, _wallMiddle, pos) < 0 || RelationToLine(_wallMiddle, _wallEnd, pos) < 0) && IsNorthOfPoint(pos, _wallSouthernLimit);
         }
 
-        public static bool IsNorthOfPoint(Vec2 pos, Vec2 isNorthOf)
+        public static bool IsNorthOfPoint(this Vec2 pos, Vec2 isNorthOf)
         {
             return pos.Y > isNorthOf.Y;
         }
@@ -33,7 +33,7 @@ namespace ROT.Misc
             return pos.Y < isSouthOf.Y;
         }
 
-        public static bool IsEastOfPoint(Vec2 pos, Vec2 isEastOf)
+        public static bool IsEastOfPoint(this Vec2 pos, Vec2 isEastOf)
         {
             return pos.X > isEastOf.X;
         }

@@ -233,7 +233,7 @@ namespace ROT.MissionBehaviors
             {
                 var spawnpointEntity = spawnpoints[i];
 
-                ShipSystem shipSystem = new ShipSystem(spawnpointEntity,side == BattleSideEnum.Attacker ? ShipType.ATTACKER : ShipType.DEFENDER);
+                ShipSystem shipSystem = new ShipSystem(spawnpointEntity,side == BattleSideEnum.Attacker ? ShipType.Attacker : ShipType.Defender);
 
                 int agentCount = Math.Min(123, agents.Count);
 

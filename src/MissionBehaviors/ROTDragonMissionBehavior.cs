@@ -122,7 +122,7 @@ namespace ROT.MissionBehaviors
         /// Poses the dragon's head bones directly: 7 and 8 on the ground, plus 9 in flight. amount
         /// in 0..1 blends from the rest pose toward the target pose via Slerp.
         /// </summary>
-        static public void DragonHeadMovement(Agent agent, bool rotation, bool limit, float amount, bool flight)
+        static public void DragonHeadMovement(Agent agent, bool rotation, bool limit, float amount = 1f, bool flight = false)
         {
             Skeleton dragonSkeleton = agent.MountAgent.AgentVisuals.GetSkeleton();
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Security.Cryptography.X509Certificates;
 using ROT.CampaignBehaviors;
-using ROT.Extensions;
 using TaleWorlds.Core;
 using TaleWorlds.DotNet;
 using TaleWorlds.Engine;
@@ -14,8 +13,6 @@ using TaleWorlds.MountAndBlade.View.MissionViews;
 using TaleWorlds.MountAndBlade.ViewModelCollection;
 using TaleWorlds.ObjectSystem;
 using ROT.MissionBehaviors;
-using ROT.Patches;
-using ROT.Utilities;
 using Formation = TaleWorlds.MountAndBlade.Formation;
 
 namespace ROT.MissionBehaviors

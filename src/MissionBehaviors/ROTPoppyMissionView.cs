@@ -1,4 +1,3 @@
-using ROT.Behaviors;
 using ROT.Misc;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;

@@ -1,6 +1,6 @@
 using Helpers;
 using ROT.Events;
-using ROT.Events.RedWeddingEvent;
+using static ROT.Events.RedWeddingEvent;
 using ROT.Misc;
 using psai.net;
 using SandBox;

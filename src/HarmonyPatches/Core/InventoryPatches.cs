@@ -1,5 +1,4 @@
 using HarmonyLib;
-using ROT.Behaviors;
 using ROT.CampaignBehaviors;
 using System;
 using TaleWorlds.CampaignSystem;
@@ -11,7 +10,6 @@ using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
 using TaleWorlds.MountAndBlade.GauntletUI.Widgets.Inventory;
 using TaleWorlds.GauntletUI;
-using ROT.Extensions;
 
 namespace ROT.HarmonyPatches.Core
 {

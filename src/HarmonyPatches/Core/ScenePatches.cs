@@ -1,5 +1,4 @@
 using HarmonyLib;
-using ROT.Util;
 using SandBox;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
@@ -16,14 +15,12 @@ using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.GameMenus;
 using ROT.Misc;
-using ROT.Scenes;
 using SandBox.Missions.MissionLogics;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.MountAndBlade.Source.Missions.Handlers;
 using SandBox.View.Map;
 using TaleWorlds.CampaignSystem.Settlements;
 using ROT.MissionBehaviors;
-using ROT.Extensions;
 
 namespace ROT.HarmonyPatches.Core
 {

@@ -1,5 +1,4 @@
 using TaleWorlds.Core;
-using ROT.Util;
 using HarmonyLib;
 using SandBox;
 using TaleWorlds.ModuleManager;

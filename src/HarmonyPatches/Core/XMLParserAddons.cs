@@ -7,7 +7,6 @@ using TaleWorlds.Core;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
 using System.Xml;
-using ROT.Util;
 
 
 namespace ROT.HarmonyPatches.Core
