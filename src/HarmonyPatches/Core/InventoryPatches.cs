@@ -31,7 +31,7 @@ namespace ROT.HarmonyPatches.Core
             typeof(string),
             typeof(string),
             typeof(int),
-            typeof(EquipmentIndex)
+            typeof(EquipmentIndex?)
         })]
         private static void patch1(
             SPItemVM __instance, 
