@@ -428,6 +428,25 @@ namespace ROT
 
 		private void LaunchDiplomacyCompatibilityPopup()
 		{
+			// The Diplomacy module's wars pass through the DeclareWarAction patch in
+			// HarmonyPatches/ModCompatibility/Diplomacy.cs; the player is told so once at start.
+			if (!TaleWorlds.Engine.Utilities.GetModulesNames().Contains("Diplomacy"))
+			{
+				return;
+			}
+
+			InformationManager.ShowInquiry(new InquiryData(new TextObject("{=ROTq7DpLc2Vw}Diplomacy Detected").ToString(),
+				new TextObject("{=ROTm4KsZt8Hn}Diplomacy is compatible with Realm of Thrones. Wars it declares still follow the Night's Watch and Free Folk settings of Realm of Thrones.").ToString(),
+				true, false, new TextObject("{=ROTb2WfQx6Ke}OK").ToString(), string.Empty, null, null), true);
+		}
+
+		/// <summary>
+		/// The model of type T registered last with the starter, so each ROT model wraps the one
+		/// before it.
+		/// </summary>
+		private static T GetGameModel<T>(IGameStarter gameStarterObject) where T : GameModel
+		{
+			return gameStarterObject.Models.OfType<T>().LastOrDefault();
 		}
 
 		private void CheckBannedModules()
