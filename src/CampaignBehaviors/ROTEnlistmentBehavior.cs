@@ -14,6 +14,7 @@ using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.TournamentGames;
@@ -42,17 +43,20 @@ namespace ROT.CampaignBehaviors
         internal bool WaitInTowns, CommandFormation;
         internal int StashedLootValue;
         internal Dictionary<Hero, CharacterObject> Gear;
-        internal List<CharacterObject> UnlockedCharacters;
+        internal List<CharacterObject> UnlockedCharacters = new List<CharacterObject>();
         internal CampaignTime LastBattleTime, LastBanditSpawn, LastChangedRole;
         internal SkillEffect.PerkRole PartyRole;
         internal static bool IsCurrentBattleNotSimulated;
         internal Dictionary<Hero, List<int>> GearOverrides;
-        internal List<ItemObject> PurchasedGear;
+        internal List<ItemObject> PurchasedGear = new List<ItemObject>();
 
         private int _relationPerXBattles;
         private List<IFaction> _preexistingWars;
-        private Dictionary<IFaction, CampaignTime> _lastBattleWith;
+        private Dictionary<IFaction, CampaignTime> _lastBattleWith = new Dictionary<IFaction, CampaignTime>();
         private CraftingCampaignBehavior _craftingBehavior;
+        private const float DaysWithoutBattleBeforeBandits = 3f;
+        private const float DaysBetweenBanditSpawns = 3f;
+        private const float BanditSpawnChancePerHour = 0.1f;
         private readonly MapEvent.BattleTypes[] _ignoredBattleTypes = new[] { MapEvent.BattleTypes.Hideout, MapEvent.BattleTypes.FortificationAssault, MapEvent.BattleTypes.Raid, MapEvent.BattleTypes.SallyOut, MapEvent.BattleTypes.Siege, MapEvent.BattleTypes.RaidCaravan };
 
         public override void RegisterEvents()
@@ -164,6 +168,47 @@ namespace ROT.CampaignBehaviors
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// A soldier's life is not all marching: when the lord's party has seen no battle for a
+        /// few days, outlaws from the nearest bandit hideout on the same side of the Wall come at
+        /// it, at most once every few days. The band is large enough for the player to be called
+        /// to the fight.
+        /// </summary>
+        private void OnHourlyTick()
+        {
+            // Bandits are spawned only while the game's own bandit behaviour runs.
+            if (!IsEnlisted || BanditsCampaignBehavior == null || !EnlistedParty.IsActive)
+                return;
+            if (EnlistedParty.CurrentSettlement != null || EnlistedParty.MapEvent != null || EnlistedParty.SiegeEvent != null)
+                return;
+            if (LastBattleTime.ElapsedDaysUntilNow < DaysWithoutBattleBeforeBandits || LastBanditSpawn.ElapsedDaysUntilNow < DaysBetweenBanditSpawns)
+                return;
+            if (MBRandom.RandomFloat > BanditSpawnChancePerHour)
+                return;
+
+            bool lordBeyondTheWall = ROTUtilities.IsBeyondTheWall(EnlistedParty.Position2D);
+            Settlement hideout = Settlement.All
+                .Where(s => s.IsHideout && s.OwnerClan != null && s.OwnerClan.IsBanditFaction &&
+                            ROTUtilities.IsBeyondTheWall(s.Position2D) == lordBeyondTheWall)
+                .OrderBy(s => s.Position2D.Distance(EnlistedParty.Position2D))
+                .FirstOrDefault();
+            if (hideout == null)
+                return;
+
+            Clan banditClan = hideout.OwnerClan;
+            MobileParty bandits = BanditPartyComponent.CreateBanditParty("rot_enlistment_bandits", banditClan, hideout.Hideout, false);
+            bandits.InitializeMobilePartyAroundPosition(banditClan.DefaultPartyTemplate, EnlistedParty.Position2D, 6f, 3f);
+            int missing = ROTSettings.MinimumEnemyPartySize + 1 - bandits.MemberRoster.TotalManCount;
+            if (missing > 0 && banditClan.Culture?.BasicTroop != null)
+            {
+                bandits.MemberRoster.AddToCounts(banditClan.Culture.BasicTroop, missing);
+            }
+
+            SetPartyAiAction.GetActionForEngagingParty(bandits, EnlistedParty);
+            LastBanditSpawn = CampaignTime.Now;
+            MBInformationManager.AddQuickInformation(new TextObject("{=ROTenlBandits}Outlaws are closing in on {LORD}'s party!").SetTextVariable("LORD", EnlistedHero.Name));
         }
 
         private void OnGameLoaded(CampaignGameStarter starter)

@@ -11,6 +11,8 @@ using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
 using TaleWorlds.Localization;
 using ROT.Misc;
+using SandBox;
+using TaleWorlds.CampaignSystem.AgentOrigins;
 
 namespace ROT.CampaignBehaviors
 {
@@ -76,6 +78,32 @@ namespace ROT.CampaignBehaviors
         {
             CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, OnSessionLaunched);
             CampaignEvents.LocationCharactersAreReadyToSpawnEvent.AddNonSerializedListener(this, LocationCharactersAreReadyToSpawn);
+        }
+
+        /// <summary>
+        /// The castellan waits in the lord's hall of the settlement he serves.
+        /// </summary>
+        private void LocationCharactersAreReadyToSpawn(Dictionary<string, int> unusedUsablePointCount)
+        {
+            Settlement settlement = Settlement.CurrentSettlement;
+            if (!IsCastellanPresent(settlement))
+                return;
+
+            AddToLocation(settlement.LocationComplex?.GetLocationWithId("lordshall"), _castellans[settlement].Castellan, "sp_notable");
+        }
+
+        /// <summary>
+        /// Adds the character to the location unless it is already there.
+        /// </summary>
+        private static void AddToLocation(Location location, CharacterObject character, string spawnTag)
+        {
+            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
+                return;
+
+            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
+                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
+            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
+                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
         }
 
         /// <summary>

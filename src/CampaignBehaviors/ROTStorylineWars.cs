@@ -45,6 +45,9 @@ namespace ROT.CampaignBehaviors
 
         public ROTStorylineWars()
         {
+            // One instance is made per campaign start, before any behaviour registers its
+            // listeners, so the previous campaign's listeners are dropped here.
+            ROTEvents.Clear();
         }
 
         public override void RegisterEvents()

@@ -7,6 +7,10 @@ using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
+using System.Linq;
+using SandBox;
+using TaleWorlds.CampaignSystem.AgentOrigins;
+using TaleWorlds.CampaignSystem.Settlements.Locations;
 
 namespace ROT.CampaignBehaviors {
     public partial class ValyrianThiefCampaignBehavior : CampaignBehaviorBase {
@@ -42,6 +46,31 @@ namespace ROT.CampaignBehaviors {
             _thief  = MBObjectManager.Instance.GetObject<CharacterObject>("valyrian_thief");
             AddDialogues(starter);
         }
+        /// <summary>
+        /// While the quest can still be had, the drunk beggar sits in the tavern of Volantis and
+        /// the thief walks its streets.
+        /// </summary>
+        private void AddNPCs(Settlement settlement) {
+            if (settlement?.LocationComplex == null || settlement.StringId != "town_ES2" || !ValyrianThiefMissionBehavior.questAllowed)
+                return;
+
+            AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _beggar, "sp_tavern_townsman");
+            AddToLocation(settlement.LocationComplex.GetLocationWithId("center"), _thief, "sp_notable");
+        }
+
+        /// <summary>
+        /// Adds the character to the location unless it is already there.
+        /// </summary>
+        private static void AddToLocation(Location location, CharacterObject character, string spawnTag) {
+            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
+                return;
+
+            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
+                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
+            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
+                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
+        }
+
         private void AddDialogues(CampaignGameStarter starter) {
             AddDialoguesForQuestGiver(starter);
             AddDialoguesForThief(starter);

@@ -1,3 +1,4 @@
+using System.Linq;
 using psai.net;
 using ROT.Misc;
 using SandBox;
@@ -412,8 +413,52 @@ namespace ROT.Events
             }                
         }
 
+        /// <summary>
+        /// The knights of the Vale arrive as the battle begins: the free lord parties of the Vale
+        /// that are at war with Winterfell's holders, and not with the King in the North, are
+        /// brought to the gate and join the battle on Jon's side.
+        /// </summary>
         private void SetupValeArmy()
         {
+            MapEvent mapEvent = SiegeLeaderParty?.MapEvent;
+            Kingdom vale = ROTKingdoms.TheVale;
+            if (mapEvent == null || vale == null || ROTKingdoms.IsEliminated(vale))
+                return;
+
+            Settlement winterfell = ROTSettlements.Winterfell;
+            foreach (Clan clan in vale.Clans)
+            foreach (WarPartyComponent warPartyComponent in clan.WarPartyComponents.ToList())
+            {
+                MobileParty warParty = warPartyComponent.MobileParty;
+                if (warParty == null || warParty.IsMainParty || !warParty.IsActive || !warParty.IsLordParty)
+                    continue;
+                if (warParty.LeaderHero == null || warParty.MapEvent != null || warParty.SiegeEvent != null)
+                    continue;
+                if (!warParty.MapFaction.IsAtWarWith(winterfell.MapFaction) || warParty.MapFaction.IsAtWarWith(SiegeLeaderParty.MapFaction))
+                    continue;
+
+                if (warParty.Army != null)
+                {
+                    if (warParty.Army.LeaderParty == warParty)
+                        DisbandArmyAction.ApplyByUnknownReason(warParty.Army);
+                    else
+                        warParty.Army = null;
+                }
+
+                if (warParty.CurrentSettlement != null)
+                    LeaveSettlementAction.ApplyForParty(warParty);
+
+                warParty.Position2D = winterfell.GatePosition;
+                // The enlisted player rides in with the lord.
+                if (SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty)
+                {
+                    if (MobileParty.MainParty.CurrentSettlement != null)
+                        LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
+                    MobileParty.MainParty.Position2D = winterfell.GatePosition;
+                }
+
+                warParty.MapEventSide = SiegeLeaderParty.MapEventSide;
+            }
         }
         public override void CompleteEvent()
         {

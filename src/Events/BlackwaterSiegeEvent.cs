@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Helpers;
 using ROT.Misc;
 using psai.net;
@@ -484,8 +486,57 @@ namespace ROT.Events
             }
         }
 
+        /// <summary>
+        /// Tywin and the Tyrell army arrive as the assault begins: the free lord parties of the
+        /// Westerlands and of House Tyrell that are at war with Stannis, and not with the city,
+        /// are brought to the gate and join the battle on the city's side.
+        /// </summary>
         private void SetupTywinsArmy()
         {
+            var mapEvent = SiegeLeaderParty?.MapEvent;
+            if (mapEvent == null)
+                return;
+
+            var kingsLanding = ROTSettlements.KingsLanding;
+            var reliefClans = new List<Clan>();
+            if (!ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands))
+                reliefClans.AddRange(ROTKingdoms.Westerlands.Clans);
+            if (ROTClans.Tyrell != null && !reliefClans.Contains(ROTClans.Tyrell))
+                reliefClans.Add(ROTClans.Tyrell);
+
+            foreach (var clan in reliefClans)
+            foreach (var warPartyComponent in clan.WarPartyComponents.ToList())
+            {
+                var warParty = warPartyComponent.MobileParty;
+                if (warParty == null || warParty.IsMainParty || !warParty.IsActive || !warParty.IsLordParty)
+                    continue;
+                if (warParty.LeaderHero == null || warParty.MapEvent != null || warParty.SiegeEvent != null)
+                    continue;
+                if (!warParty.MapFaction.IsAtWarWith(SiegeLeaderParty.MapFaction) || warParty.MapFaction.IsAtWarWith(kingsLanding.MapFaction))
+                    continue;
+
+                if (warParty.Army != null)
+                {
+                    if (warParty.Army.LeaderParty == warParty)
+                        DisbandArmyAction.ApplyByUnknownReason(warParty.Army);
+                    else
+                        warParty.Army = null;
+                }
+
+                if (warParty.CurrentSettlement != null)
+                    LeaveSettlementAction.ApplyForParty(warParty);
+
+                warParty.Position2D = kingsLanding.GatePosition;
+                // The enlisted player rides in with the lord.
+                if (SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty)
+                {
+                    if (MobileParty.MainParty.CurrentSettlement != null)
+                        LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
+                    MobileParty.MainParty.Position2D = kingsLanding.GatePosition;
+                }
+
+                warParty.MapEventSide = mapEvent.DefenderSide;
+            }
         }
 
         public override void CompleteEvent()

@@ -286,5 +286,39 @@ namespace ROT.MissionBehaviors
 
             return markerEntity;
         }
+
+        /// <summary>
+        /// Reads a hex colour such as "#FF8800", "FF8800" or "0xFF8800" as opaque ARGB, or eight
+        /// digits as ARGB with their own alpha. Blank or anything else gives false, leaving the
+        /// marker white.
+        /// </summary>
+        private static bool HexToUInt(string hex, out uint value)
+        {
+            value = 0;
+            if (string.IsNullOrWhiteSpace(hex))
+            {
+                return false;
+            }
+            string digits = hex.Trim();
+            if (digits.StartsWith("#"))
+            {
+                digits = digits.Substring(1);
+            }
+            else if (digits.StartsWith("0x", StringComparison.OrdinalIgnoreCase))
+            {
+                digits = digits.Substring(2);
+            }
+            if ((digits.Length != 6 && digits.Length != 8) ||
+                !uint.TryParse(digits, System.Globalization.NumberStyles.AllowHexSpecifier, System.Globalization.CultureInfo.InvariantCulture, out value))
+            {
+                value = 0;
+                return false;
+            }
+            if (digits.Length == 6)
+            {
+                value |= 0xFF000000;
+            }
+            return true;
+        }
     }
 }

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.AgentOrigins;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Party;
@@ -43,6 +44,7 @@ namespace ROT.MissionBehaviors
 		private List<AreaMarker> _areaMarkers;
 		private bool _isPrisonerFollowing, _teleported;
 		private float _dt;
+		private readonly Dictionary<string, int> _usedSpawnPoints = new Dictionary<string, int>();
 
         /// <summary>
         /// Compared against squared distances, so guards notice within about 18 metres (18² = 324).
@@ -80,6 +82,46 @@ namespace ROT.MissionBehaviors
             _phase = phase;
             _prisonerCharacter = ROTLords.RobbStark.CharacterObject;
         }
+
+		/// <summary>
+		/// Spawns the player, the location's people and the guards, then Robb beside the player
+		/// unless the location already holds him. Guards start unable to get alarmed; teams, Robb's
+		/// following and the doors are set up last.
+		/// </summary>
+		public override void AfterStart()
+		{
+			Mission.SetMissionMode(MissionMode.Stealth, true);
+			MissionAgentHandler missionAgentHandler = Mission.GetMissionBehavior<MissionAgentHandler>();
+			missionAgentHandler.SpawnPlayer(civilianEquipment: false, noHorses: true);
+			missionAgentHandler.SpawnLocationCharacters();
+			if (_phase == 1)
+			{
+				KeepAfterStart();
+			}
+			else
+			{
+				TownAfterStart();
+			}
+			ArrangeGuardCount();
+
+			_prisonerAgent = Mission.Agents.FirstOrDefault(x => x.Character == _prisonerCharacter);
+			if (_prisonerAgent == null)
+			{
+				AgentData agentData = new AgentData(new SimpleAgentOrigin(_prisonerCharacter)).NoHorses(true);
+				LocationCharacter locationCharacter = new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddCompanionBehaviors, null, true, LocationCharacter.CharacterRelations.Friendly, null, false, false, null, false, false, true);
+				_prisonerAgent = missionAgentHandler.SpawnWanderingAgent(locationCharacter, new MatrixFrame(Mat3.Identity, Agent.Main.Position));
+			}
+			PreparePrisonAgent();
+
+			foreach (Agent agent in _guardAgents)
+			{
+				agent.SetAgentFlags(agent.GetAgentFlags() & ~AgentFlag.CanGetAlarmed);
+			}
+			SetTeams();
+			SwitchPrisonerFollowingState(forceFollow: true);
+			UpdateDoorPermission();
+			Mission.IsAgentInteractionAllowed_AdditionalCondition += new Func<bool>(IsAgentInteractionAllowed_AdditionalCondition);
+		}
 
 		private void KeepAfterStart()
 		{
@@ -277,6 +319,41 @@ namespace ROT.MissionBehaviors
 				CharacterObject characterObject = x.Character as CharacterObject;
 				return (characterObject != null && (characterObject.IsSoldier || characterObject.StringId == ROTLords.RooseBolton.CharacterObject.StringId)) && !_agentsToRemove.Contains(x);
 			}).ToList();
+		}
+
+		/// <summary>
+		/// Spawns one guard of the given troop at the next unused usable point with the tag; when
+		/// the tag's points are used up, no guard is added. Patrols wander between the tag's points,
+		/// the others stand guard. With a spear the first polearm goes to the first weapon slot.
+		/// Roose Bolton's agent is kept in _roose.
+		/// </summary>
+		private void MakeGuard(string spawnTag, Banner banner, string troopId, bool withSpear, bool isPatrol)
+		{
+			MissionAgentHandler missionAgentHandler = Mission.GetMissionBehavior<MissionAgentHandler>();
+			var points = missionAgentHandler.GetAllUsablePointsWithTag(spawnTag);
+			_usedSpawnPoints.TryGetValue(spawnTag, out int used);
+			CharacterObject troop = MBObjectManager.Instance.GetObject<CharacterObject>(troopId);
+			if (troop == null || used >= points.Count)
+			{
+				return;
+			}
+			_usedSpawnPoints[spawnTag] = used + 1;
+
+			Equipment equipment = troop.FirstBattleEquipment.Clone(false);
+			if (withSpear)
+			{
+				IfEquipmentHasSpearSwapSlots(equipment);
+			}
+			AgentData agentData = new AgentData(new SimpleAgentOrigin(troop, -1, banner)).Equipment(equipment).NoHorses(true);
+			LocationCharacter.AddBehaviorsDelegate addBehaviors = isPatrol
+				? SandBoxManager.Instance.AgentBehaviorManager.AddWandererBehaviors
+				: SandBoxManager.Instance.AgentBehaviorManager.AddStandGuardBehaviors;
+			LocationCharacter locationCharacter = new LocationCharacter(agentData, addBehaviors, spawnTag, true, LocationCharacter.CharacterRelations.Enemy, null, false, false, null, false, false, true);
+			Agent agent = missionAgentHandler.SpawnWanderingAgent(locationCharacter, points[used].GameEntity.GetGlobalFrame());
+			if (troopId == ROTLords.RooseBolton.CharacterObject.StringId)
+			{
+				_roose = agent;
+			}
 		}
 
 		/// <summary>

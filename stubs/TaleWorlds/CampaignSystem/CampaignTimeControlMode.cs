@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.CampaignSystem
 {
-    public class CampaignTimeControlMode
+    public enum CampaignTimeControlMode
     {
+        Stop,
+        UnstoppablePlay,
+        StoppablePlay
     }
 }

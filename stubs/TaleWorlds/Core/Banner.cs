@@ -3,5 +3,16 @@ namespace TaleWorlds.Core
 {
     public class Banner
     {
+        private readonly string _bannerKey;
+
+        public Banner(string bannerKey)
+        {
+            _bannerKey = bannerKey ?? string.Empty;
+        }
+
+        public string Serialize()
+        {
+            return _bannerKey;
+        }
     }
 }

@@ -1,7 +1,9 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class CombatCollisionResult
+    public enum CombatCollisionResult
     {
+        None,
+        StrikeAgent
     }
 }

@@ -3,5 +3,12 @@ namespace TaleWorlds.Core
 {
     public interface IGameStateListener
     {
+        void OnActivate();
+
+        void OnDeactivate();
+
+        void OnInitialize();
+
+        void OnFinalize();
     }
 }

@@ -1,7 +1,13 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class ItemQuality
+    public enum ItemQuality
     {
+        Poor,
+        Inferior,
+        Common,
+        Fine,
+        Masterwork,
+        Legendary
     }
 }

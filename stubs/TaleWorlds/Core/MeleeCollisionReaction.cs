@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class MeleeCollisionReaction
+    public enum MeleeCollisionReaction
     {
+        SlicedThrough,
+        Stuck,
+        Bounced
     }
 }

@@ -1,7 +1,11 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class MissionMode
+    public enum MissionMode
     {
+        StartUp,
+        Battle,
+        Deployment,
+        Stealth
     }
 }

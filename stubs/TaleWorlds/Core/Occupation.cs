@@ -1,7 +1,12 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class Occupation
+    public enum Occupation
     {
+        NotAssigned,
+        Wanderer,
+        Lord,
+        RansomBroker,
+        Weaponsmith
     }
 }

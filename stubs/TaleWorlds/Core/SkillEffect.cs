@@ -3,5 +3,14 @@ namespace TaleWorlds.Core
 {
     public class SkillEffect
     {
+        public enum PerkRole
+        {
+            None,
+            PartyLeader,
+            Surgeon,
+            Engineer,
+            Scout,
+            Quartermaster
+        }
     }
 }

@@ -1,7 +1,17 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.ObjectSystem;
+
 namespace TaleWorlds.Core
 {
-    public class SkillObject
+    public sealed class SkillObject : MBObjectBase
     {
+        public SkillObject()
+        {
+        }
+
+        public SkillObject(string stringId)
+            : base(stringId)
+        {
+        }
     }
 }

@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.Core
 {
-    public class StrikeType
+    public enum StrikeType
     {
+        Invalid = -1,
+        Swing,
+        Thrust
     }
 }

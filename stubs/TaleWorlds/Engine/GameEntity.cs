@@ -1,7 +1,217 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.Library;
+
 namespace TaleWorlds.Engine
 {
     public class GameEntity
     {
+        private readonly List<GameEntity> _children = new List<GameEntity>();
+        private readonly List<GameEntityComponent> _components = new List<GameEntityComponent>();
+        private readonly List<ScriptComponentBehavior> _scripts = new List<ScriptComponentBehavior>();
+        private readonly List<string> _tags = new List<string>();
+        private readonly List<MetaMesh> _multiMeshes = new List<MetaMesh>();
+        private MatrixFrame _frame = MatrixFrame.Identity;
+
+        public GameEntity(Scene scene, string name = "")
+        {
+            Scene = scene;
+            Name = name ?? "";
+        }
+
+        public string Name { get; set; }
+
+        public Scene Scene { get; private set; }
+
+        public Skeleton Skeleton { get; set; }
+
+        public GameEntity Parent { get; private set; }
+
+        public EntityFlags EntityFlags { get; set; }
+
+        public bool IsVisible { get; private set; } = true;
+
+        public bool IsRemoved { get; private set; }
+
+        public int ChildCount => _children.Count;
+
+        public string[] Tags => _tags.ToArray();
+
+        public Vec3 GlobalPosition => GetGlobalFrame().origin;
+
+        public static GameEntity CreateEmpty(Scene scene, bool isModifiableFromEditor = true)
+        {
+            GameEntity entity = new GameEntity(scene);
+            scene?.AddEntity(entity);
+            return entity;
+        }
+
+        public static GameEntity Instantiate(Scene scene, string prefabName, MatrixFrame frame)
+        {
+            GameEntity entity = new GameEntity(scene, prefabName);
+            entity._frame = frame;
+            scene?.AddEntity(entity);
+            return entity;
+        }
+
+        public void AddTag(string tag)
+        {
+            if (!_tags.Contains(tag))
+            {
+                _tags.Add(tag);
+            }
+        }
+
+        public bool HasTag(string tag)
+        {
+            return _tags.Contains(tag);
+        }
+
+        public IEnumerable<GameEntity> GetChildren()
+        {
+            return _children.ToList();
+        }
+
+        public void AddChild(GameEntity child, bool autoLocalizeFrame = false)
+        {
+            if (child == null || _children.Contains(child))
+            {
+                return;
+            }
+            child.Parent?._children.Remove(child);
+            child.Parent = this;
+            _children.Add(child);
+        }
+
+        public void RemoveChild(GameEntity child, bool keepPhysics, bool keepScenePointer, bool callScriptCallbacks, int removeReason)
+        {
+            if (child != null && _children.Remove(child))
+            {
+                child.Parent = null;
+            }
+        }
+
+        public void AddComponent(GameEntityComponent component)
+        {
+            if (component != null && !_components.Contains(component))
+            {
+                component.Owner = this;
+                _components.Add(component);
+            }
+        }
+
+        public bool RemoveComponent(GameEntityComponent component)
+        {
+            if (component != null && _components.Remove(component))
+            {
+                component.Owner = null;
+                return true;
+            }
+            return false;
+        }
+
+        public void AddScriptComponent(ScriptComponentBehavior script)
+        {
+            if (script != null && !_scripts.Contains(script))
+            {
+                _scripts.Add(script);
+                script.AttachTo(this);
+            }
+        }
+
+        public bool HasScriptOfType<T>() where T : ScriptComponentBehavior
+        {
+            return _scripts.OfType<T>().Any();
+        }
+
+        public T GetFirstScriptOfType<T>() where T : ScriptComponentBehavior
+        {
+            return _scripts.OfType<T>().FirstOrDefault();
+        }
+
+        public void AddMultiMesh(MetaMesh metaMesh, bool updateVisMask = true)
+        {
+            if (metaMesh != null)
+            {
+                _multiMeshes.Add(metaMesh);
+            }
+        }
+
+        public Mesh GetFirstMesh()
+        {
+            foreach (MetaMesh metaMesh in _multiMeshes)
+            {
+                if (metaMesh.MeshCount > 0)
+                {
+                    return metaMesh.GetMeshAtIndex(0);
+                }
+            }
+            if (_multiMeshes.Count == 0)
+            {
+                _multiMeshes.Add(new MetaMesh(Name));
+            }
+            return _multiMeshes[0].AddMesh(new Mesh());
+        }
+
+        public void RemoveAllParticleSystems()
+        {
+            _components.RemoveAll(c => c is ParticleSystem);
+        }
+
+        public MatrixFrame GetFrame()
+        {
+            return _frame;
+        }
+
+        public void SetFrame(ref MatrixFrame frame)
+        {
+            _frame = frame;
+        }
+
+        public MatrixFrame GetGlobalFrame()
+        {
+            if (Parent == null)
+            {
+                return _frame;
+            }
+            MatrixFrame parentFrame = Parent.GetGlobalFrame();
+            MatrixFrame global = _frame;
+            global.origin = parentFrame.TransformToParent(_frame.origin);
+            return global;
+        }
+
+        public void SetGlobalFrame(ref MatrixFrame frame)
+        {
+            if (Parent == null)
+            {
+                _frame = frame;
+                return;
+            }
+            MatrixFrame local = frame;
+            local.origin = frame.origin - Parent.GetGlobalFrame().origin;
+            _frame = local;
+        }
+
+        public void SetVisibilityExcludeParents(bool visible)
+        {
+            IsVisible = visible;
+        }
+
+        public void Remove(int removeReason)
+        {
+            if (IsRemoved)
+            {
+                return;
+            }
+            IsRemoved = true;
+            foreach (ScriptComponentBehavior script in _scripts.ToList())
+            {
+                script.Detach(removeReason);
+            }
+            Parent?._children.Remove(this);
+            Parent = null;
+            Scene?.RemoveEntity(this, removeReason);
+        }
     }
 }

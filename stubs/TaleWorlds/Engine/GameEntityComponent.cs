@@ -3,5 +3,6 @@ namespace TaleWorlds.Engine
 {
     public class GameEntityComponent
     {
+        public GameEntity Owner { get; internal set; }
     }
 }

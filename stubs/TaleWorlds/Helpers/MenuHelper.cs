@@ -1,7 +1,39 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Encounters;
+
 namespace Helpers
 {
-    public class MenuHelper
+    public static class MenuHelper
     {
+        public static void SetIssueAndQuestDataForHero(MenuCallbackArgs args, Hero hero, bool isCompanion = false)
+        {
+            args.OptionQuestData = GameMenuOption.IssueQuestFlags.None;
+        }
+
+        public static bool EncounterCaptureEnemyCondition(MenuCallbackArgs args)
+        {
+            MapEvent battle = PlayerEncounter.Battle;
+            return battle != null && battle.WinningSide == battle.PlayerSide;
+        }
+
+        public static void EncounterAttackConsequence(MenuCallbackArgs args)
+        {
+            MapEvent battle = PlayerEncounter.Battle;
+            if (battle != null)
+            {
+                battle.IsPlayerSimulation = false;
+            }
+            Console.WriteLine("[battle] the player leads the attack");
+        }
+
+        public static void EncounterCaptureTheEnemyOnConsequence(MenuCallbackArgs args)
+        {
+            PlayerEncounter.Finish();
+            GameMenu.ExitToLast();
+        }
     }
 }

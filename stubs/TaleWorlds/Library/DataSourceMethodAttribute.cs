@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+
 namespace TaleWorlds.Library
 {
-    public class DataSourceMethodAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Method)]
+    public class DataSourceMethodAttribute : Attribute
     {
     }
 }

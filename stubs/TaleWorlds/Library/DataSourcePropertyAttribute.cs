@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+
 namespace TaleWorlds.Library
 {
-    public class DataSourcePropertyAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Property)]
+    public class DataSourcePropertyAttribute : Attribute
     {
     }
 }

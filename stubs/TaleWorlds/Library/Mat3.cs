@@ -96,9 +96,5 @@ namespace TaleWorlds.Library
             return new Vec3(s.Length, f.Length, u.Length);
         }
 
-        public Vec3 TransformToParent(Vec3 v)
-        {
-            return s * v.x + f * v.y + u * v.z;
-        }
     }
 }

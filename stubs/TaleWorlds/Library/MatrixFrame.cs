@@ -24,11 +24,6 @@ namespace TaleWorlds.Library
             origin += rotation.s * a;
         }
 
-        public void Advance(float a)
-        {
-            origin += rotation.f * a;
-        }
-
         public void Rotate(float radian, Vec3 axis)
         {
             rotation.RotateAboutAnArbitraryVector(axis, radian);
@@ -42,11 +37,6 @@ namespace TaleWorlds.Library
         public void Scale(Vec3 scalingVector)
         {
             rotation.ApplyScaleLocal(scalingVector);
-        }
-
-        public Vec3 TransformToParent(Vec3 v)
-        {
-            return origin + rotation.TransformToParent(v);
         }
 
         public override string ToString()

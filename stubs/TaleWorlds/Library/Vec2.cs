@@ -9,7 +9,6 @@ namespace TaleWorlds.Library
         public float y;
 
         public static readonly Vec2 Zero = new Vec2(0f, 0f);
-        public static readonly Vec2 Invalid = new Vec2(float.NaN, float.NaN);
 
         public Vec2(float a, float b)
         {
@@ -21,7 +20,6 @@ namespace TaleWorlds.Library
         public float Y => y;
         public float Length => (float)Math.Sqrt(x * x + y * y);
         public float LengthSquared => x * x + y * y;
-        public bool IsValid => !float.IsNaN(x) && !float.IsNaN(y) && !float.IsInfinity(x) && !float.IsInfinity(y);
 
         public Vec3 ToVec3(float z = 0f)
         {
@@ -36,11 +34,6 @@ namespace TaleWorlds.Library
         public float DistanceSquared(Vec2 v)
         {
             return (this - v).LengthSquared;
-        }
-
-        public float DotProduct(Vec2 v)
-        {
-            return x * v.x + y * v.y;
         }
 
         public float Normalize()

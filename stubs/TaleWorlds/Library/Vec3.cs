@@ -11,11 +11,7 @@ namespace TaleWorlds.Library
         public float w;
 
         public static readonly Vec3 Zero = new Vec3(0f, 0f, 0f);
-        public static readonly Vec3 One = new Vec3(1f, 1f, 1f);
         public static readonly Vec3 Up = new Vec3(0f, 0f, 1f);
-        public static readonly Vec3 Forward = new Vec3(0f, 1f, 0f);
-        public static readonly Vec3 Side = new Vec3(1f, 0f, 0f);
-        public static readonly Vec3 Invalid = new Vec3(float.NaN, float.NaN, float.NaN);
 
         public Vec3(float x = 0f, float y = 0f, float z = 0f, float w = -1f)
         {
@@ -36,7 +32,6 @@ namespace TaleWorlds.Library
         public Vec2 AsVec2 => new Vec2(x, y);
         public float Length => (float)Math.Sqrt(x * x + y * y + z * z);
         public float LengthSquared => x * x + y * y + z * z;
-        public bool IsValid => !float.IsNaN(x) && !float.IsNaN(y) && !float.IsNaN(z);
 
         public float Normalize()
         {
@@ -77,24 +72,6 @@ namespace TaleWorlds.Library
             return new Vec3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
         }
 
-        public void RotateAboutX(float a)
-        {
-            float c = (float)Math.Cos(a);
-            float s = (float)Math.Sin(a);
-            float ny = y * c - z * s;
-            z = y * s + z * c;
-            y = ny;
-        }
-
-        public void RotateAboutY(float a)
-        {
-            float c = (float)Math.Cos(a);
-            float s = (float)Math.Sin(a);
-            float nx = x * c + z * s;
-            z = z * c - x * s;
-            x = nx;
-        }
-
         public void RotateAboutZ(float a)
         {
             float c = (float)Math.Cos(a);
@@ -125,11 +102,6 @@ namespace TaleWorlds.Library
             }
             float cos = DotProduct(v1, v2) / lengths;
             return (float)Math.Acos(Math.Max(-1f, Math.Min(1f, cos)));
-        }
-
-        public static Vec3 Lerp(Vec3 v1, Vec3 v2, float alpha)
-        {
-            return v1 + (v2 - v1) * alpha;
         }
 
         public static Vec3 Slerp(Vec3 start, Vec3 end, float percent)

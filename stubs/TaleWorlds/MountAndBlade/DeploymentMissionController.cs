@@ -1,7 +1,29 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.MountAndBlade
 {
-    public class DeploymentMissionController
+    public class DeploymentMissionController : MissionLogic
     {
+        public bool IsDeploymentFinished { get; private set; }
+
+        public override void AfterStart()
+        {
+            base.AfterStart();
+            SetupTeams();
+        }
+
+        protected virtual void SetupTeams()
+        {
+            IsDeploymentFinished = false;
+        }
+
+        public void FinishDeployment()
+        {
+            if (IsDeploymentFinished)
+            {
+                return;
+            }
+            IsDeploymentFinished = true;
+            Mission?.OnDeploymentFinished();
+        }
     }
 }

@@ -1,7 +1,14 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.MountAndBlade
 {
-    public class MBGameManager
+    public abstract class MBGameManager
     {
+        public static MBGameManager Current { get; private set; }
+
+        public static void StartNewGame(MBGameManager gameLoader)
+        {
+            Current = gameLoader;
+            System.Console.WriteLine("[game] starting a new game with " + gameLoader.GetType().Name);
+        }
     }
 }

@@ -1,7 +1,9 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.MountAndBlade
 {
-    public class MissionBehaviorType
+    public enum MissionBehaviorType
     {
+        Logic,
+        Other
     }
 }

@@ -3,5 +3,22 @@ namespace TaleWorlds.MountAndBlade
 {
     public class OrderController
     {
+        public OrderController(Mission mission, Team team, Agent owner)
+        {
+            Mission = mission;
+            Team = team;
+            Owner = owner;
+        }
+
+        public Mission Mission { get; }
+
+        public Team Team { get; }
+
+        public Agent Owner { get; set; }
+
+        public bool AreGesturesEnabled()
+        {
+            return Owner != null && Owner.IsActive();
+        }
     }
 }

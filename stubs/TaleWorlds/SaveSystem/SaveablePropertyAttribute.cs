@@ -1,7 +1,16 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+
 namespace TaleWorlds.SaveSystem
 {
-    public class SaveablePropertyAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Property)]
+    public class SaveablePropertyAttribute : Attribute
     {
+        public SaveablePropertyAttribute(int localSaveId)
+        {
+            LocalSaveId = (short)localSaveId;
+        }
+
+        public short LocalSaveId { get; }
     }
 }

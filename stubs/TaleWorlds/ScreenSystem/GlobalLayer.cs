@@ -3,5 +3,24 @@ namespace TaleWorlds.ScreenSystem
 {
     public class GlobalLayer
     {
+        public ScreenLayer Layer { get; protected set; }
+
+        internal void EarlyTick(float dt)
+        {
+            OnEarlyTick(dt);
+        }
+
+        internal void LateTick(float dt)
+        {
+            OnLateTick(dt);
+        }
+
+        protected virtual void OnEarlyTick(float dt)
+        {
+        }
+
+        protected virtual void OnLateTick(float dt)
+        {
+        }
     }
 }

@@ -1,7 +1,27 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Library;
+
 namespace TaleWorlds.TwoDimension
 {
     public class SpriteCategory
     {
+        public SpriteCategory(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+
+        public bool IsLoaded { get; private set; }
+
+        public void Load(ITwoDimensionResourceContext resourceContext, object resourceDepot)
+        {
+            IsLoaded = true;
+        }
+
+        public void Unload()
+        {
+            IsLoaded = false;
+        }
     }
 }

@@ -1,7 +1,13 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.CampaignSystem.Actions
 {
-    public class EndCaptivityDetail
+    public enum EndCaptivityDetail
     {
+        Ransom,
+        ReleasedAfterPeace,
+        ReleasedAfterBattle,
+        ReleasedByEscape,
+        ReleasedByChoice,
+        Death
     }
 }

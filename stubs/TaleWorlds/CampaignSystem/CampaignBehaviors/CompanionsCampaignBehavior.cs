@@ -1,7 +1,52 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.CampaignSystem.Settlements;
+
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
-    public class CompanionsCampaignBehavior
+    public class CompanionsCampaignBehavior : CampaignBehaviorBase
     {
+        private HashSet<CharacterObject> _aliveCompanionTemplates = new HashSet<CharacterObject>();
+
+        private readonly List<CharacterObject> _companionTemplates = new List<CharacterObject>();
+
+        public override void RegisterEvents()
+        {
+            CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, TrySpawnNewCompanion);
+        }
+
+        public override void SyncData(IDataStore dataStore)
+        {
+            dataStore.SyncData("_aliveCompanionTemplates", ref _aliveCompanionTemplates);
+        }
+
+        private void TrySpawnNewCompanion()
+        {
+            CharacterObject template = GetCompanionTemplateToSpawn();
+            if (template != null)
+            {
+                _aliveCompanionTemplates.Add(template);
+            }
+        }
+
+        private CharacterObject GetCompanionTemplateToSpawn()
+        {
+            return _companionTemplates.FirstOrDefault(t => !_aliveCompanionTemplates.Contains(t));
+        }
+
+        private void SwapCompanions()
+        {
+            _aliveCompanionTemplates.RemoveWhere(t => t == null);
+        }
+
+        private void CreateCompanionAndAddToSettlement(Settlement settlement)
+        {
+            CharacterObject template = GetCompanionTemplateToSpawn();
+            if (template != null && settlement != null)
+            {
+                _aliveCompanionTemplates.Add(template);
+            }
+        }
     }
 }

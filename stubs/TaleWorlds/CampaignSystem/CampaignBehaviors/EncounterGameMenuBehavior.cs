@@ -1,7 +1,95 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using Helpers;
+using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.Localization;
+
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
-    public class EncounterGameMenuBehavior
+    public class EncounterGameMenuBehavior : CampaignBehaviorBase
     {
+        public override void RegisterEvents()
+        {
+            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, OnSessionLaunched);
+        }
+
+        public override void SyncData(IDataStore dataStore)
+        {
+        }
+
+        private void OnSessionLaunched(CampaignGameStarter starter)
+        {
+            starter.AddGameMenu("encounter", "{=!}{ENCOUNTER_TEXT}", game_menu_encounter_on_init);
+            starter.AddGameMenuOption("encounter", "attack", "{=!}Attack!", args => PlayerEncounter.Battle != null && !PlayerEncounter.Battle.IsFinished, MenuHelper.EncounterAttackConsequence);
+            starter.AddGameMenuOption("encounter", "order_attack", "{=!}Send troops.", game_menu_encounter_order_attack_on_condition, game_menu_encounter_order_attack_on_consequence);
+            starter.AddGameMenuOption("encounter", "capture_the_enemy", "{=!}Capture the enemy.", game_menu_encounter_capture_the_enemy_on_condition, MenuHelper.EncounterCaptureTheEnemyOnConsequence);
+            starter.AddGameMenuOption("encounter", "leave_soldiers_behind", "{=!}Leave some soldiers behind.", game_menu_encounter_leave_your_soldiers_behind_on_condition, args => PlayerEncounter.Finish());
+            starter.AddGameMenuOption("encounter", "leave", "{=!}Leave.", game_menu_encounter_leave_on_condition, args => PlayerEncounter.Finish(), true);
+            starter.AddGameMenu("town_outside", "{=!}You are outside the town.", game_menu_town_outside_on_init);
+            starter.AddGameMenu("castle_outside", "{=!}You are outside the castle.", game_menu_castle_outside_on_init);
+            starter.AddGameMenu("join_siege_event", "{=!}A siege is under way.", game_menu_join_siege_event_on_init);
+            starter.AddGameMenuOption("join_siege_event", "join_siege", "{=!}Join the siege.", args => true, game_menu_join_siege_event_on_consequence);
+            starter.AddGameMenu("taken_prisoner", "{=!}You have been taken prisoner.", null);
+            starter.AddGameMenuOption("taken_prisoner", "continue", "{=!}Continue.", game_menu_taken_prisoner_continue_on_condition, args => GameMenu.ExitToLast());
+        }
+
+        private void game_menu_encounter_on_init(MenuCallbackArgs args)
+        {
+            MBTextManager.SetTextVariable("ENCOUNTER_TEXT", new TextObject("{=!}You have encountered a party."));
+        }
+
+        private bool game_menu_encounter_capture_the_enemy_on_condition(MenuCallbackArgs args)
+        {
+            return MapEvent.PlayerMapEvent != null && MapEvent.PlayerMapEvent.WinningSide == MapEvent.PlayerMapEvent.PlayerSide;
+        }
+
+        private bool game_menu_encounter_leave_on_condition(MenuCallbackArgs args)
+        {
+            return MapEvent.PlayerMapEvent == null || MapEvent.PlayerMapEvent.IsFinished;
+        }
+
+        private bool game_menu_encounter_order_attack_on_condition(MenuCallbackArgs args)
+        {
+            return MapEvent.PlayerMapEvent != null && !MapEvent.PlayerMapEvent.IsFinished;
+        }
+
+        private void game_menu_encounter_order_attack_on_consequence(MenuCallbackArgs args)
+        {
+            if (MapEvent.PlayerMapEvent != null)
+            {
+                MapEvent.PlayerMapEvent.IsPlayerSimulation = true;
+            }
+        }
+
+        private bool game_menu_encounter_leave_your_soldiers_behind_on_condition(MenuCallbackArgs args)
+        {
+            return MapEvent.PlayerMapEvent != null && !MapEvent.PlayerMapEvent.IsFinished;
+        }
+
+        private void game_menu_castle_outside_on_init(MenuCallbackArgs args)
+        {
+            args.MenuContext.SetBackgroundMeshName("castle_outside");
+        }
+
+        private void game_menu_town_outside_on_init(MenuCallbackArgs args)
+        {
+            args.MenuContext.SetBackgroundMeshName("town_outside");
+        }
+
+        private void game_menu_join_siege_event_on_init(MenuCallbackArgs args)
+        {
+            args.MenuContext.SetBackgroundMeshName("siege");
+        }
+
+        private void game_menu_join_siege_event_on_consequence(MenuCallbackArgs args)
+        {
+            GameMenu.SwitchToMenu("encounter");
+        }
+
+        private bool game_menu_taken_prisoner_continue_on_condition(MenuCallbackArgs args)
+        {
+            return true;
+        }
     }
 }

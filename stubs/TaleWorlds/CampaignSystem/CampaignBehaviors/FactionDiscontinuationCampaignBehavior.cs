@@ -1,7 +1,19 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
-    public class FactionDiscontinuationCampaignBehavior
+    public class FactionDiscontinuationCampaignBehavior : CampaignBehaviorBase
     {
+        public override void RegisterEvents()
+        {
+        }
+
+        public override void SyncData(IDataStore dataStore)
+        {
+        }
+
+        private bool CanClanBeDiscontinued(Clan clan)
+        {
+            return clan != null && clan != Clan.PlayerClan;
+        }
     }
 }

@@ -1,7 +1,47 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.GameMenus;
+
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
-    public class SiegeEventCampaignBehavior
+    public class SiegeEventCampaignBehavior : CampaignBehaviorBase
     {
+        public override void RegisterEvents()
+        {
+            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, OnSessionLaunched);
+        }
+
+        public override void SyncData(IDataStore dataStore)
+        {
+        }
+
+        private void OnSessionLaunched(CampaignGameStarter starter)
+        {
+            starter.AddGameMenu("menu_siege_strategies", "{=!}The siege goes on.", null);
+            starter.AddGameMenuOption("menu_siege_strategies", "menu_siege_strategies_lead_assault", "{=!}Lead an assault.", game_menu_siege_strategies_lead_assault_on_condition, args => GameMenu.SwitchToMenu("encounter"));
+            starter.AddGameMenu("menu_siege_defender", "{=!}The settlement is besieged.", null);
+            starter.AddGameMenuOption("menu_siege_defender", "menu_defender_side_request_audience", "{=!}Request an audience.", menu_defender_side_request_audience_on_condition, args => { });
+            starter.AddGameMenuOption("menu_siege_defender", "menu_defender_siege_break_out", "{=!}Break out.", menu_defender_siege_break_out_on_condition, args => GameMenu.SwitchToMenu("encounter"));
+            starter.AddGameMenuOption("menu_siege_defender", "menu_sally_out", "{=!}Sally out.", menu_sally_out_on_condition, args => GameMenu.SwitchToMenu("encounter"));
+        }
+
+        private bool game_menu_siege_strategies_lead_assault_on_condition(MenuCallbackArgs args)
+        {
+            return args.MenuContext != null;
+        }
+
+        private bool menu_defender_side_request_audience_on_condition(MenuCallbackArgs args)
+        {
+            return args.MenuContext != null;
+        }
+
+        private bool menu_defender_siege_break_out_on_condition(MenuCallbackArgs args)
+        {
+            return args.MenuContext != null;
+        }
+
+        private bool menu_sally_out_on_condition(MenuCallbackArgs args)
+        {
+            return args.MenuContext != null;
+        }
     }
 }

@@ -1,7 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.CampaignSystem.Election
 {
-    public class DecisionOutcome
+    public abstract class DecisionOutcome
     {
+        public float Merit { get; set; }
     }
 }

@@ -3,5 +3,12 @@ namespace TaleWorlds.CampaignSystem.Inventory
 {
     public class InventoryLogic
     {
+        public enum InventorySide
+        {
+            OtherInventory,
+            PlayerInventory,
+            Equipment,
+            None = -1
+        }
     }
 }

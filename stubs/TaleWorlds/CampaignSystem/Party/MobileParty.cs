@@ -1,7 +1,232 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.CampaignSystem.CharacterDevelopment;
+using TaleWorlds.CampaignSystem.Map;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party.PartyComponents;
+using TaleWorlds.CampaignSystem.Roster;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Library;
+using TaleWorlds.Localization;
+using TaleWorlds.ObjectSystem;
+
 namespace TaleWorlds.CampaignSystem.Party
 {
-    public class MobileParty
+    public class MobileParty : MBObjectBase, IMapPoint
     {
+        private TextObject _name = TextObject.Empty;
+        private PartyComponent _partyComponent;
+
+        public MobileParty()
+        {
+            Party = new PartyBase(this);
+            Ai = new MobilePartyAi(this);
+            CampaignObjectManager.Current.AddMobileParty(this);
+        }
+
+        public MobileParty(string stringId)
+            : this()
+        {
+            StringId = stringId;
+        }
+
+        public static MobileParty MainParty { get; set; }
+
+        public static MBReadOnlyList<MobileParty> All => CampaignObjectManager.Current.MobileParties;
+
+        public static MBReadOnlyList<MobileParty> AllBanditParties => All.Where(p => p.IsBandit).ToMBList();
+
+        public TextObject Name
+        {
+            get
+            {
+                return _name;
+            }
+            set
+            {
+                _name = value;
+            }
+        }
+
+        public PartyBase Party { get; }
+
+        public MobilePartyAi Ai { get; }
+
+        public PartyComponent PartyComponent
+        {
+            get => _partyComponent;
+            set
+            {
+                _partyComponent = value;
+                if (value != null)
+                {
+                    value.MobileParty = this;
+                }
+            }
+        }
+
+        public CaravanPartyComponent CaravanPartyComponent => _partyComponent as CaravanPartyComponent;
+
+        public WarPartyComponent WarPartyComponent => _partyComponent as WarPartyComponent;
+
+        public Hero LeaderHero { get; set; }
+
+        public Clan ActualClan => _partyComponent?.Clan ?? LeaderHero?.Clan;
+
+        public IFaction MapFaction => ActualClan?.MapFaction;
+
+        public Vec2 Position2D { get; set; }
+
+        public PathFaceRecord CurrentNavigationFace => Campaign.Current?.MapSceneWrapper?.GetFaceIndex(Position2D) ?? PathFaceRecord.NullFaceRecord;
+
+        public float Speed { get; set; } = 4f;
+
+        public bool IsActive { get; set; } = true;
+
+        public bool IsVisible { get; set; } = true;
+
+        public bool IsMainParty => this == MainParty;
+
+        public bool IsLordParty => _partyComponent is WarPartyComponent;
+
+        public bool IsCaravan => _partyComponent is CaravanPartyComponent;
+
+        public bool IsMilitia => _partyComponent is MilitiaPartyComponent;
+
+        public bool IsBandit { get; set; }
+
+        public bool IsGarrison { get; set; }
+
+        public bool IsVillager { get; set; }
+
+        public bool IsDisbanding { get; set; }
+
+        public TroopRoster MemberRoster => Party.MemberRoster;
+
+        public TroopRoster PrisonRoster => Party.PrisonRoster;
+
+        public ItemRoster ItemRoster { get; } = new ItemRoster();
+
+        public float PartySizeRatio => Party.PartySizeLimit <= 0 ? 0f : MemberRoster.TotalManCount / (float)Party.PartySizeLimit;
+
+        public Army Army { get; set; }
+
+        public Settlement CurrentSettlement { get; set; }
+
+        public Settlement HomeSettlement => _partyComponent?.HomeSettlement;
+
+        public Settlement TargetSettlement { get; set; }
+
+        public MobileParty TargetParty { get; set; }
+
+        public AiBehavior DefaultBehavior { get; set; }
+
+        public Vec2 AiBehaviorTarget { get; set; }
+
+        public MapEvent MapEvent { get; set; }
+
+        public MapEventSide MapEventSide { get; set; }
+
+        public BesiegerCamp BesiegerCamp { get; set; }
+
+        public SiegeEvent SiegeEvent => BesiegerCamp?.SiegeEvent ?? CurrentSettlement?.SiegeEvent;
+
+        public Settlement BesiegedSettlement => BesiegerCamp?.SiegeEvent?.BesiegedSettlement;
+
+        public Hero EffectiveScout
+        {
+            get
+            {
+                return LeaderHero;
+            }
+        }
+
+        public Hero EffectiveEngineer
+        {
+            get
+            {
+                return LeaderHero;
+            }
+        }
+
+        public Hero EffectiveQuartermaster
+        {
+            get
+            {
+                return LeaderHero;
+            }
+        }
+
+        public Hero EffectiveSurgeon
+        {
+            get
+            {
+                return LeaderHero;
+            }
+        }
+
+        public static LocatableSearchData<MobileParty> StartFindingLocatablesAroundPosition(Vec2 position, float radius)
+        {
+            return new LocatableSearchData<MobileParty>(All.Where(p => p.Position2D.Distance(position) <= radius).ToList());
+        }
+
+        public static MobileParty FindNextLocatable(ref LocatableSearchData<MobileParty> data)
+        {
+            if (data.Found == null || data.Index >= data.Found.Count)
+            {
+                return null;
+            }
+            MobileParty party = data.Found[data.Index];
+            data.Index++;
+            return party;
+        }
+
+        public void InitializeMobilePartyAroundPosition(PartyTemplateObject pt, Vec2 position, float spawnRadius, float minSpawnRadius = 0f)
+        {
+            Position2D = position;
+            if (pt == null)
+            {
+                return;
+            }
+            foreach (PartyTemplateStack stack in pt.Stacks)
+            {
+                MemberRoster.AddToCounts(stack.Character, (stack.MinValue + stack.MaxValue) / 2);
+            }
+        }
+
+        public float GetTotalStrengthWithFollowers(bool includeNonAttachedArmyMembers = true)
+        {
+            if (Army != null && Army.LeaderParty == this)
+            {
+                return Army.Parties.Sum(p => (float)p.MemberRoster.TotalHealthyCount);
+            }
+            return MemberRoster.TotalHealthyCount;
+        }
+
+        public bool HasPerk(PerkObject perk, bool checkSecondaryRole = false)
+        {
+            return LeaderHero != null && LeaderHero.GetPerkValue(perk);
+        }
+
+        public int AddElementToMemberRoster(CharacterObject element, int numberToAdd, bool insertAtFront = false)
+        {
+            return Party.AddElementToMemberRoster(element, numberToAdd, insertAtFront);
+        }
+
+        public void ChangePartyLeader(Hero newLeader)
+        {
+            LeaderHero = newLeader;
+            if (newLeader != null)
+            {
+                newLeader.PartyBelongedTo = this;
+            }
+        }
+
+        public override string ToString()
+        {
+            return Name.ToString();
+        }
     }
 }

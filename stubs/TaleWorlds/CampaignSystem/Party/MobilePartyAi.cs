@@ -1,7 +1,59 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Library;
+
 namespace TaleWorlds.CampaignSystem.Party
 {
     public class MobilePartyAi
     {
+        private readonly MobileParty _mobileParty;
+
+        public MobilePartyAi(MobileParty mobileParty)
+        {
+            _mobileParty = mobileParty;
+        }
+
+        public bool IsDisabled { get; private set; }
+
+        public bool DoNotMakeNewDecisions { get; private set; }
+
+        public void DisableAi()
+        {
+            IsDisabled = true;
+        }
+
+        public void EnableAi()
+        {
+            IsDisabled = false;
+        }
+
+        public void SetDoNotMakeNewDecisions(bool doNotMakeNewDecisions)
+        {
+            DoNotMakeNewDecisions = doNotMakeNewDecisions;
+        }
+
+        public void SetMoveModeHold()
+        {
+            _mobileParty.DefaultBehavior = AiBehavior.Hold;
+            _mobileParty.TargetSettlement = null;
+        }
+
+        public void SetMoveEscortParty(MobileParty mobileParty)
+        {
+            _mobileParty.DefaultBehavior = AiBehavior.EscortParty;
+            _mobileParty.TargetParty = mobileParty;
+        }
+
+        private bool GetAccessibleTargetPointInDirection(out Vec2 targetPoint, Vec2 direction, float distance, Vec2 alternativePosition, int neededTriesForAlternative, float rotationChangeLimitAddition = 0f)
+        {
+            targetPoint = new Vec2(_mobileParty.Position2D.x + direction.x * distance, _mobileParty.Position2D.y + direction.y * distance);
+            return true;
+        }
+
+        private void GetPatrolBehavior(out AiBehavior patrolBehavior, out Vec2 patrolTargetPoint, out MobileParty patrolTargetParty, Vec2 patrollingCenterPoint)
+        {
+            patrolBehavior = AiBehavior.PatrolAroundPoint;
+            patrolTargetPoint = patrollingCenterPoint;
+            patrolTargetParty = null;
+        }
     }
 }

@@ -1,7 +1,111 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Roster;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
+using TaleWorlds.Localization;
+
 namespace TaleWorlds.CampaignSystem.Party
 {
     public class PartyBase
     {
+        private MapEventSide _settlementMapEventSide;
+
+        public PartyBase(MobileParty mobileParty)
+        {
+            MobileParty = mobileParty;
+            MemberRoster = new TroopRoster(this);
+            PrisonRoster = new TroopRoster(this);
+        }
+
+        public PartyBase(Settlement settlement)
+        {
+            Settlement = settlement;
+            MemberRoster = new TroopRoster(this);
+            PrisonRoster = new TroopRoster(this);
+        }
+
+        public static PartyBase MainParty => MobileParty.MainParty?.Party;
+
+        public MobileParty MobileParty { get; }
+
+        public Settlement Settlement { get; }
+
+        public bool IsMobile => MobileParty != null;
+
+        public bool IsSettlement => Settlement != null;
+
+        public TextObject Name => IsMobile ? MobileParty.Name : Settlement?.Name;
+
+        public Hero LeaderHero => MobileParty?.LeaderHero ?? Settlement?.Owner;
+
+        public Hero Owner => LeaderHero;
+
+        public IFaction MapFaction => IsMobile ? MobileParty.MapFaction : Settlement?.MapFaction;
+
+        public TroopRoster MemberRoster { get; }
+
+        public TroopRoster PrisonRoster { get; }
+
+        public ItemRoster ItemRoster => IsMobile ? MobileParty.ItemRoster : Settlement?.ItemRoster;
+
+        public int NumberOfAllMembers => MemberRoster.TotalManCount;
+
+        public int PartySizeLimit { get; set; } = 100;
+
+        public SiegeEvent SiegeEvent => IsMobile ? MobileParty.SiegeEvent : Settlement?.SiegeEvent;
+
+        public MapEventSide MapEventSide
+        {
+            get => IsMobile ? MobileParty.MapEventSide : _settlementMapEventSide;
+            set
+            {
+                if (IsMobile)
+                {
+                    MobileParty.MapEventSide = value;
+                    MobileParty.MapEvent = value?.MapEvent;
+                }
+                else
+                {
+                    _settlementMapEventSide = value;
+                }
+            }
+        }
+
+        public MapEvent MapEvent => IsMobile ? MobileParty.MapEvent : _settlementMapEventSide?.MapEvent;
+
+        public BattleSideEnum Side => MapEventSide?.MissionSide ?? BattleSideEnum.None;
+
+        public bool IsVisible { get; private set; } = true;
+
+        public bool IsCameraFollowed { get; private set; }
+
+        public bool IsVisualDirty { get; private set; }
+
+        public int AddElementToMemberRoster(CharacterObject element, int numberToAdd, bool insertAtFront = false)
+        {
+            return MemberRoster.AddToCounts(element, numberToAdd, insertAtFront);
+        }
+
+        public void SetAsCameraFollowParty()
+        {
+            IsCameraFollowed = true;
+        }
+
+        public void UpdateVisibilityAndInspected(float mainPartySeeingRange = 0f)
+        {
+            IsVisible = !IsMobile || MobileParty.IsVisible;
+        }
+
+        public void SetVisualAsDirty()
+        {
+            IsVisualDirty = true;
+        }
+
+        public override string ToString()
+        {
+            return Name?.ToString() ?? "";
+        }
     }
 }

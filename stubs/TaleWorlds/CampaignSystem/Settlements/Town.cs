@@ -1,7 +1,36 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.Library;
+
 namespace TaleWorlds.CampaignSystem.Settlements
 {
-    public class Town
+    public class Town : Fief
     {
+        public static MBReadOnlyList<Town> AllTowns => CampaignObjectManager.Current.Settlements.Where(s => s.Town != null).Select(s => s.Town).ToMBList();
+
+        public bool IsCastle { get; set; }
+
+        public bool IsTown => !IsCastle;
+
+        public float Prosperity { get; set; } = 1000f;
+
+        public float Security { get; set; } = 50f;
+
+        public float Loyalty { get; set; } = 50f;
+
+        public int WallLevel { get; set; } = 1;
+
+        public TownMarketData MarketData { get; } = new TownMarketData();
+
+        public int GetNumberOfTroops()
+        {
+            return GarrisonParty?.MemberRoster.TotalManCount ?? 0;
+        }
+
+        public int GetWallLevel()
+        {
+            return WallLevel;
+        }
     }
 }

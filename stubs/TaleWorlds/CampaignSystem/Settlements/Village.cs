@@ -1,7 +1,23 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 namespace TaleWorlds.CampaignSystem.Settlements
 {
-    public class Village
+    public class Village : SettlementComponent
     {
+        public enum VillageStates
+        {
+            Normal,
+            BeingRaided,
+            ForcedForVolunteers,
+            ForcedForSupplies,
+            Looted
+        }
+
+        public Settlement Bound { get; set; }
+
+        public Settlement TradeBound { get; private set; }
+
+        public VillageStates VillageState { get; set; }
+
+        public float Hearth { get; set; } = 200f;
     }
 }

@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+
 namespace TaleWorlds.MountAndBlade.View
 {
-    public class DefaultViewAttribute : System.Attribute
+    [AttributeUsage(AttributeTargets.Class)]
+    public class DefaultViewAttribute : Attribute
     {
     }
 }

@@ -1,7 +1,15 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.View.MissionViews;
+
 namespace SandBox.Missions.MissionLogics
 {
-    public class SandBoxMissionViews
+    public static class SandBoxMissionViews
     {
+        public static MissionView[] OpenBattleMission(Mission mission)
+        {
+            System.Console.WriteLine("[mission] battle views opened for " + mission?.SceneName);
+            return new MissionView[0];
+        }
     }
 }

@@ -1,1 +1,0 @@
-namespace MCM.Common{} namespace UIX{}

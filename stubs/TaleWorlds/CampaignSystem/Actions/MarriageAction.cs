@@ -1,0 +1,15 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.CampaignSystem.Actions
+{
+    public static class MarriageAction
+    {
+        public static void Apply(Hero firstHero, Hero secondHero, bool showNotification = true)
+        {
+            Clan clanAfterMarriage = Campaign.Current?.Models?.MarriageModel?.GetClanAfterMarriage(firstHero, secondHero) ?? firstHero.Clan;
+            firstHero.Spouse = secondHero;
+            secondHero.Spouse = firstHero;
+            firstHero.Clan = clanAfterMarriage;
+            secondHero.Clan = clanAfterMarriage;
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Core;
+
+namespace TaleWorlds.CampaignSystem.ComponentInterfaces
+{
+    public abstract class RansomValueCalculationModel : GameModel
+    {
+        public abstract int PrisonerRansomValue(CharacterObject prisoner, Hero sellerHero = null);
+    }
+}

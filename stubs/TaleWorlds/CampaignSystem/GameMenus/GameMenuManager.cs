@@ -1,0 +1,174 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.CampaignSystem.Settlements.Locations;
+using TaleWorlds.Localization;
+
+namespace TaleWorlds.CampaignSystem.GameMenus
+{
+    public class GameMenuManager
+    {
+        private readonly Dictionary<string, GameMenu> _menus = new Dictionary<string, GameMenu>();
+
+        private readonly List<MenuContext> _contexts = new List<MenuContext>();
+
+        public GameMenuManager()
+        {
+            Active = this;
+        }
+
+        // The manager of the running campaign; the static menu calls go to it.
+        public static GameMenuManager Active { get; set; }
+
+        public Location NextLocation { get; set; }
+
+        public Location PreviousLocation { get; set; }
+
+        public string NextMenu { get; private set; }
+
+        public MenuContext CurrentMenuContext => _contexts.Count > 0 ? _contexts[_contexts.Count - 1] : null;
+
+        public IEnumerable<GameMenu> Menus => _menus.Values;
+
+        public void AddGameMenu(GameMenu gameMenu)
+        {
+            _menus[gameMenu.StringId] = gameMenu;
+        }
+
+        public GameMenu GetGameMenu(string menuId)
+        {
+            return menuId != null && _menus.TryGetValue(menuId, out GameMenu menu) ? menu : null;
+        }
+
+        public void SetNextMenu(string menuId)
+        {
+            NextMenu = menuId;
+        }
+
+        public void ActivateMenu(string menuId)
+        {
+            GameMenu menu = GetGameMenu(menuId);
+            if (menu == null)
+            {
+                Console.WriteLine("[menu] unknown menu " + menuId);
+                return;
+            }
+            var context = new MenuContext(menu);
+            _contexts.Add(context);
+            InitAndShow(context);
+        }
+
+        public void SwitchToMenu(string menuId)
+        {
+            GameMenu menu = GetGameMenu(menuId);
+            if (menu == null)
+            {
+                Console.WriteLine("[menu] unknown menu " + menuId);
+                return;
+            }
+            if (CurrentMenuContext == null)
+            {
+                _contexts.Add(new MenuContext(menu));
+            }
+            else
+            {
+                CurrentMenuContext.GameMenu = menu;
+            }
+            InitAndShow(CurrentMenuContext);
+        }
+
+        public void ExitToLast()
+        {
+            if (_contexts.Count > 0)
+            {
+                _contexts.RemoveAt(_contexts.Count - 1);
+            }
+            if (CurrentMenuContext != null)
+            {
+                InitAndShow(CurrentMenuContext);
+            }
+            else
+            {
+                Console.WriteLine("[menu] closed");
+            }
+        }
+
+        public void ExitAll()
+        {
+            _contexts.Clear();
+        }
+
+        public List<GameMenuOption> GetAvailableOptions(MenuContext context)
+        {
+            var available = new List<GameMenuOption>();
+            foreach (GameMenuOption option in context.GameMenu.MenuOptions)
+            {
+                var args = new MenuCallbackArgs(context, option.Text);
+                if (option.GetConditionsHold(args))
+                {
+                    available.Add(option);
+                }
+            }
+            return available;
+        }
+
+        public void SelectOption(string optionId)
+        {
+            MenuContext context = CurrentMenuContext;
+            GameMenuOption option = context?.GameMenu.MenuOptions.FirstOrDefault(o => o.IdString == optionId);
+            if (option == null)
+            {
+                Console.WriteLine("[menu] no option " + optionId);
+                return;
+            }
+            var args = new MenuCallbackArgs(context, option.Text);
+            if (!option.GetConditionsHold(args) || !args.IsEnabled)
+            {
+                Console.WriteLine("[menu] option " + optionId + " is not available" + (args.Tooltip != null ? ": " + args.Tooltip : ""));
+                return;
+            }
+            option.RunConsequence(args);
+        }
+
+        public void Tick(CampaignTime dt)
+        {
+            MenuContext context = CurrentMenuContext;
+            GameMenu menu = context?.GameMenu;
+            if (menu == null || !menu.IsWaitMenu)
+            {
+                return;
+            }
+            var args = new MenuCallbackArgs(context, menu.MenuTitle);
+            menu.OnTick?.Invoke(args, dt);
+            if (CurrentMenuContext == context && context.GameMenu == menu && menu.TargetWaitHours > 0f && menu.Progress >= 1f)
+            {
+                menu.OnWaitConsequence?.Invoke(args);
+            }
+        }
+
+        public void Show(MenuContext context)
+        {
+            GameMenu menu = context.GameMenu;
+            Console.WriteLine("[menu " + menu.StringId + "] " + menu.MenuTitle);
+            foreach (GameMenuOption option in menu.MenuOptions)
+            {
+                var args = new MenuCallbackArgs(context, option.Text);
+                if (option.GetConditionsHold(args))
+                {
+                    Console.WriteLine("  " + option.IdString + ": " + option.Text + (args.IsEnabled ? "" : " (disabled" + (args.Tooltip != null ? ": " + args.Tooltip : "") + ")"));
+                }
+            }
+        }
+
+        private void InitAndShow(MenuContext context)
+        {
+            GameMenu menu = context.GameMenu;
+            menu.OnInit?.Invoke(new MenuCallbackArgs(context, menu.MenuTitle));
+            if (CurrentMenuContext == context && context.GameMenu == menu)
+            {
+                Show(context);
+            }
+        }
+    }
+}

@@ -1,0 +1,24 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using TaleWorlds.CampaignSystem.Party;
+
+namespace TaleWorlds.CampaignSystem.Siege
+{
+    public class BesiegerCamp
+    {
+        public BesiegerCamp(SiegeEvent siegeEvent, MobileParty leaderParty)
+        {
+            SiegeEvent = siegeEvent;
+            LeaderParty = leaderParty;
+            Parties.Add(leaderParty);
+        }
+
+        public SiegeEvent SiegeEvent { get; }
+
+        public MobileParty LeaderParty { get; set; }
+
+        public List<MobileParty> Parties { get; } = new List<MobileParty>();
+
+        public bool IsPreparationComplete { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Library;
+
+namespace TaleWorlds.CampaignSystem.ViewModelCollection.Encounter
+{
+    public class ScoreboardVM : ViewModel
+    {
+    }
+}

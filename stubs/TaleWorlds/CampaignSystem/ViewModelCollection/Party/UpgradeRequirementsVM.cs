@@ -1,0 +1,10 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Library;
+
+namespace TaleWorlds.CampaignSystem.ViewModelCollection.Party
+{
+    public class UpgradeRequirementsVM : ViewModel
+    {
+        public string ItemRequirement { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.MountAndBlade
+{
+    public enum AgentAttackType
+    {
+        Standard,
+        Bash,
+        Kick
+    }
+}

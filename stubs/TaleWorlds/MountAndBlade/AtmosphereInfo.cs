@@ -1,0 +1,9 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.MountAndBlade
+{
+    public struct AtmosphereInfo
+    {
+        public string AtmosphereName;
+        public TimeInformation TimeInfo;
+    }
+}

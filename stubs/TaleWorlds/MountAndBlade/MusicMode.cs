@@ -1,0 +1,14 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.MountAndBlade
+{
+    public enum MusicMode
+    {
+        NotActive,
+        Paused,
+        Menu,
+        Campaign,
+        Battle,
+        Multiplayer,
+        Creation
+    }
+}

@@ -1,0 +1,7 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.MountAndBlade.Source.Missions
+{
+    public class BasicLeaveMissionLogic : MissionLogic
+    {
+    }
+}

@@ -1,0 +1,18 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.MountAndBlade
+{
+    public class UsableMachine : SynchedMissionObject
+    {
+        public bool IsDeactivated { get; private set; }
+
+        public void Activate()
+        {
+            IsDeactivated = false;
+        }
+
+        public void Deactivate()
+        {
+            IsDeactivated = true;
+        }
+    }
+}

@@ -1,0 +1,54 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+using System.Collections.Generic;
+using SandBox.Missions.MissionLogics;
+using SandBox.Missions.MissionLogics.Towns;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Settlements.Locations;
+using TaleWorlds.Engine;
+using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.Source.Missions;
+
+namespace SandBox
+{
+    public class CampaignMissionManager : ICampaignMissionManager
+    {
+        public Mission OpenTownCenterMission(string scene, Location location, CharacterObject talkToChar, int townUpgradeLevel, string playerSpawnTag)
+        {
+            return MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, playerSpawnTag));
+        }
+
+        public Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar)
+        {
+            return MissionState.OpenNew("Indoor", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", true, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, null));
+        }
+
+        public Mission OpenPrisonBreakMission(string scene, Location location, CharacterObject prisonerCharacter, CharacterObject companionCharacter)
+        {
+            return MissionState.OpenNew("PrisonBreak", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", true, DecalAtlasGroup.Town), mission =>
+            {
+                List<MissionBehavior> behaviors = SettlementBehaviors(location, null);
+                behaviors.Add(new PrisonBreakMissionController(prisonerCharacter, companionCharacter));
+                return behaviors;
+            });
+        }
+
+        public Mission OpenArenaDuelMission(string scene, Location location, CharacterObject duelCharacter, bool requireCivilianEquipment, bool spawnBothSidesWithHorse, Action<CharacterObject> onDuelEndAction, float customAgentHealth)
+        {
+            return MissionState.OpenNew("ArenaDuelMission", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, null));
+        }
+
+        private static List<MissionBehavior> SettlementBehaviors(Location location, string playerSpawnTag)
+        {
+            return new List<MissionBehavior>
+            {
+                new CampaignMissionComponent(location),
+                new MissionBasicTeamLogic(),
+                new BasicLeaveMissionLogic(),
+                new LeaveMissionLogic(),
+                new MissionAgentHandler(location, playerSpawnTag),
+                new MissionFightHandler()
+            };
+        }
+    }
+}
