@@ -2,7 +2,7 @@ using TaleWorlds.Engine;
 using TaleWorlds.Core;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.Library;
-using static TaleWorlds.MountAndBlade.WeaponComponentData;
+using static TaleWorlds.Core.WeaponComponentData;
 using System;
 using System.Collections.Generic;
 using ROT.MissionBehaviors;

@@ -196,7 +196,7 @@ namespace ROT.MissionBehaviors
                     _segmentID = PsaiCore.Instance.GetCurrentSegmentId();
                 }
 
-                SandBoxHelpers.MissionHelper.FadeOutAgents(_agentsToRemove, true, true);
+                MissionHelper.FadeOutAgents(_agentsToRemove, true, true);
 				_agentsToRemove.Clear();
 
 				// Ends the mission when the prisoner is gone or inactive. OnEndMission then

@@ -33,7 +33,7 @@ using TaleWorlds.ObjectSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.ViewModelCollection;
 using TaleWorlds.CampaignSystem.Map;
-using TaleWorlds.CampaignSystem.SkillEffect;
+using static TaleWorlds.Core.SkillEffect;
 using TaleWorlds.CampaignSystem.Siege;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.MountAndBlade;

@@ -20,6 +20,7 @@ namespace TaleWorlds.CampaignSystem
         {
             Current = this;
             CampaignEvents.Instance = new CampaignEvents();
+            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
             CampaignObjectManager = CampaignObjectManager.TakeLoose();
         }
 

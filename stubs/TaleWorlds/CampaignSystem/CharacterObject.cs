@@ -23,6 +23,10 @@ namespace TaleWorlds.CampaignSystem
 
         public override TextObject Name => HeroObject != null ? HeroObject.Name : base.Name;
 
+        internal TextObject BaseName => base.Name;
+
+        internal float BaseAge => base.Age;
+
         public override bool IsHero => HeroObject != null || base.IsHero;
 
         public override float Age

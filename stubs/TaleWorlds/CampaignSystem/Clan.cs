@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -31,6 +33,8 @@ namespace TaleWorlds.CampaignSystem
         public static IEnumerable<Clan> BanditFactions => All.Where(c => c.IsBanditFaction);
 
         public static Clan PlayerClan { get; set; }
+
+        public static Clan Find(string stringId) => All.FirstOrDefault(c => c.StringId == stringId);
 
         public TextObject Name { get; set; } = TextObject.Empty;
 
@@ -110,6 +114,37 @@ namespace TaleWorlds.CampaignSystem
             Renown += value;
         }
 
+        public override void Deserialize(MBObjectManager objectManager, XmlNode node)
+        {
+            base.Deserialize(objectManager, node);
+            Name = new TextObject(node.Attributes?["name"]?.Value ?? StringId);
+            Culture = objectManager.ReadObjectReferenceFromXml<CultureObject>("culture", node) ?? Culture;
+            Kingdom = objectManager.ReadObjectReferenceFromXml<Kingdom>("super_faction", node) ?? Kingdom;
+            DefaultPartyTemplate = objectManager.ReadObjectReferenceFromXml<PartyTemplateObject>("default_party_template", node) ?? DefaultPartyTemplate;
+            Hero owner = objectManager.ReadObjectReferenceFromXml<Hero>("owner", node);
+            if (owner != null)
+            {
+                SetLeader(owner);
+            }
+            string bannerKey = node.Attributes?["banner_key"]?.Value;
+            if (bannerKey != null)
+            {
+                Banner = new Banner(bannerKey);
+            }
+            if (int.TryParse(node.Attributes?["tier"]?.Value, out int tier))
+            {
+                Tier = tier;
+            }
+            IsBanditFaction = ReadBool(node, "is_bandit");
+            IsMinorFaction = ReadBool(node, "is_minor_faction");
+            IsClanTypeMercenary = ReadBool(node, "is_clan_type_mercenary");
+            if (float.TryParse(node.Attributes?["initial_posX"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
+                && float.TryParse(node.Attributes?["initial_posY"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
+            {
+                InitialPosition = new Vec2(x, y);
+            }
+        }
+
         public bool IsAtWarWith(IFaction other)
         {
             return FactionManager.IsAtWarAgainstFaction(MapFaction, other?.MapFaction);
@@ -118,6 +153,11 @@ namespace TaleWorlds.CampaignSystem
         public override string ToString()
         {
             return Name.ToString();
+        }
+
+        private static bool ReadBool(XmlNode node, string attributeName)
+        {
+            return node.Attributes?[attributeName]?.Value?.ToLowerInvariant() == "true";
         }
     }
 }

@@ -7,11 +7,11 @@ namespace TaleWorlds.CampaignSystem
 {
     public class GameModels
     {
-        private readonly List<object> _models;
+        private readonly IEnumerable<object> _models;
 
         public GameModels(IEnumerable<object> models)
         {
-            _models = models.ToList();
+            _models = models;
         }
 
         public AgeModel AgeModel => Get<AgeModel>();

@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.Party;
@@ -30,6 +31,14 @@ namespace TaleWorlds.CampaignSystem
         private readonly Dictionary<Hero, int> _relations = new Dictionary<Hero, int>();
         private readonly HashSet<PerkObject> _perks = new HashSet<PerkObject>();
         private CharacterObject _characterObject;
+        private TextObject _name;
+        private TextObject _firstName;
+        private CultureObject _culture;
+        private Occupation? _occupation;
+        private bool? _isFemale;
+        private int? _level;
+        private CampaignTime? _birthDay;
+        private Equipment _battleEquipment;
 
         public Hero()
         {
@@ -51,9 +60,11 @@ namespace TaleWorlds.CampaignSystem
 
         public static MBReadOnlyList<Hero> DeadOrDisabledHeroes => CampaignObjectManager.Current.DeadOrDisabledHeroes;
 
-        public TextObject Name { get; private set; } = TextObject.Empty;
+        public static Hero Find(string stringId) => CampaignObjectManager.Current.AllHeroes.FirstOrDefault(h => h.StringId == stringId);
 
-        public TextObject FirstName { get; private set; } = TextObject.Empty;
+        public TextObject Name => _name ?? _characterObject?.BaseName ?? TextObject.Empty;
+
+        public TextObject FirstName => _firstName ?? Name;
 
         public TextObject EncyclopediaLinkWithName => Name;
 
@@ -94,9 +105,17 @@ namespace TaleWorlds.CampaignSystem
 
         public Banner ClanBanner => Clan?.Banner;
 
-        public CultureObject Culture { get; set; }
+        public CultureObject Culture
+        {
+            get => _culture ?? _characterObject?.Culture;
+            set => _culture = value;
+        }
 
-        public Occupation Occupation { get; set; }
+        public Occupation Occupation
+        {
+            get => _occupation ?? _characterObject?.Occupation ?? Occupation.NotAssigned;
+            set => _occupation = value;
+        }
 
         public bool IsWanderer => Occupation == Occupation.Wanderer;
 
@@ -104,15 +123,23 @@ namespace TaleWorlds.CampaignSystem
 
         public bool IsNotable { get; set; }
 
-        public bool IsFemale { get; set; }
+        public bool IsFemale
+        {
+            get => _isFemale ?? _characterObject?.IsFemale ?? false;
+            set => _isFemale = value;
+        }
 
-        public CampaignTime BirthDay { get; private set; } = CampaignTime.Zero;
+        public CampaignTime BirthDay => _birthDay ?? CampaignTime.Now - CampaignTime.Years(_characterObject?.BaseAge ?? 30f);
 
-        public float Age => (float)BirthDay.ElapsedYearsUntilNow;
+        public float Age => _birthDay.HasValue ? _birthDay.Value.ElapsedYearsUntilNow : _characterObject?.BaseAge ?? 30f;
 
         public bool IsChild => Age < 18f;
 
-        public int Level { get; set; } = 1;
+        public int Level
+        {
+            get => _level ?? _characterObject?.Level ?? 1;
+            set => _level = value;
+        }
 
         public int Gold { get; set; }
 
@@ -122,7 +149,11 @@ namespace TaleWorlds.CampaignSystem
 
         public bool IsWounded => HitPoints <= 20;
 
-        public Equipment BattleEquipment { get; set; }
+        public Equipment BattleEquipment
+        {
+            get => _battleEquipment ?? _characterObject?.Equipment;
+            set => _battleEquipment = value;
+        }
 
         public Equipment CivilianEquipment { get; set; }
 
@@ -169,8 +200,8 @@ namespace TaleWorlds.CampaignSystem
 
         public void SetName(TextObject fullName, TextObject firstName)
         {
-            Name = fullName;
-            FirstName = firstName;
+            _name = fullName;
+            _firstName = firstName;
         }
 
         public void ChangeState(CharacterStates newState)
@@ -180,7 +211,7 @@ namespace TaleWorlds.CampaignSystem
 
         public void SetBirthDay(CampaignTime birthday)
         {
-            BirthDay = birthday;
+            _birthDay = birthday;
         }
 
         public void SetSkillValue(SkillObject skill, int value)
@@ -239,6 +270,23 @@ namespace TaleWorlds.CampaignSystem
         public bool CanMarry()
         {
             return IsAlive && !IsChild && Spouse == null;
+        }
+
+        public override void Deserialize(MBObjectManager objectManager, XmlNode node)
+        {
+            base.Deserialize(objectManager, node);
+            CharacterObject = objectManager.GetObject<CharacterObject>(StringId) ?? objectManager.RegisterPresumedObject(new CharacterObject { StringId = StringId });
+            Clan = objectManager.ReadObjectReferenceFromXml<Clan>("faction", node) ?? Clan;
+            Spouse = objectManager.ReadObjectReferenceFromXml<Hero>("spouse", node) ?? Spouse;
+            string text = node.Attributes?["text"]?.Value;
+            if (text != null)
+            {
+                _name = new TextObject(text);
+            }
+            if (node.Attributes?["alive"]?.Value?.ToLowerInvariant() == "false")
+            {
+                HeroState = CharacterStates.Dead;
+            }
         }
 
         public override string ToString()

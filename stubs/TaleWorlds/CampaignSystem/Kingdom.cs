@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
+using TaleWorlds.CampaignSystem.Election;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
@@ -12,6 +14,9 @@ namespace TaleWorlds.CampaignSystem
 {
     public class Kingdom : MBObjectBase, IFaction
     {
+        private Clan _rulingClan;
+        private Hero _owner;
+
         public Kingdom()
         {
             CampaignObjectManager.Current.AddKingdom(this);
@@ -25,9 +30,15 @@ namespace TaleWorlds.CampaignSystem
 
         public static MBReadOnlyList<Kingdom> All => CampaignObjectManager.Current.Kingdoms;
 
+        public static Kingdom Find(string stringId) => All.FirstOrDefault(k => k.StringId == stringId);
+
         public TextObject Name { get; set; } = TextObject.Empty;
 
-        public Clan RulingClan { get; set; }
+        public Clan RulingClan
+        {
+            get => _rulingClan ?? _owner?.Clan;
+            set => _rulingClan = value;
+        }
 
         public Hero Leader => RulingClan?.Leader;
 
@@ -47,11 +58,33 @@ namespace TaleWorlds.CampaignSystem
 
         public List<IFaction> FactionsAtWarWith { get; } = new List<IFaction>();
 
-        public List<object> UnresolvedDecisions { get; } = new List<object>();
+        public MBList<KingdomDecision> UnresolvedDecisions { get; } = new MBList<KingdomDecision>();
 
         public MBReadOnlyList<Clan> Clans => Clan.All.Where(c => c.Kingdom == this).ToMBList();
 
         public MBReadOnlyList<Settlement> Settlements => Clans.SelectMany(c => c.Settlements).ToMBList();
+
+        public override void Deserialize(MBObjectManager objectManager, XmlNode node)
+        {
+            base.Deserialize(objectManager, node);
+            Name = new TextObject(node.Attributes?["name"]?.Value ?? StringId);
+            Culture = objectManager.ReadObjectReferenceFromXml<CultureObject>("culture", node) ?? Culture;
+            _owner = objectManager.ReadObjectReferenceFromXml<Hero>("owner", node) ?? _owner;
+            string bannerKey = node.Attributes?["banner_key"]?.Value;
+            if (bannerKey != null)
+            {
+                Banner = new Banner(bannerKey);
+            }
+            foreach (XmlNode relationship in node.SelectNodes("relationships/relationship"))
+            {
+                if (relationship.Attributes?["isAtWar"]?.Value?.ToLowerInvariant() != "true")
+                {
+                    continue;
+                }
+                IFaction other = (IFaction)objectManager.ReadObjectReferenceFromXml<Kingdom>("kingdom", relationship) ?? objectManager.ReadObjectReferenceFromXml<Clan>("clan", relationship);
+                FactionManager.DeclareWar(this, other);
+            }
+        }
 
         public void CreateArmy(Hero armyLeader, Settlement targetSettlement, Army.ArmyTypes selectedArmyType)
         {

@@ -5,6 +5,7 @@ using System.Xml;
 using TaleWorlds.Library;
 using TaleWorlds.ObjectSystem;
 
+
 namespace TaleWorlds.Core
 {
     public class WeaponComponent : ItemComponent

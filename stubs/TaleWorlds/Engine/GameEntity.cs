@@ -177,7 +177,7 @@ namespace TaleWorlds.Engine
             }
             MatrixFrame parentFrame = Parent.GetGlobalFrame();
             MatrixFrame global = _frame;
-            global.origin = parentFrame.TransformToParent(_frame.origin);
+            global.origin = parentFrame.origin + parentFrame.rotation.s * _frame.origin.x + parentFrame.rotation.f * _frame.origin.y + parentFrame.rotation.u * _frame.origin.z;
             return global;
         }
 

@@ -20,6 +20,5 @@ namespace TaleWorlds.Library
         {
             return new Color((color >> 16 & 0xFF) / 255f, (color >> 8 & 0xFF) / 255f, (color & 0xFF) / 255f, (color >> 24 & 0xFF) / 255f);
         }
-
     }
 }

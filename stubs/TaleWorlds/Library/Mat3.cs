@@ -95,6 +95,5 @@ namespace TaleWorlds.Library
         {
             return new Vec3(s.Length, f.Length, u.Length);
         }
-
     }
 }

@@ -37,7 +37,7 @@ namespace TaleWorlds.CampaignSystem.Conversation
             ConversationPartnerData = conversationPartnerData;
             IsConversationInProgress = true;
             CharacterObject.OneToOneConversationCharacter = conversationPartnerData.Character;
-            Console.WriteLine("[conversation] with " + conversationPartnerData.Character);
+            Console.WriteLine("[conversation] with " + conversationPartnerData.Character?.Name);
             ContinueFrom("start");
         }
 

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.Core;
+using static TaleWorlds.Core.SkillEffect;
 
 namespace TaleWorlds.CampaignSystem.GameComponents
 {
@@ -9,7 +10,7 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         private readonly Dictionary<SkillObject, float> _exercisedXp = new Dictionary<SkillObject, float>();
 
-        public void OnPartySkillExercised(MobileParty party, SkillObject skill, float skillXp, global::TaleWorlds.Core.SkillEffect.PerkRole perkRole = global::TaleWorlds.Core.SkillEffect.PerkRole.PartyLeader)
+        public void OnPartySkillExercised(MobileParty party, SkillObject skill, float skillXp, PerkRole perkRole = PerkRole.PartyLeader)
         {
             _exercisedXp.TryGetValue(skill, out float xp);
             _exercisedXp[skill] = xp + skillXp;

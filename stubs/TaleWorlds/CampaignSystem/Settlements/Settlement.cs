@@ -1,7 +1,9 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Party.PartyComponents;
@@ -142,9 +144,69 @@ namespace TaleWorlds.CampaignSystem.Settlements
             return All.Where(predicate);
         }
 
+        public override void Deserialize(MBObjectManager objectManager, XmlNode node)
+        {
+            base.Deserialize(objectManager, node);
+            Name = new TextObject(node.Attributes?["name"]?.Value ?? StringId);
+            OwnerClan = objectManager.ReadObjectReferenceFromXml<Clan>("owner", node) ?? OwnerClan;
+            Culture = objectManager.ReadObjectReferenceFromXml<CultureObject>("culture", node) ?? Culture;
+            Position2D = new Vec2(ReadFloat(node, "posX"), ReadFloat(node, "posY"));
+            GatePosition = node.Attributes?["gate_posX"] != null ? new Vec2(ReadFloat(node, "gate_posX"), ReadFloat(node, "gate_posY")) : Position2D;
+            foreach (XmlNode component in node.SelectNodes("Components/*"))
+            {
+                if (component.Name == "Town")
+                {
+                    Town = new Town
+                    {
+                        IsCastle = component.Attributes?["is_castle"]?.Value?.ToLowerInvariant() == "true",
+                        WallLevel = int.TryParse(component.Attributes?["level"]?.Value, out int level) ? level : 1,
+                        BackgroundMeshName = component.Attributes?["background_mesh"]?.Value ?? ""
+                    };
+                }
+                else if (component.Name == "Village")
+                {
+                    Village = new Village
+                    {
+                        Bound = objectManager.ReadObjectReferenceFromXml<Settlement>("bound", component),
+                        Hearth = component.Attributes?["hearth"] != null ? ReadFloat(component, "hearth") : 200f,
+                        BackgroundMeshName = component.Attributes?["background_mesh"]?.Value ?? ""
+                    };
+                }
+                else if (component.Name == "Hideout")
+                {
+                    Hideout = new Hideout { BackgroundMeshName = component.Attributes?["background_mesh"]?.Value ?? "" };
+                }
+            }
+            XmlNodeList locations = node.SelectNodes("Locations/Location");
+            if (locations.Count > 0)
+            {
+                LocationComplex = new LocationComplex();
+                foreach (XmlNode location in locations)
+                {
+                    var sceneNames = new List<string>();
+                    for (int i = 0; ; i++)
+                    {
+                        string scene = location.Attributes?[i == 0 ? "scene_name" : "scene_name_" + i]?.Value;
+                        if (scene == null)
+                        {
+                            break;
+                        }
+                        sceneNames.Add(scene);
+                    }
+                    string id = location.Attributes?["id"]?.Value;
+                    LocationComplex.AddLocation(new Location(id, new TextObject(location.Attributes?["name"]?.Value ?? id), sceneNames.ToArray()));
+                }
+            }
+        }
+
         public override string ToString()
         {
             return Name.ToString();
+        }
+
+        private static float ReadFloat(XmlNode node, string attributeName)
+        {
+            return float.TryParse(node.Attributes?[attributeName]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : 0f;
         }
 
         private T Attach<T>(T component) where T : SettlementComponent
