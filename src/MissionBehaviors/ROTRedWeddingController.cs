@@ -107,7 +107,9 @@ namespace ROT.MissionBehaviors
 			_prisonerAgent = Mission.Agents.FirstOrDefault(x => x.Character == _prisonerCharacter);
 			if (_prisonerAgent == null)
 			{
-				AgentData agentData = new AgentData(new SimpleAgentOrigin(_prisonerCharacter)).NoHorses(true);
+				AgentData agentData = new AgentData(new SimpleAgentOrigin(_prisonerCharacter))
+					.Monster(FaceGen.GetMonsterWithSuffix(_prisonerCharacter.Race, "_settlement"))
+					.NoHorses(true);
 				LocationCharacter locationCharacter = new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddCompanionBehaviors, null, true, LocationCharacter.CharacterRelations.Friendly, null, false, false, null, false, false, true);
 				_prisonerAgent = missionAgentHandler.SpawnWanderingAgent(locationCharacter, new MatrixFrame(Mat3.Identity, Agent.Main.Position));
 			}
@@ -344,7 +346,10 @@ namespace ROT.MissionBehaviors
 			{
 				IfEquipmentHasSpearSwapSlots(equipment);
 			}
-			AgentData agentData = new AgentData(new SimpleAgentOrigin(troop, -1, banner)).Equipment(equipment).NoHorses(true);
+			AgentData agentData = new AgentData(new SimpleAgentOrigin(troop, -1, banner))
+				.Monster(FaceGen.GetMonsterWithSuffix(troop.Race, "_settlement"))
+				.Equipment(equipment)
+				.NoHorses(true);
 			LocationCharacter.AddBehaviorsDelegate addBehaviors = isPatrol
 				? SandBoxManager.Instance.AgentBehaviorManager.AddWandererBehaviors
 				: SandBoxManager.Instance.AgentBehaviorManager.AddStandGuardBehaviors;

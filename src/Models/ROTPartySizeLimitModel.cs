@@ -1,4 +1,5 @@
 using ROT.CampaignBehaviors;
+using ROT.Misc;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.GameMenus;

@@ -1,0 +1,8 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+namespace TaleWorlds.Core
+{
+    public interface IAgentOriginBase
+    {
+        BasicCharacterObject Troop { get; }
+    }
+}
