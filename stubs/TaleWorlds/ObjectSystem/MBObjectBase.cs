@@ -16,6 +16,8 @@ namespace TaleWorlds.ObjectSystem
 
         public string StringId { get; set; }
 
+        public MBGUID Id { get; set; }
+
         public virtual void Deserialize(MBObjectManager objectManager, XmlNode node)
         {
             string id = node.Attributes?["id"]?.Value;

@@ -12,6 +12,7 @@ namespace TaleWorlds.ObjectSystem
         private static MBObjectManager _instance;
         private readonly Dictionary<string, Type> _typesByXmlName = new Dictionary<string, Type>();
         private readonly List<MBObjectBase> _objects = new List<MBObjectBase>();
+        private uint _lastId;
 
         public static MBObjectManager Instance => _instance ?? Init();
 
@@ -34,7 +35,7 @@ namespace TaleWorlds.ObjectSystem
             {
                 return existing;
             }
-            _objects.Add(obj);
+            Add(obj);
             return obj;
         }
 
@@ -107,9 +108,15 @@ namespace TaleWorlds.ObjectSystem
             {
                 obj = (MBObjectBase)Activator.CreateInstance(type, true);
                 obj.StringId = id;
-                _objects.Add(obj);
+                Add(obj);
             }
             return obj;
+        }
+
+        private void Add(MBObjectBase obj)
+        {
+            obj.Id = new MBGUID(++_lastId);
+            _objects.Add(obj);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace TaleWorlds.TwoDimension
 
         public bool IsLoaded { get; private set; }
 
-        public void Load(ITwoDimensionResourceContext resourceContext, object resourceDepot)
+        public void Load(ITwoDimensionResourceContext resourceContext, ResourceDepot resourceDepot)
         {
             IsLoaded = true;
         }

@@ -25,7 +25,7 @@ namespace TaleWorlds.Engine.GauntletUI
 
         public static TwoDimensionEngineResourceContext ResourceContext { get; } = new TwoDimensionEngineResourceContext();
 
-        public static object UIResourceDepot { get; } = new object();
+        public static ResourceDepot UIResourceDepot { get; } = new ResourceDepot();
 
         private static SpriteData LoadSpriteData()
         {

@@ -1,7 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
-namespace TaleWorlds.Core.ViewModelCollection.Information
+namespace TaleWorlds.Library
 {
-    public class ImageIdentifierVM
+    public class ResourceDepot
     {
     }
 }
