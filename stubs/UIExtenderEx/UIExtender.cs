@@ -1,7 +1,7 @@
 // Small replacement for UIExtenderEx: registers a module's view model mixins and prefab extensions and applies them once enabled.
 // Mixins: each view model of a target type the host creates gets its mixins (a Harmony postfix on the target's
 // constructors); a mixin's OnRefresh runs after the view model method its attribute names (RefreshValues unless
-// named), its OnFinalize after the view model's OnFinalize; GetMixins and TryGetDataSourceValue /
+// named), its OnFinalize after the view model's OnFinalize (each patched only when some mixin overrides it); GetMixins and TryGetDataSourceValue /
 // TryExecuteDataSourceMethod reach the mixins' data-source members by name. Prefab extensions: the host's movie
 // loader calls ApplyPrefabExtensions(movie, document), which inserts each extension's file, read from
 // Modules/<module>/GUI/PrefabExtensions/<name>.xml (the module's folder or next to the module's assembly).
@@ -114,8 +114,14 @@ namespace Bannerlord.UIExtenderEx
                     {
                         Patch(constructor, nameof(ConstructorPostfix));
                     }
-                    Patch(FindMethod(registration.TargetType, registration.RefreshMethodName), nameof(RefreshPostfix));
-                    Patch(FindMethod(registration.TargetType, "OnFinalize"), nameof(FinalizePostfix));
+                    if (Overrides(registration.MixinType, nameof(IViewModelMixin.OnRefresh)))
+                    {
+                        Patch(FindMethod(registration.TargetType, registration.RefreshMethodName), nameof(RefreshPostfix));
+                    }
+                    if (Overrides(registration.MixinType, nameof(IViewModelMixin.OnFinalize)))
+                    {
+                        Patch(FindMethod(registration.TargetType, "OnFinalize"), nameof(FinalizePostfix));
+                    }
                 }
             }
         }
@@ -271,6 +277,13 @@ namespace Bannerlord.UIExtenderEx
                 }
             }
             return null;
+        }
+
+        // Only mixins that override a hook need the view model method behind it patched.
+        private static bool Overrides(Type mixinType, string name)
+        {
+            Type declaring = mixinType.GetMethod(name, BindingFlags.Instance | BindingFlags.Public, null, Type.EmptyTypes, null)?.DeclaringType;
+            return declaring != null && !(declaring.IsGenericType && declaring.GetGenericTypeDefinition() == typeof(BaseViewModelMixin<>));
         }
 
         private static MethodInfo FindMethod(Type type, string name)

@@ -1,5 +1,4 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
-using System;
 using System.IO;
 
 namespace TaleWorlds.Engine
@@ -8,8 +7,6 @@ namespace TaleWorlds.Engine
     {
         public static string[] LoadOrder { get; set; } = new string[0];
 
-        public static string ModulesFolder { get; set; } = Path.Combine(Environment.CurrentDirectory, "Modules");
-
         public static string[] GetModulesNames()
         {
             return (string[])LoadOrder.Clone();
@@ -17,7 +14,7 @@ namespace TaleWorlds.Engine
 
         public static string GetFullModulePath(string moduleName)
         {
-            return Path.Combine(ModulesFolder, moduleName) + "/";
+            return Path.Combine(TaleWorlds.Library.BasePath.Name, "Modules", moduleName) + "/";
         }
     }
 }

@@ -9,6 +9,11 @@ namespace TaleWorlds.MountAndBlade
         {
             Current = gameLoader;
             System.Console.WriteLine("[game] starting a new game with " + gameLoader.GetType().Name);
+            gameLoader.OnNewGameStarted();
+        }
+
+        protected virtual void OnNewGameStarted()
+        {
         }
     }
 }

@@ -1,10 +1,12 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Map;
+using TaleWorlds.Core;
 using TaleWorlds.Engine;
 using TaleWorlds.Library;
 
 namespace SandBox
 {
-    public class MapScene
+    public class MapScene : IMapScene
     {
         public Scene Scene { get; private set; }
 
@@ -32,6 +34,32 @@ namespace SandBox
         public void GetHeightAtPoint(Vec2 point, ref float height)
         {
             height = Scene != null ? Scene.GetTerrainHeight(point) : 0f;
+        }
+
+        // The stand-in map is one plain island.
+        public PathFaceRecord GetFaceIndex(Vec2 position)
+        {
+            return new PathFaceRecord(0, 0);
+        }
+
+        public TerrainType GetFaceTerrainType(PathFaceRecord navMeshFace)
+        {
+            return TerrainType.Plain;
+        }
+
+        public TerrainType GetTerrainTypeAtPosition(Vec2 position)
+        {
+            return TerrainType.Plain;
+        }
+
+        public bool AreFacesOnSameIsland(PathFaceRecord startingFace, PathFaceRecord endFace, bool ignoreDisabled)
+        {
+            return startingFace.FaceIslandIndex == endFace.FaceIslandIndex;
+        }
+
+        public MapPatchData GetMapPatchAtPosition(Vec2 position)
+        {
+            return new MapPatchData(0, 0f, 0f);
         }
     }
 }

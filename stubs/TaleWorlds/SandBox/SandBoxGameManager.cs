@@ -1,9 +1,113 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
+using System.Linq;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.CampaignBehaviors;
+using TaleWorlds.CampaignSystem.CampaignBehaviors.AiBehaviors;
+using TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors;
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.GameComponents;
+using TaleWorlds.CampaignSystem.GameState;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.Core;
+using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
+using TaleWorlds.ObjectSystem;
 
 namespace SandBox
 {
+    // Starts a sandbox campaign the way the host does: object types, default models and host
+    // behaviours, the modules' OnGameStart, the world's XML, the session events, the map state.
     public class SandBoxGameManager : MBGameManager
     {
+        // The campaign data a new game loads; the launcher points it at its world file. The world
+        // names the player's character with the id "main_hero".
+        public static string WorldXmlPath { get; set; }
+
+        protected override void OnNewGameStarted()
+        {
+            MBObjectManager objectManager = MBObjectManager.Init();
+            objectManager.RegisterType<ItemObject>("Item", "Items");
+            objectManager.RegisterType<ItemObject>("CraftedItem", "CraftedItems");
+            objectManager.RegisterType<CultureObject>("Culture", "Cultures");
+            objectManager.RegisterType<CharacterObject>("NPCCharacter", "NPCCharacters");
+            objectManager.RegisterType<Clan>("Faction", "Factions");
+            objectManager.RegisterType<Kingdom>("Kingdom", "Kingdoms");
+            objectManager.RegisterType<Hero>("Hero", "Heroes");
+            objectManager.RegisterType<Settlement>("Settlement", "Settlements");
+            Campaign campaign = new Campaign();
+            Game game = new Game(campaign, objectManager);
+            CampaignGameStarter starter = new CampaignGameStarter(campaign.GameMenuManager, campaign.ConversationManager);
+            AddDefaultModels(starter);
+            AddDefaultBehaviors(starter);
+            Module.CurrentModule.OnGameStart(game, starter);
+            objectManager.LoadXml(WorldXmlPath);
+            CreatePlayer();
+            campaign.MapSceneWrapper = new MapScene();
+            campaign.CampaignMissionManager = new CampaignMissionManager();
+            MissionGameModels.Current = new MissionGameModels(starter.Models);
+            campaign.StartSession(starter);
+            campaign.GameStarted = true;
+            CampaignEventDispatcher.Instance.OnNewGameCreated(starter);
+            CampaignEventDispatcher.Instance.OnSessionLaunched(starter);
+            CampaignEventDispatcher.Instance.OnAfterSessionLaunched(starter);
+            Module.CurrentModule.OnGameInitializationFinished(game, starter);
+            game.GameStateManager.PushState(game.GameStateManager.CreateState<MapState>());
+        }
+
+        private static void CreatePlayer()
+        {
+            CharacterObject player = CharacterObject.Find("main_hero") ?? throw new InvalidOperationException("The world has no character with the id main_hero.");
+            CharacterObject.PlayerCharacter = player;
+            Hero hero = player.HeroObject;
+            Clan.PlayerClan = hero.Clan;
+            Settlement home = hero.HomeSettlement ?? Settlement.All.FirstOrDefault();
+            MobileParty party = new MobileParty("player_party") { LeaderHero = hero, Name = new TextObject("{=!}" + hero.Name), Position2D = home?.Position2D ?? default };
+            party.MemberRoster.AddToCounts(player, 1, false, 0);
+            MobileParty.MainParty = party;
+            hero.PartyBelongedTo = party;
+        }
+
+        private static void AddDefaultModels(CampaignGameStarter starter)
+        {
+            GameModel[] models =
+            {
+                new DefaultAgeModel(), new DefaultArmyManagementCalculationModel(), new DefaultBanditDensityModel(),
+                new DefaultClanFinanceModel(), new DefaultCombatSimulationModel(), new DefaultDiplomacyModel(),
+                new DefaultEncounterGameMenuModel(), new DefaultEncounterModel(), new DefaultKingdomCreationModel(),
+                new DefaultKingdomDecisionPermissionModel(), new DefaultLocationModel(), new DefaultMarriageModel(),
+                new DefaultMilitaryPowerModel(), new DefaultMinorFactionsModel(), new DefaultMobilePartyFoodConsumptionModel(),
+                new DefaultPartyFoodBuyingModel(), new DefaultPartyImpairmentModel(), new DefaultPartySizeLimitModel(),
+                new DefaultPartySpeedModel(), new DefaultPartyTroopUpgradeModel(), new DefaultPartyWageModel(),
+                new DefaultPrisonerRecruitmentCalculationModel(), new DefaultRansomValueCalculationModel(),
+                new DefaultSettlementAccessModel(), new DefaultSettlementFoodModel(), new DefaultSettlementGarrisonModel(),
+                new DefaultSettlementLoyaltyModel(), new DefaultSettlementMilitiaModel(), new DefaultSettlementProsperityModel(),
+                new DefaultVoiceOverModel(), new DefaultAgentStatCalculateModel()
+            };
+            foreach (GameModel model in models)
+            {
+                starter.AddModel(model);
+            }
+        }
+
+        private static void AddDefaultBehaviors(CampaignGameStarter starter)
+        {
+            CampaignBehaviorBase[] behaviors =
+            {
+                new AiVisitSettlementBehavior(), new BanditsCampaignBehavior(), new CompanionsCampaignBehavior(),
+                new CraftingCampaignBehavior(), new DiplomaticBartersBehavior(), new EncounterGameMenuBehavior(),
+                new FactionDiscontinuationCampaignBehavior(), new FindingItemOnMapBehavior(), new FoodConsumptionBehavior(),
+                new HeroSpawnCampaignBehavior(), new LordConversationsCampaignBehavior(), new MarriageOfferCampaignBehavior(),
+                new PlayerTownVisitCampaignBehavior(), new RansomOfferCampaignBehavior(), new RecruitmentCampaignBehavior(),
+                new RomanceCampaignBehavior(), new SiegeAftermathCampaignBehavior(), new SiegeEventCampaignBehavior(),
+                new TournamentCampaignBehavior(), new VassalAndMercenaryOfferCampaignBehavior(),
+                new VillageHostileActionCampaignBehavior(), new SandBox.CampaignBehaviors.WorkshopsCharactersCampaignBehavior()
+            };
+            foreach (CampaignBehaviorBase behavior in behaviors)
+            {
+                starter.AddBehavior(behavior);
+            }
+        }
     }
 }

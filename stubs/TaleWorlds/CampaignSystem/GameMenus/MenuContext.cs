@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.Roster;
 
 namespace TaleWorlds.CampaignSystem.GameMenus
 {
@@ -20,6 +22,13 @@ namespace TaleWorlds.CampaignSystem.GameMenus
         public int CurrentRepeatableIndex { get; set; }
 
         public int SelectedRepeatableIndex { get; set; }
+
+        // The host's troop selection screen; the stand-in takes the initial selection as chosen.
+        public void OpenTroopSelection(TroopRoster fullRoster, TroopRoster initialSelections, Func<CharacterObject, bool> canChangeStatusOfTroop, Action<TroopRoster> onDone, int maxSelectableTroopCount, int minSelectableTroopCount = 1)
+        {
+            Console.WriteLine("[troop selection] " + initialSelections.TotalManCount + " of " + fullRoster.TotalManCount + " troops chosen");
+            onDone(initialSelections);
+        }
 
         public void SetBackgroundMeshName(string name)
         {

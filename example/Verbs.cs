@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using TaleWorlds.Library.CommandLineFunctionality;
+
+namespace Launcher
+{
+    // The launcher's verbs: each calls the stand-in host or the module, and holds no rule of its own.
+    public partial class Verbs
+    {
+        private readonly Dictionary<string, (string Help, Action<string[]> Run)> _verbs = new Dictionary<string, (string, Action<string[]>)>();
+
+        public Verbs()
+        {
+            Add("help", "lists the verbs", _ => Help());
+            Add("start", "start <option>: starts a start-menu option, e.g. start Into the Realm", a => Host.StartOption(string.Join(" ", a)));
+        }
+
+        private void Add(string name, string help, Action<string[]> run)
+        {
+            _verbs[name] = (help, run);
+        }
+
+        public void Run(string line)
+        {
+            string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            if (_verbs.TryGetValue(words[0], out var verb))
+            {
+                verb.Run(words.Skip(1).ToArray());
+            }
+            else if (words[0].Contains("."))
+            {
+                Console.WriteLine(RunCommand(words[0], words.Skip(1).ToList()));
+            }
+            else
+            {
+                Console.WriteLine("unknown verb " + words[0] + "; try help");
+            }
+        }
+
+        private void Help()
+        {
+            foreach (var verb in _verbs.OrderBy(v => v.Key))
+            {
+                Console.WriteLine("  " + verb.Key + " - " + verb.Value.Help);
+            }
+
+            Console.WriteLine("  group.name args - a console command, e.g. rot.trigger_event NedEvent");
+        }
+
+        // Finds the console command by its group and name, as the host's console does.
+        public static string RunCommand(string command, List<string> args)
+        {
+            string[] parts = command.Split('.');
+            foreach (Type type in typeof(ROT.SubModule).Assembly.GetTypes())
+            {
+                foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    var attribute = method.GetCustomAttribute<CommandLineArgumentFunctionAttribute>();
+                    if (attribute != null && attribute.ParentName == parts[0] && attribute.Name == parts[1])
+                    {
+                        return (string)method.Invoke(null, new object[] { args });
+                    }
+                }
+            }
+
+            return "no command " + command;
+        }
+    }
+}

@@ -1,0 +1,33 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.Core;
+
+namespace TaleWorlds.CampaignSystem.GameComponents
+{
+    public class DefaultAgeModel : AgeModel
+    {
+        public override int BecomeInfantAge => 0;
+
+        public override int BecomeChildAge => 0;
+
+        public override int BecomeTeenagerAge => 0;
+
+        public override int HeroComesOfAge => 0;
+
+        public override int BecomeOldAge => 0;
+
+        public override int MaxAge => 0;
+
+        public override void GetAgeLimitForLocation(CharacterObject character, out int minimumAge, out int maximumAge, string additionalTags = "")
+        {
+            minimumAge = 0;
+            maximumAge = 0;
+        }
+
+        public override float GetSkillScalingModifierForAge(Hero hero, SkillObject skill, bool isByNaturalGrowth)
+        {
+            return 0;
+        }
+    }
+}

@@ -1,0 +1,25 @@
+// Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.Core;
+
+namespace TaleWorlds.CampaignSystem.GameComponents
+{
+    public class DefaultPartySpeedModel : PartySpeedModel
+    {
+        public override float BaseSpeed => 0;
+
+        public override float MinimumSpeed => 0;
+
+        public override ExplainedNumber CalculateBaseSpeed(MobileParty party, bool includeDescriptions = false, int additionalTroopOnFootCount = 0, int additionalTroopOnHorseCount = 0)
+        {
+            return new ExplainedNumber(0f, includeDescriptions);
+        }
+
+        public override ExplainedNumber CalculateFinalSpeed(MobileParty mobileParty, ExplainedNumber finalSpeed)
+        {
+            return new ExplainedNumber(0f, false);
+        }
+    }
+}
