@@ -1,10 +1,11 @@
-// Small replacement for UIExtenderEx: registers a module's view model mixins and prefab extensions and applies them once enabled.
-// Mixins: each view model of a target type the host creates gets its mixins (a Harmony postfix on the target's
-// constructors); a mixin's OnRefresh runs after the view model method its attribute names (RefreshValues unless
-// named), its OnFinalize after the view model's OnFinalize (each patched only when some mixin overrides it); GetMixins and TryGetDataSourceValue /
-// TryExecuteDataSourceMethod reach the mixins' data-source members by name. Prefab extensions: the host's movie
-// loader calls ApplyPrefabExtensions(movie, document), which inserts each extension's file, read from
-// Modules/<module>/GUI/PrefabExtensions/<name>.xml (the module's folder or next to the module's assembly).
+// Small replacement for UIExtenderEx: registers a module's view model mixins and prefab extensions and applies them
+// once enabled. Mixins: each view model of a target type the host creates gets its mixins (a Harmony postfix on the
+// target's constructors); a mixin's OnRefresh runs after the view model method its attribute names (RefreshValues
+// unless named), its OnFinalize after the view model's OnFinalize (each patched only when some mixin overrides it);
+// GetMixins, TryGetDataSourceValue and TryExecuteDataSourceMethod reach the mixins' data-source members by name.
+// Prefab extensions: the host's movie loader calls ApplyPrefabExtensions(movie, document), which inserts each
+// extension's file, read from <module>/GUI/PrefabExtensions/<name>.xml (the host's module folder, else
+// Modules/<module>/GUI/PrefabExtensions next to the module's assembly or the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
