@@ -426,39 +426,7 @@ namespace ROT.Events
                 return;
 
             Settlement winterfell = ROTSettlements.Winterfell;
-            foreach (Clan clan in vale.Clans)
-            foreach (WarPartyComponent warPartyComponent in clan.WarPartyComponents.ToList())
-            {
-                MobileParty warParty = warPartyComponent.MobileParty;
-                if (warParty == null || warParty.IsMainParty || !warParty.IsActive || !warParty.IsLordParty)
-                    continue;
-                if (warParty.LeaderHero == null || warParty.MapEvent != null || warParty.SiegeEvent != null)
-                    continue;
-                if (!warParty.MapFaction.IsAtWarWith(winterfell.MapFaction) || warParty.MapFaction.IsAtWarWith(SiegeLeaderParty.MapFaction))
-                    continue;
-
-                if (warParty.Army != null)
-                {
-                    if (warParty.Army.LeaderParty == warParty)
-                        DisbandArmyAction.ApplyByUnknownReason(warParty.Army);
-                    else
-                        warParty.Army = null;
-                }
-
-                if (warParty.CurrentSettlement != null)
-                    LeaveSettlementAction.ApplyForParty(warParty);
-
-                warParty.Position2D = winterfell.GatePosition;
-                // The enlisted player rides in with the lord.
-                if (SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty)
-                {
-                    if (MobileParty.MainParty.CurrentSettlement != null)
-                        LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
-                    MobileParty.MainParty.Position2D = winterfell.GatePosition;
-                }
-
-                warParty.MapEventSide = SiegeLeaderParty.MapEventSide;
-            }
+            JoinReliefParties(vale.Clans, winterfell.MapFaction, SiegeLeaderParty.MapFaction, winterfell, SiegeLeaderParty.MapEventSide);
         }
         public override void CompleteEvent()
         {

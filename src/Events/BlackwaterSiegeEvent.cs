@@ -504,39 +504,7 @@ namespace ROT.Events
             if (ROTClans.Tyrell != null && !reliefClans.Contains(ROTClans.Tyrell))
                 reliefClans.Add(ROTClans.Tyrell);
 
-            foreach (var clan in reliefClans)
-            foreach (var warPartyComponent in clan.WarPartyComponents.ToList())
-            {
-                var warParty = warPartyComponent.MobileParty;
-                if (warParty == null || warParty.IsMainParty || !warParty.IsActive || !warParty.IsLordParty)
-                    continue;
-                if (warParty.LeaderHero == null || warParty.MapEvent != null || warParty.SiegeEvent != null)
-                    continue;
-                if (!warParty.MapFaction.IsAtWarWith(SiegeLeaderParty.MapFaction) || warParty.MapFaction.IsAtWarWith(kingsLanding.MapFaction))
-                    continue;
-
-                if (warParty.Army != null)
-                {
-                    if (warParty.Army.LeaderParty == warParty)
-                        DisbandArmyAction.ApplyByUnknownReason(warParty.Army);
-                    else
-                        warParty.Army = null;
-                }
-
-                if (warParty.CurrentSettlement != null)
-                    LeaveSettlementAction.ApplyForParty(warParty);
-
-                warParty.Position2D = kingsLanding.GatePosition;
-                // The enlisted player rides in with the lord.
-                if (SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty)
-                {
-                    if (MobileParty.MainParty.CurrentSettlement != null)
-                        LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
-                    MobileParty.MainParty.Position2D = kingsLanding.GatePosition;
-                }
-
-                warParty.MapEventSide = mapEvent.DefenderSide;
-            }
+            JoinReliefParties(reliefClans, SiegeLeaderParty.MapFaction, kingsLanding.MapFaction, kingsLanding, mapEvent.DefenderSide);
         }
 
         public override void CompleteEvent()

@@ -1,5 +1,12 @@
+using System.Collections.Generic;
+using System.Linq;
 using ROT.CampaignBehaviors;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Party.PartyComponents;
+using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
 using TaleWorlds.SaveSystem;
 
@@ -70,5 +77,47 @@ public abstract class EventBase
     {
         this.EventStartTime = CampaignTime.Now;
         this.IsActive = true;
+    }
+
+    /// <summary>
+    /// A relief army arrives as a siege battle begins: the free lord parties of the clans that are
+    /// at war with the enemy and not with the ally are brought to the settlement's gate and join
+    /// the battle on the given side.
+    /// </summary>
+    protected static void JoinReliefParties(IEnumerable<Clan> clans, IFaction enemy, IFaction ally, Settlement settlement, MapEventSide side)
+    {
+        foreach (Clan clan in clans.ToList())
+        foreach (WarPartyComponent warPartyComponent in clan.WarPartyComponents.ToList())
+        {
+            MobileParty warParty = warPartyComponent.MobileParty;
+            if (warParty == null || warParty.IsMainParty || !warParty.IsActive || !warParty.IsLordParty)
+                continue;
+            if (warParty.LeaderHero == null || warParty.MapEvent != null || warParty.SiegeEvent != null)
+                continue;
+            if (!warParty.MapFaction.IsAtWarWith(enemy) || warParty.MapFaction.IsAtWarWith(ally))
+                continue;
+
+            if (warParty.Army != null)
+            {
+                if (warParty.Army.LeaderParty == warParty)
+                    DisbandArmyAction.ApplyByUnknownReason(warParty.Army);
+                else
+                    warParty.Army = null;
+            }
+
+            if (warParty.CurrentSettlement != null)
+                LeaveSettlementAction.ApplyForParty(warParty);
+
+            warParty.Position2D = settlement.GatePosition;
+            // The enlisted player rides in with the lord.
+            if (SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty)
+            {
+                if (MobileParty.MainParty.CurrentSettlement != null)
+                    LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
+                MobileParty.MainParty.Position2D = settlement.GatePosition;
+            }
+
+            warParty.MapEventSide = side;
+        }
     }
 }
