@@ -2,7 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Library.CommandLineFunctionality;
+using TaleWorlds.MountAndBlade;
 
 namespace Launcher
 {
@@ -15,6 +19,12 @@ namespace Launcher
         {
             Add("help", "lists the verbs", _ => Help());
             Add("start", "start <option>: starts a start-menu option, e.g. start Into the Realm", a => Host.StartOption(string.Join(" ", a)));
+            AddTimeVerbs();
+            AddMenuVerbs();
+            AddBattleVerbs();
+            AddMissionVerbs();
+            AddShowVerbs();
+            AddSaveVerbs();
         }
 
         private void Add(string name, string help, Action<string[]> run)
@@ -36,6 +46,13 @@ namespace Launcher
             else
             {
                 Console.WriteLine("unknown verb " + words[0] + "; try help");
+            }
+
+            // The host's frame loop goes on between the player's actions: one frame with no time
+            // passing (a mission just opened starts, the modules' application tick runs).
+            if (Campaign.Current != null && words[0] != "help")
+            {
+                ApplicationTick(0f);
             }
         }
 
@@ -66,6 +83,47 @@ namespace Launcher
             }
 
             return "no command " + command;
+        }
+
+        private static Campaign RequireCampaign()
+        {
+            return Campaign.Current ?? throw new InvalidOperationException("no campaign; start Into the Realm first");
+        }
+
+        // Looks up a hero by id (or by name), as the encyclopedia would.
+        private static Hero FindHero(string id)
+        {
+            RequireCampaign();
+            return Hero.Find(id)
+                ?? CampaignObjectManager.Current.AllHeroes.FirstOrDefault(h => string.Equals(h.Name.ToString(), id, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("no hero " + id);
+        }
+
+        private static Settlement FindSettlement(string id)
+        {
+            RequireCampaign();
+            return Settlement.Find(id)
+                ?? Settlement.All.FirstOrDefault(s => string.Equals(s.Name.ToString(), id, StringComparison.OrdinalIgnoreCase))
+                ?? throw new ArgumentException("no settlement " + id);
+        }
+
+        private static MobileParty FindParty(string id)
+        {
+            RequireCampaign();
+            if (id == "main" || id == "player")
+            {
+                return MobileParty.MainParty;
+            }
+
+            return MobileParty.All.FirstOrDefault(p => p.StringId == id)
+                ?? Hero.Find(id)?.PartyBelongedTo
+                ?? throw new ArgumentException("no party " + id + " (a party id, or a hero id whose hero leads a party)");
+        }
+
+        private static IFaction FindFaction(string id)
+        {
+            RequireCampaign();
+            return (IFaction)Kingdom.Find(id) ?? Clan.Find(id) ?? throw new ArgumentException("no kingdom or clan " + id);
         }
     }
 }

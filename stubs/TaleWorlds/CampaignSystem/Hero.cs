@@ -39,6 +39,7 @@ namespace TaleWorlds.CampaignSystem
         private int? _level;
         private CampaignTime? _birthDay;
         private Equipment _battleEquipment;
+        private Settlement _homeSettlement;
 
         public Hero()
         {
@@ -175,7 +176,12 @@ namespace TaleWorlds.CampaignSystem
 
         public Settlement CurrentSettlement { get; set; }
 
-        public Settlement HomeSettlement { get; set; }
+        // Set, or else the clan's first fortification, as the host derives a lord's home.
+        public Settlement HomeSettlement
+        {
+            get => _homeSettlement ?? Clan?.Settlements.FirstOrDefault(s => s.IsFortification);
+            set => _homeSettlement = value;
+        }
 
         public bool IsPartyLeader => PartyBelongedTo != null && PartyBelongedTo.LeaderHero == this;
 

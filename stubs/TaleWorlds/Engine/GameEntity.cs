@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.Library;
 
 namespace TaleWorlds.Engine
@@ -47,12 +49,47 @@ namespace TaleWorlds.Engine
             return entity;
         }
 
+        // A prefab the modules ship (Modules/*/Prefabs/*.xml) brings its tags and children.
         public static GameEntity Instantiate(Scene scene, string prefabName, MatrixFrame frame)
         {
-            GameEntity entity = new GameEntity(scene, prefabName);
+            XmlNode prefab = Scene.ModuleFiles("Prefabs", "*.xml").Select(LoadXml)
+                .Select(d => d.SelectSingleNode("/prefabs/game_entity[@name='" + prefabName + "']")).FirstOrDefault(n => n != null);
+            GameEntity entity = prefab != null ? FromXml(scene, prefab, false) : new GameEntity(scene, prefabName);
             entity._frame = frame;
             scene?.AddEntity(entity);
             return entity;
+        }
+
+        internal static GameEntity FromXml(Scene scene, XmlNode node, bool readFrame)
+        {
+            var entity = new GameEntity(scene, node.Attributes?["name"]?.Value);
+            foreach (XmlNode tag in node.SelectNodes("tags/tag"))
+            {
+                entity.AddTag(tag.Attributes?["name"]?.Value);
+            }
+            string[] position = (node.SelectSingleNode("transform")?.Attributes?["position"]?.Value ?? "").Split(',');
+            if (readFrame && position.Length == 3)
+            {
+                entity._frame.origin = new Vec3(ParseFloat(position[0]), ParseFloat(position[1]), ParseFloat(position[2]));
+            }
+            foreach (XmlNode child in node.SelectNodes("children/game_entity"))
+            {
+                GameEntity childEntity = FromXml(scene, child, true);
+                entity.AddChild(childEntity);
+            }
+            return entity;
+        }
+
+        private static XmlDocument LoadXml(string file)
+        {
+            var document = new XmlDocument();
+            document.Load(file);
+            return document;
+        }
+
+        private static float ParseFloat(string text)
+        {
+            return float.TryParse(text.Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out float value) ? value : 0f;
         }
 
         public void AddTag(string tag)

@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.Library;
 
 namespace TaleWorlds.Engine
@@ -9,9 +11,20 @@ namespace TaleWorlds.Engine
     {
         private readonly List<GameEntity> _entities = new List<GameEntity>();
 
+        // A scene the modules ship (Modules/*/SceneObj/<name>/scene.xscene) brings its entities.
         public Scene(string name = "")
         {
             Name = name ?? "";
+            string file = Name.Length == 0 ? null : ModuleFiles(Path.Combine("SceneObj", Name), "scene.xscene").FirstOrDefault();
+            if (file != null)
+            {
+                var document = new XmlDocument();
+                document.Load(file);
+                foreach (XmlNode node in document.SelectNodes("/scene/entities/game_entity"))
+                {
+                    AddEntity(GameEntity.FromXml(this, node, true));
+                }
+            }
         }
 
         public string Name { get; set; }
@@ -34,6 +47,14 @@ namespace TaleWorlds.Engine
             Name = sceneName;
             System.Console.WriteLine("[scene] read " + sceneName);
             return true;
+        }
+
+        internal static IEnumerable<string> ModuleFiles(string folder, string pattern)
+        {
+            string modules = Path.Combine(BasePath.Name, "Modules");
+            return Directory.Exists(modules)
+                ? Directory.GetDirectories(modules).Select(d => Path.Combine(d, folder)).Where(Directory.Exists).SelectMany(d => Directory.GetFiles(d, pattern))
+                : Enumerable.Empty<string>();
         }
 
         public void AddEntity(GameEntity entity)

@@ -252,7 +252,7 @@ namespace TaleWorlds.MountAndBlade
 
         public ActionIndexCache GetCurrentAction(int channelNo)
         {
-            return _currentActions.TryGetValue(channelNo, out ActionIndexCache action) ? action : null;
+            return _currentActions.TryGetValue(channelNo, out ActionIndexCache action) ? action : ActionIndexCache.Create("act_none");
         }
 
         public bool SetActionChannel(int channelNo, ActionIndexCache actionIndexCache, bool ignorePriority = false, ulong additionalFlags = 0UL, float blendWithNextActionFactor = 0f, float actionSpeed = 1f, float blendInPeriod = -0.2f, float blendOutPeriodToNoAnim = 0.4f, float startProgress = 0f, bool useLinearSmoothing = false, float blendOutPeriod = -0.2f, int actionShift = 0, bool forceFaceMorphRestart = true)

@@ -1,5 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
+using SandBox.Missions.MissionLogics.Arena;
 using System.Collections.Generic;
 using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
@@ -35,7 +36,12 @@ namespace SandBox
 
         public Mission OpenArenaDuelMission(string scene, Location location, CharacterObject duelCharacter, bool requireCivilianEquipment, bool spawnBothSidesWithHorse, Action<CharacterObject> onDuelEndAction, float customAgentHealth)
         {
-            return MissionState.OpenNew("ArenaDuelMission", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, null));
+            return MissionState.OpenNew("ArenaDuelMission", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission =>
+            {
+                List<MissionBehavior> behaviors = SettlementBehaviors(location, null);
+                behaviors.Add(new ArenaDuelMissionController(duelCharacter, onDuelEndAction, customAgentHealth));
+                return behaviors;
+            });
         }
 
         private static List<MissionBehavior> SettlementBehaviors(Location location, string playerSpawnTag)

@@ -28,6 +28,7 @@ namespace SandBox
         protected override void OnNewGameStarted()
         {
             MBObjectManager objectManager = MBObjectManager.Init();
+            objectManager.RegisterType<Monster>("Monster", "Monsters");
             objectManager.RegisterType<ItemObject>("Item", "Items");
             objectManager.RegisterType<ItemObject>("CraftedItem", "CraftedItems");
             objectManager.RegisterType<CultureObject>("Culture", "Cultures");
@@ -36,6 +37,8 @@ namespace SandBox
             objectManager.RegisterType<Kingdom>("Kingdom", "Kingdoms");
             objectManager.RegisterType<Hero>("Hero", "Heroes");
             objectManager.RegisterType<Settlement>("Settlement", "Settlements");
+            objectManager.RegisterType<PartyTemplateObject>("PartyTemplate", "partyTemplates");
+            objectManager.RegisterType<MobileParty>("MobileParty", "MobileParties");
             Campaign campaign = new Campaign();
             Game game = new Game(campaign, objectManager);
             CampaignGameStarter starter = new CampaignGameStarter(campaign.GameMenuManager, campaign.ConversationManager);

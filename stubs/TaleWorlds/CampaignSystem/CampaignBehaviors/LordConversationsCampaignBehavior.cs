@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Encounters;
+
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
     public class LordConversationsCampaignBehavior : CampaignBehaviorBase
@@ -26,7 +28,10 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 
         public void conversation_lord_leave_on_consequence()
         {
-            Campaign.Current?.ConversationManager.EndConversation();
+            if (PlayerEncounter.Current != null)
+            {
+                PlayerEncounter.LeaveEncounter = true;
+            }
         }
 
         private bool conversation_hero_main_options_discussions()

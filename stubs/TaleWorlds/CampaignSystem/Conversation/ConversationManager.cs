@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.Core;
+using TaleWorlds.Library;
 using TaleWorlds.Localization;
 
 namespace TaleWorlds.CampaignSystem.Conversation
@@ -15,6 +17,8 @@ namespace TaleWorlds.CampaignSystem.Conversation
         private TextObject _currentSentenceText;
 
         private string _currentToken;
+
+        private string _waitingToken;
 
         public bool IsConversationInProgress { get; private set; }
 
@@ -43,6 +47,11 @@ namespace TaleWorlds.CampaignSystem.Conversation
 
         public void ChoosePlayerOption(int index)
         {
+            if (_waitingToken != null)
+            {
+                Console.WriteLine("[conversation] answer the inquiry first");
+                return;
+            }
             if (!IsConversationInProgress || index < 0 || index >= _playerOptions.Count)
             {
                 Console.WriteLine("[conversation] no option " + index);
@@ -61,9 +70,24 @@ namespace TaleWorlds.CampaignSystem.Conversation
             ContinueFrom(option.Sentence.OutputToken);
         }
 
+        // The conversation waits while an inquiry opened by a line is unanswered, as the host's
+        // modal popup holds the dialog; answering it lets the conversation go on.
+        public void ContinueConversation()
+        {
+            if (IsConversationInProgress && _waitingToken != null)
+            {
+                string token = _waitingToken;
+                _waitingToken = null;
+                ContinueFrom(token);
+            }
+        }
+
+        private static bool IsInquiryOpen => InformationManager.CurrentInquiry != null || InformationManager.CurrentTextInquiry != null || MBInformationManager.CurrentMultiSelectionInquiry != null;
+
         public void EndConversation()
         {
             IsConversationInProgress = false;
+            _waitingToken = null;
             CharacterObject.OneToOneConversationCharacter = null;
             _playerOptions.Clear();
             _currentToken = null;
@@ -75,6 +99,12 @@ namespace TaleWorlds.CampaignSystem.Conversation
             for (int guard = 0; guard < 100 && IsConversationInProgress; guard++)
             {
                 _currentToken = token;
+                if (IsInquiryOpen)
+                {
+                    _waitingToken = token;
+                    Console.WriteLine("[conversation] waits for the inquiry to be answered");
+                    return;
+                }
                 if (token == "close_window" || token == null)
                 {
                     EndConversation();

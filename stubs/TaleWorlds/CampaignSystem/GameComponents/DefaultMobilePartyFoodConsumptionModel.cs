@@ -8,21 +8,21 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultMobilePartyFoodConsumptionModel : MobilePartyFoodConsumptionModel
     {
-        public override int NumberOfMenOnMapToEatOneFood => 0;
+        public override int NumberOfMenOnMapToEatOneFood => 20;
 
         public override ExplainedNumber CalculateDailyBaseFoodConsumptionf(MobileParty party, bool includeDescription = false)
         {
-            return new ExplainedNumber(0f, includeDescription);
+            return new ExplainedNumber(-(float)party.MemberRoster.TotalManCount / NumberOfMenOnMapToEatOneFood, includeDescription);
         }
 
         public override ExplainedNumber CalculateDailyFoodConsumptionf(MobileParty party, ExplainedNumber baseConsumption)
         {
-            return new ExplainedNumber(0f, false);
+            return baseConsumption;
         }
 
         public override bool DoesPartyConsumeFood(MobileParty mobileParty)
         {
-            return false;
+            return true;
         }
     }
 }

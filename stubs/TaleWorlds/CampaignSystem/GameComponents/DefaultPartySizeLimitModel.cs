@@ -15,12 +15,12 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 
         public override ExplainedNumber GetPartyMemberSizeLimit(PartyBase party, bool includeDescriptions = false)
         {
-            return new ExplainedNumber(0f, includeDescriptions);
+            return new ExplainedNumber(100f, includeDescriptions);
         }
 
         public override ExplainedNumber GetPartyPrisonerSizeLimit(PartyBase party, bool includeDescriptions = false)
         {
-            return new ExplainedNumber(0f, includeDescriptions);
+            return new ExplainedNumber(20f, includeDescriptions);
         }
 
         public override int GetTierPartySizeEffect(int tier)

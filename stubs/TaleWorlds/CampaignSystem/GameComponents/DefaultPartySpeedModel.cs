@@ -8,18 +8,18 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultPartySpeedModel : PartySpeedModel
     {
-        public override float BaseSpeed => 0;
+        public override float BaseSpeed => 5f;
 
-        public override float MinimumSpeed => 0;
+        public override float MinimumSpeed => 1f;
 
         public override ExplainedNumber CalculateBaseSpeed(MobileParty party, bool includeDescriptions = false, int additionalTroopOnFootCount = 0, int additionalTroopOnHorseCount = 0)
         {
-            return new ExplainedNumber(0f, includeDescriptions);
+            return new ExplainedNumber(BaseSpeed, includeDescriptions);
         }
 
         public override ExplainedNumber CalculateFinalSpeed(MobileParty mobileParty, ExplainedNumber finalSpeed)
         {
-            return new ExplainedNumber(0f, false);
+            return finalSpeed;
         }
     }
 }

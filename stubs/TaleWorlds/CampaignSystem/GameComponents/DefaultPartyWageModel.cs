@@ -8,16 +8,16 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultPartyWageModel : PartyWageModel
     {
-        public override int MaxWage => 0;
+        public override int MaxWage => 10000;
 
         public override int GetCharacterWage(CharacterObject character)
         {
-            return 0;
+            return 2;
         }
 
         public override ExplainedNumber GetTotalWage(MobileParty mobileParty, bool includeDescriptions = false)
         {
-            return new ExplainedNumber(0f, includeDescriptions);
+            return new ExplainedNumber(mobileParty.MemberRoster.TotalManCount * 2f, includeDescriptions);
         }
 
         public override int GetTroopRecruitmentCost(CharacterObject troop, Hero buyerHero, bool withoutItemCost = false)

@@ -140,9 +140,14 @@ namespace TaleWorlds.CampaignSystem.GameMenus
                 return;
             }
             var args = new MenuCallbackArgs(context, menu.MenuTitle);
-            menu.OnTick?.Invoke(args, dt);
-            if (CurrentMenuContext == context && context.GameMenu == menu && menu.TargetWaitHours > 0f && menu.Progress >= 1f)
+            if (menu.TargetWaitHours > 0f)
             {
+                menu.SetProgressOfWaitingInMenu(menu.Progress + (float)dt.ToHours / menu.TargetWaitHours);
+            }
+            menu.OnTick?.Invoke(args, dt);
+            if (CurrentMenuContext == context && context.GameMenu == menu && menu.Progress >= 1f)
+            {
+                menu.SetProgressOfWaitingInMenu(0f);
                 menu.OnWaitConsequence?.Invoke(args);
             }
         }

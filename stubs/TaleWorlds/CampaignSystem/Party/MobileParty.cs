@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
+using System.Xml;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.MapEvents;
@@ -221,6 +223,35 @@ namespace TaleWorlds.CampaignSystem.Party
             if (newLeader != null)
             {
                 newLeader.PartyBelongedTo = this;
+            }
+        }
+
+        // A world file's party: its leader (a lord's war party), position, settlement and troops.
+        public override void Deserialize(MBObjectManager objectManager, XmlNode node)
+        {
+            base.Deserialize(objectManager, node);
+            LeaderHero = objectManager.ReadObjectReferenceFromXml<Hero>("leader", node) ?? LeaderHero;
+            Name = new TextObject(node.Attributes?["name"]?.Value ?? (LeaderHero != null ? LeaderHero.Name + "'s Party" : StringId));
+            IsBandit = node.Attributes?["is_bandit"]?.Value?.ToLowerInvariant() == "true";
+            float.TryParse(node.Attributes?["posX"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float x);
+            float.TryParse(node.Attributes?["posY"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float y);
+            Position2D = new Vec2(x, y);
+            CurrentSettlement = objectManager.ReadObjectReferenceFromXml<Settlement>("settlement", node) ?? CurrentSettlement;
+            Clan clan = objectManager.ReadObjectReferenceFromXml<Clan>("clan", node);
+            if (IsBandit && clan != null)
+            {
+                PartyComponent = new BanditPartyComponent(null, clan, false);
+            }
+            if (LeaderHero != null)
+            {
+                PartyComponent = new WarPartyComponent(LeaderHero.Clan, LeaderHero);
+                LeaderHero.PartyBelongedTo = this;
+                MemberRoster.AddToCounts(LeaderHero.CharacterObject, 1, true);
+            }
+            foreach (XmlNode troop in node.SelectNodes("MemberRoster/Troop"))
+            {
+                CharacterObject character = objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop);
+                MemberRoster.AddToCounts(character, int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
             }
         }
 

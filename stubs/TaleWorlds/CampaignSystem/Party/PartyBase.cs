@@ -70,6 +70,14 @@ namespace TaleWorlds.CampaignSystem.Party
                 {
                     _settlementMapEventSide = value;
                 }
+                if (value != null && !value.Parties.Exists(p => p.Party == this))
+                {
+                    value.Parties.Add(new MapEventParty(this));
+                }
+                if (this == MainParty)
+                {
+                    MapEvent.PlayerMapEvent = value?.MapEvent;
+                }
             }
         }
 

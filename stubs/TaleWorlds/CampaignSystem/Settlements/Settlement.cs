@@ -44,7 +44,7 @@ namespace TaleWorlds.CampaignSystem.Settlements
 
         public static MBReadOnlyList<Settlement> All => CampaignObjectManager.Current.Settlements;
 
-        public static Settlement CurrentSettlement => MobileParty.MainParty?.CurrentSettlement;
+        public static Settlement CurrentSettlement => MobileParty.MainParty?.CurrentSettlement ?? TaleWorlds.CampaignSystem.Encounters.PlayerEncounter.EncounterSettlement;
 
         public TextObject Name { get; set; } = TextObject.Empty;
 

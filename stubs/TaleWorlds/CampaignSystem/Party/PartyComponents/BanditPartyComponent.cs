@@ -8,7 +8,7 @@ namespace TaleWorlds.CampaignSystem.Party.PartyComponents
     {
         private readonly Clan _clan;
 
-        protected BanditPartyComponent(Hideout hideout, Clan clan, bool isBossParty)
+        protected internal BanditPartyComponent(Hideout hideout, Clan clan, bool isBossParty)
         {
             Hideout = hideout;
             _clan = clan;

@@ -1,0 +1,154 @@
+using System;
+using System.Linq;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
+using TaleWorlds.ObjectSystem;
+
+namespace Launcher
+{
+    // Battles on the map, deaths and wars, as the host starts and ends them.
+    public partial class Verbs
+    {
+        private void AddBattleVerbs()
+        {
+            Add("battle", "battle <party or hero id> [attacker party or hero id]: the main party (or the given party) attacks that party (a map event starts)", a => Battle(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("endbattle", "endbattle win|lose: ends the player's map event (map event ended, player battle end)", a => EndBattle(a.Length == 0 || a[0] != "lose"));
+            Add("kill", "kill <hero id>: the hero is murdered", a => KillCharacterAction.ApplyByMurder(FindHero(a[0])));
+            Add("war", "war <faction> <faction>: the first declares war on the second (kingdom or clan ids)", a => War(a[0], a[1], true));
+            Add("relation", "relation <hero id> <change>: changes the player's relation with a hero", a => ChangeRelationAction.ApplyPlayerRelation(FindHero(a[0]), int.Parse(a[1])));
+            Add("gold", "gold <amount>: gives the player gold", a => GiveGoldAction.ApplyBetweenCharacters(null, Hero.MainHero, int.Parse(a[0])));
+            Add("give", "give <item id> [count]: puts items in the main party's inventory", a => MobileParty.MainParty.ItemRoster.AddToCounts(MBObjectManager.Instance.GetObject<ItemObject>(a[0]) ?? throw new ArgumentException("no item " + a[0]), a.Length > 1 ? int.Parse(a[1]) : 1));
+            Add("equip", "equip <item id>: the player equips an item (a horse or dragon in the mount slot, a weapon in the first slot), as on the inventory screen", a => Equip(a[0]));
+            Add("siege", "siege <party or hero id> <settlement id>: that party lays siege to the settlement", a => Siege(a[0], a[1]));
+            Add("capture", "capture <hero id>: the main party takes the hero prisoner", a => TakePrisonerAction.Apply(PartyBase.MainParty, FindHero(a[0])));
+            Add("join", "join <kingdom id> [rule]: the player's clan joins a kingdom (and becomes its ruling clan)", a => Join(a[0], a.Length > 1 && a[1] == "rule"));
+            Add("peace", "peace <faction> <faction>: the two make peace", a => War(a[0], a[1], false));
+        }
+
+        private static MapEvent _lastBattle;
+
+        private static void Battle(string id, string attackerId)
+        {
+            MobileParty enemy = FindParty(id);
+            MobileParty attacker = FindParty(attackerId);
+            if (attacker.MapEvent != null || enemy.MapEvent != null)
+            {
+                throw new InvalidOperationException("already in a battle; endbattle first");
+            }
+
+            var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.FieldBattle, PlayerSide = BattleSideEnum.Attacker };
+            JoinSide(mapEvent, mapEvent.AttackerSide, attacker.Party);
+            JoinSide(mapEvent, mapEvent.DefenderSide, enemy.Party);
+            _lastBattle = mapEvent;
+            if (attacker.IsMainParty)
+            {
+                MapEvent.PlayerMapEvent = mapEvent;
+                PlayerEncounter.Start();
+                PlayerEncounter.Current.SetupFields(attacker.Party, enemy.Party);
+                PlayerEncounter.Init();
+            }
+
+            Console.WriteLine("[battle] " + attacker.Name + " (" + attacker.MemberRoster.TotalManCount + ") attacks " + enemy.Name + " (" + enemy.MemberRoster.TotalManCount + ")");
+            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attacker.Party, enemy.Party);
+            Console.WriteLine(MapEvent.PlayerMapEvent == mapEvent ? "[battle] the player takes part" : "[battle] the player is not in it");
+        }
+
+        private static void War(string id1, string id2, bool war)
+        {
+            IFaction faction1 = FindFaction(id1);
+            IFaction faction2 = FindFaction(id2);
+            if (war)
+            {
+                DeclareWarAction.ApplyByDefault(faction1, faction2);
+            }
+            else
+            {
+                MakePeaceAction.Apply(faction1, faction2);
+            }
+
+            Console.WriteLine("[diplomacy] " + faction1.Name + " and " + faction2.Name + (FactionManager.IsAtWarAgainstFaction(faction1, faction2) ? " are at war" : " are at peace"));
+        }
+
+        private static void Siege(string partyId, string settlementId)
+        {
+            MobileParty party = FindParty(partyId);
+            Settlement settlement = FindSettlement(settlementId);
+            party.Position2D = settlement.GatePosition;
+            new SiegeEvent(settlement, party);
+            Console.WriteLine("[siege] " + party.Name + " besieges " + settlement.Name);
+        }
+
+        private static void Join(string kingdomId, bool rule)
+        {
+            Kingdom kingdom = FindFaction(kingdomId) as Kingdom ?? throw new ArgumentException("no kingdom " + kingdomId);
+            ChangeKingdomAction.ApplyByJoinToKingdom(Clan.PlayerClan, kingdom);
+            if (rule)
+            {
+                ChangeRulingClanAction.Apply(kingdom, Clan.PlayerClan);
+            }
+
+            Console.WriteLine("[kingdom] " + Clan.PlayerClan.Name + " is in " + Clan.PlayerClan.Kingdom?.Name + (rule ? ", ruled by " + kingdom.Leader?.Name : ""));
+        }
+
+        private static void Equip(string itemId)
+        {
+            ItemObject item = MBObjectManager.Instance.GetObject<ItemObject>(itemId) ?? throw new ArgumentException("no item " + itemId);
+            EquipmentIndex slot = item.Type == ItemObject.ItemTypeEnum.Horse ? EquipmentIndex.Horse
+                : item.Type == ItemObject.ItemTypeEnum.BodyArmor ? EquipmentIndex.Body
+                : item.Type == ItemObject.ItemTypeEnum.HeadArmor ? EquipmentIndex.Head
+                : EquipmentIndex.Weapon0;
+            Hero.MainHero.BattleEquipment[slot] = new EquipmentElement(item);
+            Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
+        }
+
+        private static void JoinSide(MapEvent mapEvent, MapEventSide side, PartyBase party)
+        {
+            side.Parties.Add(new MapEventParty(party));
+            if (party.MobileParty != null)
+            {
+                party.MobileParty.MapEvent = mapEvent;
+                party.MobileParty.MapEventSide = side;
+            }
+        }
+
+        private static void EndBattle(bool playerWon)
+        {
+            MapEvent mapEvent = MapEvent.PlayerMapEvent ?? _lastBattle ?? throw new InvalidOperationException("no battle; battle <party> first");
+            _lastBattle = null;
+            mapEvent.WinningSide = playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker;
+            mapEvent.IsFinished = true;
+            Console.WriteLine("[battle] " + (playerWon ? "won" : "lost"));
+            if (mapEvent == MapEvent.PlayerMapEvent)
+            {
+                CampaignEventDispatcher.Instance.OnPlayerBattleEnd(mapEvent);
+            }
+
+            CampaignEventDispatcher.Instance.OnMapEventEnded(mapEvent);
+            foreach (PartyBase party in mapEvent.InvolvedParties.ToList())
+            {
+                if (party.MobileParty != null)
+                {
+                    party.MobileParty.MapEvent = null;
+                    party.MobileParty.MapEventSide = null;
+                }
+            }
+
+            if (MapEvent.PlayerMapEvent == mapEvent)
+            {
+                MapEvent.PlayerMapEvent = null;
+                PlayerEncounter.Finish();
+                if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId == "encounter")
+                {
+                    GameMenu.ExitToLast();
+                }
+            }
+        }
+    }
+}

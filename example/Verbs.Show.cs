@@ -1,0 +1,73 @@
+using System;
+using System.Linq;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
+
+namespace Launcher
+{
+    // Figures: what the game models (Campaign.Current.Models, the module's where it replaced them)
+    // compute for a party, a settlement or a hero, and the facts the encyclopedia shows.
+    public partial class Verbs
+    {
+        private void AddShowVerbs()
+        {
+            Add("show", "show party|settlement|hero|faction <id>: figures the game models compute (speed, size limit, wage, food, militia, garrison...)", a => Show(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("list", "list heroes|clans|kingdoms|settlements|parties: ids in the world", a => List(a.Length > 0 ? a[0] : "kingdoms"));
+        }
+
+        private static void Show(string what, string id)
+        {
+            GameModels models = RequireCampaign().Models;
+            switch (what)
+            {
+                case "party":
+                    MobileParty party = FindParty(id);
+                    Console.WriteLine(party.Name + " [" + party.StringId + "] led by " + party.LeaderHero?.Name + ", clan " + party.ActualClan?.Name + ", " + party.MemberRoster.TotalManCount + " men, " + party.PrisonRoster.TotalManCount + " prisoners");
+                    Console.WriteLine("  speed: " + models.PartySpeedModel.CalculateFinalSpeed(party, models.PartySpeedModel.CalculateBaseSpeed(party)).ResultNumber);
+                    Console.WriteLine("  size limit: " + models.PartySizeLimitModel.GetPartyMemberSizeLimit(party.Party).ResultNumber + ", prisoner limit: " + models.PartySizeLimitModel.GetPartyPrisonerSizeLimit(party.Party).ResultNumber);
+                    Console.WriteLine("  daily wage: " + models.PartyWageModel.GetTotalWage(party).ResultNumber);
+                    Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
+                        + (models.MobilePartyFoodConsumptionModel.DoesPartyConsumeFood(party) ? "" : " (does not eat)"));
+                    Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : ""));
+                    break;
+                case "settlement":
+                    Settlement settlement = FindSettlement(id);
+                    Console.WriteLine(settlement.Name + " [" + settlement.StringId + "] " + (settlement.IsCastle ? "castle" : settlement.IsTown ? "town" : settlement.IsVillage ? "village" : "settlement") + " of " + settlement.OwnerClan?.Name + " (" + settlement.MapFaction?.Name + ")");
+                    Console.WriteLine("  militia: " + settlement.Militia + ", daily change " + models.SettlementMilitiaModel.CalculateMilitiaChange(settlement).ResultNumber);
+                    if (settlement.Town != null)
+                    {
+                        Console.WriteLine("  garrison daily change: " + models.SettlementGarrisonModel.CalculateGarrisonChange(settlement).ResultNumber);
+                        Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
+                    }
+
+                    break;
+                case "hero":
+                    Hero hero = FindHero(id);
+                    Console.WriteLine(hero.Name + " [" + hero.StringId + "] " + hero.HeroState + ", age " + (int)hero.Age + ", clan " + hero.Clan?.Name + ", faction " + hero.MapFaction?.Name + ", gold " + hero.Gold);
+                    Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name);
+                    break;
+                case "faction":
+                    IFaction faction = FindFaction(id);
+                    Console.WriteLine(faction.Name + " at war with: " + string.Join(", ", faction.FactionsAtWarWith.Select(f => f.Name.ToString())) + (faction.IsEliminated ? " (eliminated)" : ""));
+                    break;
+                default:
+                    throw new ArgumentException("show party|settlement|hero|faction <id>");
+            }
+        }
+
+        private static void List(string what)
+        {
+            RequireCampaign();
+            switch (what)
+            {
+                case "heroes": Console.WriteLine(string.Join(", ", Hero.AllAliveHeroes.Select(h => h.StringId + "=" + h.Name))); break;
+                case "clans": Console.WriteLine(string.Join(", ", Clan.All.Select(c => c.StringId + "=" + c.Name))); break;
+                case "kingdoms": Console.WriteLine(string.Join(", ", Kingdom.All.Select(k => k.StringId + "=" + k.Name))); break;
+                case "settlements": Console.WriteLine(string.Join(", ", Settlement.All.Select(s => s.StringId + "=" + s.Name))); break;
+                case "parties": Console.WriteLine(string.Join(", ", MobileParty.All.Select(p => p.StringId + "=" + p.Name))); break;
+                default: throw new ArgumentException("list heroes|clans|kingdoms|settlements|parties");
+            }
+        }
+    }
+}
