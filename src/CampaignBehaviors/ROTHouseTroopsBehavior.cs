@@ -12,7 +12,6 @@ using TaleWorlds.Core;
 using TaleWorlds.Localization;
 using ROT.Misc;
 using SandBox;
-using TaleWorlds.CampaignSystem.AgentOrigins;
 
 namespace ROT.CampaignBehaviors
 {
@@ -89,21 +88,7 @@ namespace ROT.CampaignBehaviors
             if (!IsCastellanPresent(settlement))
                 return;
 
-            AddToLocation(settlement.LocationComplex?.GetLocationWithId("lordshall"), _castellans[settlement].Castellan, "sp_notable");
-        }
-
-        /// <summary>
-        /// Adds the character to the location unless it is already there.
-        /// </summary>
-        private static void AddToLocation(Location location, CharacterObject character, string spawnTag)
-        {
-            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
-                return;
-
-            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
-                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
-            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
-                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
+            ROTUtilities.AddToLocation(settlement.LocationComplex?.GetLocationWithId("lordshall"), _castellans[settlement].Castellan, "sp_notable");
         }
 
         /// <summary>

@@ -19,7 +19,7 @@ using TaleWorlds.MountAndBlade;
 using TaleWorlds.ObjectSystem;
 using Action = System.Action;
 using SandBox;
-using TaleWorlds.CampaignSystem.AgentOrigins;
+using ROT.Misc;
 
 namespace ROT.CampaignBehaviors
 {
@@ -89,32 +89,18 @@ namespace ROT.CampaignBehaviors
             switch (settlement.StringId)
             {
                 case "ROT_castle61":
-                    AddToLocation(settlement.LocationComplex.GetLocationWithId("lordshall"), _septon, "sp_notable");
+                    ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("lordshall"), _septon, "sp_notable");
                     break;
                 case "town_A2":
-                    AddToLocation(settlement.LocationComplex.GetLocationWithId("lordshall"), _goodmaster, "sp_notable");
+                    ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("lordshall"), _goodmaster, "sp_notable");
                     break;
                 case "town_S6":
-                    AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _mag, "sp_tavern_townsman");
+                    ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _mag, "sp_tavern_townsman");
                     break;
                 case "town_ES2":
-                    AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _brendel, "sp_tavern_townsman");
+                    ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _brendel, "sp_tavern_townsman");
                     break;
             }
-        }
-
-        /// <summary>
-        /// Adds the character to the location unless it is already there.
-        /// </summary>
-        private static void AddToLocation(Location location, CharacterObject character, string spawnTag)
-        {
-            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
-                return;
-
-            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
-                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
-            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
-                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
         }
 
         public override void SyncData(IDataStore dataStore)

@@ -9,8 +9,8 @@ using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
 using System.Linq;
 using SandBox;
-using TaleWorlds.CampaignSystem.AgentOrigins;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
+using ROT.Misc;
 
 namespace ROT.CampaignBehaviors {
     public partial class ValyrianThiefCampaignBehavior : CampaignBehaviorBase {
@@ -54,21 +54,8 @@ namespace ROT.CampaignBehaviors {
             if (settlement?.LocationComplex == null || settlement.StringId != "town_ES2" || !ValyrianThiefMissionBehavior.questAllowed)
                 return;
 
-            AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _beggar, "sp_tavern_townsman");
-            AddToLocation(settlement.LocationComplex.GetLocationWithId("center"), _thief, "sp_notable");
-        }
-
-        /// <summary>
-        /// Adds the character to the location unless it is already there.
-        /// </summary>
-        private static void AddToLocation(Location location, CharacterObject character, string spawnTag) {
-            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
-                return;
-
-            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
-                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
-            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
-                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
+            ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("tavern"), _beggar, "sp_tavern_townsman");
+            ROTUtilities.AddToLocation(settlement.LocationComplex.GetLocationWithId("center"), _thief, "sp_notable");
         }
 
         private void AddDialogues(CampaignGameStarter starter) {

@@ -1,4 +1,10 @@
 using System;
+using System.Linq;
+using SandBox;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.AgentOrigins;
+using TaleWorlds.CampaignSystem.Settlements.Locations;
+using TaleWorlds.Core;
 using TaleWorlds.Library;
 
 namespace ROT.Misc
@@ -95,6 +101,20 @@ namespace ROT.Misc
             }
 
             return Math.Sqrt(dx * dx + dy * dy);
+        }
+
+        /// <summary>
+        /// Adds the character to the location unless it is already there.
+        /// </summary>
+        public static void AddToLocation(Location location, CharacterObject character, string spawnTag)
+        {
+            if (location == null || character == null || location.GetCharacterList().Any(c => c.Character == character))
+                return;
+
+            AgentData agentData = new AgentData(new SimpleAgentOrigin(character))
+                .Monster(FaceGen.GetMonsterWithSuffix(character.Race, "_settlement"));
+            location.AddCharacter(new LocationCharacter(agentData, SandBoxManager.Instance.AgentBehaviorManager.AddFixedCharacterBehaviors,
+                spawnTag, true, LocationCharacter.CharacterRelations.Neutral, null, true, false, null, false, false, true));
         }
     }
 }
