@@ -436,7 +436,7 @@ namespace ROT
 			}
 
 			InformationManager.ShowInquiry(new InquiryData(new TextObject("{=ROTq7DpLc2Vw}Diplomacy Detected").ToString(),
-				new TextObject("{=ROTm4KsZt8Hn}Diplomacy is compatible with Realm of Thrones. Wars it declares still follow the Night's Watch and Free Folk settings of Realm of Thrones.").ToString(),
+				new TextObject("{=ROTm4KsZt8Hn}Diplomacy is compatible with this module. Wars it declares still follow this module's Night's Watch and Free Folk settings.").ToString(),
 				true, false, new TextObject("{=ROTb2WfQx6Ke}OK").ToString(), string.Empty, null, null), true);
 		}
 

@@ -42,12 +42,12 @@ namespace ROT.CampaignBehaviors
         internal bool HasCompletedVassalageQuest;
         internal bool WaitInTowns, CommandFormation;
         internal int StashedLootValue;
-        internal Dictionary<Hero, CharacterObject> Gear;
+        internal Dictionary<Hero, CharacterObject> Gear = new Dictionary<Hero, CharacterObject>();
         internal List<CharacterObject> UnlockedCharacters = new List<CharacterObject>();
         internal CampaignTime LastBattleTime, LastBanditSpawn, LastChangedRole;
         internal SkillEffect.PerkRole PartyRole;
         internal static bool IsCurrentBattleNotSimulated;
-        internal Dictionary<Hero, List<int>> GearOverrides;
+        internal Dictionary<Hero, List<int>> GearOverrides = new Dictionary<Hero, List<int>>();
         internal List<ItemObject> PurchasedGear = new List<ItemObject>();
 
         private int _relationPerXBattles;
@@ -792,8 +792,7 @@ namespace ROT.CampaignBehaviors
         }
 
         /// <summary>
-        /// Returns null until gear is assigned; Gear is only created in Enlist, so a call before
-        /// any enlistment would fail.
+        /// Returns null until gear is assigned.
         /// </summary>
         internal CharacterObject GetGear(Hero hero) => Gear.ContainsKey(hero) ? Gear[hero] : null;
 

@@ -61,10 +61,10 @@ namespace ROT.CampaignBehaviors
         {
             get
             {
-                // King's Landing troops cost 500 gold each and all others 200. The price is read
+                // Red Keep troops cost 500 gold each and all others 200. The price is read
                 // from the current settlement every time, so it must still be entered when the
                 // purchase is confirmed.
-                if (Settlement.CurrentSettlement == ROTSettlements.KingsLanding)
+                if (Settlement.CurrentSettlement == ROTSettlements.RedKeep)
                 {
                     return 500;
                 }
@@ -224,10 +224,7 @@ namespace ROT.CampaignBehaviors
                     // for this settlement, not with any other character present there.
                     if (_castellans[Settlement.CurrentSettlement].CastellanID == CharacterObject.OneToOneConversationCharacter.StringId)
                     {
-                        // The Kingsguard wording is keyed to King's Landing, while the later
-                        // Kingsguard reply, label and checks are keyed to the Red Keep. The two
-                        // texts match only when both point at the same place.
-                        if (Settlement.CurrentSettlement == ROTSettlements.KingsLanding)
+                        if (Settlement.CurrentSettlement == ROTSettlements.RedKeep)
                         {
                             MBTextManager.SetTextVariable("INTRO", new TextObject("{=ROTFnCtTLT5}I need more men for my personal retinue. Can you show me your Kingsguard candidates?"));
                         }

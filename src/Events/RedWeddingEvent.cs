@@ -238,7 +238,7 @@ internal class RedWeddingEvent : EventBase
             {
                 ChangeClanLeaderAction.ApplyWithSelectedNewLeader(ROTClans.Umber, ROTLords.SmalljonUmber);
             }
-            KillCharacterAction.ApplyByExecution(ROTLords.RooseBolton, ROTLords.GreatjonUmber, true, false);
+            KillCharacterAction.ApplyByExecution(ROTLords.GreatjonUmber, ROTLords.RooseBolton, true, false);
             // Bran becomes Stark clan leader before Robb is murdered, so the clan does not go
             // leaderless.
             ChangeClanLeaderAction.ApplyWithSelectedNewLeader(ROTClans.Stark, ROTLords.BranStark);           

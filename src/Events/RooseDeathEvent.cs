@@ -96,7 +96,7 @@ namespace ROT.Events
 
         public override bool ConditionsHold()
         {
-            return false;
+            return true;
         }
 
     }

@@ -502,7 +502,8 @@ namespace ROT.MissionBehaviors
 
 		/// <summary>
 		/// The checks run in order: prisoner dead means fail, player down means fail, otherwise
-		/// success. In phase 2 a missing or inactive Roose also marks him captured.
+		/// phase 1 hands on to phase 2 and phase 2 is a success. In phase 2 a missing or inactive
+		/// Roose also marks him captured.
 		/// </summary>
 		protected override void OnEndMission()
 		{
@@ -528,6 +529,11 @@ namespace ROT.MissionBehaviors
 			if (Mission.MainAgent?.IsActive() != true)
 			{
 				quest.CompleteQuestWithFail(new TextObject("{=ROTJcJlsanC}You failed to rescue Robb Stark."));
+				return;
+			}
+			if (_phase == 1)
+			{
+				RedWeddingQuest.TriggerPhaseTwo = true;
 				return;
 			}
 			if (_phase == 2 && _roose?.IsActive() != true)

@@ -123,6 +123,7 @@ namespace ROT.HarmonyPatches.Core
                     new LocationItemSpawnHandler(),
                     new BattleSurgeonLogic()
                 }, true, true);
+                Events.RedWeddingEvent.RedWeddingQuest.TriggerPhaseTwo = false;
                 // Reports that a location was opened and skips the original method, so no second
                 // mission starts.
                 __result = true;
