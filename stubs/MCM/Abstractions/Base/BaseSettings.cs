@@ -1,17 +1,19 @@
-// Small replacement for MCM's settings API: a settings object read from the file the user saved.
+// Small replacement for MCM's settings API: a settings object read (with Newtonsoft.Json) from the file the user saved.
 // The file is <folder>/<FolderName>/<Id>.json, where <folder> is the MCM_SETTINGS_DIR environment
 // variable or, when that is unset, Configs/ModSettings/Global next to the program. It holds one JSON
 // object keyed by property name, e.g. {"Ravens": false, "SendRavenGoldCost": 250, "MarkerColor": "#FF0000",
 // "ROTMusicTracks": 1}; a dropdown takes its selected index, its selected value or {"SelectedIndex": n}.
 // Properties missing from the file keep their initial values.
 using System;
-using System.Collections.Generic;
+using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using MCM.Abstractions.Attributes.v2;
 using MCM.Common;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace MCM.Abstractions.Base
 {
@@ -58,93 +60,54 @@ namespace MCM.Abstractions.Base
             {
                 return;
             }
-            if (!(SettingsJson.Parse(File.ReadAllText(FilePath)) is Dictionary<string, object> values))
+            JObject values;
+            try
+            {
+                values = JObject.Parse(File.ReadAllText(FilePath));
+            }
+            catch (JsonReaderException)
             {
                 Console.WriteLine("MCM: " + FilePath + " does not hold a JSON object; defaults are used.");
                 return;
             }
-            foreach (KeyValuePair<string, object> entry in values)
+            foreach (JProperty entry in values.Properties())
             {
-                PropertyInfo property = GetType().GetProperty(entry.Key, BindingFlags.Public | BindingFlags.Instance);
+                PropertyInfo property = GetType().GetProperty(entry.Name, BindingFlags.Public | BindingFlags.Instance);
                 if (property == null || !TrySet(property, entry.Value))
                 {
-                    Console.WriteLine("MCM: setting '" + entry.Key + "' in " + FilePath + " is ignored.");
+                    Console.WriteLine("MCM: setting '" + entry.Name + "' in " + FilePath + " is ignored.");
                 }
             }
         }
 
-        private bool TrySet(PropertyInfo property, object value)
+        private bool TrySet(PropertyInfo property, JToken value)
         {
             Type type = property.PropertyType;
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dropdown<>))
-            {
-                return TrySetDropdown(property.GetValue(this), value);
-            }
-            if (!property.CanWrite || typeof(Delegate).IsAssignableFrom(type))
+            bool dropdown = type.IsGenericType && type.GetGenericTypeDefinition() == typeof(Dropdown<>);
+            if (!dropdown && (!property.CanWrite || typeof(Delegate).IsAssignableFrom(type)))
             {
                 return false;
             }
             try
             {
-                if (type == typeof(string))
+                if (dropdown)
                 {
-                    property.SetValue(this, value as string ?? Convert.ToString(value, CultureInfo.InvariantCulture));
-                }
-                else if (type == typeof(bool) && value is string text)
-                {
-                    property.SetValue(this, bool.Parse(text));
-                }
-                else if (value is string number)
-                {
-                    property.SetValue(this, Convert.ChangeType(double.Parse(number, CultureInfo.InvariantCulture), type, CultureInfo.InvariantCulture));
-                }
-                else if (value != null && type.IsPrimitive)
-                {
-                    property.SetValue(this, Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+                    // A dropdown takes its selected index, its selected value or {"SelectedIndex": n}.
+                    object list = property.GetValue(this);
+                    value = (value as JObject)?["SelectedIndex"] ?? value;
+                    int position = value.Type == JTokenType.String ? ((IEnumerable)list).Cast<object>().Select(o => Convert.ToString(o, CultureInfo.InvariantCulture)).ToList().IndexOf((string)value) : -1;
+                    type.GetProperty("SelectedIndex").SetValue(list, position >= 0 ? position : value.ToObject<int>());
                 }
                 else
                 {
-                    return false;
+                    property.SetValue(this, value.ToObject(type));
                 }
                 return true;
             }
-            catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is InvalidCastException || e is OverflowException)
             {
                 return false;
             }
-        }
-
-        private static bool TrySetDropdown(object dropdown, object value)
-        {
-            if (dropdown == null)
-            {
-                return false;
-            }
-            if (value is Dictionary<string, object> fields && fields.TryGetValue("SelectedIndex", out object index))
-            {
-                value = index;
-            }
-            PropertyInfo selectedIndex = dropdown.GetType().GetProperty("SelectedIndex");
-            if (value is double d)
-            {
-                selectedIndex.SetValue(dropdown, (int)d);
-                return true;
-            }
-            if (value is string text)
-            {
-                int position = ((System.Collections.IEnumerable)dropdown).Cast<object>().Select(o => Convert.ToString(o, CultureInfo.InvariantCulture)).ToList().IndexOf(text);
-                if (position >= 0)
-                {
-                    selectedIndex.SetValue(dropdown, position);
-                    return true;
-                }
-                if (int.TryParse(text, NumberStyles.Integer, CultureInfo.InvariantCulture, out int parsed))
-                {
-                    selectedIndex.SetValue(dropdown, parsed);
-                    return true;
-                }
-            }
-            return false;
         }
     }
 }
