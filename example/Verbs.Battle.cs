@@ -44,8 +44,8 @@ namespace Launcher
             }
 
             var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.FieldBattle, PlayerSide = BattleSideEnum.Attacker };
-            JoinSide(mapEvent, mapEvent.AttackerSide, attacker.Party);
-            JoinSide(mapEvent, mapEvent.DefenderSide, enemy.Party);
+            attacker.MapEventSide = mapEvent.AttackerSide;
+            enemy.MapEventSide = mapEvent.DefenderSide;
             _lastBattle = mapEvent;
             if (attacker.IsMainParty)
             {
@@ -108,41 +108,15 @@ namespace Launcher
             Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
         }
 
-        private static void JoinSide(MapEvent mapEvent, MapEventSide side, PartyBase party)
-        {
-            side.Parties.Add(new MapEventParty(party));
-            if (party.MobileParty != null)
-            {
-                party.MobileParty.MapEvent = mapEvent;
-                party.MobileParty.MapEventSide = side;
-            }
-        }
-
         private static void EndBattle(bool playerWon)
         {
             MapEvent mapEvent = MapEvent.PlayerMapEvent ?? _lastBattle ?? throw new InvalidOperationException("no battle; battle <party> first");
             _lastBattle = null;
-            mapEvent.WinningSide = playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker;
-            mapEvent.IsFinished = true;
+            bool playerBattle = mapEvent == MapEvent.PlayerMapEvent;
             Console.WriteLine("[battle] " + (playerWon ? "won" : "lost"));
-            if (mapEvent == MapEvent.PlayerMapEvent)
+            mapEvent.FinishBattle(playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide.GetOppositeSide());
+            if (playerBattle)
             {
-                CampaignEventDispatcher.Instance.OnPlayerBattleEnd(mapEvent);
-            }
-
-            CampaignEventDispatcher.Instance.OnMapEventEnded(mapEvent);
-            foreach (PartyBase party in mapEvent.InvolvedParties.ToList())
-            {
-                if (party.MobileParty != null)
-                {
-                    party.MobileParty.MapEvent = null;
-                    party.MobileParty.MapEventSide = null;
-                }
-            }
-
-            if (MapEvent.PlayerMapEvent == mapEvent)
-            {
-                MapEvent.PlayerMapEvent = null;
                 PlayerEncounter.Finish();
                 if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId == "encounter")
                 {

@@ -5,6 +5,7 @@ using System.Linq;
 using TaleWorlds.CampaignSystem.Conversation;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Map;
+using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
 using TaleWorlds.Library;
@@ -21,6 +22,7 @@ namespace TaleWorlds.CampaignSystem
             Current = this;
             CampaignEvents.Instance = new CampaignEvents();
             CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
+            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(this, () => MobileParty.All.ToList().ForEach(p => p.Ai.HourlyTick()));
             CampaignObjectManager = CampaignObjectManager.TakeLoose();
         }
 

@@ -73,7 +73,7 @@ namespace TaleWorlds.CampaignSystem
         {
             _copyCount++;
             var copy = new CharacterObject();
-            copy.StringId = character.StringId + "_copy_" + _copyCount;
+            copy.StringId = "character_" + _copyCount;
             copy.Level = character.Level;
             copy.Age = character.Age;
             copy.IsFemale = character.IsFemale;

@@ -103,10 +103,6 @@ namespace TaleWorlds.CampaignSystem
         public void SetLeader(Hero leader)
         {
             Leader = leader;
-            if (leader != null && leader.Clan != this)
-            {
-                leader.Clan = this;
-            }
         }
 
         public void AddRenown(float value, bool shouldNotify = true)

@@ -252,8 +252,10 @@ namespace TaleWorlds.CampaignSystem
             return otherHero != null && _relations.TryGetValue(otherHero, out int value) ? value : 0;
         }
 
+        // Relations run from -100 to 100.
         public void SetPersonalRelation(Hero otherHero, int value)
         {
+            value = System.Math.Max(-100, System.Math.Min(100, value));
             _relations[otherHero] = value;
             otherHero._relations[this] = value;
         }

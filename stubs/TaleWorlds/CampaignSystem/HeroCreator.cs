@@ -7,13 +7,10 @@ namespace TaleWorlds.CampaignSystem
 {
     public static class HeroCreator
     {
-        private static int _createdCount;
-
         public static Hero CreateSpecialHero(CharacterObject template, Settlement bornSettlement = null, Clan faction = null, Clan supporterOfClan = null, int age = -1)
         {
-            _createdCount++;
             CharacterObject character = CharacterObject.CreateFrom(template);
-            var hero = new Hero(template.StringId + "_hero_" + _createdCount);
+            var hero = new Hero(character.StringId);
             hero.SetName(template.Name, template.Name);
             hero.CharacterObject = character;
             hero.Template = template;

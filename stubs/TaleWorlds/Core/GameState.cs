@@ -37,6 +37,11 @@ namespace TaleWorlds.Core
             {
                 listener.OnActivate();
             }
+            OnActivate();
+        }
+
+        protected virtual void OnActivate()
+        {
         }
 
         internal void HandleDeactivate()

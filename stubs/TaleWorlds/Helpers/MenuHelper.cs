@@ -4,6 +4,7 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.Party;
 
 namespace Helpers
 {
@@ -27,7 +28,8 @@ namespace Helpers
             {
                 battle.IsPlayerSimulation = false;
             }
-            Console.WriteLine("[battle] the player leads the attack");
+            string scene = PlayerEncounter.GetBattleSceneForMapPatch(Campaign.Current.MapSceneWrapper.GetMapPatchAtPosition(MobileParty.MainParty.Position2D));
+            Console.WriteLine("[battle] the player leads the attack in scene " + scene);
         }
 
         public static void EncounterCaptureTheEnemyOnConsequence(MenuCallbackArgs args)

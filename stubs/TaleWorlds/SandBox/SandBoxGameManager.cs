@@ -56,6 +56,8 @@ namespace SandBox
             CampaignEventDispatcher.Instance.OnSessionLaunched(starter);
             CampaignEventDispatcher.Instance.OnAfterSessionLaunched(starter);
             Module.CurrentModule.OnGameInitializationFinished(game, starter);
+            // The world names the player's character, so the character creation is over at once.
+            CampaignEventDispatcher.Instance.OnCharacterCreationIsOver();
             game.GameStateManager.PushState(game.GameStateManager.CreateState<MapState>());
         }
 

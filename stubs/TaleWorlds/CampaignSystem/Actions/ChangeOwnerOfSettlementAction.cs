@@ -27,7 +27,7 @@ namespace TaleWorlds.CampaignSystem.Actions
             ApplyInternal(settlement, newOwner, ChangeOwnerOfSettlementDetail.ByGift);
         }
 
-        private static void ApplyInternal(Settlement settlement, Hero newOwner, ChangeOwnerOfSettlementDetail detail)
+        internal static void ApplyInternal(Settlement settlement, Hero newOwner, ChangeOwnerOfSettlementDetail detail)
         {
             Hero oldOwner = settlement.Owner;
             settlement.OwnerClan = newOwner?.Clan;

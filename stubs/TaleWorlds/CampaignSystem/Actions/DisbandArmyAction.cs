@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.Party;
 
 namespace TaleWorlds.CampaignSystem.Actions
@@ -21,14 +22,9 @@ namespace TaleWorlds.CampaignSystem.Actions
             {
                 return;
             }
-            foreach (MobileParty party in army.Parties)
+            foreach (MobileParty party in army.Parties.ToList())
             {
                 party.Army = null;
-            }
-            army.Parties.Clear();
-            if (army.LeaderParty != null)
-            {
-                army.LeaderParty.Army = null;
             }
         }
     }

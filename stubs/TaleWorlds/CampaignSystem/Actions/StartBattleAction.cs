@@ -2,47 +2,58 @@
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
-using TaleWorlds.Core;
 
 namespace TaleWorlds.CampaignSystem.Actions
 {
     public static class StartBattleAction
     {
+        // The besiegers (the party and its army) attack the walls; the settlement and the parties
+        // inside defend.
         public static void ApplyStartAssaultAgainstWalls(MobileParty attackerParty, Settlement settlement)
         {
-            Start(attackerParty.Party, settlement.Party, settlement, MapEvent.BattleTypes.Siege);
+            var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.Siege, MapEventSettlement = settlement };
+            JoinWithArmy(mapEvent.AttackerSide, attackerParty);
+            JoinWithSettlement(mapEvent.DefenderSide, settlement);
+            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attackerParty.Party, settlement.Party);
         }
 
+        // The settlement's side sallies out against the besiegers (the party and its army).
         public static void ApplyStartSallyOut(Settlement settlement, MobileParty defenderParty)
         {
-            MobileParty besieger = settlement.SiegeEvent?.BesiegerCamp?.LeaderParty;
-            Start(defenderParty.Party, besieger?.Party ?? settlement.Party, settlement, MapEvent.BattleTypes.SallyOut);
+            var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.SallyOut, MapEventSettlement = settlement };
+            JoinWithSettlement(mapEvent.AttackerSide, settlement);
+            JoinWithArmy(mapEvent.DefenderSide, defenderParty);
+            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, settlement.Party, defenderParty.Party);
         }
 
-        private static void Start(PartyBase attacker, PartyBase defender, Settlement settlement, MapEvent.BattleTypes type)
+        // The party raids the village; the village defends.
+        public static void ApplyStartRaid(MobileParty attackerParty, Settlement settlement)
         {
-            var mapEvent = new MapEvent { EventType = type, MapEventSettlement = settlement };
-            Join(mapEvent, mapEvent.AttackerSide, attacker);
-            Join(mapEvent, mapEvent.DefenderSide, defender);
-            if (attacker == PartyBase.MainParty || defender == PartyBase.MainParty)
-            {
-                MapEvent.PlayerMapEvent = mapEvent;
-                mapEvent.PlayerSide = attacker == PartyBase.MainParty ? BattleSideEnum.Attacker : BattleSideEnum.Defender;
-            }
-            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attacker, defender);
+            var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.Raid, MapEventSettlement = settlement };
+            JoinWithArmy(mapEvent.AttackerSide, attackerParty);
+            settlement.Party.MapEventSide = mapEvent.DefenderSide;
+            settlement.IsUnderRaid = true;
+            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attackerParty.Party, settlement.Party);
         }
 
-        private static void Join(MapEvent mapEvent, MapEventSide side, PartyBase party)
+        private static void JoinWithArmy(MapEventSide side, MobileParty party)
         {
-            if (party == null)
+            party.MapEventSide = side;
+            if (party.Army != null && party.Army.LeaderParty == party)
             {
-                return;
+                foreach (MobileParty member in party.Army.Parties)
+                {
+                    member.MapEventSide = side;
+                }
             }
-            side.Parties.Add(new MapEventParty(party));
-            if (party.MobileParty != null)
+        }
+
+        private static void JoinWithSettlement(MapEventSide side, Settlement settlement)
+        {
+            settlement.Party.MapEventSide = side;
+            foreach (MobileParty party in settlement.Parties)
             {
-                party.MobileParty.MapEvent = mapEvent;
-                party.MobileParty.MapEventSide = side;
+                party.MapEventSide = side;
             }
         }
     }

@@ -1,8 +1,13 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using Helpers;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
 using TaleWorlds.Localization;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
@@ -30,6 +35,9 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             starter.AddGameMenu("castle_outside", "{=!}You are outside the castle.", game_menu_castle_outside_on_init);
             starter.AddGameMenu("join_siege_event", "{=!}A siege is under way.", game_menu_join_siege_event_on_init);
             starter.AddGameMenuOption("join_siege_event", "join_siege", "{=!}Join the siege.", args => true, game_menu_join_siege_event_on_consequence);
+            starter.AddGameMenu("break_in_menu", "{=!}You can try to slip through the besiegers' lines into the settlement.", null);
+            starter.AddGameMenuOption("break_in_menu", "break_in", "{=!}Break in.", args => true, game_menu_break_in_on_consequence);
+            starter.AddGameMenuOption("break_in_menu", "leave", "{=!}Leave.", args => true, args => GameMenu.ExitToLast(), true);
             starter.AddGameMenu("taken_prisoner", "{=!}You have been taken prisoner.", null);
             starter.AddGameMenuOption("taken_prisoner", "continue", "{=!}Continue.", game_menu_taken_prisoner_continue_on_condition, args => GameMenu.ExitToLast());
         }
@@ -85,6 +93,16 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void game_menu_join_siege_event_on_consequence(MenuCallbackArgs args)
         {
             GameMenu.SwitchToMenu("encounter");
+        }
+
+        // The main party gets inside the besieged settlement and stands with its defenders.
+        private void game_menu_break_in_on_consequence(MenuCallbackArgs args)
+        {
+            Settlement settlement = PlayerEncounter.EncounterSettlement;
+            PlayerEncounter.EnterSettlement();
+            EnterSettlementAction.ApplyForParty(MobileParty.MainParty, settlement);
+            PlayerSiege.StartPlayerSiege(BattleSideEnum.Defender, false, settlement);
+            GameMenu.SwitchToMenu(settlement.IsCastle ? "castle" : "town");
         }
 
         private bool game_menu_taken_prisoner_continue_on_condition(MenuCallbackArgs args)

@@ -1,5 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.Settlements;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -8,6 +10,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         public override void RegisterEvents()
         {
             CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, OnSessionLaunched);
+            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(this, HourlyTick);
         }
 
         public override void SyncData(IDataStore dataStore)
@@ -22,6 +25,14 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             starter.AddGameMenuOption("menu_siege_defender", "menu_defender_side_request_audience", "{=!}Request an audience.", menu_defender_side_request_audience_on_condition, args => { });
             starter.AddGameMenuOption("menu_siege_defender", "menu_defender_siege_break_out", "{=!}Break out.", menu_defender_siege_break_out_on_condition, args => GameMenu.SwitchToMenu("encounter"));
             starter.AddGameMenuOption("menu_siege_defender", "menu_sally_out", "{=!}Sally out.", menu_sally_out_on_condition, args => GameMenu.SwitchToMenu("encounter"));
+        }
+
+        private void HourlyTick()
+        {
+            foreach (Settlement settlement in Settlement.All.Where(s => s.SiegeEvent != null))
+            {
+                settlement.SiegeEvent.BesiegerCamp.HourlyTick();
+            }
         }
 
         private bool game_menu_siege_strategies_lead_assault_on_condition(MenuCallbackArgs args)

@@ -89,13 +89,15 @@ namespace TaleWorlds.CampaignSystem.Encounters
             LocationEncounter = null;
         }
 
+        // The main party joins the encountered party's battle (or the player's) on that side.
         public static void JoinBattle(BattleSideEnum side)
         {
-            Init();
-            if (Battle != null)
+            MapEvent battle = EncounteredParty?.MapEvent ?? Battle;
+            if (battle != null)
             {
-                Battle.PlayerSide = side;
+                PartyBase.MainParty.MapEventSide = battle.GetMapEventSide(side);
             }
+            Init();
         }
 
         public static void SetMeetingDone()

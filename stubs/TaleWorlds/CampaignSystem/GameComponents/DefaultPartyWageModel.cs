@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem;
@@ -12,12 +13,14 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 
         public override int GetCharacterWage(CharacterObject character)
         {
-            return 2;
+            return character.TroopWage;
         }
 
+        // Each member's wage as the game's wage model gives it.
         public override ExplainedNumber GetTotalWage(MobileParty mobileParty, bool includeDescriptions = false)
         {
-            return new ExplainedNumber(mobileParty.MemberRoster.TotalManCount * 2f, includeDescriptions);
+            PartyWageModel model = Campaign.Current.Models.PartyWageModel;
+            return new ExplainedNumber(mobileParty.MemberRoster.Sum(e => model.GetCharacterWage(e.Character) * e.Number), includeDescriptions);
         }
 
         public override int GetTroopRecruitmentCost(CharacterObject troop, Hero buyerHero, bool withoutItemCost = false)

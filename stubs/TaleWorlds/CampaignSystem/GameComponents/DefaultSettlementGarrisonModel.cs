@@ -9,7 +9,7 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         public override ExplainedNumber CalculateGarrisonChange(Settlement settlement, bool includeDescriptions = false)
         {
-            return new ExplainedNumber(0f);
+            return new ExplainedNumber(1f);
         }
 
         public override ExplainedNumber CalculateGarrisonChangeAutoRecruitment(Settlement settlement, bool includeDescriptions = false)

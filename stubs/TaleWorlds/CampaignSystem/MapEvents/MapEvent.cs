@@ -62,6 +62,40 @@ namespace TaleWorlds.CampaignSystem.MapEvents
 
         public IEnumerable<PartyBase> InvolvedParties => AttackerSide.Parties.Concat(DefenderSide.Parties).Select(p => p.Party);
 
+        // The battle is over: the winners' parties contributed their men, the battle's events fire,
+        // a raid the attackers won is completed, a siege battle ends its siege, and the parties
+        // leave the battle.
+        public void FinishBattle(BattleSideEnum winningSide)
+        {
+            WinningSide = winningSide;
+            IsFinished = true;
+            foreach (MapEventParty party in AttackerSide.Parties.Concat(DefenderSide.Parties))
+            {
+                party.ContributionToBattle = party.Party.Side == winningSide ? party.HealthyManCountAtStart : 0;
+            }
+            if (PlayerMapEvent == this)
+            {
+                CampaignEventDispatcher.Instance.OnPlayerBattleEnd(this);
+            }
+            CampaignEventDispatcher.Instance.OnMapEventEnded(this);
+            if (EventType == BattleTypes.Raid)
+            {
+                MapEventSettlement.IsUnderRaid = false;
+                if (winningSide == BattleSideEnum.Attacker)
+                {
+                    CampaignEventDispatcher.Instance.RaidCompleted(winningSide, new RaidEventComponent(this));
+                }
+            }
+            if (EventType == BattleTypes.Siege || EventType == BattleTypes.SallyOut)
+            {
+                MapEventSettlement.SiegeEvent?.FinishSiegeEvent(winningSide == (EventType == BattleTypes.Siege ? BattleSideEnum.Attacker : BattleSideEnum.Defender), EventType);
+            }
+            foreach (PartyBase party in InvolvedParties.ToList())
+            {
+                party.MapEventSide = null;
+            }
+        }
+
         public MapEventSide GetMapEventSide(BattleSideEnum side)
         {
             return side == BattleSideEnum.Attacker ? AttackerSide : DefenderSide;

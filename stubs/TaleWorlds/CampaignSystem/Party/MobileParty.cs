@@ -20,6 +20,7 @@ namespace TaleWorlds.CampaignSystem.Party
     {
         private TextObject _name = TextObject.Empty;
         private PartyComponent _partyComponent;
+        private Army _army;
 
         public MobileParty()
         {
@@ -113,7 +114,20 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public float PartySizeRatio => Party.PartySizeLimit <= 0 ? 0f : MemberRoster.TotalManCount / (float)Party.PartySizeLimit;
 
-        public Army Army { get; set; }
+        // A party in an army is among that army's parties.
+        public Army Army
+        {
+            get => _army;
+            set
+            {
+                _army?.Parties.Remove(this);
+                _army = value;
+                if (value != null && !value.Parties.Contains(this))
+                {
+                    value.Parties.Add(this);
+                }
+            }
+        }
 
         public Settlement CurrentSettlement { get; set; }
 
@@ -127,9 +141,13 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public Vec2 AiBehaviorTarget { get; set; }
 
-        public MapEvent MapEvent { get; set; }
+        public MapEvent MapEvent => Party.MapEvent;
 
-        public MapEventSide MapEventSide { get; set; }
+        public MapEventSide MapEventSide
+        {
+            get => Party.MapEventSide;
+            set => Party.MapEventSide = value;
+        }
 
         public BesiegerCamp BesiegerCamp { get; set; }
 

@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
+using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Library;
 
 namespace TaleWorlds.CampaignSystem.Party
@@ -29,6 +31,25 @@ namespace TaleWorlds.CampaignSystem.Party
         public void SetDoNotMakeNewDecisions(bool doNotMakeNewDecisions)
         {
             DoNotMakeNewDecisions = doNotMakeNewDecisions;
+        }
+
+        // The party's hourly think: the behaviours scored for it in the AI hourly tick, of which the
+        // best becomes its order.
+        internal void HourlyTick()
+        {
+            if (IsDisabled || DoNotMakeNewDecisions || _mobileParty.IsMainParty)
+            {
+                return;
+            }
+            var thinkParams = new PartyThinkParams(_mobileParty);
+            CampaignEventDispatcher.Instance.AiHourlyTick(_mobileParty, thinkParams);
+            if (thinkParams.AIBehaviorScores.Count > 0)
+            {
+                AIBehaviorTuple best = thinkParams.AIBehaviorScores.OrderByDescending(s => s.Item2).First().Item1;
+                _mobileParty.DefaultBehavior = best.AiBehavior;
+                _mobileParty.TargetSettlement = best.Party as Settlement;
+                _mobileParty.TargetParty = best.Party as MobileParty;
+            }
         }
 
         public void SetMoveModeHold()

@@ -10,7 +10,7 @@ namespace TaleWorlds.CampaignSystem.Party
 {
     public class PartyBase
     {
-        private MapEventSide _settlementMapEventSide;
+        private MapEventSide _mapEventSide;
 
         public PartyBase(MobileParty mobileParty)
         {
@@ -56,20 +56,13 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public SiegeEvent SiegeEvent => IsMobile ? MobileParty.SiegeEvent : Settlement?.SiegeEvent;
 
+        // A party set on a side is among that side's parties; its map event is that side's.
         public MapEventSide MapEventSide
         {
-            get => IsMobile ? MobileParty.MapEventSide : _settlementMapEventSide;
+            get => _mapEventSide;
             set
             {
-                if (IsMobile)
-                {
-                    MobileParty.MapEventSide = value;
-                    MobileParty.MapEvent = value?.MapEvent;
-                }
-                else
-                {
-                    _settlementMapEventSide = value;
-                }
+                _mapEventSide = value;
                 if (value != null && !value.Parties.Exists(p => p.Party == this))
                 {
                     value.Parties.Add(new MapEventParty(this));
@@ -77,11 +70,15 @@ namespace TaleWorlds.CampaignSystem.Party
                 if (this == MainParty)
                 {
                     MapEvent.PlayerMapEvent = value?.MapEvent;
+                    if (value != null)
+                    {
+                        value.MapEvent.PlayerSide = value.MissionSide;
+                    }
                 }
             }
         }
 
-        public MapEvent MapEvent => IsMobile ? MobileParty.MapEvent : _settlementMapEventSide?.MapEvent;
+        public MapEvent MapEvent => _mapEventSide?.MapEvent;
 
         public BattleSideEnum Side => MapEventSide?.MissionSide ?? BattleSideEnum.None;
 

@@ -6,6 +6,8 @@ namespace TaleWorlds.CampaignSystem.Siege
 {
     public class BesiegerCamp
     {
+        private int _preparationHours;
+
         public BesiegerCamp(SiegeEvent siegeEvent, MobileParty leaderParty)
         {
             SiegeEvent = siegeEvent;
@@ -20,5 +22,12 @@ namespace TaleWorlds.CampaignSystem.Siege
         public List<MobileParty> Parties { get; } = new List<MobileParty>();
 
         public bool IsPreparationComplete { get; set; }
+
+        // The besiegers' preparations take a day of campaign time.
+        internal void HourlyTick()
+        {
+            _preparationHours++;
+            IsPreparationComplete = IsPreparationComplete || _preparationHours >= 24;
+        }
     }
 }

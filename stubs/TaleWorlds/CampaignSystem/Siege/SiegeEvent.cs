@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -21,6 +22,27 @@ namespace TaleWorlds.CampaignSystem.Siege
         public Settlement BesiegedSettlement { get; }
 
         public BesiegerCamp BesiegerCamp { get; }
+
+        // The siege ends: the settlement passes to the besiegers' leader when they won, the siege's
+        // completion fires, and the besiegers and the player's siege are released.
+        internal void FinishSiegeEvent(bool besiegersWon, MapEvent.BattleTypes battleType)
+        {
+            MobileParty leaderParty = BesiegerCamp.LeaderParty;
+            if (besiegersWon)
+            {
+                ChangeOwnerOfSettlementAction.ApplyInternal(BesiegedSettlement, leaderParty.LeaderHero, ChangeOwnerOfSettlementAction.ChangeOwnerOfSettlementDetail.BySiege);
+            }
+            BesiegedSettlement.SiegeEvent = null;
+            foreach (MobileParty party in MobileParty.All.Where(p => p.BesiegerCamp == BesiegerCamp))
+            {
+                party.BesiegerCamp = null;
+            }
+            if (PlayerSiege.BesiegedSettlement == BesiegedSettlement)
+            {
+                PlayerSiege.ClosePlayerSiege();
+            }
+            CampaignEventDispatcher.Instance.SiegeCompleted(BesiegedSettlement, leaderParty, besiegersWon, battleType);
+        }
 
         public bool CanPartyJoinSide(PartyBase party, BattleSideEnum side)
         {
