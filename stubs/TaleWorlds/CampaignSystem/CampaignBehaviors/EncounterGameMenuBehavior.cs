@@ -14,9 +14,28 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
     public class EncounterGameMenuBehavior : CampaignBehaviorBase
     {
+        private MapEvent _pulledInto;
+
         public override void RegisterEvents()
         {
             CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, OnSessionLaunched);
+            CampaignEvents.TickEvent.AddNonSerializedListener(this, OnTick);
+        }
+
+        // The main party drawn into a battle: the encounter takes that battle and its menu opens.
+        private void OnTick(float dt)
+        {
+            MapEvent battle = MapEvent.PlayerMapEvent;
+            if (battle == null || battle == _pulledInto)
+            {
+                return;
+            }
+            _pulledInto = battle;
+            if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId != "encounter")
+            {
+                PlayerEncounter.Init();
+                GameMenu.ActivateGameMenu("encounter");
+            }
         }
 
         public override void SyncData(IDataStore dataStore)

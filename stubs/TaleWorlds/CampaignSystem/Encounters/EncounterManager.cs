@@ -12,7 +12,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
             {
                 PlayerEncounter.Start();
             }
-            PlayerEncounter.Current.EncounterSettlementAux = settlement;
+            PlayerEncounter.Current.SetupFields(attackerParty.Party, settlement.Party);
             PlayerEncounter.LocationEncounter = new TownEncounter(settlement);
         }
     }
