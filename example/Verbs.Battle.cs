@@ -18,7 +18,7 @@ namespace Launcher
     {
         private void AddBattleVerbs()
         {
-            Add("battle", "battle <party or hero id> [attacker party or hero id]: the main party (or the given party) attacks that party (a map event starts)", a => Battle(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("battle", "battle <party, hero or village id> [attacker party or hero id]: the main party (or the given party) attacks that party or raids that village (a map event starts)", a => Battle(a[0], a.Length > 1 ? a[1] : "main"));
             Add("endbattle", "endbattle win|lose: ends the player's map event (map event ended, player battle end)", a => EndBattle(a.Length == 0 || a[0] != "lose"));
             Add("kill", "kill <hero id>: the hero is murdered", a => KillCharacterAction.ApplyByMurder(FindHero(a[0])));
             Add("war", "war <faction> <faction>: the first declares war on the second (kingdom or clan ids)", a => War(a[0], a[1], true));
@@ -36,8 +36,16 @@ namespace Launcher
 
         private static void Battle(string id, string attackerId)
         {
-            MobileParty enemy = FindParty(id);
             MobileParty attacker = FindParty(attackerId);
+            if (Settlement.Find(id) is Settlement village && village.IsVillage)
+            {
+                StartBattleAction.ApplyStartRaid(attacker, village);
+                _lastBattle = attacker.MapEvent;
+                Console.WriteLine("[battle] " + attacker.Name + " raids " + village.Name);
+                return;
+            }
+
+            MobileParty enemy = FindParty(id);
             if (attacker.MapEvent != null || enemy.MapEvent != null)
             {
                 throw new InvalidOperationException("already in a battle; endbattle first");

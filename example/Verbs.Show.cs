@@ -29,7 +29,7 @@ namespace Launcher
                     Console.WriteLine("  daily wage: " + models.PartyWageModel.GetTotalWage(party).ResultNumber);
                     Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
                         + (models.MobilePartyFoodConsumptionModel.DoesPartyConsumeFood(party) ? "" : " (does not eat)"));
-                    Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : ""));
+                    Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : "") + ", order " + party.DefaultBehavior + " " + (party.TargetSettlement?.Name ?? party.TargetParty?.Name));
                     break;
                 case "settlement":
                     Settlement settlement = FindSettlement(id);

@@ -52,7 +52,7 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public int NumberOfAllMembers => MemberRoster.TotalManCount;
 
-        public int PartySizeLimit { get; set; } = 100;
+        public int PartySizeLimit => (int)Campaign.Current.Models.PartySizeLimitModel.GetPartyMemberSizeLimit(this).ResultNumber;
 
         public SiegeEvent SiegeEvent => IsMobile ? MobileParty.SiegeEvent : Settlement?.SiegeEvent;
 
