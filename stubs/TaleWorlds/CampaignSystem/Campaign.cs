@@ -22,6 +22,7 @@ namespace TaleWorlds.CampaignSystem
             Current = this;
             CampaignEvents.Instance = new CampaignEvents();
             CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
+            // Each party's AI thinks once an hour.
             CampaignEvents.HourlyTickEvent.AddNonSerializedListener(this, () => MobileParty.All.ToList().ForEach(p => p.Ai.HourlyTick()));
             CampaignObjectManager = CampaignObjectManager.TakeLoose();
         }
