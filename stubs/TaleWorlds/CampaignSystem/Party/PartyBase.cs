@@ -10,7 +10,7 @@ namespace TaleWorlds.CampaignSystem.Party
 {
     public class PartyBase
     {
-        private MapEventSide _settlementMapEventSide;
+        private MapEventSide _mapEventSide;
 
         public PartyBase(MobileParty mobileParty)
         {
@@ -52,24 +52,17 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public int NumberOfAllMembers => MemberRoster.TotalManCount;
 
-        public int PartySizeLimit { get; set; } = 100;
+        public int PartySizeLimit => (int)Campaign.Current.Models.PartySizeLimitModel.GetPartyMemberSizeLimit(this).ResultNumber;
 
         public SiegeEvent SiegeEvent => IsMobile ? MobileParty.SiegeEvent : Settlement?.SiegeEvent;
 
+        // A party set on a side is among that side's parties; its map event is that side's.
         public MapEventSide MapEventSide
         {
-            get => IsMobile ? MobileParty.MapEventSide : _settlementMapEventSide;
+            get => _mapEventSide;
             set
             {
-                if (IsMobile)
-                {
-                    MobileParty.MapEventSide = value;
-                    MobileParty.MapEvent = value?.MapEvent;
-                }
-                else
-                {
-                    _settlementMapEventSide = value;
-                }
+                _mapEventSide = value;
                 if (value != null && !value.Parties.Exists(p => p.Party == this))
                 {
                     value.Parties.Add(new MapEventParty(this));
@@ -77,11 +70,15 @@ namespace TaleWorlds.CampaignSystem.Party
                 if (this == MainParty)
                 {
                     MapEvent.PlayerMapEvent = value?.MapEvent;
+                    if (value != null)
+                    {
+                        value.MapEvent.PlayerSide = value.MissionSide;
+                    }
                 }
             }
         }
 
-        public MapEvent MapEvent => IsMobile ? MobileParty.MapEvent : _settlementMapEventSide?.MapEvent;
+        public MapEvent MapEvent => _mapEventSide?.MapEvent;
 
         public BattleSideEnum Side => MapEventSide?.MissionSide ?? BattleSideEnum.None;
 
