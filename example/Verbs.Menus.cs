@@ -9,8 +9,13 @@ using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
+using TaleWorlds.Core.ViewModelCollection.Information;
+using TaleWorlds.Engine.GauntletUI;
+using TaleWorlds.GauntletUI.Data;
 using TaleWorlds.Library;
+using TaleWorlds.MountAndBlade.ViewModelCollection.Inquiries;
 using TaleWorlds.ObjectSystem;
+using TaleWorlds.ScreenSystem;
 
 namespace Launcher
 {
@@ -20,11 +25,11 @@ namespace Launcher
         private void AddMenuVerbs()
         {
             Add("menu", "menu [id]: opens a game menu, or shows the current one", a => Menu(a));
-            Add("option", "option <id|n>: chooses an option of the current game menu", a => Option(a[0]));
+            Add("option", "option <n|id>: chooses the option at place n of the shown list (or the first with that id)", a => Option(a[0]));
             Add("menus", "menus: lists the game menu ids", _ => Console.WriteLine(string.Join(" ", RequireCampaign().GameMenuManager.Menus.Select(m => m.StringId).OrderBy(m => m))));
             Add("talk", "talk <hero or character id>: opens a conversation (e.g. with a hero, a castellan, a trader)", a => Talk(a[0]));
             Add("say", "say <n>: chooses line n in the conversation", a => RequireCampaign().ConversationManager.ChoosePlayerOption(int.Parse(a[0])));
-            Add("answer", "answer yes|no|<n>[,<n>...]|<text>: answers the open inquiry", a => Answer(a));
+            Add("answer", "answer yes|no|<n>[,<n>...]|<text>: answers the open inquiry; on a popup of rows (the storyline wars) clicks rows n... then Done, or no: Cancel", a => Answer(a));
             Add("enter", "enter <settlement id>: the main party enters a settlement and its menu opens (a besieged one offers to join the siege)", a => Enter(a[0]));
             Add("leave", "leave: the main party leaves its settlement", _ => Leave());
         }
@@ -53,14 +58,14 @@ namespace Launcher
         {
             GameMenuManager manager = RequireCampaign().GameMenuManager;
             MenuContext context = manager.CurrentMenuContext ?? throw new InvalidOperationException("no game menu open");
-            string id = idOrIndex;
             if (int.TryParse(idOrIndex, out int index))
             {
                 List<GameMenuOption> options = manager.GetAvailableOptions(context);
-                id = index >= 0 && index < options.Count ? options[index].IdString : throw new ArgumentException("no option " + index);
+                manager.SelectOption(index >= 0 && index < options.Count ? options[index] : throw new ArgumentException("no option " + index));
+                return;
             }
 
-            manager.SelectOption(id);
+            manager.SelectOption(idOrIndex);
         }
 
         private static void Talk(string id)
@@ -76,13 +81,19 @@ namespace Launcher
         private static void Answer(string[] args)
         {
             string text = string.Join(" ", args);
+            List<int> Indices() => text == "no" || text.Length == 0
+                ? new List<int>()
+                : text.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
             bool answered;
+            if (ScreenManager.FocusedLayer is GauntletLayer layer && layer.Movies.LastOrDefault() is GauntletMovie movie && movie.ViewModel is MultiSelectionQueryPopUpVM popup)
+            {
+                AnswerPopup(movie, popup, text == "no", Indices());
+                return;
+            }
+
             if (MBInformationManager.CurrentMultiSelectionInquiry != null)
             {
-                List<int> indices = text == "no" || text.Length == 0
-                    ? new List<int>()
-                    : text.Split(new[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
-                answered = MBInformationManager.AnswerMultiSelectionInquiry(indices);
+                answered = MBInformationManager.AnswerMultiSelectionInquiry(Indices());
             }
             else if (InformationManager.CurrentTextInquiry != null)
             {
@@ -108,7 +119,21 @@ namespace Launcher
                 return;
             }
 
-            RequireCampaign().ConversationManager.ContinueConversation();
+            Campaign.Current?.ConversationManager.ContinueConversation();
+        }
+
+        // A popup's rows are toggle buttons: each row given is clicked (ticked or unticked), then Done (or Cancel for no).
+        private static void AnswerPopup(GauntletMovie movie, MultiSelectionQueryPopUpVM popup, bool cancel, List<int> rows)
+        {
+            foreach (int row in rows)
+            {
+                InquiryElementVM element = row >= 0 && row < popup.InquiryElements.Count ? popup.InquiryElements[row] : throw new ArgumentException("no row " + row);
+                element.IsSelected = !element.IsSelected;
+                Console.WriteLine("  row " + row + " " + element.Text + (element.IsSelected ? " ticked" : " unticked"));
+            }
+
+            ApplicationTick(0f);
+            movie.Click(cancel ? "ExecuteNegativeAction" : "ExecuteAffirmativeAction");
         }
 
         private static void Enter(string settlementId)

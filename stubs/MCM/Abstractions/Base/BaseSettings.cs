@@ -10,6 +10,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using MCM.Abstractions.Attributes.v2;
 using MCM.Common;
 
@@ -40,11 +41,14 @@ namespace MCM.Abstractions.Base
             ? Path.Combine(SettingsFolder, Id + ".json")
             : Path.Combine(SettingsFolder, FolderName, Id + ".json");
 
-        // Runs the Action of a button setting, as pressing the button in the menu does.
-        public bool PressButton(string propertyName)
+        // Runs the Action of a button setting, named by its property or by the name the menu shows (its display name
+        // without the "{=id}" prefix), as pressing the button in the menu does.
+        public bool PressButton(string name)
         {
-            PropertyInfo property = GetType().GetProperty(propertyName, BindingFlags.Public | BindingFlags.Instance);
-            if (property == null || property.GetCustomAttribute<SettingPropertyButtonAttribute>() == null || !(property.GetValue(this) is Action action))
+            PropertyInfo property = GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance).FirstOrDefault(p =>
+                p.GetCustomAttribute<SettingPropertyButtonAttribute>() is SettingPropertyButtonAttribute button
+                && (p.Name == name || Regex.Replace(button.DisplayName, @"^\{=[^}]*\}", "") == name));
+            if (property == null || !(property.GetValue(this) is Action action))
             {
                 return false;
             }

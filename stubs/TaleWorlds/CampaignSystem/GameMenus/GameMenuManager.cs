@@ -115,17 +115,23 @@ namespace TaleWorlds.CampaignSystem.GameMenus
 
         public void SelectOption(string optionId)
         {
-            MenuContext context = CurrentMenuContext;
-            GameMenuOption option = context?.GameMenu.MenuOptions.FirstOrDefault(o => o.IdString == optionId);
+            GameMenuOption option = CurrentMenuContext?.GameMenu.MenuOptions.FirstOrDefault(o => o.IdString == optionId);
             if (option == null)
             {
                 Console.WriteLine("[menu] no option " + optionId);
                 return;
             }
+            SelectOption(option);
+        }
+
+        // The option itself, as a click on its place in the shown list picks it (two options may share an id).
+        public void SelectOption(GameMenuOption option)
+        {
+            MenuContext context = CurrentMenuContext;
             var args = new MenuCallbackArgs(context, option.Text);
             if (!option.GetConditionsHold(args) || !args.IsEnabled)
             {
-                Console.WriteLine("[menu] option " + optionId + " is not available" + (args.Tooltip != null ? ": " + args.Tooltip : ""));
+                Console.WriteLine("[menu] option " + option.IdString + " is not available" + (args.Tooltip != null ? ": " + args.Tooltip : ""));
                 return;
             }
             option.RunConsequence(args);
@@ -156,12 +162,13 @@ namespace TaleWorlds.CampaignSystem.GameMenus
         {
             GameMenu menu = context.GameMenu;
             Console.WriteLine("[menu " + menu.StringId + "] " + menu.MenuTitle);
+            int place = 0;
             foreach (GameMenuOption option in menu.MenuOptions)
             {
                 var args = new MenuCallbackArgs(context, option.Text);
                 if (option.GetConditionsHold(args))
                 {
-                    Console.WriteLine("  " + option.IdString + ": " + option.Text + (args.IsEnabled ? "" : " (disabled" + (args.Tooltip != null ? ": " + args.Tooltip : "") + ")"));
+                    Console.WriteLine("  " + place++ + " " + option.IdString + ": " + option.Text + (args.IsEnabled ? "" : " (disabled" + (args.Tooltip != null ? ": " + args.Tooltip : "") + ")"));
                 }
             }
         }

@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -21,13 +22,15 @@ namespace TaleWorlds.Engine.GauntletUI
 
         public IGauntletMovie LoadMovie(string movieName, ViewModel dataSource)
         {
-            string folder = UIResourceManager.ModuleGuiFolder;
+            // The host's own prefabs and each module's, from the GUI folder of every module.
+            string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Modules");
             string path = Directory.Exists(folder)
-                ? Directory.GetFiles(folder, movieName + ".xml", SearchOption.AllDirectories).FirstOrDefault()
+                ? Directory.GetDirectories(folder).Select(module => Path.Combine(module, "GUI")).Where(Directory.Exists)
+                    .SelectMany(gui => Directory.GetFiles(gui, movieName + ".xml", SearchOption.AllDirectories)).FirstOrDefault()
                 : null;
             if (path == null)
             {
-                throw new FileNotFoundException("Movie " + movieName + " could not be found in " + folder, movieName + ".xml");
+                throw new FileNotFoundException("Movie " + movieName + " could not be found in " + folder + "/*/GUI", movieName + ".xml");
             }
             GauntletMovie movie = GauntletMovie.Load(movieName, dataSource, path);
             _movies.Add(movie);

@@ -37,7 +37,44 @@ namespace TaleWorlds.GauntletUI.Data
             return movie;
         }
 
-        // Prints every "@Property" bound to a text attribute (Text, IntText, ...), following DataSource="{Property}" into sub view models and lists.
+        // A click on the button whose Id or Command.Click is that name: the command runs on the view model the button is
+        // bound to (a mixin's method through the UI extension library). A hidden or disabled button takes no click and
+        // shows its hint instead. False when the movie has no such button.
+        public bool Click(string name)
+        {
+            XmlElement button = Prefab.SelectNodes("//*[@Command.Click]").OfType<XmlElement>()
+                .FirstOrDefault(e => e.GetAttribute("Id") == name || e.GetAttribute("Command.Click") == name);
+            if (button == null)
+            {
+                return false;
+            }
+            object context = ViewModel;
+            foreach (XmlElement element in button.SelectNodes("ancestor-or-self::*[@DataSource]").OfType<XmlElement>())
+            {
+                context = ReadPath(context, element.GetAttribute("DataSource").Trim('{', '}'));
+            }
+            if (new[] { "IsVisible", "IsEnabled" }.Any(a => button.GetAttribute(a).StartsWith("@") && !(ReadPath(context, button.GetAttribute(a).Substring(1)) is true)))
+            {
+                string hint = ((XmlElement)button.SelectSingleNode(".//HintWidget"))?.GetAttribute("DataSource").Trim('{', '}');
+                Console.WriteLine("[" + MovieName + "] " + name + " is disabled" + (string.IsNullOrEmpty(hint) ? "" : ": " + ReadPath(context, hint)));
+                return true;
+            }
+            string command = button.GetAttribute("Command.Click");
+            Console.WriteLine("[" + MovieName + "] " + name + " pressed");
+            MethodInfo method = context?.GetType().GetMethod(command, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null);
+            if (method != null)
+            {
+                method.Invoke(context, null);
+            }
+            else
+            {
+                CallUIExtender("TryExecuteDataSourceMethod", context, command);
+            }
+            return true;
+        }
+
+        // Prints every "@Property" bound to a text attribute (Text, IntText, ...) or to IsSelected and each named button,
+        // following DataSource="{Property}" into sub view models and numbered list rows.
         private void PrintBindings(XmlElement element, object context)
         {
             if (element == null || context == null)
@@ -47,10 +84,14 @@ namespace TaleWorlds.GauntletUI.Data
             foreach (XmlAttribute attribute in element.Attributes)
             {
                 string value = attribute.Value.Trim();
-                if (value.StartsWith("@") && attribute.Name.EndsWith("Text"))
+                if (value.StartsWith("@") && (attribute.Name.EndsWith("Text") || attribute.Name == "IsSelected"))
                 {
                     Console.WriteLine("  " + value.Substring(1) + ": " + ReadPath(context, value.Substring(1)));
                 }
+            }
+            if (element.HasAttribute("Command.Click") && element.HasAttribute("Id"))
+            {
+                Console.WriteLine("  button " + element.GetAttribute("Id") + " (" + element.GetAttribute("Command.Click") + ")");
             }
             object childContext = context;
             string dataSource = element.GetAttribute("DataSource").Trim();
@@ -60,8 +101,10 @@ namespace TaleWorlds.GauntletUI.Data
                 XmlElement itemTemplate = element["ItemTemplate"];
                 if (itemTemplate != null && childContext is IEnumerable items && !(childContext is string))
                 {
+                    int row = 0;
                     foreach (object item in items)
                     {
+                        Console.WriteLine("  row " + row++);
                         foreach (XmlElement child in itemTemplate.ChildNodes.OfType<XmlElement>())
                         {
                             PrintBindings(child, item);
