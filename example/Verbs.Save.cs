@@ -1,17 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using SandBox;
 using TaleWorlds.CampaignSystem;
 
 namespace Launcher
 {
-    // Save and load: the stand-in's behaviour-data round trip, kept in a file.
+    // Save and load: the stand-in's behaviour-data round trip, kept in a file; a load starts a new session on the world.
     public partial class Verbs
     {
         private void AddSaveVerbs()
         {
             Add("save", "save <file>: writes every behaviour's SyncData to a file", a => Save(a.Length > 0 ? a[0] : "save.xml"));
-            Add("load", "load <file>: reads a save file back into the behaviours (SyncData while loading)", a => Load(a.Length > 0 ? a[0] : "save.xml"));
+            Add("load", "load <file>: loads a save file: a new session whose behaviours read their data (SyncData while loading), then the game-loaded and session-launched events", a => Load(a.Length > 0 ? a[0] : "save.xml"));
         }
 
         private static void Save(string path)
@@ -27,7 +28,7 @@ namespace Launcher
             Campaign campaign = RequireCampaign();
             Dictionary<string, Dictionary<string, object>> data = SaveFile.Read(path, out double time);
             campaign.CurrentTime = time;
-            campaign.LoadBehaviorData(data);
+            SandBoxGameManager.LoadGame(data);
             Console.WriteLine("[load] " + data.Sum(b => b.Value.Count) + " values of " + data.Count + " behaviours read from " + path + "; " + CampaignTime.Now);
         }
     }

@@ -19,8 +19,7 @@ namespace TaleWorlds.CampaignSystem
         public Campaign()
         {
             Current = this;
-            CampaignEvents.Instance = new CampaignEvents();
-            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
+            NewEvents();
             CampaignObjectManager = CampaignObjectManager.TakeLoose();
         }
 
@@ -46,11 +45,11 @@ namespace TaleWorlds.CampaignSystem
 
         public QuestManager QuestManager { get; } = new QuestManager();
 
-        public GameMenuManager GameMenuManager { get; } = new GameMenuManager();
+        public GameMenuManager GameMenuManager { get; private set; } = new GameMenuManager();
 
         public MenuContext CurrentMenuContext => GameMenuManager.CurrentMenuContext;
 
-        public ConversationManager ConversationManager { get; } = new ConversationManager();
+        public ConversationManager ConversationManager { get; private set; } = new ConversationManager();
 
         public ConversationContext CurrentConversationContext { get; set; }
 
@@ -116,6 +115,21 @@ namespace TaleWorlds.CampaignSystem
                     behavior.SyncData(new DictionaryDataStore(values, false));
                 }
             }
+        }
+
+        // A save loaded into the running world starts a new session, as the host's load does: new campaign
+        // events, menus and dialog lines for the new behaviours that StartSession then registers.
+        public void NewSession()
+        {
+            NewEvents();
+            GameMenuManager = new GameMenuManager();
+            ConversationManager = new ConversationManager();
+        }
+
+        private void NewEvents()
+        {
+            CampaignEvents.Instance = new CampaignEvents();
+            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
         }
 
         protected void InitializeScenes()

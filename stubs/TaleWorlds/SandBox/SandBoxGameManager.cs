@@ -1,5 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
@@ -18,7 +19,7 @@ using TaleWorlds.ObjectSystem;
 namespace SandBox
 {
     // Starts a sandbox campaign the way the host does: object types, default models and host
-    // behaviours, the modules' OnGameStart, the world's XML, the session events, the map state.
+    // behaviours, the modules' OnGameStart, the world's XML, the session events, the map state; loads a save.
     public class SandBoxGameManager : MBGameManager
     {
         // The campaign data a new game loads; the launcher points it at its world file. The world
@@ -41,10 +42,7 @@ namespace SandBox
             objectManager.RegisterType<MobileParty>("MobileParty", "MobileParties");
             Campaign campaign = new Campaign();
             Game game = new Game(campaign, objectManager);
-            CampaignGameStarter starter = new CampaignGameStarter(campaign.GameMenuManager, campaign.ConversationManager);
-            AddDefaultModels(starter);
-            AddDefaultBehaviors(starter);
-            Module.CurrentModule.OnGameStart(game, starter);
+            CampaignGameStarter starter = CreateStarter(campaign, game);
             objectManager.LoadXml(WorldXmlPath);
             CreatePlayer();
             campaign.MapSceneWrapper = new MapScene();
@@ -57,6 +55,30 @@ namespace SandBox
             CampaignEventDispatcher.Instance.OnAfterSessionLaunched(starter);
             Module.CurrentModule.OnGameInitializationFinished(game, starter);
             game.GameStateManager.PushState(game.GameStateManager.CreateState<MapState>());
+        }
+
+        // A save loaded into the running world, as the host's load does: a new session whose new behaviours and models
+        // (the host's and each module's OnGameStart) read the save's data, then the loaded and session-launched events.
+        public static void LoadGame(Dictionary<string, Dictionary<string, object>> saveData)
+        {
+            Campaign campaign = Campaign.Current;
+            campaign.NewSession();
+            CampaignGameStarter starter = CreateStarter(campaign, Game.Current);
+            MissionGameModels.Current = new MissionGameModels(starter.Models);
+            campaign.StartSession(starter);
+            campaign.LoadBehaviorData(saveData);
+            CampaignEventDispatcher.Instance.OnGameLoaded(starter);
+            CampaignEventDispatcher.Instance.OnSessionLaunched(starter);
+            CampaignEventDispatcher.Instance.OnAfterSessionLaunched(starter);
+        }
+
+        private static CampaignGameStarter CreateStarter(Campaign campaign, Game game)
+        {
+            CampaignGameStarter starter = new CampaignGameStarter(campaign.GameMenuManager, campaign.ConversationManager);
+            AddDefaultModels(starter);
+            AddDefaultBehaviors(starter);
+            Module.CurrentModule.OnGameStart(game, starter);
+            return starter;
         }
 
         private static void CreatePlayer()
