@@ -1,7 +1,9 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.MapEvents;
@@ -24,6 +26,7 @@ namespace Launcher
             Add("war", "war <faction> <faction>: the first declares war on the second (kingdom or clan ids)", a => War(a[0], a[1], true));
             Add("relation", "relation <hero id> <change>: changes the player's relation with a hero", a => ChangeRelationAction.ApplyPlayerRelation(FindHero(a[0]), int.Parse(a[1])));
             Add("gold", "gold <amount>: gives the player gold", a => GiveGoldAction.ApplyBetweenCharacters(null, Hero.MainHero, int.Parse(a[0])));
+            Add("perk", "perk <perk id>: the player gets a perk, e.g. perk BeastWhisperer, perk Breeder", a => GivePerk(a[0]));
             Add("give", "give <item id> [count]: puts items in the main party's inventory", a => MobileParty.MainParty.ItemRoster.AddToCounts(MBObjectManager.Instance.GetObject<ItemObject>(a[0]) ?? throw new ArgumentException("no item " + a[0]), a.Length > 1 ? int.Parse(a[1]) : 1));
             Add("equip", "equip <item id>: the player equips an item (a horse or dragon in the mount slot, a weapon in the first slot), as on the inventory screen", a => Equip(a[0]));
             Add("siege", "siege <party or hero id> <settlement id>: that party lays siege to the settlement", a => Siege(a[0], a[1]));
@@ -106,6 +109,16 @@ namespace Launcher
                 : EquipmentIndex.Weapon0;
             Hero.MainHero.BattleEquipment[slot] = new EquipmentElement(item);
             Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
+        }
+
+        private static void GivePerk(string id)
+        {
+            PerkObject perk = typeof(DefaultPerks).GetNestedTypes().SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static))
+                .Where(p => p.PropertyType == typeof(PerkObject)).Select(p => (PerkObject)p.GetValue(null))
+                .FirstOrDefault(p => p.StringId == id || p.StringId.EndsWith(id)) ?? throw new ArgumentException("no perk " + id);
+            RequireCampaign();
+            Hero.MainHero.SetPerkValue(perk, true);
+            Console.WriteLine("[perk] " + Hero.MainHero.Name + " has " + perk.StringId);
         }
 
         private static void JoinSide(MapEvent mapEvent, MapEventSide side, PartyBase party)

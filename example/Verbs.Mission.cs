@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using SandBox.Missions.MissionLogics;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
@@ -21,12 +22,17 @@ namespace Launcher
             Add("mission", "mission <scene> [character id...]: opens a mission with the player's agent and those characters as enemies (scn_generic_seabattle is a naval battle)", a => OpenMission(a));
             Add("key", "key <InputKey>: presses and releases a key over two frames, e.g. key Q", a => Key(a[0]));
             Add("hold", "hold <InputKey>: holds a key down until release", a => Input.PressKey(ParseKey(a[0])));
-            Add("release", "release <InputKey>: releases a held key", a => Input.ReleaseKey(ParseKey(a[0])));
+            Add("release", "release <InputKey>|<hero id>: releases a held key, or the player frees a prisoner hero", a => Release(a[0]));
             Add("tick", "tick [n] [dt]: runs n application frames of dt seconds (mission, screens, modules)", a => Tick(a.Length > 0 ? int.Parse(a[0]) : 1, a.Length > 1 ? ParseFloat(a[1]) : 0.05f));
             Add("endmission", "endmission: asks the mission to end and runs its last frame", _ => EndMission());
             Add("walk", "walk [location id]: walks around a location of the current settlement (default center; lordshall, tavern, prison...)", a => Walk(a.Length > 0 ? a[0] : "center"));
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
             Add("agents", "agents: lists the mission's agents", _ => Agents());
+            Add("deploy", "deploy: ends the battle's deployment (the Ready button): battle mode, deployment finished", _ => Deploy());
+            Add("place", "place <agent index> <x> <y> [z]: puts an agent (and its mount) at a position", a => FindAgent(a[0]).TeleportToPosition(new Vec3(ParseFloat(a[1]), ParseFloat(a[2]), a.Length > 3 ? ParseFloat(a[3]) : 0f)));
+            Add("turn", "turn <agent index> <x> <y>: the agent (and its mount) turns to face a direction on the ground", a => FindAgent(a[0]).SetMovementDirection(new Vec2(ParseFloat(a[1]), ParseFloat(a[2]))));
+            Add("look", "look <x> <y> <z>: the player looks in a direction (z < 0 is down)", a => FindAgent("main").LookDirection = new Vec3(ParseFloat(a[0]), ParseFloat(a[1]), ParseFloat(a[2])));
+            Add("move", "move <agent index> <speed>: the agent (and its mount) moves forward at that speed in m/s (0 stops)", a => Move(FindAgent(a[0]), ParseFloat(a[1])));
             Add("hit", "hit <victim agent index> [damage] [attacker agent index]: the player's agent (or the attacker) lands a melee blow", a => Hit(a));
         }
 
@@ -35,22 +41,45 @@ namespace Launcher
             RequireCampaign();
             string scene = args.Length > 0 ? args[0] : "battle_terrain_a";
             var record = new MissionInitializerRecord(scene) { PlayingInCampaignMode = true };
-            Mission mission = MissionState.OpenNew("CampaignMission", record, m => new MissionBehavior[0]);
+            Mission mission = MissionState.OpenNew("CampaignMission", record, m => new MissionBehavior[] { new DeploymentMissionController() });
             Team playerTeam = mission.AddTeam(BattleSideEnum.Attacker);
             Team enemyTeam = mission.AddTeam(BattleSideEnum.Defender);
             mission.PlayerTeam = playerTeam;
             mission.PlayerEnemyTeam = enemyTeam;
             mission.SpawnAgent(new AgentBuildData(CharacterObject.PlayerCharacter).Team(playerTeam).Controller(true).InitialPosition(new Vec3(0f, 0f, 0f)));
-            float x = 10f;
+            // The enemies stand in a row 8 m in front of the player, who faces +y.
+            float x = 0f;
             foreach (string id in args.Skip(1))
             {
                 CharacterObject character = MBObjectManager.Instance.GetObject<CharacterObject>(id) ?? throw new ArgumentException("no character " + id);
-                mission.SpawnAgent(new AgentBuildData(character).Team(enemyTeam).InitialPosition(new Vec3(x, 0f, 0f)));
+                mission.SpawnAgent(new AgentBuildData(character).Team(enemyTeam).InitialPosition(new Vec3(x, 8f, 0f)));
                 x += 2f;
             }
 
-            mission.SetMissionMode(MissionMode.Battle, true);
+            mission.SetMissionMode(MissionMode.Deployment, true);
             Console.WriteLine("[mission] behaviours: " + string.Join(", ", mission.MissionBehaviors.Select(b => b.GetType().Name)));
+        }
+
+        private static void Deploy()
+        {
+            Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
+            DeploymentMissionController deployment = mission.GetMissionBehavior<DeploymentMissionController>() ?? throw new InvalidOperationException("this mission has no deployment");
+            deployment.FinishDeployment();
+            Console.WriteLine("[mission] deployment finished, mode " + mission.Mode);
+        }
+
+        private static Agent FindAgent(string index)
+        {
+            Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
+            return (index == "main" ? mission.MainAgent : mission.FindAgentWithIndex(int.Parse(index))) ?? throw new ArgumentException("no agent " + index);
+        }
+
+        private static void Move(Agent agent, float speed)
+        {
+            foreach (Agent moving in new[] { agent, agent.MountAgent }.Where(a => a != null))
+            {
+                moving.MovementVelocity = moving.Frame.rotation.f.AsVec2 * speed;
+            }
         }
 
         private static void Key(string name)
@@ -60,6 +89,19 @@ namespace Launcher
             ApplicationTick(0.05f);
             Input.ReleaseKey(key);
             ApplicationTick(0.05f);
+        }
+
+        private static void Release(string name)
+        {
+            if (Enum.TryParse(name, true, out InputKey key))
+            {
+                Input.ReleaseKey(key);
+                return;
+            }
+
+            Hero hero = FindHero(name);
+            EndCaptivityAction.ApplyByReleasedByChoice(hero, Hero.MainHero);
+            Console.WriteLine("[captivity] " + hero.Name + (hero.IsPrisoner ? " is still a prisoner" : " is free"));
         }
 
         private static InputKey ParseKey(string name)
@@ -96,9 +138,9 @@ namespace Launcher
         private static void Hit(string[] args)
         {
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
-            Agent victim = mission.FindAgentWithIndex(int.Parse(args[0])) ?? throw new ArgumentException("no agent " + args[0]);
+            Agent victim = FindAgent(args[0]);
             int damage = args.Length > 1 ? int.Parse(args[1]) : 50;
-            Agent attacker = args.Length > 2 ? mission.FindAgentWithIndex(int.Parse(args[2])) : mission.MainAgent;
+            Agent attacker = args.Length > 2 ? FindAgent(args[2]) : mission.MainAgent;
             var blow = new Blow(attacker?.Index ?? -1) { InflictedDamage = damage };
             mission.MeleeHit(attacker, victim, blow, default(AttackCollisionData));
             Console.WriteLine("[mission] " + victim.Character?.Name + " takes " + damage + ", health " + victim.Health);
@@ -135,7 +177,7 @@ namespace Launcher
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
             foreach (Agent agent in mission.Agents)
             {
-                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount)") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position);
+                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount " + agent.Monster?.MonsterUsage + ")") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position + " facing " + agent.Frame.rotation.f);
             }
         }
     }

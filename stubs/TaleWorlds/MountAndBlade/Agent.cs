@@ -250,6 +250,15 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // The agent (and its mount) turns to face a direction on the ground and looks that way, as the host's movement turns it.
+        public void SetMovementDirection(in Vec2 direction)
+        {
+            Vec3 forward = new Vec3(direction.x, direction.y, 0f);
+            _frame.rotation = Mat3.CreateMat3WithForward(ref forward);
+            LookDirection = _frame.rotation.f;
+            MountAgent?.SetMovementDirection(in direction);
+        }
+
         public ActionIndexCache GetCurrentAction(int channelNo)
         {
             return _currentActions.TryGetValue(channelNo, out ActionIndexCache action) ? action : ActionIndexCache.Create("act_none");

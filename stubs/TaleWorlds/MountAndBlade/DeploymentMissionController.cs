@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Core;
+
 namespace TaleWorlds.MountAndBlade
 {
     public class DeploymentMissionController : MissionLogic
@@ -23,6 +25,7 @@ namespace TaleWorlds.MountAndBlade
                 return;
             }
             IsDeploymentFinished = true;
+            Mission?.SetMissionMode(MissionMode.Battle, false);
             Mission?.OnDeploymentFinished();
         }
     }
