@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using SandBox;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.Localization;
@@ -21,6 +22,12 @@ namespace Launcher
             {
                 module.AddInitialStateOption(new InitialStateOption(stock, new TextObject(stock), 1,
                     () => MBGameManager.StartNewGame(new SandBoxGameManager()), () => (false, null)));
+            }
+
+            // The host loads the SubModule of each module in the load order; RBM's is the one other stand-in.
+            if (loadOrder.Contains("RBM"))
+            {
+                module.LoadSubModule((MBSubModuleBase)Activator.CreateInstance(System.Reflection.Assembly.Load("RBM").GetType("RBM.SubModule")));
             }
 
             SubModule = new ROT.SubModule();

@@ -1,8 +1,12 @@
 using System;
 using System.Linq;
+using SandBox.View.Map;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.Core;
+using TaleWorlds.Library;
+using TaleWorlds.ObjectSystem;
 
 namespace Launcher
 {
@@ -12,11 +16,11 @@ namespace Launcher
     {
         private void AddShowVerbs()
         {
-            Add("show", "show party|settlement|hero|faction <id>: figures the game models compute (speed, size limit, wage, food, militia, garrison...)", a => Show(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("show", "show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera: figures the game models compute (speed, size limit, wage, food, militia, garrison...) and the facts the jobs change", a => Show(a[0], a.Length > 1 ? a[1] : "main", a.Length > 2 ? a[2] : "main_hero"));
             Add("list", "list heroes|clans|kingdoms|settlements|parties: ids in the world", a => List(a.Length > 0 ? a[0] : "kingdoms"));
         }
 
-        private static void Show(string what, string id)
+        private static void Show(string what, string id, string other)
         {
             GameModels models = RequireCampaign().Models;
             switch (what)
@@ -41,18 +45,49 @@ namespace Launcher
                         Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
                     }
 
+                    if (settlement.Village != null)
+                    {
+                        Console.WriteLine("  bound: " + settlement.Village.Bound?.Name + ", trade bound: " + settlement.Village.TradeBound?.Name);
+                    }
+
                     break;
                 case "hero":
                     Hero hero = FindHero(id);
                     Console.WriteLine(hero.Name + " [" + hero.StringId + "] " + hero.HeroState + ", age " + (int)hero.Age + ", clan " + hero.Clan?.Name + ", faction " + hero.MapFaction?.Name + ", gold " + hero.Gold);
-                    Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name);
+                    Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name + ", race " + hero.CharacterObject.Race);
+                    break;
+                case "relation":
+                    Hero hero1 = FindHero(id);
+                    Hero hero2 = FindHero(other);
+                    Console.WriteLine(hero1.Name + " and " + hero2.Name + ": relation " + hero1.GetRelation(hero2));
+                    break;
+                case "clan":
+                    Clan clan = FindFaction(id) as Clan ?? throw new ArgumentException("no clan " + id);
+                    Console.WriteLine(clan.Name + " [" + clan.StringId + "] led by " + clan.Leader?.Name + ", kingdom " + clan.Kingdom?.Name + ", renown " + clan.Renown);
+                    break;
+                case "item":
+                    ItemObject item = MBObjectManager.Instance.GetObject<ItemObject>(id) ?? throw new ArgumentException("no item " + id);
+                    Console.WriteLine(item.Name + " [" + item.StringId + "] value " + item.Value + ", weight " + item.Weight);
+                    foreach (WeaponComponentData weapon in item.Weapons ?? new MBReadOnlyList<WeaponComponentData>())
+                    {
+                        Console.WriteLine("  " + weapon.WeaponClass + ": accuracy " + weapon.Accuracy + ", missile speed " + weapon.MissileSpeed + ", thrust damage " + weapon.ThrustDamage + ", thrust speed " + weapon.ThrustSpeed);
+                    }
+
+                    break;
+                case "camera":
+                    Console.WriteLine("map camera at " + MapScreen.Instance?.CameraPosition);
                     break;
                 case "faction":
                     IFaction faction = FindFaction(id);
                     Console.WriteLine(faction.Name + " at war with: " + string.Join(", ", faction.FactionsAtWarWith.Select(f => f.Name.ToString())) + (faction.IsEliminated ? " (eliminated)" : ""));
+                    if (faction is Kingdom kingdom)
+                    {
+                        Console.WriteLine("  ruling clan: " + kingdom.RulingClan?.Name + ", ruler " + kingdom.Leader?.Name);
+                    }
+
                     break;
                 default:
-                    throw new ArgumentException("show party|settlement|hero|faction <id>");
+                    throw new ArgumentException("show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera");
             }
         }
 
