@@ -124,7 +124,7 @@ namespace Launcher
         private static IFaction FindFaction(string id)
         {
             RequireCampaign();
-            return (IFaction)Kingdom.Find(id) ?? Clan.Find(id) ?? throw new ArgumentException("no kingdom or clan " + id);
+            return id == "main" || id == "player" ? Clan.PlayerClan : (IFaction)Kingdom.Find(id) ?? Clan.Find(id) ?? throw new ArgumentException("no kingdom or clan " + id);
         }
     }
 }
