@@ -19,7 +19,7 @@ namespace Launcher
     {
         private void AddMissionVerbs()
         {
-            Add("mission", "mission <scene> [character id...]: opens a mission with the player's agent and those characters as enemies (scn_generic_seabattle is a naval battle)", a => OpenMission(a));
+            Add("mission", "mission <scene> [character id...] [+character id...]: opens a battle mission in deployment with the player's agent, those characters as enemies 8 m ahead and +characters as allies (scn_generic_seabattle is a naval battle)", a => OpenMission(a));
             Add("key", "key <InputKey>: presses and releases a key over two frames, e.g. key Q", a => Key(a[0]));
             Add("hold", "hold <InputKey>: holds a key down until release", a => Input.PressKey(ParseKey(a[0])));
             Add("release", "release <InputKey>|<hero id>: releases a held key, or the player frees a prisoner hero", a => Release(a[0]));
@@ -47,13 +47,13 @@ namespace Launcher
             mission.PlayerTeam = playerTeam;
             mission.PlayerEnemyTeam = enemyTeam;
             mission.SpawnAgent(new AgentBuildData(CharacterObject.PlayerCharacter).Team(playerTeam).Controller(true).InitialPosition(new Vec3(0f, 0f, 0f)));
-            // The enemies stand in a row 8 m in front of the player, who faces +y.
-            float x = 0f;
+            // The enemies stand in a row 8 m in front of the player, who faces +y; allies (+id) beside the player.
+            int enemies = 0, allies = 0;
             foreach (string id in args.Skip(1))
             {
-                CharacterObject character = MBObjectManager.Instance.GetObject<CharacterObject>(id) ?? throw new ArgumentException("no character " + id);
-                mission.SpawnAgent(new AgentBuildData(character).Team(enemyTeam).InitialPosition(new Vec3(x, 8f, 0f)));
-                x += 2f;
+                bool ally = id.StartsWith("+");
+                CharacterObject character = MBObjectManager.Instance.GetObject<CharacterObject>(id.TrimStart('+')) ?? throw new ArgumentException("no character " + id);
+                mission.SpawnAgent(new AgentBuildData(character).Team(ally ? playerTeam : enemyTeam).InitialPosition(ally ? new Vec3(2f * ++allies, 0f, 0f) : new Vec3(2f * enemies++, 8f, 0f)));
             }
 
             mission.SetMissionMode(MissionMode.Deployment, true);
