@@ -54,7 +54,7 @@ namespace Launcher
                 case "hero":
                     Hero hero = FindHero(id);
                     Console.WriteLine(hero.Name + " [" + hero.StringId + "] " + hero.HeroState + ", age " + (int)hero.Age + ", clan " + hero.Clan?.Name + ", faction " + hero.MapFaction?.Name + ", gold " + hero.Gold);
-                    Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name + ", race " + hero.CharacterObject.Race);
+                    Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name + ", race " + hero.CharacterObject.Race + ", mount " + hero.BattleEquipment[EquipmentIndex.Horse].Item?.Name);
                     break;
                 case "relation":
                     Hero hero1 = FindHero(id);
