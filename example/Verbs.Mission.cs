@@ -29,10 +29,10 @@ namespace Launcher
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
             Add("agents", "agents: lists the mission's agents", _ => Agents());
             Add("deploy", "deploy: ends the battle's deployment (the Ready button): battle mode, deployment finished", _ => Deploy());
-            Add("place", "place <agent index> <x> <y> [z]: puts an agent (and its mount) at a position", a => FindAgent(a[0]).TeleportToPosition(new Vec3(ParseFloat(a[1]), ParseFloat(a[2]), a.Length > 3 ? ParseFloat(a[3]) : 0f)));
-            Add("turn", "turn <agent index> <x> <y>: the agent (and its mount) turns to face a direction on the ground", a => FindAgent(a[0]).SetMovementDirection(new Vec2(ParseFloat(a[1]), ParseFloat(a[2]))));
+            Add("place", "place <agent index|main> <x> <y> [z]: puts an agent (and its mount) at a position", a => FindAgent(a[0]).TeleportToPosition(new Vec3(ParseFloat(a[1]), ParseFloat(a[2]), a.Length > 3 ? ParseFloat(a[3]) : 0f)));
+            Add("turn", "turn <agent index|main> <x> <y>: the agent (and its mount) turns to face a direction on the ground", a => FindAgent(a[0]).SetMovementDirection(new Vec2(ParseFloat(a[1]), ParseFloat(a[2]))));
             Add("look", "look <x> <y> <z>: the player looks in a direction (z < 0 is down)", a => FindAgent("main").LookDirection = new Vec3(ParseFloat(a[0]), ParseFloat(a[1]), ParseFloat(a[2])));
-            Add("move", "move <agent index> <speed>: the agent (and its mount) moves forward at that speed in m/s (0 stops)", a => Move(FindAgent(a[0]), ParseFloat(a[1])));
+            Add("move", "move <agent index|main> <speed>: the agent (and its mount) moves forward at that speed in m/s (0 stops)", a => Move(FindAgent(a[0]), ParseFloat(a[1])));
             Add("hit", "hit <victim agent index> [damage] [attacker agent index]: the player's agent (or the attacker) lands a melee blow", a => Hit(a));
         }
 
