@@ -4,6 +4,7 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.Inventory;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -104,6 +105,12 @@ namespace Launcher
                 : item.Type == ItemObject.ItemTypeEnum.BodyArmor ? EquipmentIndex.Body
                 : item.Type == ItemObject.ItemTypeEnum.HeadArmor ? EquipmentIndex.Head
                 : EquipmentIndex.Weapon0;
+            if (!InventoryLogic.CanCharacterUseItem(Hero.MainHero, item))
+            {
+                Console.WriteLine("[inventory] " + item.Name + " needs " + item.Difficulty + " " + item.RelevantSkill.StringId + "; not equipped");
+                return;
+            }
+
             Hero.MainHero.BattleEquipment[slot] = new EquipmentElement(item);
             Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
         }

@@ -206,16 +206,16 @@ namespace TaleWorlds.Engine
             _frame = frame;
         }
 
+        // A child's frame is held in its parent's axes.
         public MatrixFrame GetGlobalFrame()
         {
             if (Parent == null)
             {
                 return _frame;
             }
-            MatrixFrame parentFrame = Parent.GetGlobalFrame();
-            MatrixFrame global = _frame;
-            global.origin = parentFrame.origin + parentFrame.rotation.s * _frame.origin.x + parentFrame.rotation.f * _frame.origin.y + parentFrame.rotation.u * _frame.origin.z;
-            return global;
+            MatrixFrame parent = Parent.GetGlobalFrame();
+            Vec3 ToParent(Vec3 v) => parent.rotation.s * v.x + parent.rotation.f * v.y + parent.rotation.u * v.z;
+            return new MatrixFrame(new Mat3(ToParent(_frame.rotation.s), ToParent(_frame.rotation.f), ToParent(_frame.rotation.u)), parent.origin + ToParent(_frame.origin));
         }
 
         public void SetGlobalFrame(ref MatrixFrame frame)
@@ -225,9 +225,9 @@ namespace TaleWorlds.Engine
                 _frame = frame;
                 return;
             }
-            MatrixFrame local = frame;
-            local.origin = frame.origin - Parent.GetGlobalFrame().origin;
-            _frame = local;
+            MatrixFrame parent = Parent.GetGlobalFrame();
+            Vec3 ToLocal(Vec3 v) => new Vec3(Vec3.DotProduct(v, parent.rotation.s), Vec3.DotProduct(v, parent.rotation.f), Vec3.DotProduct(v, parent.rotation.u));
+            _frame = new MatrixFrame(new Mat3(ToLocal(frame.rotation.s), ToLocal(frame.rotation.f), ToLocal(frame.rotation.u)), ToLocal(frame.origin - parent.origin));
         }
 
         public void SetVisibilityExcludeParents(bool visible)

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml.Linq;
 using TaleWorlds.Core;
 using TaleWorlds.Engine;
 using TaleWorlds.Library;
@@ -11,11 +12,11 @@ namespace TaleWorlds.MountAndBlade
     public class Agent
     {
         private readonly List<AgentComponent> _components = new List<AgentComponent>();
-        private readonly Dictionary<int, ActionIndexCache> _currentActions = new Dictionary<int, ActionIndexCache>();
+        private static Dictionary<string, (float Duration, string Next)> _actionTimes;
+        private readonly Dictionary<int, (ActionIndexCache Action, float StartTime)> _currentActions = new Dictionary<int, (ActionIndexCache, float)>();
         private AgentFlag _agentFlags = AgentFlag.CanAttack | AgentFlag.CanDefend | AgentFlag.CanGetAlarmed | AgentFlag.CanRetreat;
         private Agent _lookAgent;
         private Agent _targetAgent;
-        private MatrixFrame _frame = MatrixFrame.Identity;
 
         public Agent(Mission mission, int index, BasicCharacterObject character)
         {
@@ -132,11 +133,16 @@ namespace TaleWorlds.MountAndBlade
 
         public Vec3 Position
         {
-            get => _frame.origin;
-            set => _frame.origin = value;
+            get => Frame.origin;
+            set
+            {
+                MatrixFrame frame = Frame;
+                frame.origin = value;
+                AgentVisuals.SetFrame(ref frame);
+            }
         }
 
-        public MatrixFrame Frame => _frame;
+        public MatrixFrame Frame => AgentVisuals.GetFrame();
 
         public Vec3 LookDirection { get; set; } = new Vec3(0f, 1f, 0f);
 
@@ -250,14 +256,27 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // An action ends after its time (the modules' ModuleData/actions.xml) and the channel goes
+        // on to the action that follows it, or to none; an action with no time keeps playing.
         public ActionIndexCache GetCurrentAction(int channelNo)
         {
-            return _currentActions.TryGetValue(channelNo, out ActionIndexCache action) ? action : ActionIndexCache.Create("act_none");
+            if (!_currentActions.TryGetValue(channelNo, out var current))
+            {
+                return ActionIndexCache.Create("act_none");
+            }
+            _actionTimes = _actionTimes ?? Scene.ModuleFiles("ModuleData", "actions.xml").SelectMany(file => XDocument.Load(file).Root.Elements("action"))
+                .ToDictionary(a => (string)a.Attribute("id"), a => ((float)a.Attribute("duration"), (string)a.Attribute("next") ?? "act_none"));
+            while (_actionTimes.TryGetValue(current.Action.Name, out var time) && Mission.CurrentTime >= current.StartTime + time.Duration)
+            {
+                current = (ActionIndexCache.Create(time.Next), current.StartTime + time.Duration);
+            }
+            _currentActions[channelNo] = current;
+            return current.Action;
         }
 
         public bool SetActionChannel(int channelNo, ActionIndexCache actionIndexCache, bool ignorePriority = false, ulong additionalFlags = 0UL, float blendWithNextActionFactor = 0f, float actionSpeed = 1f, float blendInPeriod = -0.2f, float blendOutPeriodToNoAnim = 0.4f, float startProgress = 0f, bool useLinearSmoothing = false, float blendOutPeriod = -0.2f, int actionShift = 0, bool forceFaceMorphRestart = true)
         {
-            _currentActions[channelNo] = actionIndexCache;
+            _currentActions[channelNo] = (actionIndexCache, Mission?.CurrentTime ?? 0f);
             return true;
         }
 
@@ -337,7 +356,7 @@ namespace TaleWorlds.MountAndBlade
 
         internal void SetFrame(MatrixFrame frame)
         {
-            _frame = frame;
+            AgentVisuals.SetFrame(ref frame);
         }
     }
 }

@@ -1,23 +1,21 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
-using System.Collections.Generic;
 using TaleWorlds.Engine;
 using TaleWorlds.Library;
 
 namespace TaleWorlds.MountAndBlade
 {
+    // An agent's visuals hold the agent's frame in their entity; an entity added as a child
+    // follows it.
     public class MBAgentVisuals
     {
         private readonly Skeleton _skeleton = new Skeleton();
         private readonly GameEntity _entity;
-        private readonly List<GameEntity> _childEntities = new List<GameEntity>();
 
         public MBAgentVisuals(Scene scene)
         {
             _entity = new GameEntity(scene, "agent_visuals");
             _entity.Skeleton = _skeleton;
         }
-
-        public IReadOnlyList<GameEntity> ChildEntities => _childEntities;
 
         public Skeleton GetSkeleton()
         {
@@ -41,20 +39,20 @@ namespace TaleWorlds.MountAndBlade
 
         public void AddChildEntity(GameEntity entity)
         {
-            if (entity != null && !_childEntities.Contains(entity))
-            {
-                _childEntities.Add(entity);
-            }
+            _entity.AddChild(entity);
         }
 
         public void RemoveChildEntity(GameEntity entity, int removeReason = 0)
         {
-            _childEntities.Remove(entity);
+            _entity.RemoveChild(entity, false, false, false, removeReason);
         }
 
         public void Reset()
         {
-            _childEntities.Clear();
+            foreach (GameEntity child in _entity.GetChildren())
+            {
+                RemoveChildEntity(child);
+            }
         }
     }
 }

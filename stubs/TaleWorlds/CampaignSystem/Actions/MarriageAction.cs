@@ -10,6 +10,10 @@ namespace TaleWorlds.CampaignSystem.Actions
             secondHero.Spouse = firstHero;
             firstHero.Clan = clanAfterMarriage;
             secondHero.Clan = clanAfterMarriage;
+            if (showNotification)
+            {
+                System.Console.WriteLine("[marriage] " + firstHero.Name + " and " + secondHero.Name + " are married");
+            }
         }
     }
 }

@@ -8,9 +8,9 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultMarriageModel : MarriageModel
     {
-        public override int MinimumMarriageAgeMale => 0;
+        public override int MinimumMarriageAgeMale => 18;
 
-        public override int MinimumMarriageAgeFemale => 0;
+        public override int MinimumMarriageAgeFemale => 18;
 
         public override List<Hero> GetAdultChildrenSuitableForMarriage(Hero hero)
         {
@@ -29,27 +29,28 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 
         public override bool IsClanSuitableForMarriage(Clan clan)
         {
-            return false;
+            return clan != null;
         }
 
+        // Two adults, both unmarried, of two different clans.
         public override bool IsCoupleSuitableForMarriage(Hero firstHero, Hero secondHero)
         {
-            return false;
+            return IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
         }
 
         public override bool IsSuitableForMarriage(Hero hero)
         {
-            return false;
+            return hero.IsAlive && hero.Spouse == null && hero.Age >= (hero.IsFemale ? MinimumMarriageAgeFemale : MinimumMarriageAgeMale);
         }
 
         public override float NpcCoupleMarriageChance(Hero firstHero, Hero secondHero)
         {
-            return 0;
+            return IsCoupleSuitableForMarriage(firstHero, secondHero) ? 1f : 0f;
         }
 
         public override bool ShouldNpcMarriageBetweenClansBeAllowed(Clan consideringClan, Clan targetClan)
         {
-            return false;
+            return consideringClan != targetClan;
         }
     }
 }

@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.Core;
+
 namespace TaleWorlds.CampaignSystem.Inventory
 {
     public class InventoryLogic
@@ -9,6 +11,12 @@ namespace TaleWorlds.CampaignSystem.Inventory
             PlayerInventory,
             Equipment,
             None = -1
+        }
+
+        // The inventory lets a hero equip an item whose relevant skill is at least its difficulty.
+        public static bool CanCharacterUseItem(Hero hero, ItemObject item)
+        {
+            return item.RelevantSkill == null || hero.GetSkillValue(item.RelevantSkill) >= item.Difficulty;
         }
     }
 }

@@ -11,9 +11,10 @@ namespace TaleWorlds.CampaignSystem.Settlements
             return item == null ? 0 : 100;
         }
 
+        // An item with a modifier costs its value times the modifier's price factor.
         public int GetPrice(EquipmentElement itemRosterElement, MobileParty tradingParty = null, bool isSelling = false, PartyBase merchantParty = null)
         {
-            return 100;
+            return (int)((itemRosterElement.Item?.Value ?? 0) * (itemRosterElement.ItemModifier?.PriceMultiplier ?? 1f));
         }
     }
 }
