@@ -4,6 +4,7 @@ using SandBox.Missions.MissionLogics.Arena;
 using System.Collections.Generic;
 using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
+using SandBox.View.Missions;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Engine;
@@ -16,7 +17,12 @@ namespace SandBox
     {
         public Mission OpenTownCenterMission(string scene, Location location, CharacterObject talkToChar, int townUpgradeLevel, string playerSpawnTag)
         {
-            return MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, playerSpawnTag));
+            return MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission =>
+            {
+                List<MissionBehavior> behaviors = SettlementBehaviors(location, playerSpawnTag);
+                behaviors.Add(new MissionNameMarkerView());
+                return behaviors;
+            });
         }
 
         public Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar)

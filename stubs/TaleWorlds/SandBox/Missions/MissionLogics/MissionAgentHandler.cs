@@ -4,6 +4,7 @@ using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
+using TaleWorlds.Engine;
 using TaleWorlds.Library;
 using TaleWorlds.MountAndBlade;
 
@@ -15,6 +16,7 @@ namespace SandBox.Missions.MissionLogics
         private readonly string _playerSpecialSpawnTag;
         private readonly string _playerSpawnTag;
         private readonly Dictionary<string, List<UsableMachine>> _usablePoints = new Dictionary<string, List<UsableMachine>>();
+        private readonly Dictionary<string, int> _usedPoints = new Dictionary<string, int>();
 
         public MissionAgentHandler(Location location, string playerSpecialSpawnTag = null, string playerSpawnTag = null)
         {
@@ -59,6 +61,41 @@ namespace SandBox.Missions.MissionLogics
             SpawnedAnimalCount++;
         }
 
+        // The scene's tagged entities are its spawn points: each is a usable point under each of its tags.
+        public override void OnBehaviorInitialize()
+        {
+            AddUsablePoints(Mission.Scene.Entities);
+        }
+
+        private void AddUsablePoints(IEnumerable<GameEntity> entities)
+        {
+            foreach (GameEntity entity in entities.ToList())
+            {
+                if (entity.Tags.Length > 0)
+                {
+                    var point = new UsableMachine();
+                    entity.AddScriptComponent(point);
+                    foreach (string tag in entity.Tags)
+                    {
+                        AddUsablePoint(tag, point);
+                    }
+                }
+                AddUsablePoints(entity.GetChildren());
+            }
+        }
+
+        // The next spawn point with the tag, taken in turn; with no such point, the scene's origin.
+        private MatrixFrame NextSpawnFrame(string tag)
+        {
+            if (string.IsNullOrEmpty(tag) || !_usablePoints.TryGetValue(tag, out List<UsableMachine> points))
+            {
+                return MatrixFrame.Identity;
+            }
+            _usedPoints.TryGetValue(tag, out int used);
+            _usedPoints[tag] = used + 1;
+            return points[used % points.Count].GameEntity.GetGlobalFrame();
+        }
+
         public void AddUsablePoint(string tag, UsableMachine usableMachine)
         {
             if (!_usablePoints.TryGetValue(tag, out List<UsableMachine> points))
@@ -80,9 +117,10 @@ namespace SandBox.Missions.MissionLogics
             {
                 Mission.PlayerTeam = Mission.AddTeam(BattleSideEnum.Defender);
             }
-            AgentBuildData buildData = new AgentBuildData(CharacterObject.PlayerCharacter).Team(Mission.PlayerTeam).Controller(true).NoHorses(noHorses);
-            Mission.SpawnAgent(buildData);
-            System.Console.WriteLine("[mission] player spawned at " + (string.IsNullOrEmpty(spawnTag) ? _playerSpecialSpawnTag ?? _playerSpawnTag ?? "default spawn" : spawnTag));
+            string tag = string.IsNullOrEmpty(spawnTag) ? _playerSpecialSpawnTag ?? _playerSpawnTag : spawnTag;
+            AgentBuildData buildData = new AgentBuildData(CharacterObject.PlayerCharacter).Team(Mission.PlayerTeam).Controller(true).NoHorses(noHorses).InitialPosition(NextSpawnFrame(tag).origin);
+            Agent agent = Mission.SpawnAgent(buildData);
+            System.Console.WriteLine("[mission] player spawned at " + (tag ?? "default spawn") + " " + agent.Position);
         }
 
         public void SpawnLocationCharacters(string overridenTagValue = null)
@@ -95,7 +133,7 @@ namespace SandBox.Missions.MissionLogics
             {
                 if (!locationCharacter.IsHidden)
                 {
-                    SpawnWanderingAgent(locationCharacter, MatrixFrame.Identity);
+                    SpawnWanderingAgent(locationCharacter, NextSpawnFrame(overridenTagValue ?? locationCharacter.SpecialTargetTag));
                 }
             }
         }

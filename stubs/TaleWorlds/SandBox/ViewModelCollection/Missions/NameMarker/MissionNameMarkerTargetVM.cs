@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
+using TaleWorlds.CampaignSystem;
 using TaleWorlds.Library;
 using TaleWorlds.MountAndBlade;
 
@@ -14,14 +16,13 @@ namespace SandBox.ViewModelCollection.Missions.NameMarker
 
         public Agent TargetAgent { get; }
 
-        public bool IsQuestTarget { get; set; }
-
         public MBBindingList<QuestMarkerVM> Quests { get; } = new MBBindingList<QuestMarkerVM>();
 
+        // The agent of a character who gives an ongoing quest carries a quest marker.
         public void UpdateQuestStatus()
         {
             Quests.Clear();
-            if (IsQuestTarget)
+            if (Campaign.Current.QuestManager.Quests.Any(q => q.IsOngoing && q.QuestGiver?.CharacterObject == TargetAgent.Character))
             {
                 Quests.Add(new QuestMarkerVM(1));
             }
