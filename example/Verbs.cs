@@ -25,6 +25,7 @@ namespace Launcher
             AddMissionVerbs();
             AddShowVerbs();
             AddSaveVerbs();
+            AddFlowVerbs();
         }
 
         private void Add(string name, string help, Action<string[]> run)

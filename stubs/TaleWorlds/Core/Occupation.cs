@@ -7,6 +7,7 @@ namespace TaleWorlds.Core
         Wanderer,
         Lord,
         RansomBroker,
-        Weaponsmith
+        Weaponsmith,
+        Merchant
     }
 }

@@ -3,6 +3,7 @@ using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -20,7 +21,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void OnSessionLaunched(CampaignGameStarter starter)
         {
             starter.AddGameMenu("town", "{=!}You are in the town.", game_menu_town_on_init);
-            starter.AddGameMenuOption("town", "recruit_volunteers", "{=!}Recruit troops.", game_menu_recruit_volunteers_on_condition, args => { });
+            starter.AddGameMenuOption("town", "recruit_volunteers", "{=!}Recruit troops.", game_menu_recruit_volunteers_on_condition, args => Campaign.Current.GetCampaignBehavior<RecruitmentCampaignBehavior>().RecruitVolunteers(MobileParty.MainParty, Settlement.CurrentSettlement));
             starter.AddGameMenuOption("town", "town_keep", "{=!}Go to the keep.", args => true, args => OpenSubmenu(args, "town_keep"));
             starter.AddGameMenuOption("town", "town_backstreet", "{=!}Go to the back streets.", args => true, args => OpenSubmenu(args, "town_backstreet"));
             starter.AddGameMenuOption("town", "town_leave", "{=!}Leave.", args => true, game_menu_settlement_leave_on_consequence, true);
