@@ -10,6 +10,7 @@ using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Settlements.Workshops;
 using TaleWorlds.Core;
 using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
@@ -39,6 +40,8 @@ namespace SandBox
             objectManager.RegisterType<Settlement>("Settlement", "Settlements");
             objectManager.RegisterType<PartyTemplateObject>("PartyTemplate", "partyTemplates");
             objectManager.RegisterType<MobileParty>("MobileParty", "MobileParties");
+            objectManager.RegisterType<ItemModifier>("ItemModifier", "ItemModifiers");
+            objectManager.RegisterType<WorkshopType>("WorkshopType", "WorkshopTypes");
             Campaign campaign = new Campaign();
             Game game = new Game(campaign, objectManager);
             CampaignGameStarter starter = new CampaignGameStarter(campaign.GameMenuManager, campaign.ConversationManager);

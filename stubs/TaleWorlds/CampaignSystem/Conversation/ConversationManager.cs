@@ -58,6 +58,7 @@ namespace TaleWorlds.CampaignSystem.Conversation
                 return;
             }
             var option = _playerOptions[index];
+            ConversationSentence.CurrentProcessedRepeatObject = option.RepeatObject;
             if (!option.Sentence.RunClickableCondition(out TextObject explanation))
             {
                 Console.WriteLine("[conversation] option disabled" + (explanation != null ? ": " + explanation : ""));
@@ -127,6 +128,8 @@ namespace TaleWorlds.CampaignSystem.Conversation
                 }
                 for (int i = 0; i < _playerOptions.Count; i++)
                 {
+                    // A repeated line's clickable condition reads the object it repeats over.
+                    ConversationSentence.CurrentProcessedRepeatObject = _playerOptions[i].RepeatObject;
                     bool clickable = _playerOptions[i].Sentence.RunClickableCondition(out TextObject explanation);
                     Console.WriteLine("  " + i + ": " + _playerOptions[i].Text + (clickable ? "" : " (disabled" + (explanation != null ? ": " + explanation : "") + ")"));
                 }

@@ -23,6 +23,8 @@ namespace TaleWorlds.CampaignSystem.Settlements
 
         public TownMarketData MarketData { get; } = new TownMarketData();
 
+        public List<Workshops.Workshop> Workshops { get; } = new List<Workshops.Workshop>();
+
         public int GetNumberOfTroops()
         {
             return GarrisonParty?.MemberRoster.TotalManCount ?? 0;

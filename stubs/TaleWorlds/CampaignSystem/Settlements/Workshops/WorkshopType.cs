@@ -20,10 +20,14 @@ namespace TaleWorlds.CampaignSystem.Settlements.Workshops
 
         public List<Production> Productions { get; } = new List<Production>();
 
+        // The character who works in a workshop of this type.
+        internal CharacterObject Worker { get; private set; }
+
         public override void Deserialize(MBObjectManager objectManager, XmlNode node)
         {
             base.Deserialize(objectManager, node);
             Name = new TextObject(node.Attributes?["name"]?.Value ?? StringId);
+            Worker = objectManager.ReadObjectReferenceFromXml<CharacterObject>("worker", node);
             Productions.Clear();
             foreach (XmlNode productionNode in node.SelectNodes("Production"))
             {
