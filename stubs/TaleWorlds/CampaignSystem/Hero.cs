@@ -273,9 +273,10 @@ namespace TaleWorlds.CampaignSystem
             HitPoints = System.Math.Min(MaxHitPoints, HitPoints + healAmount);
         }
 
+        // Whether the hero may marry is the marriage model's answer.
         public bool CanMarry()
         {
-            return IsAlive && !IsChild && Spouse == null;
+            return Campaign.Current.Models.MarriageModel.IsSuitableForMarriage(this);
         }
 
         public override void Deserialize(MBObjectManager objectManager, XmlNode node)
