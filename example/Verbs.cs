@@ -26,6 +26,7 @@ namespace Launcher
             AddShowVerbs();
             AddSaveVerbs();
             AddScreenVerbs();
+            AddFlowVerbs();
         }
 
         private void Add(string name, string help, Action<string[]> run)
