@@ -240,7 +240,7 @@ namespace TaleWorlds.CampaignSystem.Party
             Clan clan = objectManager.ReadObjectReferenceFromXml<Clan>("clan", node);
             if (IsBandit && clan != null)
             {
-                PartyComponent = new BanditPartyComponent(null, clan, false);
+                PartyComponent = new BanditPartyComponent(CurrentSettlement?.Hideout, clan, false);
             }
             if (LeaderHero != null)
             {
