@@ -58,6 +58,7 @@ namespace Launcher
             Console.WriteLine("[battle] " + attacker.Name + " (" + attacker.MemberRoster.TotalManCount + ") attacks " + enemy.Name + " (" + enemy.MemberRoster.TotalManCount + ")");
             CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attacker.Party, enemy.Party);
             Console.WriteLine(MapEvent.PlayerMapEvent == mapEvent ? "[battle] the player takes part" : "[battle] the player is not in it");
+            PlayerEncounter.Update();
         }
 
         private static void War(string id1, string id2, bool war)
@@ -122,9 +123,8 @@ namespace Launcher
         {
             MapEvent mapEvent = MapEvent.PlayerMapEvent ?? _lastBattle ?? throw new InvalidOperationException("no battle; battle <party> first");
             _lastBattle = null;
-            mapEvent.WinningSide = playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker;
-            mapEvent.IsFinished = true;
             Console.WriteLine("[battle] " + (playerWon ? "won" : "lost"));
+            mapEvent.FinishBattle(playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker);
             if (mapEvent == MapEvent.PlayerMapEvent)
             {
                 CampaignEventDispatcher.Instance.OnPlayerBattleEnd(mapEvent);
@@ -142,6 +142,7 @@ namespace Launcher
 
             if (MapEvent.PlayerMapEvent == mapEvent)
             {
+                PlayerEncounter.Update();
                 MapEvent.PlayerMapEvent = null;
                 PlayerEncounter.Finish();
                 if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId == "encounter")

@@ -27,7 +27,7 @@ namespace Launcher
             Add("walk", "walk [location id]: walks around a location of the current settlement (default center; lordshall, tavern, prison...)", a => Walk(a.Length > 0 ? a[0] : "center"));
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
             Add("agents", "agents: lists the mission's agents", _ => Agents());
-            Add("hit", "hit <victim agent index> [damage] [attacker agent index]: the player's agent (or the attacker) lands a melee blow", a => Hit(a));
+            Add("hit", "hit <victim agent index> [damage] [attacker agent index] [block]: the player's agent (or the attacker) lands a melee blow (block: the victim blocks it)", a => Hit(a.Where(w => w != "block").ToArray(), a.Contains("block")));
         }
 
         private static void OpenMission(string[] args)
@@ -93,15 +93,15 @@ namespace Launcher
             Console.WriteLine("[mission] ended");
         }
 
-        private static void Hit(string[] args)
+        private static void Hit(string[] args, bool blocked)
         {
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
             Agent victim = mission.FindAgentWithIndex(int.Parse(args[0])) ?? throw new ArgumentException("no agent " + args[0]);
             int damage = args.Length > 1 ? int.Parse(args[1]) : 50;
             Agent attacker = args.Length > 2 ? mission.FindAgentWithIndex(int.Parse(args[2])) : mission.MainAgent;
             var blow = new Blow(attacker?.Index ?? -1) { InflictedDamage = damage };
-            mission.MeleeHit(attacker, victim, blow, default(AttackCollisionData));
-            Console.WriteLine("[mission] " + victim.Character?.Name + " takes " + damage + ", health " + victim.Health);
+            mission.MeleeHit(attacker, victim, blow, new AttackCollisionData { CollisionResult = blocked ? CombatCollisionResult.Blocked : CombatCollisionResult.StrikeAgent, InflictedDamage = damage });
+            Console.WriteLine("[mission] " + victim.Character?.Name + " health " + victim.Health);
         }
 
         private static void Walk(string locationId)
@@ -135,7 +135,8 @@ namespace Launcher
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
             foreach (Agent agent in mission.Agents)
             {
-                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount)") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position);
+                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount)") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position
+                    + (agent.IsHuman ? ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") : ""));
             }
         }
     }

@@ -17,6 +17,12 @@ namespace TaleWorlds.CampaignSystem
             return Manager?.OpenTownCenterMission(scene, location, talkToChar, townUpgradeLevel, playerSpawnTag);
         }
 
+        public static Mission OpenBattleMission(string scene)
+        {
+            Console.WriteLine("[mission] battle " + scene);
+            return Manager?.OpenBattleMission(scene);
+        }
+
         public static Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar)
         {
             Console.WriteLine("[mission] indoor " + scene + " at " + location);

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.GameComponents;
 
 namespace TaleWorlds.CampaignSystem
 {
@@ -27,6 +28,8 @@ namespace TaleWorlds.CampaignSystem
         public DiplomacyModel DiplomacyModel => Get<DiplomacyModel>();
 
         public EncounterGameMenuModel EncounterGameMenuModel => Get<EncounterGameMenuModel>();
+
+        public DefaultEncounterModel EncounterModel => Get<DefaultEncounterModel>();
 
         public KingdomCreationModel KingdomCreationModel => Get<KingdomCreationModel>();
 

@@ -9,6 +9,8 @@ namespace TaleWorlds.CampaignSystem
     {
         Mission OpenTownCenterMission(string scene, Location location, CharacterObject talkToChar, int townUpgradeLevel, string playerSpawnTag);
 
+        Mission OpenBattleMission(string scene);
+
         Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar);
 
         Mission OpenPrisonBreakMission(string scene, Location location, CharacterObject prisonerCharacter, CharacterObject companionCharacter);

@@ -4,6 +4,7 @@ namespace TaleWorlds.Core
     public enum CombatCollisionResult
     {
         None,
-        StrikeAgent
+        StrikeAgent,
+        Blocked
     }
 }

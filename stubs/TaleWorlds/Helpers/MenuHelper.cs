@@ -4,6 +4,7 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.Party;
 
 namespace Helpers
 {
@@ -28,6 +29,7 @@ namespace Helpers
                 battle.IsPlayerSimulation = false;
             }
             Console.WriteLine("[battle] the player leads the attack");
+            CampaignMission.OpenBattleMission(PlayerEncounter.GetBattleSceneForMapPatch(Campaign.Current.MapSceneWrapper.GetMapPatchAtPosition(MobileParty.MainParty.Position2D)));
         }
 
         public static void EncounterCaptureTheEnemyOnConsequence(MenuCallbackArgs args)

@@ -92,6 +92,8 @@ namespace TaleWorlds.MountAndBlade
 
         public MissionEquipment Equipment { get; }
 
+        public AgentDrivenProperties AgentDrivenProperties { get; } = new AgentDrivenProperties();
+
         public Monster Monster { get; set; }
 
         public Equipment SpawnEquipment { get; set; }
@@ -194,6 +196,7 @@ namespace TaleWorlds.MountAndBlade
 
         public void UpdateAgentStats()
         {
+            MissionGameModels.Current?.AgentStatCalculateModel.UpdateAgentStats(this, AgentDrivenProperties);
         }
 
         public AgentFlag GetAgentFlags()

@@ -16,7 +16,7 @@ namespace TaleWorlds.MountAndBlade
         {
             ItemFromWeaponKind = item;
             WeaponComponentData = weaponComponentData;
-            WeaponFlags = default(WeaponFlags);
+            WeaponFlags = weaponComponentData?.WeaponFlags ?? default(WeaponFlags);
             AffectorWeaponSlotOrMissileIndex = affectorWeaponSlot;
             WeaponAttachBoneIndex = weaponAttachBoneIndex;
             IsMissile = false;

@@ -274,6 +274,8 @@ namespace TaleWorlds.MountAndBlade
             {
                 MainAgent = agent;
             }
+            MissionGameModels.Current?.AgentStatCalculateModel.InitializeAgentStats(agent, equipment, agent.AgentDrivenProperties, agentBuildData);
+            agent.UpdateAgentStats();
             EquipmentElement horse = equipment != null ? equipment[EquipmentIndex.Horse] : default(EquipmentElement);
             if (!agentBuildData.AgentNoHorses && horse.Item != null)
             {
@@ -367,12 +369,31 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // A melee blow as the host's collision gives it: the attacker's wielded weapon makes the blow's
+        // weapon record; a blocked blow lands only when the defence results say it crushed through.
         public void MeleeHit(Agent attacker, Agent victim, Blow blow, AttackCollisionData collisionData)
         {
+            MissionWeapon weapon = attacker?.WieldedWeapon ?? MissionWeapon.Invalid;
+            blow.WeaponRecord.FillAsMeleeBlow(weapon.Item, weapon.Item?.PrimaryWeapon, weapon.IsEmpty ? -1 : 0);
+            MissionCombatMechanicsHelper.IsCollisionBoneDifferentThanWeaponAttachBone(in collisionData, blow.WeaponRecord.WeaponAttachBoneIndex);
+            if (collisionData.CollisionResult == CombatCollisionResult.Blocked)
+            {
+                float defenderStunPeriod = 0f;
+                float attackerStunPeriod = 0f;
+                bool crushedThrough = false;
+                bool chamber = false;
+                MissionCombatMechanicsHelper.GetDefendCollisionResults(attacker, victim, collisionData.CollisionResult, blow.WeaponRecord.AffectorWeaponSlotOrMissileIndex, false, blow.StrikeType, collisionData.AttackDirection, 0.5f, 1f, false, false, false, ref defenderStunPeriod, ref attackerStunPeriod, ref crushedThrough, ref chamber);
+                Console.WriteLine("[combat] " + victim?.Character?.Name + (crushedThrough ? " blocks, but the blow crushes through" : " blocks the blow"));
+                if (!crushedThrough)
+                {
+                    return;
+                }
+            }
             DecideWeaponCollisionReaction(blow, ref collisionData, attacker, victim, false, false, out MeleeCollisionReaction colReaction);
             float momentumRemaining = 1f;
             HitParticleResultData hitParticleResultData = default(HitParticleResultData);
             MeleeHitCallback(ref collisionData, attacker, victim, null, ref momentumRemaining, ref colReaction, default(CrushThroughState), blow.Direction, blow.SwingDirection, ref hitParticleResultData, false);
+            Console.WriteLine("[combat] " + colReaction + ", momentum left " + momentumRemaining.ToString("0.##"));
             victim?.RegisterBlow(blow, ref collisionData);
         }
 

@@ -5,7 +5,11 @@ using System.Collections.Generic;
 using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
+using TaleWorlds.Core;
 using TaleWorlds.Engine;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.MountAndBlade.Source.Missions;
@@ -17,6 +21,29 @@ namespace SandBox
         public Mission OpenTownCenterMission(string scene, Location location, CharacterObject talkToChar, int townUpgradeLevel, string playerSpawnTag)
         {
             return MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, playerSpawnTag));
+        }
+
+        // The player's map battle: its teams, spawn logic, deployment, a caravan's handler and the
+        // battle views.
+        public Mission OpenBattleMission(string scene)
+        {
+            MapEvent mapEvent = MapEvent.PlayerMapEvent;
+            return MissionState.OpenNew("Battle", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene), mission =>
+            {
+                mission.IsFieldBattle = mapEvent.IsFieldBattle;
+                mission.IsSiegeBattle = mapEvent.IsSiegeAssault;
+                mission.PlayerTeam = mission.AddTeam(mapEvent.PlayerSide);
+                mission.PlayerEnemyTeam = mission.AddTeam(mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker);
+                mission.PlayerTeam.IsPlayerSergeant = mapEvent.IsPlayerSergeant();
+                var behaviors = new List<MissionBehavior> { new CampaignMissionComponent(), new MissionBasicTeamLogic(), new BattleAgentLogic(), new MissionAgentSpawnLogic(), new SandBoxBattleMissionSpawnHandler(), new DeploymentMissionController() };
+                MobileParty enemy = PlayerEncounter.EncounteredParty?.MobileParty;
+                if (enemy != null && enemy.IsCaravan)
+                {
+                    behaviors.Add(new CaravanBattleMissionHandler(enemy.MemberRoster.TotalManCount, false, true));
+                }
+                behaviors.AddRange(SandBoxMissionViews.OpenBattleMission(mission));
+                return behaviors;
+            });
         }
 
         public Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar)

@@ -1,11 +1,16 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.Inventory;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
+using TaleWorlds.MountAndBlade;
 
 namespace TaleWorlds.CampaignSystem.Encounters
 {
@@ -137,17 +142,88 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _defenderParty = defenderParty;
             _encounteredParty = defenderParty;
             EncounterSettlementAux = defenderParty?.Settlement;
-                }
+        }
 
+        // The battle scene of the map patch the battle is on: the one the host's scene list gives
+        // for the patch's index (a settlement's own scene for a battle at it).
         public static string GetBattleSceneForMapPatch(MapPatchData mapPatch)
         {
-            return Battle?.MapEventSettlement?.StringId ?? "battle_terrain_a";
+            if (Battle?.MapEventSettlement != null)
+            {
+                return Battle.MapEventSettlement.StringId;
+            }
+            foreach (SingleplayerBattleSceneData scene in GameSceneDataManager.Instance.SingleplayerBattleScenes)
+            {
+                if (scene.MapIndices.Contains(mapPatch.SceneIndex))
+                {
+                    return scene.SceneID;
+                }
+            }
+            return "battle_terrain_a";
+        }
+
+        // The host's encounter goes step by step each frame until a step waits for the player:
+        // the meeting, the battle's result, then the victory, captured and freed heroes and loot.
+        public static void Update()
+        {
+            while (Current != null && Current._mapEventState != PlayerEncounterState.End)
+            {
+                PlayerEncounterState state = Current._mapEventState;
+                Current._stateHandled = false;
+                Current.DoStep(state);
+                if (Current == null || (Current._mapEventState == state && !Current._stateHandled))
+                {
+                    return;
+                }
+            }
+        }
+
+        private void DoStep(PlayerEncounterState state)
+        {
+            switch (state)
+            {
+                case PlayerEncounterState.Begin:
+                    if (_meetingDone)
+                    {
+                        _mapEventState = PlayerEncounterState.Wait;
+                    }
+                    else
+                    {
+                        DoMeetingInternal();
+                    }
+                    break;
+                case PlayerEncounterState.Wait:
+                    if (Battle != null && Battle.IsFinished)
+                    {
+                        _mapEventState = Battle.WinningSide == Battle.PlayerSide ? PlayerEncounterState.PlayerVictory : PlayerEncounterState.PlayerTotalDefeat;
+                    }
+                    break;
+                case PlayerEncounterState.PlayerVictory:
+                    DoPlayerVictory();
+                    break;
+                case PlayerEncounterState.CaptureHeroes:
+                    DoCaptureHeroes();
+                    break;
+                case PlayerEncounterState.FreeHeroes:
+                    DoFreeHeroes();
+                    break;
+                case PlayerEncounterState.LootParty:
+                    DoLootParty();
+                    break;
+                case PlayerEncounterState.LootInventory:
+                    DoLootInventory();
+                    break;
+                default:
+                    _mapEventState = PlayerEncounterState.End;
+                    break;
+            }
         }
 
         private void DoMeetingInternal()
         {
             _meetingDone = true;
             _mapEventState = PlayerEncounterState.Wait;
+            GameMenu.ActivateGameMenu("encounter");
         }
 
         private void DoPlayerVictory()
@@ -156,31 +232,46 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _mapEventState = PlayerEncounterState.CaptureHeroes;
         }
 
+        // One captured hero at a time is taken prisoner, from the prisoners the player's party got
+        // as its share of the loot.
         private void DoCaptureHeroes()
         {
-            _capturedHeroes = _capturedHeroes ?? new List<TroopRosterElement>();
-            _capturedHeroes.Clear();
+            _capturedHeroes = _capturedHeroes ?? _mapEvent.GetPrisonerRosterReceivingLootShare(PartyBase.MainParty).RemoveIf(e => e.Character.IsHero).ToList();
+            if (_capturedHeroes.Count == 0)
+            {
+                _mapEventState = PlayerEncounterState.FreeHeroes;
+                return;
+            }
+            TakePrisonerAction.Apply(PartyBase.MainParty, _capturedHeroes[_capturedHeroes.Count - 1].Character.HeroObject);
+            _capturedHeroes.RemoveAt(_capturedHeroes.Count - 1);
             _stateHandled = true;
-            _mapEventState = PlayerEncounterState.FreeHeroes;
         }
 
         private void DoFreeHeroes()
         {
             _freedHeroes = _freedHeroes ?? new List<TroopRosterElement>();
             _helpedHeroes = _helpedHeroes ?? new List<TroopRosterElement>();
-            _freedHeroes.Clear();
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.LootParty;
         }
 
+        // The troops and prisoners of the player's share join the main party.
         private void DoLootParty()
         {
+            PartyBase.MainParty.MemberRoster.Add(_mapEvent.GetMemberRosterReceivingLootShare(PartyBase.MainParty));
+            PartyBase.MainParty.PrisonRoster.Add(_mapEvent.GetPrisonerRosterReceivingLootShare(PartyBase.MainParty));
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.LootInventory;
         }
 
+        // The items of the player's share are offered on the loot screen.
         private void DoLootInventory()
         {
+            ItemRoster items = _mapEvent.GetItemRosterReceivingLootShare(PartyBase.MainParty);
+            if (items.Count > 0)
+            {
+                InventoryManager.OpenScreenAsLoot(new Dictionary<PartyBase, ItemRoster> { { PartyBase.MainParty, items } });
+            }
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.End;
         }

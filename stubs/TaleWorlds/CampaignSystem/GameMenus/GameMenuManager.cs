@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Localization;
 
@@ -12,6 +13,15 @@ namespace TaleWorlds.CampaignSystem.GameMenus
         private readonly Dictionary<string, GameMenu> _menus = new Dictionary<string, GameMenu>();
 
         private readonly List<MenuContext> _contexts = new List<MenuContext>();
+
+        // The host's and the modules' [GameMenuInitializationHandler] methods, by menu id.
+        private static ILookup<string, MethodInfo> _initializationHandlers;
+
+        private static ILookup<string, MethodInfo> InitializationHandlers => _initializationHandlers = _initializationHandlers
+            ?? new[] { typeof(GameMenuManager).Assembly }.Concat(TaleWorlds.MountAndBlade.Module.CurrentModule.SubModules.Select(s => s.GetType().Assembly)).Distinct()
+                .SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                .SelectMany(m => m.GetCustomAttributes<GameMenuInitializationHandlerAttribute>().Select(a => (a.MenuId, m)))
+                .ToLookup(h => h.MenuId, h => h.m);
 
         public GameMenuManager()
         {
@@ -169,7 +179,12 @@ namespace TaleWorlds.CampaignSystem.GameMenus
         private void InitAndShow(MenuContext context)
         {
             GameMenu menu = context.GameMenu;
-            menu.OnInit?.Invoke(new MenuCallbackArgs(context, menu.MenuTitle));
+            var args = new MenuCallbackArgs(context, menu.MenuTitle);
+            menu.OnInit?.Invoke(args);
+            foreach (MethodInfo handler in InitializationHandlers[menu.StringId])
+            {
+                handler.Invoke(null, new object[] { args });
+            }
             if (CurrentMenuContext == context && context.GameMenu == menu)
             {
                 Show(context);

@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -82,22 +83,55 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             return AttackerSide.GetTotalHealthyTroopCountOfSide() > 0 && DefenderSide.GetTotalHealthyTroopCountOfSide() > 0;
         }
 
-        private bool IsPlayerSergeant()
+        // The battle ends: the winning parties share the losers' items and leading heroes (taken as
+        // prisoners) and get their plundered gold.
+        public void FinishBattle(BattleSideEnum winningSide)
         {
-            return PlayerMapEvent == this && GetMapEventSide(PlayerSide).LeaderParty != PartyBase.MainParty;
+            WinningSide = winningSide;
+            IsFinished = true;
+            if (Winner == null)
+            {
+                return;
+            }
+            var lootCollector = new LootCollector();
+            foreach (PartyBase loser in Winner.OtherSide.Parties.Select(p => p.Party).Where(p => p.IsMobile))
+            {
+                foreach (ItemRosterElement element in loser.ItemRoster)
+                {
+                    lootCollector.LootedItems.Add(element);
+                }
+                if (loser.LeaderHero != null)
+                {
+                    lootCollector.LootedPrisoners.AddToCounts(loser.LeaderHero.CharacterObject, 1);
+                }
+            }
+            foreach (MapEventParty winner in Winner.Parties)
+            {
+                lootCollector.GiveShareOfLootToParty(GetMemberRosterReceivingLootShare(winner.Party), GetPrisonerRosterReceivingLootShare(winner.Party), GetItemRosterReceivingLootShare(winner.Party), winner.Party, 1f / Winner.Parties.Count, this);
+                GiveGoldAction.ApplyBetweenCharacters(null, winner.Party.LeaderHero, winner.PlunderedGold, true);
+            }
         }
 
-        private TroopRoster GetMemberRosterReceivingLootShare(PartyBase party)
+        // The player leads a formation when someone else leads the side and no other party leader on
+        // it has a better sergeant score.
+        internal bool IsPlayerSergeant()
+        {
+            int playerScore = Campaign.Current.Models.EncounterModel.GetCharacterSergeantScore(Hero.MainHero);
+            return PlayerMapEvent == this && GetMapEventSide(PlayerSide).LeaderParty != PartyBase.MainParty
+                && PartiesOnSide(PlayerSide).All(p => p.Party == PartyBase.MainParty || Campaign.Current.Models.EncounterModel.GetCharacterSergeantScore(p.Party.LeaderHero) <= playerScore);
+        }
+
+        internal TroopRoster GetMemberRosterReceivingLootShare(PartyBase party)
         {
             return _memberLootShares.TryGetValue(party, out var roster) ? roster : _memberLootShares[party] = new TroopRoster();
         }
 
-        private TroopRoster GetPrisonerRosterReceivingLootShare(PartyBase party)
+        internal TroopRoster GetPrisonerRosterReceivingLootShare(PartyBase party)
         {
             return _prisonerLootShares.TryGetValue(party, out var roster) ? roster : _prisonerLootShares[party] = new TroopRoster();
         }
 
-        private ItemRoster GetItemRosterReceivingLootShare(PartyBase party)
+        internal ItemRoster GetItemRosterReceivingLootShare(PartyBase party)
         {
             return _itemLootShares.TryGetValue(party, out var roster) ? roster : _itemLootShares[party] = new ItemRoster();
         }
