@@ -4,6 +4,7 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
+using TaleWorlds.CampaignSystem.Inventory;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -25,6 +26,7 @@ namespace Launcher
             Add("relation", "relation <hero id> <change>: changes the player's relation with a hero", a => ChangeRelationAction.ApplyPlayerRelation(FindHero(a[0]), int.Parse(a[1])));
             Add("gold", "gold <amount>: gives the player gold", a => GiveGoldAction.ApplyBetweenCharacters(null, Hero.MainHero, int.Parse(a[0])));
             Add("give", "give <item id> [count]: puts items in the main party's inventory", a => MobileParty.MainParty.ItemRoster.AddToCounts(MBObjectManager.Instance.GetObject<ItemObject>(a[0]) ?? throw new ArgumentException("no item " + a[0]), a.Length > 1 ? int.Parse(a[1]) : 1));
+            Add("inventory", "inventory: opens the inventory screen (items, the hero's weapon slots and their warnings)", _ => InventoryManager.OpenScreenAsInventory());
             Add("equip", "equip <item id>: the player equips an item (a horse or dragon in the mount slot, a weapon in the first slot), as on the inventory screen", a => Equip(a[0]));
             Add("siege", "siege <party or hero id> <settlement id>: that party lays siege to the settlement", a => Siege(a[0], a[1]));
             Add("capture", "capture <hero id>: the main party takes the hero prisoner", a => TakePrisonerAction.Apply(PartyBase.MainParty, FindHero(a[0])));

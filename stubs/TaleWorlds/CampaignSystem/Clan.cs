@@ -15,7 +15,7 @@ namespace TaleWorlds.CampaignSystem
 {
     public class Clan : MBObjectBase, IFaction
     {
-        private Banner _banner;
+        private Banner _banner = new Banner(null);
 
         public Clan()
         {

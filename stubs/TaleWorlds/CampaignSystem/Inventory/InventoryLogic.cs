@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Roster;
+
 namespace TaleWorlds.CampaignSystem.Inventory
 {
     public class InventoryLogic
@@ -10,5 +12,9 @@ namespace TaleWorlds.CampaignSystem.Inventory
             Equipment,
             None = -1
         }
+
+        public InventoryMode Mode { get; set; }
+
+        public ItemRoster OtherRoster { get; set; }
     }
 }

@@ -10,6 +10,7 @@ using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
@@ -242,6 +243,10 @@ namespace TaleWorlds.CampaignSystem.Party
             {
                 PartyComponent = new BanditPartyComponent(null, clan, false);
             }
+            if (node.Attributes?["is_caravan"]?.Value == "true")
+            {
+                PartyComponent = new CaravanPartyComponent(CurrentSettlement, CurrentSettlement?.Owner);
+            }
             if (LeaderHero != null)
             {
                 PartyComponent = new WarPartyComponent(LeaderHero.Clan, LeaderHero);
@@ -252,6 +257,10 @@ namespace TaleWorlds.CampaignSystem.Party
             {
                 CharacterObject character = objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop);
                 MemberRoster.AddToCounts(character, int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
+            foreach (XmlNode item in node.SelectNodes("ItemRoster/Item"))
+            {
+                ItemRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<ItemObject>("id", item), int.TryParse(item.Attributes?["count"]?.Value, out int count) ? count : 1);
             }
         }
 
