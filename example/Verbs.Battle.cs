@@ -9,6 +9,7 @@ using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.CampaignSystem.ViewModelCollection.Party;
 using TaleWorlds.Core;
 using TaleWorlds.ObjectSystem;
 
@@ -26,6 +27,7 @@ namespace Launcher
             Add("relation", "relation <hero id> <change>: changes the player's relation with a hero", a => ChangeRelationAction.ApplyPlayerRelation(FindHero(a[0]), int.Parse(a[1])));
             Add("gold", "gold <amount>: gives the player gold", a => GiveGoldAction.ApplyBetweenCharacters(null, Hero.MainHero, int.Parse(a[0])));
             Add("give", "give <item id> [count]: puts items in the main party's inventory", a => MobileParty.MainParty.ItemRoster.AddToCounts(MBObjectManager.Instance.GetObject<ItemObject>(a[0]) ?? throw new ArgumentException("no item " + a[0]), a.Length > 1 ? int.Parse(a[1]) : 1));
+            Add("party", "party [execute <prisoner hero id>]: opens the party screen (troops with their upgrades, prisoners); execute: the player executes that prisoner on it", a => Party(a));
             Add("inventory", "inventory: opens the inventory screen (items, the hero's weapon slots and their warnings)", _ => InventoryManager.OpenScreenAsInventory());
             Add("equip", "equip <item id>: the player equips an item (a horse or dragon in the mount slot, a weapon in the first slot), as on the inventory screen", a => Equip(a[0]));
             Add("siege", "siege <party or hero id> <settlement id>: that party lays siege to the settlement", a => Siege(a[0], a[1]));
@@ -109,6 +111,19 @@ namespace Launcher
                 : EquipmentIndex.Weapon0;
             Hero.MainHero.BattleEquipment[slot] = new EquipmentElement(item);
             Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
+        }
+
+        private static void Party(string[] args)
+        {
+            RequireCampaign();
+            PartyScreenManager.OpenScreenAsNormal();
+            if (args.Length > 1 && args[0] == "execute")
+            {
+                Hero hero = FindHero(args[1]);
+                PartyCharacterVM prisoner = PartyScreenManager.PartyVM.MainPartyPrisoners.FirstOrDefault(p => p.Character == hero.CharacterObject) ?? throw new ArgumentException(hero.Name + " is not a prisoner of the main party");
+                PartyScreenManager.PartyVM.CurrentCharacter = prisoner;
+                prisoner.ExecuteExecuteTroop();
+            }
         }
 
         private static void JoinSide(MapEvent mapEvent, MapEventSide side, PartyBase party)

@@ -166,7 +166,14 @@ namespace TaleWorlds.CampaignSystem
 
         public bool IsPlayerCompanion => CompanionOf != null && CompanionOf == Clan.PlayerClan;
 
-        public BodyProperties BodyProperties { get; set; }
+        // The body ages with the hero.
+        public BodyProperties BodyProperties
+        {
+            get { return new BodyProperties(Age, _bodyProperties.Weight, _bodyProperties.Build, _bodyProperties.Key); }
+            set { _bodyProperties = value; }
+        }
+
+        private BodyProperties _bodyProperties;
 
         public CharacterObject[] VolunteerTypes { get; set; } = new CharacterObject[6];
 

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.Engine;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 
@@ -74,13 +75,15 @@ namespace TaleWorlds.Core
             return true;
         }
 
+        // The notification's scene is loaded with its entities' scripts while it shows.
         public static void ShowSceneNotification(SceneNotificationData data)
         {
             Console.WriteLine("[scene " + data.SceneID + "] " + data.TitleText);
+            _notificationScene = new Scene(data.SceneID);
             if (!data.IsNegativeOptionShown)
             {
                 Console.WriteLine("  " + data.AffirmativeText);
-                data.OnAffirmativeAction();
+                OnAffirmativeAction(data);
                 return;
             }
             CurrentSceneNotification = data;
@@ -98,9 +101,36 @@ namespace TaleWorlds.Core
             CurrentSceneNotification = null;
             if (affirmative)
             {
-                data.OnAffirmativeAction();
+                OnAffirmativeAction(data);
+            }
+            else
+            {
+                CloseNotificationScene();
             }
             return true;
+        }
+
+        private static Scene _notificationScene;
+
+        private static void OnAffirmativeAction(SceneNotificationData data)
+        {
+            data.OnAffirmativeAction();
+            foreach (GameEntity entity in _notificationScene.Entities)
+            {
+                foreach (ParticleSystem particles in entity.Components.OfType<ParticleSystem>())
+                {
+                    Console.WriteLine("  [scene " + data.SceneID + "] " + particles.Name + " plays on " + entity.Name);
+                }
+            }
+            CloseNotificationScene();
+        }
+
+        private static void CloseNotificationScene()
+        {
+            foreach (GameEntity entity in _notificationScene.Entities.ToList())
+            {
+                entity.Remove(0);
+            }
         }
     }
 }

@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -71,6 +72,15 @@ namespace TaleWorlds.Engine
             if (readFrame && position.Length == 3)
             {
                 entity._frame.origin = new Vec3(ParseFloat(position[0]), ParseFloat(position[1]), ParseFloat(position[2]));
+            }
+            foreach (XmlNode script in node.SelectNodes("scripts/script"))
+            {
+                Type type = new[] { typeof(GameEntity).Assembly }.Concat(TaleWorlds.MountAndBlade.Module.CurrentModule.SubModules.Select(s => s.GetType().Assembly)).Distinct()
+                    .SelectMany(a => a.GetTypes()).FirstOrDefault(t => t.Name == script.Attributes?["name"]?.Value && typeof(ScriptComponentBehavior).IsAssignableFrom(t));
+                if (type != null)
+                {
+                    entity.AddScriptComponent((ScriptComponentBehavior)Activator.CreateInstance(type));
+                }
             }
             foreach (XmlNode child in node.SelectNodes("children/game_entity"))
             {
@@ -190,6 +200,8 @@ namespace TaleWorlds.Engine
             }
             return _multiMeshes[0].AddMesh(new Mesh());
         }
+
+        internal IReadOnlyList<GameEntityComponent> Components => _components;
 
         public void RemoveAllParticleSystems()
         {

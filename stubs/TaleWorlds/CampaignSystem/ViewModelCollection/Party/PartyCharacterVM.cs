@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.Library;
 
 namespace TaleWorlds.CampaignSystem.ViewModelCollection.Party
@@ -12,9 +13,17 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection.Party
             _partyVm = partyVm;
             Character = character;
             IsExecutable = character?.HeroObject != null;
+            foreach (CharacterObject target in character?.UpgradeTargets ?? new CharacterObject[0])
+            {
+                var upgrade = new UpgradeTargetVM { Target = target, Requirements = { ItemRequirement = target.UpgradeRequiresItemFromCategory?.StringId } };
+                upgrade.Refresh(Campaign.Current.Models.PartyTroopUpgradeModel.CanPartyUpgradeTroopToTarget(PartyBase.MainParty, character, target));
+                Upgrades.Add(upgrade);
+            }
         }
 
         public CharacterObject Character { get; }
+
+        public MBBindingList<UpgradeTargetVM> Upgrades { get; } = new MBBindingList<UpgradeTargetVM>();
 
         public bool IsExecutable { get; set; }
 

@@ -5,6 +5,8 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection.Party
 {
     public class UpgradeTargetVM : ViewModel
     {
+        public CharacterObject Target { get; set; }
+
         public UpgradeRequirementsVM Requirements { get; set; } = new UpgradeRequirementsVM();
 
         public bool IsAvailable { get; set; }
