@@ -2,6 +2,10 @@ using System;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Roster;
+using TaleWorlds.CampaignSystem.ViewModelCollection;
+using TaleWorlds.Core.ViewModelCollection.Information;
+using TaleWorlds.Localization;
 using TaleWorlds.CampaignSystem.Settlements;
 
 namespace Launcher
@@ -29,6 +33,10 @@ namespace Launcher
                     Console.WriteLine("  daily wage: " + models.PartyWageModel.GetTotalWage(party).ResultNumber);
                     Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
                         + (models.MobilePartyFoodConsumptionModel.DoesPartyConsumeFood(party) ? "" : " (does not eat)"));
+                    Console.WriteLine("  roles: scout " + party.EffectiveScout?.Name + ", engineer " + party.EffectiveEngineer?.Name + ", quartermaster " + party.EffectiveQuartermaster?.Name + ", surgeon " + party.EffectiveSurgeon?.Name);
+                    var tooltip = new PropertyBasedTooltipVM();
+                    TooltipRefresherCollection.AddPartyTroopProperties(tooltip, CopyOf(party.MemberRoster), new TextObject("{=!}Troops"), false, () => CopyOf(party.MemberRoster));
+                    Console.WriteLine("  tooltip: " + string.Join(", ", tooltip.TooltipPropertyList.Select(p => p.Key + " " + p.Value)));
                     Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : ""));
                     break;
                 case "settlement":
@@ -54,6 +62,13 @@ namespace Launcher
                 default:
                     throw new ArgumentException("show party|settlement|hero|faction <id>");
             }
+        }
+
+        private static TroopRoster CopyOf(TroopRoster roster)
+        {
+            var copy = new TroopRoster();
+            copy.Add(roster);
+            return copy;
         }
 
         private static void List(string what)

@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem.Conversation;
+using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -47,6 +48,8 @@ namespace TaleWorlds.CampaignSystem
         public QuestManager QuestManager { get; } = new QuestManager();
 
         public GameMenuManager GameMenuManager { get; } = new GameMenuManager();
+
+        public DefaultSkillLevelingManager SkillLevelingManager { get; } = new DefaultSkillLevelingManager();
 
         public MenuContext CurrentMenuContext => GameMenuManager.CurrentMenuContext;
 

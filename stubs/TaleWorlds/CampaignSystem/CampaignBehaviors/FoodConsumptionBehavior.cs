@@ -1,5 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.Core;
+using static TaleWorlds.Core.SkillEffect;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -10,6 +12,13 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         public override void RegisterEvents()
         {
             CampaignEvents.DailyTickPartyEvent.AddNonSerializedListener(this, CheckAnimalBreeding);
+            CampaignEvents.DailyTickPartyEvent.AddNonSerializedListener(this, OnDailyTickParty);
+        }
+
+        // Feeding the party is its quartermaster's stewardship.
+        private void OnDailyTickParty(MobileParty party)
+        {
+            Campaign.Current.SkillLevelingManager.OnPartySkillExercised(party, DefaultSkills.Steward, party.MemberRoster.TotalManCount, PerkRole.Quartermaster);
         }
 
         public override void SyncData(IDataStore dataStore)

@@ -1,5 +1,4 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
-using System.Collections.Generic;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.Core;
 using static TaleWorlds.Core.SkillEffect;
@@ -8,12 +7,12 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultSkillLevelingManager
     {
-        private readonly Dictionary<SkillObject, float> _exercisedXp = new Dictionary<SkillObject, float>();
-
+        // A party's skill use gives its experience to the hero in that role.
         public void OnPartySkillExercised(MobileParty party, SkillObject skill, float skillXp, PerkRole perkRole = PerkRole.PartyLeader)
         {
-            _exercisedXp.TryGetValue(skill, out float xp);
-            _exercisedXp[skill] = xp + skillXp;
+            Hero hero = perkRole == PerkRole.Scout ? party.EffectiveScout : perkRole == PerkRole.Engineer ? party.EffectiveEngineer
+                : perkRole == PerkRole.Quartermaster ? party.EffectiveQuartermaster : perkRole == PerkRole.Surgeon ? party.EffectiveSurgeon : party.LeaderHero;
+            hero?.HeroDeveloper.AddSkillXp(skill, skillXp);
         }
     }
 }

@@ -1,7 +1,12 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Collections.Generic;
+using System.Linq;
 using SandBox.GauntletUI.Map;
+using SandBox.ViewModelCollection.Nameplate;
+using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.Engine;
 using TaleWorlds.Library;
 using TaleWorlds.MountAndBlade.View.Screens;
 using TaleWorlds.ScreenSystem;
@@ -36,6 +41,34 @@ namespace SandBox.View.Map
         public void StepSounds(MobileParty party)
         {
             LastStepSoundParty = party;
+        }
+
+        private readonly Dictionary<MobileParty, (PartyVisual Visual, PartyNameplateVM Nameplate)> _parties = new Dictionary<MobileParty, (PartyVisual, PartyNameplateVM)>();
+
+        // Each frame the map shows every party: its visual at the map's height, its nameplate, and
+        // its steps while time runs.
+        protected override void OnFrameTick(float dt)
+        {
+            var mapScene = (MapScene)Campaign.Current.MapSceneWrapper;
+            foreach (MobileParty party in MobileParty.All.Where(p => p.IsActive).ToList())
+            {
+                if (!_parties.TryGetValue(party, out var shown))
+                {
+                    shown = _parties[party] = (new PartyVisual(party.Party, GameEntity.CreateEmpty(mapScene.Scene)), new PartyNameplateVM(party));
+                }
+                shown.Visual.TickMobilePartyVisual(dt);
+                if (mapScene.Scene != null)
+                {
+                    float height = 0f;
+                    mapScene.GetHeightAtPoint(party.Position2D, ref height);
+                }
+                if (dt > 0f)
+                {
+                    StepSounds(party);
+                }
+                shown.Nameplate.RefreshBinding();
+                shown.Nameplate.RefreshDynamicProperties(false);
+            }
         }
     }
 }
