@@ -247,15 +247,20 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _stateHandled = true;
         }
 
+        // The heroes freed from the losers' prisoners are released.
         private void DoFreeHeroes()
         {
-            _freedHeroes = _freedHeroes ?? new List<TroopRosterElement>();
+            _freedHeroes = _freedHeroes ?? _mapEvent.GetMemberRosterReceivingLootShare(PartyBase.MainParty).RemoveIf(e => e.Character.IsHero).ToList();
             _helpedHeroes = _helpedHeroes ?? new List<TroopRosterElement>();
+            foreach (TroopRosterElement freed in _freedHeroes)
+            {
+                EndCaptivityAction.ApplyByReleasedAfterBattle(freed.Character.HeroObject);
+            }
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.LootParty;
         }
 
-        // The troops and prisoners of the player's share join the main party.
+        // The freed troops and the prisoners of the player's share join the main party.
         private void DoLootParty()
         {
             PartyBase.MainParty.MemberRoster.Add(_mapEvent.GetMemberRosterReceivingLootShare(PartyBase.MainParty));

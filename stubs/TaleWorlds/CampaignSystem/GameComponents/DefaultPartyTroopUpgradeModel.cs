@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Party;
@@ -9,25 +10,27 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultPartyTroopUpgradeModel : PartyTroopUpgradeModel
     {
+        // A troop can be upgraded to a target when the party holds an item of the category the
+        // target needs.
         public override bool CanPartyUpgradeTroopToTarget(PartyBase party, CharacterObject character, CharacterObject target)
         {
-            return false;
+            return DoesPartyHaveRequiredItemsForUpgrade(party, target);
         }
 
         public override bool IsTroopUpgradeable(PartyBase party, CharacterObject character)
         {
-            return false;
+            return character.UpgradeTargets.Length > 0;
         }
 
         public override bool DoesPartyHaveRequiredItemsForUpgrade(PartyBase party, CharacterObject upgradeTarget)
         {
-            return false;
+            return upgradeTarget.UpgradeRequiresItemFromCategory == null || party.ItemRoster.Any(e => e.EquipmentElement.Item?.ItemCategory == upgradeTarget.UpgradeRequiresItemFromCategory && e.Amount > 0);
         }
 
         public override bool DoesPartyHaveRequiredPerksForUpgrade(PartyBase party, CharacterObject character, CharacterObject upgradeTarget, out PerkObject requiredPerk)
         {
             requiredPerk = default;
-            return false;
+            return true;
         }
 
         public override int GetXpCostForUpgrade(PartyBase party, CharacterObject characterObject, CharacterObject upgradeTarget)

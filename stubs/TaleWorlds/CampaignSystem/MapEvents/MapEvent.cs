@@ -83,8 +83,8 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             return AttackerSide.GetTotalHealthyTroopCountOfSide() > 0 && DefenderSide.GetTotalHealthyTroopCountOfSide() > 0;
         }
 
-        // The battle ends: the winning parties share the losers' items and leading heroes (taken as
-        // prisoners) and get their plundered gold.
+        // The battle ends: the winning parties share the losers' items, leading heroes (taken as
+        // prisoners) and prisoners (freed), and get their plundered gold.
         public void FinishBattle(BattleSideEnum winningSide)
         {
             WinningSide = winningSide;
@@ -104,6 +104,8 @@ namespace TaleWorlds.CampaignSystem.MapEvents
                 {
                     lootCollector.LootedPrisoners.AddToCounts(loser.LeaderHero.CharacterObject, 1);
                 }
+                lootCollector.LootedMembers.Add(loser.PrisonRoster);
+                loser.PrisonRoster.Clear();
             }
             foreach (MapEventParty winner in Winner.Parties)
             {

@@ -258,6 +258,10 @@ namespace TaleWorlds.CampaignSystem.Party
                 CharacterObject character = objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop);
                 MemberRoster.AddToCounts(character, int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
             }
+            foreach (XmlNode troop in node.SelectNodes("PrisonRoster/Troop"))
+            {
+                PrisonRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop), int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
             foreach (XmlNode item in node.SelectNodes("ItemRoster/Item"))
             {
                 ItemRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<ItemObject>("id", item), int.TryParse(item.Attributes?["count"]?.Value, out int count) ? count : 1);
