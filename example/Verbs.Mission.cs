@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using SandBox.Missions.MissionLogics;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
@@ -108,10 +109,9 @@ namespace Launcher
         {
             Settlement settlement = Settlement.CurrentSettlement ?? throw new InvalidOperationException("not in a settlement; enter <settlement> first");
             Location location = settlement.LocationComplex?.GetLocationWithId(locationId) ?? throw new ArgumentException("no location " + locationId + " in " + settlement.Name);
-            int wallLevel = settlement.Town?.GetWallLevel() ?? 1;
-            Mission mission = locationId == "center"
-                ? CampaignMission.OpenTownCenterMission(location.GetSceneName(wallLevel), location, null, wallLevel)
-                : CampaignMission.OpenIndoorMission(location.GetSceneName(wallLevel), wallLevel, location, null);
+            (PlayerEncounter.LocationEncounter as TownEncounter ?? throw new InvalidOperationException("no settlement encounter; enter <settlement> first"))
+                .CreateAndOpenMissionController(location, Campaign.Current.GameMenuManager.PreviousLocation);
+            Mission mission = Mission.Current;
             ApplicationTick(0f);
             MissionAgentHandler agentHandler = mission?.GetMissionBehavior<MissionAgentHandler>();
             if (agentHandler != null && mission.MainAgent == null)

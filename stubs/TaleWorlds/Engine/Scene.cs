@@ -95,6 +95,7 @@ namespace TaleWorlds.Engine
 
         public void SetClothSimulationState(bool state)
         {
+            System.Console.WriteLine("[scene] " + Name + ": cloth simulation " + (state ? "on" : "off"));
             ClothSimulationEnabled = state;
         }
 

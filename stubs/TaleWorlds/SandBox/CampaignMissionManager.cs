@@ -4,6 +4,7 @@ using SandBox.Missions.MissionLogics.Arena;
 using System.Collections.Generic;
 using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
+using SandBox.View.Missions;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.MapEvents;
@@ -80,7 +81,8 @@ namespace SandBox
                 new BasicLeaveMissionLogic(),
                 new LeaveMissionLogic(),
                 new MissionAgentHandler(location, playerSpawnTag),
-                new MissionFightHandler()
+                new MissionFightHandler(),
+                new MissionSettlementPrepareView()
             };
         }
     }

@@ -134,6 +134,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
                 Current.IsInsideSettlement = false;
             }
             LocationEncounter = null;
+            Campaign.Current.GameMenuManager.PreviousLocation = null;
         }
 
         public void SetupFields(PartyBase attackerParty, PartyBase defenderParty)
