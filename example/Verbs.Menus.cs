@@ -126,7 +126,8 @@ namespace Launcher
             PlayerEncounter.EnterSettlement();
             EnterSettlementAction.ApplyForParty(party, settlement);
             CampaignEventDispatcher.Instance.LocationCharactersAreReadyToSpawn(new Dictionary<string, int>());
-            GameMenu.ActivateGameMenu(settlement.IsCastle ? "castle" : settlement.IsTown ? "town" : settlement.IsVillage ? "village" : "town");
+            bool enemy = FactionManager.IsAtWarAgainstFaction(settlement.MapFaction, Hero.MainHero.MapFaction);
+            GameMenu.ActivateGameMenu(settlement.IsCastle ? (enemy ? "castle_outside" : "castle") : settlement.IsVillage ? "village" : enemy ? "town_outside" : "town");
         }
 
         private static void Leave()

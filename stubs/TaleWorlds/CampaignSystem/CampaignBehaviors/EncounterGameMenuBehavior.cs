@@ -82,9 +82,10 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             args.MenuContext.SetBackgroundMeshName("siege");
         }
 
+        // The player joins the besiegers of an enemy settlement, else its defenders.
         private void game_menu_join_siege_event_on_consequence(MenuCallbackArgs args)
         {
-            GameMenu.SwitchToMenu("encounter");
+            GameMenu.SwitchToMenu(FactionManager.IsAtWarAgainstFaction(PlayerEncounter.EncounterSettlement.MapFaction, Hero.MainHero.MapFaction) ? "menu_siege_strategies" : "menu_siege_defender");
         }
 
         private bool game_menu_taken_prisoner_continue_on_condition(MenuCallbackArgs args)

@@ -278,6 +278,10 @@ namespace TaleWorlds.CampaignSystem.Encounters
             {
                 InventoryManager.OpenScreenAsLoot(new Dictionary<PartyBase, ItemRoster> { { PartyBase.MainParty, items } });
             }
+            if (_mapEvent.IsSiegeAssault && _mapEvent.PlayerSide == BattleSideEnum.Attacker)
+            {
+                GameMenu.ActivateGameMenu("menu_settlement_taken");
+            }
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.End;
         }
