@@ -5,14 +5,18 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.CampaignBehaviors.AiBehaviors;
 using TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors;
+using TaleWorlds.CampaignSystem.CharacterCreationContent;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.ViewModelCollection.CharacterCreation;
 using TaleWorlds.Core;
+using TaleWorlds.Core.ViewModelCollection.Selector;
 using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.ViewModelCollection.FaceGenerator;
 using TaleWorlds.ObjectSystem;
 
 namespace SandBox
@@ -47,6 +51,7 @@ namespace SandBox
             Module.CurrentModule.OnGameStart(game, starter);
             objectManager.LoadXml(WorldXmlPath);
             CreatePlayer();
+            CreateCharacter(game);
             campaign.MapSceneWrapper = new MapScene();
             campaign.CampaignMissionManager = new CampaignMissionManager();
             MissionGameModels.Current = new MissionGameModels(starter.Models);
@@ -70,6 +75,20 @@ namespace SandBox
             party.MemberRoster.AddToCounts(player, 1, false, 0);
             MobileParty.MainParty = party;
             hero.PartyBelongedTo = party;
+        }
+
+        // Character creation as the player passes it with the world's choices: the culture stage with
+        // the player's culture, then the face generator's race selector.
+        private static void CreateCharacter(Game game)
+        {
+            var content = new CharacterCreationContentBase();
+            content.SetSelectedCulture(CharacterObject.PlayerCharacter.Culture);
+            game.GameStateManager.PushState(new CharacterCreationState(content));
+            new CharacterCreationCultureStageVM().OnCultureSelection(new CharacterCreationCultureVM(content.GetSelectedCulture()));
+            var faceGen = new FaceGenVM { RaceSelector = new SelectorVM<SelectorItemVM>(FaceGen.GetRaceNames(), CharacterObject.PlayerCharacter.Race, null) };
+            Console.WriteLine("[character creation] culture " + CharacterObject.PlayerCharacter.Culture?.Name + ", races: "
+                + string.Join(", ", faceGen.RaceSelector.ItemList.Select(r => r.StringItem + (r.CanBeSelected ? "" : " (locked)"))));
+            game.GameStateManager.PopState();
         }
 
         private static void AddDefaultModels(CampaignGameStarter starter)
