@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.ViewModelCollection;
@@ -47,6 +48,7 @@ namespace Launcher
                     {
                         Console.WriteLine("  garrison daily change: " + models.SettlementGarrisonModel.CalculateGarrisonChange(settlement).ResultNumber);
                         Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
+                        Console.WriteLine("  tournament prize: " + Campaign.Current.GetCampaignBehavior<TournamentCampaignBehavior>().GetTournamentGame(settlement.Town)?.Prize?.Name);
                     }
 
                     break;
