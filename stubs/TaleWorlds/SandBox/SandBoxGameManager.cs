@@ -35,6 +35,7 @@ namespace SandBox
             objectManager.RegisterType<Monster>("Monster", "Monsters");
             objectManager.RegisterType<ItemObject>("Item", "Items");
             objectManager.RegisterType<ItemObject>("CraftedItem", "CraftedItems");
+            objectManager.RegisterType<CraftingPiece>("CraftingPiece", "CraftingPieces");
             objectManager.RegisterType<CultureObject>("Culture", "Cultures");
             objectManager.RegisterType<CharacterObject>("NPCCharacter", "NPCCharacters");
             objectManager.RegisterType<Clan>("Faction", "Factions");
