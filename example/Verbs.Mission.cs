@@ -27,6 +27,7 @@ namespace Launcher
             Add("endmission", "endmission: asks the mission to end and runs its last frame", _ => EndMission());
             Add("walk", "walk [location id]: walks around a location of the current settlement (default center; lordshall, tavern, prison...)", a => Walk(a.Length > 0 ? a[0] : "center"));
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
+            Add("order", "order <Charge|StandYourGround|FollowMe|Retreat>: the player gives an order to the team's formations", a => (Mission.Current ?? throw new InvalidOperationException("no mission")).PlayerTeam.PlayerOrderController.SetOrder((OrderType)Enum.Parse(typeof(OrderType), a[0], true)));
             Add("agents", "agents: lists the mission's agents", _ => Agents());
             Add("hit", "hit <victim agent index> [damage] [attacker agent index] [block]: the player's agent (or the attacker) lands a melee blow (block: the victim blocks it)", a => Hit(a.Where(w => w != "block").ToArray(), a.Contains("block")));
         }

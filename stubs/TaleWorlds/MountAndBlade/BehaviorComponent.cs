@@ -17,6 +17,11 @@ namespace TaleWorlds.MountAndBlade
             return new TextObject(GetType().Name.Replace("Behavior", "").ToUpperInvariant());
         }
 
+        internal void OnBehaviorActivated()
+        {
+            InformSergeantPlayer();
+        }
+
         protected void InformSergeantPlayer()
         {
             if (Formation?.Team != null && Formation.Team.IsPlayerSergeant)

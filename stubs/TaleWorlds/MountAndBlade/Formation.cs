@@ -25,6 +25,14 @@ namespace TaleWorlds.MountAndBlade
 
         public int CountOfUnits => _units.Count;
 
+        public BehaviorComponent ActiveBehavior { get; private set; }
+
+        internal void SetBehavior(BehaviorComponent behavior)
+        {
+            ActiveBehavior = behavior;
+            behavior.OnBehaviorActivated();
+        }
+
         public IReadOnlyList<Agent> Units => _units;
 
         public void AddUnit(Agent unit)

@@ -146,11 +146,17 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // The battle begins: where the player is a sergeant, the side's general orders its
+        // formations to charge.
         public void OnDeploymentFinished()
         {
             foreach (MissionBehavior behavior in MissionBehaviors.ToList())
             {
                 behavior.OnDeploymentFinished();
+            }
+            foreach (Formation formation in Teams.Where(t => t.IsPlayerSergeant).SelectMany(t => t.FormationsIncludingEmpty).Where(f => f.CountOfUnits > 0).ToList())
+            {
+                formation.SetBehavior(new BehaviorCharge(formation));
             }
         }
 
@@ -270,6 +276,10 @@ namespace TaleWorlds.MountAndBlade
             Agents.Add(agent);
             AllAgents.Add(agent);
             agent.SetTeam(agentBuildData.AgentTeam, false);
+            if (agentBuildData.AgentCharacter != null)
+            {
+                agent.Team?.GetFormation(agentBuildData.AgentCharacter.DefaultFormationClass)?.AddUnit(agent);
+            }
             if (agentBuildData.AgentIsMainAgent)
             {
                 MainAgent = agent;

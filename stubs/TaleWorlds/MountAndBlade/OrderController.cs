@@ -16,6 +16,12 @@ namespace TaleWorlds.MountAndBlade
 
         public Agent Owner { get; set; }
 
+        // The player's order to the team; the order is given with a gesture where gestures are on.
+        public void SetOrder(OrderType orderType)
+        {
+            System.Console.WriteLine("[orders] " + Owner?.Character?.Name + " orders: " + orderType + (AreGesturesEnabled() ? ", with a gesture" : ""));
+        }
+
         public bool AreGesturesEnabled()
         {
             return Owner != null && Owner.IsActive();

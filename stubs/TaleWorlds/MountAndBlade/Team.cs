@@ -30,6 +30,10 @@ namespace TaleWorlds.MountAndBlade
 
         public bool IsPlayerSergeant { get; set; }
 
+        public OrderController PlayerOrderController => _playerOrderController = _playerOrderController ?? new OrderController(Mission, this, Mission.MainAgent);
+
+        private OrderController _playerOrderController;
+
         public bool IsPlayerGeneral { get; set; }
 
         public bool IsAIControlled { get; private set; }
