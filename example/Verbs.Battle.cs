@@ -62,7 +62,10 @@ namespace Launcher
             Console.WriteLine("[battle] " + attacker.Name + " (" + attacker.MemberRoster.TotalManCount + ") attacks " + enemy.Name + " (" + enemy.MemberRoster.TotalManCount + ")");
             CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attacker.Party, enemy.Party);
             Console.WriteLine(MapEvent.PlayerMapEvent == mapEvent ? "[battle] the player takes part" : "[battle] the player is not in it");
-            PlayerEncounter.Update();
+            if (MapEvent.PlayerMapEvent == mapEvent)
+            {
+                PlayerEncounter.Update();
+            }
         }
 
         private static void War(string id1, string id2, bool war)

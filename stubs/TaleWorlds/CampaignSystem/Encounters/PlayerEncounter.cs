@@ -184,7 +184,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
             switch (state)
             {
                 case PlayerEncounterState.Begin:
-                    if (_meetingDone)
+                    if (_meetingDone || _encounteredParty == null)
                     {
                         _mapEventState = PlayerEncounterState.Wait;
                     }
