@@ -48,7 +48,7 @@ namespace Launcher
                     {
                         Console.WriteLine("  garrison daily change: " + models.SettlementGarrisonModel.CalculateGarrisonChange(settlement).ResultNumber);
                         Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
-                        Console.WriteLine("  tournament prize: " + Campaign.Current.GetCampaignBehavior<TournamentCampaignBehavior>().GetTournamentGame(settlement.Town)?.Prize?.Name);
+                        Console.WriteLine("  tournament prize: " + Campaign.Current.GetCampaignBehavior<TournamentCampaignBehavior>().GetTournamentGame(settlement.Town).Prize?.Name);
                     }
 
                     break;

@@ -1,6 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
-using System.Linq;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.TournamentGames;
 
@@ -10,21 +9,18 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
     {
         private readonly Dictionary<Town, FightTournamentGame> _tournaments = new Dictionary<Town, FightTournamentGame>();
 
-        // Every town holds a tournament from the start of the session.
         public override void RegisterEvents()
         {
-            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, starter =>
-            {
-                foreach (Settlement town in Settlement.All.Where(s => s.IsTown))
-                {
-                    _tournaments[town.Town] = new FightTournamentGame(town.Town);
-                }
-            });
         }
 
+        // A town holds a tournament; it is set up when first looked at.
         public FightTournamentGame GetTournamentGame(Town town)
         {
-            return _tournaments.TryGetValue(town, out FightTournamentGame game) ? game : null;
+            if (!_tournaments.TryGetValue(town, out FightTournamentGame game))
+            {
+                game = _tournaments[town] = new FightTournamentGame(town);
+            }
+            return game;
         }
 
         public override void SyncData(IDataStore dataStore)
