@@ -5,10 +5,15 @@ namespace TaleWorlds.MountAndBlade
     {
         public bool IsDeploymentFinished { get; private set; }
 
+        // A player who is only a sergeant does not deploy: the side's general does, at once.
         public override void AfterStart()
         {
             base.AfterStart();
             SetupTeams();
+            if (Mission.PlayerTeam != null && Mission.PlayerTeam.IsPlayerSergeant)
+            {
+                FinishDeployment();
+            }
         }
 
         protected virtual void SetupTeams()
