@@ -11,6 +11,7 @@ using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.CampaignSystem.ViewModelCollection.Party;
 using TaleWorlds.Core;
 using TaleWorlds.ObjectSystem;
 
@@ -29,6 +30,8 @@ namespace Launcher
             Add("gold", "gold <amount>: gives the player gold", a => GiveGoldAction.ApplyBetweenCharacters(null, Hero.MainHero, int.Parse(a[0])));
             Add("perk", "perk <perk id>: the player gets a perk, e.g. perk BeastWhisperer, perk Breeder", a => GivePerk(a[0]));
             Add("give", "give <item id> [count]: puts items in the main party's inventory", a => MobileParty.MainParty.ItemRoster.AddToCounts(MBObjectManager.Instance.GetObject<ItemObject>(a[0]) ?? throw new ArgumentException("no item " + a[0]), a.Length > 1 ? int.Parse(a[1]) : 1));
+            Add("party", "party [execute <prisoner hero id>]: opens the party screen (troops with their upgrades, prisoners); execute: the player executes that prisoner on it", a => Party(a));
+            Add("inventory", "inventory: opens the inventory screen (items, the hero's weapon slots and their warnings)", _ => InventoryManager.OpenScreenAsInventory());
             Add("equip", "equip <item id>: the player equips an item (a horse or dragon in the mount slot, a weapon in the first slot), as on the inventory screen", a => Equip(a[0]));
             Add("siege", "siege <party or hero id> <settlement id>: that party lays siege to the settlement", a => Siege(a[0], a[1]));
             Add("capture", "capture <hero id>: the main party takes the hero prisoner", a => TakePrisonerAction.Apply(PartyBase.MainParty, FindHero(a[0])));
@@ -70,6 +73,10 @@ namespace Launcher
             Console.WriteLine("[battle] " + attacker.Name + " (" + attacker.MemberRoster.TotalManCount + ") attacks " + enemy.Name + " (" + enemy.MemberRoster.TotalManCount + ")");
             CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attacker.Party, enemy.Party);
             Console.WriteLine(MapEvent.PlayerMapEvent == mapEvent ? "[battle] the player takes part" : "[battle] the player is not in it");
+            if (MapEvent.PlayerMapEvent == mapEvent)
+            {
+                PlayerEncounter.Update();
+            }
         }
 
         private static void War(string id1, string id2, bool war)
@@ -126,6 +133,19 @@ namespace Launcher
             Console.WriteLine("[inventory] " + item.Name + " equipped in " + slot);
         }
 
+        private static void Party(string[] args)
+        {
+            RequireCampaign();
+            PartyScreenManager.OpenScreenAsNormal();
+            if (args.Length > 1 && args[0] == "execute")
+            {
+                Hero hero = FindHero(args[1]);
+                PartyCharacterVM prisoner = PartyScreenManager.PartyVM.MainPartyPrisoners.FirstOrDefault(p => p.Character == hero.CharacterObject) ?? throw new ArgumentException(hero.Name + " is not a prisoner of the main party");
+                PartyScreenManager.PartyVM.CurrentCharacter = prisoner;
+                prisoner.ExecuteExecuteTroop();
+            }
+        }
+
         private static void GivePerk(string id)
         {
             PerkObject perk = typeof(DefaultPerks).GetNestedTypes().SelectMany(t => t.GetProperties(BindingFlags.Public | BindingFlags.Static))
@@ -145,6 +165,7 @@ namespace Launcher
             mapEvent.FinishBattle(playerWon ? mapEvent.PlayerSide : mapEvent.PlayerSide.GetOppositeSide());
             if (playerBattle)
             {
+                PlayerEncounter.Update();
                 PlayerEncounter.Finish();
                 if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId == "encounter")
                 {

@@ -3,6 +3,7 @@ using System.Linq;
 using SandBox.Missions.MissionLogics;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
@@ -27,13 +28,14 @@ namespace Launcher
             Add("endmission", "endmission: asks the mission to end and runs its last frame", _ => EndMission());
             Add("walk", "walk [location id]: walks around a location of the current settlement (default center; lordshall, tavern, prison...)", a => Walk(a.Length > 0 ? a[0] : "center"));
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
+            Add("order", "order <Charge|StandYourGround|FollowMe|Retreat>: the player gives an order to the team's formations", a => (Mission.Current ?? throw new InvalidOperationException("no mission")).PlayerTeam.PlayerOrderController.SetOrder((OrderType)Enum.Parse(typeof(OrderType), a[0], true)));
             Add("agents", "agents: lists the mission's agents", _ => Agents());
             Add("deploy", "deploy: ends the battle's deployment (the Ready button): battle mode, deployment finished", _ => Deploy());
             Add("place", "place <agent index|main> <x> <y> [z]: puts an agent (and its mount) at a position", a => FindAgent(a[0]).TeleportToPosition(new Vec3(ParseFloat(a[1]), ParseFloat(a[2]), a.Length > 3 ? ParseFloat(a[3]) : 0f)));
             Add("turn", "turn <agent index|main> <x> <y>: the agent (and its mount) turns to face a direction on the ground", a => FindAgent(a[0]).SetMovementDirection(new Vec2(ParseFloat(a[1]), ParseFloat(a[2]))));
             Add("look", "look <x> <y> <z>: the player looks in a direction (z < 0 is down)", a => FindAgent("main").LookDirection = new Vec3(ParseFloat(a[0]), ParseFloat(a[1]), ParseFloat(a[2])));
             Add("move", "move <agent index|main> <speed>: the agent (and its mount) moves forward at that speed in m/s (0 stops)", a => Move(FindAgent(a[0]), ParseFloat(a[1])));
-            Add("hit", "hit <victim agent index> [damage] [attacker agent index]: the player's agent (or the attacker) lands a melee blow", a => Hit(a));
+            Add("hit", "hit <victim agent index> [damage] [attacker agent index] [block]: the player's agent (or the attacker) lands a melee blow (block: the victim blocks it)", a => Hit(a.Where(w => w != "block").ToArray(), a.Contains("block")));
         }
 
         private static void OpenMission(string[] args)
@@ -135,25 +137,24 @@ namespace Launcher
             Console.WriteLine("[mission] ended");
         }
 
-        private static void Hit(string[] args)
+        private static void Hit(string[] args, bool blocked)
         {
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
             Agent victim = FindAgent(args[0]);
             int damage = args.Length > 1 ? int.Parse(args[1]) : 50;
             Agent attacker = args.Length > 2 ? FindAgent(args[2]) : mission.MainAgent;
             var blow = new Blow(attacker?.Index ?? -1) { InflictedDamage = damage };
-            mission.MeleeHit(attacker, victim, blow, default(AttackCollisionData));
-            Console.WriteLine("[mission] " + victim.Character?.Name + " takes " + damage + ", health " + victim.Health);
+            mission.MeleeHit(attacker, victim, blow, new AttackCollisionData { CollisionResult = blocked ? CombatCollisionResult.Blocked : CombatCollisionResult.StrikeAgent, InflictedDamage = damage });
+            Console.WriteLine("[mission] " + victim.Character?.Name + " health " + victim.Health);
         }
 
         private static void Walk(string locationId)
         {
             Settlement settlement = Settlement.CurrentSettlement ?? throw new InvalidOperationException("not in a settlement; enter <settlement> first");
             Location location = settlement.LocationComplex?.GetLocationWithId(locationId) ?? throw new ArgumentException("no location " + locationId + " in " + settlement.Name);
-            int wallLevel = settlement.Town?.GetWallLevel() ?? 1;
-            Mission mission = locationId == "center"
-                ? CampaignMission.OpenTownCenterMission(location.GetSceneName(wallLevel), location, null, wallLevel)
-                : CampaignMission.OpenIndoorMission(location.GetSceneName(wallLevel), wallLevel, location, null);
+            (PlayerEncounter.LocationEncounter as TownEncounter ?? throw new InvalidOperationException("no settlement encounter; enter <settlement> first"))
+                .CreateAndOpenMissionController(location, Campaign.Current.GameMenuManager.PreviousLocation);
+            Mission mission = Mission.Current;
             ApplicationTick(0f);
             MissionAgentHandler agentHandler = mission?.GetMissionBehavior<MissionAgentHandler>();
             if (agentHandler != null && mission.MainAgent == null)
@@ -177,7 +178,8 @@ namespace Launcher
             Mission mission = Mission.Current ?? throw new InvalidOperationException("no mission");
             foreach (Agent agent in mission.Agents)
             {
-                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount " + agent.Monster?.MonsterUsage + ")") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position + " facing " + agent.Frame.rotation.f);
+                Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount " + agent.Monster?.MonsterUsage + ")") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position + " facing " + agent.Frame.rotation.f
+                    + (agent.IsHuman ? ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") : ""));
             }
         }
     }

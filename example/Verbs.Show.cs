@@ -2,11 +2,16 @@ using System;
 using System.Linq;
 using SandBox.View.Map;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
 using TaleWorlds.Library;
 using TaleWorlds.ObjectSystem;
+using TaleWorlds.CampaignSystem.ViewModelCollection;
+using TaleWorlds.Core.ViewModelCollection.Information;
+using TaleWorlds.Localization;
 
 namespace Launcher
 {
@@ -33,6 +38,10 @@ namespace Launcher
                     Console.WriteLine("  daily wage: " + models.PartyWageModel.GetTotalWage(party).ResultNumber);
                     Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
                         + (models.MobilePartyFoodConsumptionModel.DoesPartyConsumeFood(party) ? "" : " (does not eat)"));
+                    Console.WriteLine("  roles: scout " + party.EffectiveScout?.Name + ", engineer " + party.EffectiveEngineer?.Name + ", quartermaster " + party.EffectiveQuartermaster?.Name + ", surgeon " + party.EffectiveSurgeon?.Name);
+                    var tooltip = new PropertyBasedTooltipVM();
+                    TooltipRefresherCollection.AddPartyTroopProperties(tooltip, CopyOf(party.MemberRoster), new TextObject("{=!}Troops"), false, () => CopyOf(party.MemberRoster));
+                    Console.WriteLine("  tooltip: " + string.Join(", ", tooltip.TooltipPropertyList.Select(p => p.Key + " " + p.Value)));
                     Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : "") + ", order " + party.DefaultBehavior + " " + (party.TargetSettlement?.Name ?? party.TargetParty?.Name));
                     break;
                 case "settlement":
@@ -43,6 +52,7 @@ namespace Launcher
                     {
                         Console.WriteLine("  garrison daily change: " + models.SettlementGarrisonModel.CalculateGarrisonChange(settlement).ResultNumber);
                         Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
+                        Console.WriteLine("  tournament prize: " + Campaign.Current.GetCampaignBehavior<TournamentCampaignBehavior>().GetTournamentGame(settlement.Town).Prize?.Name);
                     }
 
                     if (settlement.Village != null)
@@ -89,6 +99,13 @@ namespace Launcher
                 default:
                     throw new ArgumentException("show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera");
             }
+        }
+
+        private static TroopRoster CopyOf(TroopRoster roster)
+        {
+            var copy = new TroopRoster();
+            copy.Add(roster);
+            return copy;
         }
 
         private static void List(string what)

@@ -28,8 +28,8 @@ namespace Helpers
             {
                 battle.IsPlayerSimulation = false;
             }
-            string scene = PlayerEncounter.GetBattleSceneForMapPatch(Campaign.Current.MapSceneWrapper.GetMapPatchAtPosition(MobileParty.MainParty.Position2D));
-            Console.WriteLine("[battle] the player leads the attack in scene " + scene);
+            Console.WriteLine("[battle] the player leads the attack");
+            CampaignMission.OpenBattleMission(PlayerEncounter.GetBattleSceneForMapPatch(Campaign.Current.MapSceneWrapper.GetMapPatchAtPosition(MobileParty.MainParty.Position2D)));
         }
 
         public static void EncounterCaptureTheEnemyOnConsequence(MenuCallbackArgs args)

@@ -146,11 +146,17 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // The battle begins: where the player is a sergeant, the side's general orders its
+        // formations to charge.
         public void OnDeploymentFinished()
         {
             foreach (MissionBehavior behavior in MissionBehaviors.ToList())
             {
                 behavior.OnDeploymentFinished();
+            }
+            foreach (Formation formation in Teams.Where(t => t.IsPlayerSergeant).SelectMany(t => t.FormationsIncludingEmpty).Where(f => f.CountOfUnits > 0).ToList())
+            {
+                formation.SetBehavior(new BehaviorCharge(formation));
             }
         }
 
@@ -270,10 +276,16 @@ namespace TaleWorlds.MountAndBlade
             Agents.Add(agent);
             AllAgents.Add(agent);
             agent.SetTeam(agentBuildData.AgentTeam, false);
+            if (agentBuildData.AgentCharacter != null)
+            {
+                agent.Team?.GetFormation(agentBuildData.AgentCharacter.DefaultFormationClass)?.AddUnit(agent);
+            }
             if (agentBuildData.AgentIsMainAgent)
             {
                 MainAgent = agent;
             }
+            MissionGameModels.Current?.AgentStatCalculateModel.InitializeAgentStats(agent, equipment, agent.AgentDrivenProperties, agentBuildData);
+            agent.UpdateAgentStats();
             EquipmentElement horse = equipment != null ? equipment[EquipmentIndex.Horse] : default(EquipmentElement);
             if (!agentBuildData.AgentNoHorses && horse.Item != null)
             {
@@ -367,12 +379,31 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
+        // A melee blow as the host's collision gives it: the attacker's wielded weapon makes the blow's
+        // weapon record; a blocked blow lands only when the defence results say it crushed through.
         public void MeleeHit(Agent attacker, Agent victim, Blow blow, AttackCollisionData collisionData)
         {
+            MissionWeapon weapon = attacker?.WieldedWeapon ?? MissionWeapon.Invalid;
+            blow.WeaponRecord.FillAsMeleeBlow(weapon.Item, weapon.Item?.PrimaryWeapon, weapon.IsEmpty ? -1 : 0);
+            MissionCombatMechanicsHelper.IsCollisionBoneDifferentThanWeaponAttachBone(in collisionData, blow.WeaponRecord.WeaponAttachBoneIndex);
+            if (collisionData.CollisionResult == CombatCollisionResult.Blocked)
+            {
+                float defenderStunPeriod = 0f;
+                float attackerStunPeriod = 0f;
+                bool crushedThrough = false;
+                bool chamber = false;
+                MissionCombatMechanicsHelper.GetDefendCollisionResults(attacker, victim, collisionData.CollisionResult, blow.WeaponRecord.AffectorWeaponSlotOrMissileIndex, false, blow.StrikeType, collisionData.AttackDirection, 0.5f, 1f, false, false, false, ref defenderStunPeriod, ref attackerStunPeriod, ref crushedThrough, ref chamber);
+                Console.WriteLine("[combat] " + victim?.Character?.Name + (crushedThrough ? " blocks, but the blow crushes through" : " blocks the blow"));
+                if (!crushedThrough)
+                {
+                    return;
+                }
+            }
             DecideWeaponCollisionReaction(blow, ref collisionData, attacker, victim, false, false, out MeleeCollisionReaction colReaction);
             float momentumRemaining = 1f;
             HitParticleResultData hitParticleResultData = default(HitParticleResultData);
             MeleeHitCallback(ref collisionData, attacker, victim, null, ref momentumRemaining, ref colReaction, default(CrushThroughState), blow.Direction, blow.SwingDirection, ref hitParticleResultData, false);
+            Console.WriteLine("[combat] " + colReaction + ", momentum left " + momentumRemaining.ToString("0.##"));
             victim?.RegisterBlow(blow, ref collisionData);
         }
 

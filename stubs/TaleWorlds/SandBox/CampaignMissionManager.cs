@@ -6,7 +6,11 @@ using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
 using SandBox.View.Missions;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.MapEvents;
+using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
+using TaleWorlds.Core;
 using TaleWorlds.Engine;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.MountAndBlade.Source.Missions;
@@ -21,6 +25,29 @@ namespace SandBox
             {
                 List<MissionBehavior> behaviors = SettlementBehaviors(location, playerSpawnTag);
                 behaviors.Add(new MissionNameMarkerView());
+                return behaviors;
+            });
+        }
+
+        // The player's map battle: its teams, spawn logic, deployment, a caravan's handler and the
+        // battle views.
+        public Mission OpenBattleMission(string scene)
+        {
+            MapEvent mapEvent = MapEvent.PlayerMapEvent;
+            return MissionState.OpenNew("Battle", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene), mission =>
+            {
+                mission.IsFieldBattle = mapEvent.IsFieldBattle;
+                mission.IsSiegeBattle = mapEvent.IsSiegeAssault;
+                mission.PlayerTeam = mission.AddTeam(mapEvent.PlayerSide);
+                mission.PlayerEnemyTeam = mission.AddTeam(mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker);
+                mission.PlayerTeam.IsPlayerSergeant = mapEvent.IsPlayerSergeant();
+                var behaviors = new List<MissionBehavior> { new CampaignMissionComponent(), new MissionBasicTeamLogic(), new BattleAgentLogic(), new MissionAgentSpawnLogic(), new SandBoxBattleMissionSpawnHandler(), new DeploymentMissionController() };
+                MobileParty enemy = PlayerEncounter.EncounteredParty?.MobileParty;
+                if (enemy != null && enemy.IsCaravan)
+                {
+                    behaviors.Add(new CaravanBattleMissionHandler(enemy.MemberRoster.TotalManCount, false, true));
+                }
+                behaviors.AddRange(SandBoxMissionViews.OpenBattleMission(mission));
                 return behaviors;
             });
         }
@@ -59,7 +86,8 @@ namespace SandBox
                 new BasicLeaveMissionLogic(),
                 new LeaveMissionLogic(),
                 new MissionAgentHandler(location, playerSpawnTag),
-                new MissionFightHandler()
+                new MissionFightHandler(),
+                new MissionSettlementPrepareView()
             };
         }
     }

@@ -1,5 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using TaleWorlds.Core;
+using TaleWorlds.CampaignSystem.Roster;
 
 namespace TaleWorlds.CampaignSystem.Inventory
 {
@@ -18,5 +19,9 @@ namespace TaleWorlds.CampaignSystem.Inventory
         {
             return item.RelevantSkill == null || hero.GetSkillValue(item.RelevantSkill) >= item.Difficulty;
         }
+
+        public InventoryMode Mode { get; set; }
+
+        public ItemRoster OtherRoster { get; set; }
     }
 }

@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -62,9 +63,10 @@ namespace TaleWorlds.CampaignSystem.MapEvents
 
         public IEnumerable<PartyBase> InvolvedParties => AttackerSide.Parties.Concat(DefenderSide.Parties).Select(p => p.Party);
 
-        // The battle is over: the winners' parties contributed their men, the battle's events fire,
-        // a raid the attackers won is completed, a siege battle ends its siege, and the parties
-        // leave the battle.
+        // The battle is over: the winners' parties contributed their men and share the losers' items,
+        // leading heroes (taken as prisoners) and prisoners (freed) and get their plundered gold; the
+        // battle's events fire, a raid the attackers won is completed, a siege battle ends its siege,
+        // and the parties leave the battle.
         public void FinishBattle(BattleSideEnum winningSide)
         {
             WinningSide = winningSide;
@@ -72,6 +74,25 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             foreach (MapEventParty party in AttackerSide.Parties.Concat(DefenderSide.Parties))
             {
                 party.ContributionToBattle = party.Party.Side == winningSide ? party.HealthyManCountAtStart : 0;
+            }
+            var lootCollector = new LootCollector();
+            foreach (PartyBase loser in Winner.OtherSide.Parties.Select(p => p.Party).Where(p => p.IsMobile))
+            {
+                foreach (ItemRosterElement element in loser.ItemRoster)
+                {
+                    lootCollector.LootedItems.Add(element);
+                }
+                if (loser.LeaderHero != null)
+                {
+                    lootCollector.LootedPrisoners.AddToCounts(loser.LeaderHero.CharacterObject, 1);
+                }
+                lootCollector.LootedMembers.Add(loser.PrisonRoster);
+                loser.PrisonRoster.Clear();
+            }
+            foreach (MapEventParty winner in Winner.Parties)
+            {
+                lootCollector.GiveShareOfLootToParty(GetMemberRosterReceivingLootShare(winner.Party), GetPrisonerRosterReceivingLootShare(winner.Party), GetItemRosterReceivingLootShare(winner.Party), winner.Party, 1f / Winner.Parties.Count, this);
+                GiveGoldAction.ApplyBetweenCharacters(null, winner.Party.LeaderHero, winner.PlunderedGold, true);
             }
             if (PlayerMapEvent == this)
             {
@@ -116,22 +137,26 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             return AttackerSide.GetTotalHealthyTroopCountOfSide() > 0 && DefenderSide.GetTotalHealthyTroopCountOfSide() > 0;
         }
 
-        private bool IsPlayerSergeant()
+        // The player leads a formation when someone else leads the side and no other party leader on
+        // it has a better sergeant score.
+        internal bool IsPlayerSergeant()
         {
-            return PlayerMapEvent == this && GetMapEventSide(PlayerSide).LeaderParty != PartyBase.MainParty;
+            int playerScore = Campaign.Current.Models.EncounterModel.GetCharacterSergeantScore(Hero.MainHero);
+            return PlayerMapEvent == this && GetMapEventSide(PlayerSide).LeaderParty != PartyBase.MainParty
+                && PartiesOnSide(PlayerSide).All(p => p.Party == PartyBase.MainParty || Campaign.Current.Models.EncounterModel.GetCharacterSergeantScore(p.Party.LeaderHero) <= playerScore);
         }
 
-        private TroopRoster GetMemberRosterReceivingLootShare(PartyBase party)
+        internal TroopRoster GetMemberRosterReceivingLootShare(PartyBase party)
         {
             return _memberLootShares.TryGetValue(party, out var roster) ? roster : _memberLootShares[party] = new TroopRoster();
         }
 
-        private TroopRoster GetPrisonerRosterReceivingLootShare(PartyBase party)
+        internal TroopRoster GetPrisonerRosterReceivingLootShare(PartyBase party)
         {
             return _prisonerLootShares.TryGetValue(party, out var roster) ? roster : _prisonerLootShares[party] = new TroopRoster();
         }
 
-        private ItemRoster GetItemRosterReceivingLootShare(PartyBase party)
+        internal ItemRoster GetItemRosterReceivingLootShare(PartyBase party)
         {
             return _itemLootShares.TryGetValue(party, out var roster) ? roster : _itemLootShares[party] = new ItemRoster();
         }

@@ -10,6 +10,7 @@ using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
@@ -260,6 +261,10 @@ namespace TaleWorlds.CampaignSystem.Party
             {
                 PartyComponent = new BanditPartyComponent(CurrentSettlement?.Hideout, clan, false);
             }
+            if (node.Attributes?["is_caravan"]?.Value == "true")
+            {
+                PartyComponent = new CaravanPartyComponent(CurrentSettlement, CurrentSettlement?.Owner);
+            }
             if (LeaderHero != null)
             {
                 PartyComponent = new WarPartyComponent(LeaderHero.Clan, LeaderHero);
@@ -270,6 +275,14 @@ namespace TaleWorlds.CampaignSystem.Party
             {
                 CharacterObject character = objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop);
                 MemberRoster.AddToCounts(character, int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
+            foreach (XmlNode troop in node.SelectNodes("PrisonRoster/Troop"))
+            {
+                PrisonRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop), int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
+            foreach (XmlNode item in node.SelectNodes("ItemRoster/Item"))
+            {
+                ItemRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<ItemObject>("id", item), int.TryParse(item.Attributes?["count"]?.Value, out int count) ? count : 1);
             }
         }
 
