@@ -3,6 +3,6 @@ namespace TaleWorlds.Engine
 {
     public static class NativeConfig
     {
-        public static bool DisableSound { get; set; } = true;
+        public static bool DisableSound { get; set; }
     }
 }

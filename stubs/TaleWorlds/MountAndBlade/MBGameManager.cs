@@ -9,6 +9,7 @@ namespace TaleWorlds.MountAndBlade
         {
             Current = gameLoader;
             System.Console.WriteLine("[game] starting a new game with " + gameLoader.GetType().Name);
+            LoadingWindow.EnableGlobalLoadingWindow();
             gameLoader.OnNewGameStarted();
         }
 

@@ -21,6 +21,7 @@ namespace TaleWorlds.MountAndBlade
 
         public static Mission OpenNew(string missionName, MissionInitializerRecord rec, InitializeMissionBehaviorsDelegate handler, bool addDefaultMissionBehaviors = true, bool needsMemoryCleanup = true)
         {
+            LoadingWindow.EnableGlobalLoadingWindow();
             MissionState state = new MissionState(missionName);
             Mission mission = new Mission(rec, state);
             state.CurrentMission = mission;

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.Core;
+using TaleWorlds.Engine;
 
 namespace TaleWorlds.MountAndBlade
 {
@@ -57,6 +58,13 @@ namespace TaleWorlds.MountAndBlade
                 subModule.OnBeforeInitialModuleScreenSetAsRoot();
             }
             _splashScreenPlayed = true;
+            // The initial screen starts the music manager and plays the menu music.
+            if (!MBMusicManager.IsActive())
+            {
+                MBMusicManager.Create();
+                MBMusicManager.Current.Initialize();
+            }
+            MBMusicManager.Current.ActivateMenuMode();
         }
 
         public void OnGameStart(Game game, IGameStarter gameStarter)

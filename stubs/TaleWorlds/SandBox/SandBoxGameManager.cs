@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
+using System.IO;
 using System.Linq;
+using Helpers;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.CampaignBehaviors.AiBehaviors;
@@ -47,7 +49,11 @@ namespace SandBox
             Module.CurrentModule.OnGameStart(game, starter);
             objectManager.LoadXml(WorldXmlPath);
             CreatePlayer();
-            campaign.MapSceneWrapper = new MapScene();
+            var mapScene = new MapScene();
+            mapScene.Load();
+            campaign.MapSceneWrapper = mapScene;
+            string distanceCache = new SettlementPositionScript().DistanceCacheFilePath;
+            Console.WriteLine("[map] settlement distance cache " + distanceCache + (File.Exists(distanceCache) ? "" : " (none; distances are computed)"));
             campaign.CampaignMissionManager = new CampaignMissionManager();
             MissionGameModels.Current = new MissionGameModels(starter.Models);
             campaign.StartSession(starter);
@@ -65,6 +71,7 @@ namespace SandBox
             CharacterObject.PlayerCharacter = player;
             Hero hero = player.HeroObject;
             Clan.PlayerClan = hero.Clan;
+            Clan.PlayerClan.Name = FactionHelper.GenerateClanNameforPlayer();
             Settlement home = hero.HomeSettlement ?? Settlement.All.FirstOrDefault();
             MobileParty party = new MobileParty("player_party") { LeaderHero = hero, Name = new TextObject("{=!}" + hero.Name), Position2D = home?.Position2D ?? default };
             party.MemberRoster.AddToCounts(player, 1, false, 0);

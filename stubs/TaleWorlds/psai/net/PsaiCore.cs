@@ -16,6 +16,7 @@ namespace psai.net
         public void LoadSoundtrackFromProjectFile(string path)
         {
             SoundtrackPath = path;
+            Console.WriteLine("[music] soundtrack " + path);
         }
 
         public void PlaySegment(int segmentId)
@@ -37,6 +38,7 @@ namespace psai.net
         public void MenuModeEnter(int menuThemeId, float menuIntensity)
         {
             MenuThemeId = menuThemeId;
+            Console.WriteLine("[music] menu theme " + menuThemeId);
         }
     }
 }
