@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Conversation;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
@@ -120,6 +121,13 @@ namespace Launcher
             if (settlement.IsUnderSiege && party.BesiegerCamp == null)
             {
                 GameMenu.ActivateGameMenu("join_siege_event");
+                return;
+            }
+
+            Campaign.Current.Models.SettlementAccessModel.CanMainHeroEnterSettlement(settlement, out SettlementAccessModel.AccessDetails access);
+            if (access.AccessLevel == SettlementAccessModel.AccessLevel.NoAccess)
+            {
+                GameMenu.ActivateGameMenu(settlement.IsCastle ? "castle_outside" : "town_outside");
                 return;
             }
 

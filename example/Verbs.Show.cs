@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Encyclopedia.Pages;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 
@@ -30,6 +31,7 @@ namespace Launcher
                     Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
                         + (models.MobilePartyFoodConsumptionModel.DoesPartyConsumeFood(party) ? "" : " (does not eat)"));
                     Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : ""));
+                    PartyFigures(party);
                     break;
                 case "settlement":
                     Settlement settlement = FindSettlement(id);
@@ -41,15 +43,19 @@ namespace Launcher
                         Console.WriteLine("  food daily change: " + models.SettlementFoodModel.CalculateTownFoodStocksChange(settlement.Town).ResultNumber);
                     }
 
+                    SettlementFigures(settlement);
+
                     break;
                 case "hero":
                     Hero hero = FindHero(id);
                     Console.WriteLine(hero.Name + " [" + hero.StringId + "] " + hero.HeroState + ", age " + (int)hero.Age + ", clan " + hero.Clan?.Name + ", faction " + hero.MapFaction?.Name + ", gold " + hero.Gold);
                     Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name);
+                    HeroFigures(hero);
                     break;
                 case "faction":
                     IFaction faction = FindFaction(id);
                     Console.WriteLine(faction.Name + " at war with: " + string.Join(", ", faction.FactionsAtWarWith.Select(f => f.Name.ToString())) + (faction.IsEliminated ? " (eliminated)" : ""));
+                    FactionFigures(faction);
                     break;
                 default:
                     throw new ArgumentException("show party|settlement|hero|faction <id>");
@@ -61,7 +67,7 @@ namespace Launcher
             RequireCampaign();
             switch (what)
             {
-                case "heroes": Console.WriteLine(string.Join(", ", Hero.AllAliveHeroes.Select(h => h.StringId + "=" + h.Name))); break;
+                case "heroes": Console.WriteLine(string.Join(", ", new DefaultEncyclopediaHeroPage().GetListItems().Select(i => i.Id + "=" + i.Name))); break;
                 case "clans": Console.WriteLine(string.Join(", ", Clan.All.Select(c => c.StringId + "=" + c.Name))); break;
                 case "kingdoms": Console.WriteLine(string.Join(", ", Kingdom.All.Select(k => k.StringId + "=" + k.Name))); break;
                 case "settlements": Console.WriteLine(string.Join(", ", Settlement.All.Select(s => s.StringId + "=" + s.Name))); break;

@@ -1,6 +1,8 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Linq;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.Election;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
@@ -23,13 +25,24 @@ namespace TaleWorlds.CampaignSystem
             CampaignEvents.CanHeroDieEvent.Invoke(hero, causeOfDeath, ref result);
         }
 
+        // The campaign's daily tick of a clan: its gold changes through the finance model, then the listeners hear of it.
         public void DailyTickClan(Clan clan)
         {
+            clan.Leader?.ChangeHeroGold((int)Campaign.Current.Models.ClanFinanceModel.CalculateClanGoldChange(clan, false, true).ResultNumber);
             CampaignEvents.DailyTickClanEvent.Invoke(clan);
         }
 
+        // The campaign's daily tick: the kingdoms' pending decisions are voted on, then the listeners hear of it.
         public void DailyTick()
         {
+            foreach (Kingdom kingdom in Kingdom.All.ToList())
+            {
+                foreach (KingdomDecision decision in kingdom.UnresolvedDecisions.ToList())
+                {
+                    kingdom.UnresolvedDecisions.Remove(decision);
+                    decision.Resolve();
+                }
+            }
             CampaignEvents.DailyTickEvent.Invoke();
         }
 
@@ -38,8 +51,11 @@ namespace TaleWorlds.CampaignSystem
             CampaignEvents.DailyTickPartyEvent.Invoke(mobileParty);
         }
 
+        // The campaign's daily tick of a settlement: its town or village changes first, then the listeners hear of it.
         public void DailyTickSettlement(Settlement settlement)
         {
+            settlement.Town?.DailyTick();
+            settlement.Village?.DailyTick();
             CampaignEvents.DailyTickSettlementEvent.Invoke(settlement);
         }
 
@@ -58,8 +74,13 @@ namespace TaleWorlds.CampaignSystem
             CampaignEvents.HeroPrisonerReleased.Invoke(hero, party, capturerFaction, detail);
         }
 
+        // The campaign's hourly tick: each battle the player is not in goes on by one simulated round.
         public void HourlyTick()
         {
+            foreach (MapEvent mapEvent in MobileParty.All.Select(p => p.MapEvent).Where(e => e != null && !e.IsFinished && e != MapEvent.PlayerMapEvent).Distinct().ToList())
+            {
+                mapEvent.SimulateBattleRound();
+            }
             CampaignEvents.HourlyTickEvent.Invoke();
         }
 
@@ -73,8 +94,13 @@ namespace TaleWorlds.CampaignSystem
             CampaignEvents.LocationCharactersAreReadyToSpawnEvent.Invoke(unusedUsablePointCount);
         }
 
+        // A battle ends: the parties that fought may be left disorganized, then the listeners hear of it.
         public void OnMapEventEnded(MapEvent mapEvent)
         {
+            foreach (PartyBase party in mapEvent.InvolvedParties.Where(p => p.IsMobile).ToList())
+            {
+                party.MobileParty.SetDisorganized();
+            }
             CampaignEvents.MapEventEnded.Invoke(mapEvent);
         }
 

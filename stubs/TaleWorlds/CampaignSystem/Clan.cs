@@ -138,6 +138,10 @@ namespace TaleWorlds.CampaignSystem
             IsBanditFaction = ReadBool(node, "is_bandit");
             IsMinorFaction = ReadBool(node, "is_minor_faction");
             IsClanTypeMercenary = ReadBool(node, "is_clan_type_mercenary");
+            foreach (XmlNode template in node.SelectNodes("minor_faction_character_templates/template"))
+            {
+                MinorFactionCharacterTemplates.Add(objectManager.ReadObjectReferenceFromXml<CharacterObject>("name", template));
+            }
             if (float.TryParse(node.Attributes?["initial_posX"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float x)
                 && float.TryParse(node.Attributes?["initial_posY"]?.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out float y))
             {

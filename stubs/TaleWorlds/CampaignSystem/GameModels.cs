@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.GameComponents;
 
 namespace TaleWorlds.CampaignSystem
 {
@@ -65,6 +66,10 @@ namespace TaleWorlds.CampaignSystem
         public SettlementGarrisonModel SettlementGarrisonModel => Get<SettlementGarrisonModel>();
 
         public SettlementMilitiaModel SettlementMilitiaModel => Get<SettlementMilitiaModel>();
+
+        public DefaultSettlementLoyaltyModel SettlementLoyaltyModel => Get<DefaultSettlementLoyaltyModel>();
+
+        public DefaultSettlementProsperityModel SettlementProsperityModel => Get<DefaultSettlementProsperityModel>();
 
         public VoiceOverModel VoiceOverModel => Get<VoiceOverModel>();
 

@@ -94,6 +94,11 @@ namespace TaleWorlds.CampaignSystem
                 return;
             }
             leaderParty.Army = new Army(this, leaderParty, selectedArmyType) { AiBehaviorObject = targetSettlement };
+            foreach (MobileParty party in Campaign.Current.Models.ArmyManagementCalculationModel.GetMobilePartiesToCallToArmy(leaderParty))
+            {
+                leaderParty.Army.Parties.Add(party);
+                party.Army = leaderParty.Army;
+            }
         }
 
         public bool IsAtWarWith(IFaction other)

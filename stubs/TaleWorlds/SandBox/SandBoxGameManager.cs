@@ -10,6 +10,7 @@ using TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameState;
+using TaleWorlds.CampaignSystem.Issues;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
@@ -112,7 +113,8 @@ namespace SandBox
                 new PlayerTownVisitCampaignBehavior(), new RansomOfferCampaignBehavior(), new RecruitmentCampaignBehavior(),
                 new RomanceCampaignBehavior(), new SiegeAftermathCampaignBehavior(), new SiegeEventCampaignBehavior(),
                 new TournamentCampaignBehavior(), new VassalAndMercenaryOfferCampaignBehavior(),
-                new VillageHostileActionCampaignBehavior(), new SandBox.CampaignBehaviors.WorkshopsCharactersCampaignBehavior()
+                new VillageHostileActionCampaignBehavior(), new SandBox.CampaignBehaviors.WorkshopsCharactersCampaignBehavior(),
+                new GangLeaderNeedsToOffloadStolenGoodsIssueBehavior()
             };
             foreach (CampaignBehaviorBase behavior in behaviors)
             {

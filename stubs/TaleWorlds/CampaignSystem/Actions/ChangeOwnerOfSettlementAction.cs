@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Election;
 using TaleWorlds.CampaignSystem.Settlements;
 
 namespace TaleWorlds.CampaignSystem.Actions
@@ -27,11 +28,21 @@ namespace TaleWorlds.CampaignSystem.Actions
             ApplyInternal(settlement, newOwner, ChangeOwnerOfSettlementDetail.ByGift);
         }
 
+        public static void ApplyByKingDecision(Hero hero, Settlement settlement)
+        {
+            ApplyInternal(settlement, hero, ChangeOwnerOfSettlementDetail.ByKingDecision);
+        }
+
+        // A settlement taken by siege for a kingdom goes to that kingdom's vote.
         private static void ApplyInternal(Settlement settlement, Hero newOwner, ChangeOwnerOfSettlementDetail detail)
         {
             Hero oldOwner = settlement.Owner;
             settlement.OwnerClan = newOwner?.Clan;
             CampaignEventDispatcher.Instance.OnSettlementOwnerChanged(settlement, false, newOwner, oldOwner, null, detail);
+            if (detail == ChangeOwnerOfSettlementDetail.BySiege && newOwner?.Clan?.Kingdom != null)
+            {
+                newOwner.Clan.Kingdom.UnresolvedDecisions.Add(new SettlementClaimantDecision(newOwner.Clan.Kingdom, settlement));
+            }
         }
     }
 }

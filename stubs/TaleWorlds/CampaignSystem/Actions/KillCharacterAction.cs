@@ -1,5 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
+using System.Linq;
+using TaleWorlds.CampaignSystem.Election;
 
 namespace TaleWorlds.CampaignSystem.Actions
 {
@@ -48,6 +50,19 @@ namespace TaleWorlds.CampaignSystem.Actions
             victim.PartyBelongedToAsPrisoner?.PrisonRoster.RemoveTroop(victim.CharacterObject);
             victim.PartyBelongedToAsPrisoner = null;
             victim.ChangeState(Hero.CharacterStates.Dead);
+            Clan clan = victim.Clan;
+            if (clan?.Leader == victim)
+            {
+                Hero heir = clan.Heroes.FirstOrDefault(h => h.IsAlive && !h.IsChild);
+                if (heir != null)
+                {
+                    clan.SetLeader(heir);
+                }
+                if (clan.Kingdom?.RulingClan == clan)
+                {
+                    clan.Kingdom.UnresolvedDecisions.Add(new KingSelectionKingdomDecision(clan.Kingdom));
+                }
+            }
             if (showNotification)
             {
                 Console.WriteLine("[death] " + victim + " (" + actionDetail + (killer != null ? ", by " + killer : "") + ")");

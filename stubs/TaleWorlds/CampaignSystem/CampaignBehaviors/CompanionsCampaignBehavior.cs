@@ -14,6 +14,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         public override void RegisterEvents()
         {
             CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, TrySpawnNewCompanion);
+            CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, WeeklyTick);
         }
 
         public override void SyncData(IDataStore dataStore)
@@ -33,6 +34,15 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private CharacterObject GetCompanionTemplateToSpawn()
         {
             return _companionTemplates.FirstOrDefault(t => !_aliveCompanionTemplates.Contains(t));
+        }
+
+        // Once a week wanderers move between towns.
+        private void WeeklyTick()
+        {
+            if ((int)CampaignTime.Now.ToDays % 7 == 0)
+            {
+                SwapCompanions();
+            }
         }
 
         private void SwapCompanions()

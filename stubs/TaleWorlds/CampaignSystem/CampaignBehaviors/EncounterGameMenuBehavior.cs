@@ -28,6 +28,9 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             starter.AddGameMenuOption("encounter", "leave", "{=!}Leave.", game_menu_encounter_leave_on_condition, args => PlayerEncounter.Finish(), true);
             starter.AddGameMenu("town_outside", "{=!}You are outside the town.", game_menu_town_outside_on_init);
             starter.AddGameMenu("castle_outside", "{=!}You are outside the castle.", game_menu_castle_outside_on_init);
+            starter.AddGameMenuOption("castle_outside", "request_meeting", "{=!}Request a meeting with someone inside.", game_menu_request_meeting_on_condition, args => System.Console.WriteLine("[menu] you ask for a meeting"));
+            starter.AddGameMenuOption("castle_outside", "leave", "{=!}Leave.", args => true, args => { PlayerEncounter.Finish(); GameMenu.ExitToLast(); }, true);
+            starter.AddGameMenuOption("town_outside", "leave", "{=!}Leave.", args => true, args => { PlayerEncounter.Finish(); GameMenu.ExitToLast(); }, true);
             starter.AddGameMenu("join_siege_event", "{=!}A siege is under way.", game_menu_join_siege_event_on_init);
             starter.AddGameMenuOption("join_siege_event", "join_siege", "{=!}Join the siege.", args => true, game_menu_join_siege_event_on_consequence);
             starter.AddGameMenu("taken_prisoner", "{=!}You have been taken prisoner.", null);
@@ -65,6 +68,14 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private bool game_menu_encounter_leave_your_soldiers_behind_on_condition(MenuCallbackArgs args)
         {
             return MapEvent.PlayerMapEvent != null && !MapEvent.PlayerMapEvent.IsFinished;
+        }
+
+        private bool game_menu_request_meeting_on_condition(MenuCallbackArgs args)
+        {
+            bool available = Campaign.Current.Models.SettlementAccessModel.IsRequestMeetingOptionAvailable(PlayerEncounter.EncounterSettlement, out bool disableOption, out TextObject disabledText);
+            args.IsEnabled = !disableOption;
+            args.Tooltip = disabledText;
+            return available;
         }
 
         private void game_menu_castle_outside_on_init(MenuCallbackArgs args)

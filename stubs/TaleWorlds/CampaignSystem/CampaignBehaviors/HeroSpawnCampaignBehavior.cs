@@ -1,4 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Settlements;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
@@ -10,6 +12,8 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         public override void RegisterEvents()
         {
             CampaignEvents.DailyTickClanEvent.AddNonSerializedListener(this, OnDailyTickClan);
+            CampaignEvents.OnNewGameCreatedEvent.AddNonSerializedListener(this, SpawnMinorFactionHeroesAtStart);
+            CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, TeleportHeroes);
         }
 
         public override void SyncData(IDataStore dataStore)
@@ -24,6 +28,29 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             }
         }
 
+        // A new game gives each minor faction its first heroes.
+        private void SpawnMinorFactionHeroesAtStart(CampaignGameStarter starter)
+        {
+            foreach (Clan clan in Clan.All.Where(c => c.IsMinorFaction).ToList())
+            {
+                SpawnMinorFactionHeroes(clan, true);
+            }
+        }
+
+        // A lord with no party and no settlement (a fugitive too) turns up in a settlement, active.
+        private void TeleportHeroes()
+        {
+            foreach (Hero hero in Hero.AllAliveHeroes.Where(h => h.IsLord && (h.IsActive || h.IsFugitive) && h.PartyBelongedTo == null && h.CurrentSettlement == null && h != Hero.MainHero).ToList())
+            {
+                Settlement settlement = FindASuitableSettlementToTeleportForHero(hero);
+                if (settlement != null)
+                {
+                    EnterSettlementAction.ApplyForCharacterOnly(hero, settlement);
+                    hero.ChangeState(Hero.CharacterStates.Active);
+                }
+            }
+        }
+
         private void SpawnMinorFactionHeroes(Clan clan, bool firstTime)
         {
             if (clan != null)
@@ -32,9 +59,10 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             }
         }
 
+        // The first fortification of the hero's faction, or else the first town.
         private Settlement FindASuitableSettlementToTeleportForHero(Hero hero, float minimumScore = 0f)
         {
-            return hero?.CurrentSettlement;
+            return Settlement.All.FirstOrDefault(s => s.IsFortification && s.MapFaction == hero.MapFaction) ?? Town.AllTowns.FirstOrDefault()?.Settlement;
         }
     }
 }

@@ -115,6 +115,11 @@ namespace TaleWorlds.CampaignSystem.Conversation
                 {
                     _currentSentenceText = line.Text;
                     Console.WriteLine("[npc] " + line.Text);
+                    string voice = Campaign.Current.Models.VoiceOverModel.GetSoundPathForCharacter(CharacterObject.OneToOneConversationCharacter, null);
+                    if (!string.IsNullOrEmpty(voice))
+                    {
+                        Console.WriteLine("[voice] " + voice);
+                    }
                     line.RunConsequence();
                     token = line.OutputToken;
                     continue;

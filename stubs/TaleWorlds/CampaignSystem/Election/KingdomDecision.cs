@@ -9,5 +9,8 @@ namespace TaleWorlds.CampaignSystem.Election
         }
 
         public Kingdom Kingdom { get; }
+
+        // The kingdom's clans vote and the outcome with the most merit is carried out.
+        internal abstract void Resolve();
     }
 }

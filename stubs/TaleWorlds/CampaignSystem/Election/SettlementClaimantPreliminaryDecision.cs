@@ -12,5 +12,9 @@ namespace TaleWorlds.CampaignSystem.Election
         }
 
         public Settlement Settlement { get; }
+
+        internal override void Resolve()
+        {
+        }
     }
 }

@@ -13,11 +13,11 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 
         public override int BecomeTeenagerAge => 0;
 
-        public override int HeroComesOfAge => 0;
+        public override int HeroComesOfAge => 18;
 
-        public override int BecomeOldAge => 0;
+        public override int BecomeOldAge => 60;
 
-        public override int MaxAge => 0;
+        public override int MaxAge => 100;
 
         public override void GetAgeLimitForLocation(CharacterObject character, out int minimumAge, out int maximumAge, string additionalTags = "")
         {

@@ -1,5 +1,6 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
+using System.Linq;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Party;
 
@@ -53,9 +54,11 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return percentageToBoost;
         }
 
+        // The lords' parties of the leader's faction that are in no army, near the leader.
         public override List<MobileParty> GetMobilePartiesToCallToArmy(MobileParty leaderParty)
         {
-            return new List<MobileParty>();
+            return MobileParty.All.Where(p => p != leaderParty && p.IsLordParty && !p.IsMainParty && p.Army == null && p.MapFaction == leaderParty.MapFaction
+                && p.Position2D.Distance(leaderParty.Position2D) <= Campaign.AverageDistanceBetweenTwoFortifications && CheckPartyEligibility(p)).ToList();
         }
 
         public override int GetPartyRelation(Hero hero)

@@ -1,5 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.Localization;
 
 namespace TaleWorlds.CampaignSystem.GameComponents
@@ -17,20 +19,32 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return clan != null;
         }
 
-        public float GetScoreOfWar(IFaction factionDeclaresWar, IFaction factionDeclaredWar, IFaction evaluatingClan, out TextObject reason)
+        public override float GetScoreOfWar(IFaction factionDeclaresWar, IFaction factionDeclaredWar, IFaction evaluatingClan, out TextObject reason)
         {
             return GetScoreOfWarInternal(factionDeclaresWar, factionDeclaredWar, evaluatingClan, false, out reason);
         }
 
+        // A war on a faction with more men under arms than one's own is feared.
         private float GetScoreOfWarInternal(IFaction factionDeclaresWar, IFaction factionDeclaredWar, IFaction evaluatingClan, bool evaluatingPeace, out TextObject reason)
         {
             reason = TextObject.Empty;
+            if (!evaluatingPeace && MenOf(factionDeclaredWar) > MenOf(factionDeclaresWar))
+            {
+                reason = new TextObject("{=gsmmoKNd}The {ENEMY_KINGDOM_INFORMAL_NAME} grows too strong to leave alone.");
+                reason.SetTextVariable("ENEMY_KINGDOM_INFORMAL_NAME", factionDeclaredWar.Name);
+            }
             return evaluatingPeace ? 0f : -1000f;
         }
 
-        public float GetScoreOfClanToJoinKingdom(Clan clan, Kingdom kingdom)
+        private static int MenOf(IFaction faction)
         {
-            return clan != null && kingdom != null ? 0f : -1f;
+            return MobileParty.All.Where(p => p.MapFaction == faction).Sum(p => p.MemberRoster.TotalHealthyCount);
+        }
+
+        // A clan wants to join a kingdom as much as its leader likes the kingdom's ruler.
+        public override float GetScoreOfClanToJoinKingdom(Clan clan, Kingdom kingdom)
+        {
+            return clan?.Leader != null && kingdom?.Leader != null ? clan.Leader.GetRelation(kingdom.Leader) : -1f;
         }
     }
 }

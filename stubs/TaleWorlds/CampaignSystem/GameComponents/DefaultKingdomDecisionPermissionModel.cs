@@ -11,34 +11,34 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         public override bool IsWarDecisionAllowedBetweenKingdoms(Kingdom kingdom1, Kingdom kingdom2, out TextObject reason)
         {
-            reason = default;
-            return false;
+            reason = TextObject.Empty;
+            return true;
         }
 
         public override bool IsPeaceDecisionAllowedBetweenKingdoms(Kingdom kingdom1, Kingdom kingdom2, out TextObject reason)
         {
-            reason = default;
-            return false;
+            reason = TextObject.Empty;
+            return true;
         }
 
         public override bool IsPolicyDecisionAllowed(PolicyObject policy)
         {
-            return false;
+            return true;
         }
 
         public override bool IsAnnexationDecisionAllowed(Settlement annexedSettlement)
         {
-            return false;
+            return true;
         }
 
         public override bool IsExpulsionDecisionAllowed(Clan expelledClan)
         {
-            return false;
+            return true;
         }
 
         public override bool IsKingSelectionDecisionAllowed(Kingdom kingdom)
         {
-            return false;
+            return true;
         }
     }
 }

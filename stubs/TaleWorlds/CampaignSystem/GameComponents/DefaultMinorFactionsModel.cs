@@ -6,7 +6,7 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultMinorFactionsModel : MinorFactionsModel
     {
-        public override int MinorFactionHeroLimit => 0;
+        public override int MinorFactionHeroLimit => 4;
 
         public override float DailyMinorFactionHeroSpawnChance => 0;
     }

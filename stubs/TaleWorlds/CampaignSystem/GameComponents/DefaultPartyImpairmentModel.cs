@@ -9,12 +9,12 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         public override bool CanGetDisorganized(PartyBase partyBase)
         {
-            return false;
+            return partyBase.IsMobile;
         }
 
         public override float GetDisorganizedStateDuration(MobileParty party)
         {
-            return 0;
+            return 24f;
         }
 
         public override float GetSiegeExpectedVulnerabilityTime()

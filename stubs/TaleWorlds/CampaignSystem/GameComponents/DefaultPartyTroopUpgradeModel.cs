@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Party;
@@ -11,17 +12,19 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         public override bool CanPartyUpgradeTroopToTarget(PartyBase party, CharacterObject character, CharacterObject target)
         {
-            return false;
+            return DoesPartyHaveRequiredItemsForUpgrade(party, target);
         }
 
         public override bool IsTroopUpgradeable(PartyBase party, CharacterObject character)
         {
-            return false;
+            return character.UpgradeTargets.Length > 0;
         }
 
+        // A target that needs an item of a category needs one in the party's inventory.
         public override bool DoesPartyHaveRequiredItemsForUpgrade(PartyBase party, CharacterObject upgradeTarget)
         {
-            return false;
+            ItemCategory category = upgradeTarget.UpgradeRequiresItemFromCategory;
+            return category == null || party.ItemRoster.Any(e => e.EquipmentElement.Item?.ItemCategory == category && e.Amount > 0);
         }
 
         public override bool DoesPartyHaveRequiredPerksForUpgrade(PartyBase party, CharacterObject character, CharacterObject upgradeTarget, out PerkObject requiredPerk)

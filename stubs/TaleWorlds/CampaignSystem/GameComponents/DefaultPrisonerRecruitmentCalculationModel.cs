@@ -10,7 +10,7 @@ namespace TaleWorlds.CampaignSystem.GameComponents
     {
         public override int CalculateRecruitableNumber(PartyBase party, CharacterObject character)
         {
-            return 0;
+            return character.IsHero ? 0 : party.PrisonRoster.GetTroopCount(character);
         }
 
         public override int GetConformityChangePerHour(PartyBase party, CharacterObject character)
@@ -30,8 +30,8 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 
         public override bool IsPrisonerRecruitable(PartyBase party, CharacterObject character, out int conformityNeeded)
         {
-            conformityNeeded = 0;
-            return false;
+            conformityNeeded = GetConformityNeededToRecruitPrisoner(character);
+            return !character.IsHero;
         }
 
         public override bool ShouldPartyRecruitPrisoners(PartyBase party)

@@ -1,5 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
+using TaleWorlds.Localization;
 
 namespace TaleWorlds.CampaignSystem.GameComponents
 {
@@ -31,6 +33,25 @@ namespace TaleWorlds.CampaignSystem.GameComponents
         public float SettlementOwnerDifferentCultureLoyaltyEffect
         {
             get { return _settlementOwnerDifferentCultureLoyaltyEffect; }
+        }
+
+        // A town's daily loyalty change: low security, an owner of another culture and hunger each cost loyalty.
+        public ExplainedNumber CalculateLoyaltyChange(Town town, bool includeDescriptions = false)
+        {
+            var result = new ExplainedNumber(0f, includeDescriptions);
+            if (town.Security < 25f)
+            {
+                result.Add(LowSecurityLoyaltyEffect, new TextObject("{=!}Low security"));
+            }
+            if (town.OwnerClan != null && town.OwnerClan.Culture != town.Culture)
+            {
+                result.Add(SettlementOwnerDifferentCultureLoyaltyEffect, new TextObject("{=!}Owner of another culture"));
+            }
+            if (town.Settlement.IsStarving)
+            {
+                result.Add(-1f, new TextObject("{=!}Starvation"));
+            }
+            return result;
         }
     }
 }

@@ -62,6 +62,13 @@ namespace TaleWorlds.CampaignSystem.MapEvents
 
         public IEnumerable<PartyBase> InvolvedParties => AttackerSide.Parties.Concat(DefenderSide.Parties).Select(p => p.Party);
 
+        // One round of the host's battle simulation: a troop of each side strikes the other side.
+        internal void SimulateBattleRound()
+        {
+            AttackerSide.SimulateHitOn(DefenderSide);
+            DefenderSide.SimulateHitOn(AttackerSide);
+        }
+
         public MapEventSide GetMapEventSide(BattleSideEnum side)
         {
             return side == BattleSideEnum.Attacker ? AttackerSide : DefenderSide;

@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.Core;
 
@@ -8,6 +9,8 @@ namespace TaleWorlds.CampaignSystem.MapEvents
 {
     public class MapEventSide
     {
+        private int _damageTaken;
+
         public MapEventSide(MapEvent mapEvent, BattleSideEnum missionSide)
         {
             MapEvent = mapEvent;
@@ -25,6 +28,31 @@ namespace TaleWorlds.CampaignSystem.MapEvents
         public PartyBase LeaderParty => Parties.Count > 0 ? Parties[0].Party : null;
 
         public float CasualtyStrength { get; set; }
+
+        // The side's first standing troop strikes the other side's last one; each 100 damage a side
+        // takes wounds one of its troops.
+        internal void SimulateHitOn(MapEventSide struckSide)
+        {
+            PartyBase strikerParty = Parties.Select(p => p.Party).FirstOrDefault(p => p.MemberRoster.TotalHealthyCount > 0);
+            PartyBase struckParty = struckSide.Parties.Select(p => p.Party).LastOrDefault(p => p.MemberRoster.TotalHealthyCount > 0);
+            if (strikerParty == null || struckParty == null)
+            {
+                return;
+            }
+            CharacterObject striker = strikerParty.MemberRoster.First(e => e.Number > e.WoundedNumber).Character;
+            CharacterObject struck = struckParty.MemberRoster.Last(e => e.Number > e.WoundedNumber).Character;
+            CombatSimulationModel model = Campaign.Current.Models.CombatSimulationModel;
+            (float defenderAdvantage, float attackerAdvantage) = model.GetBattleAdvantage(struckSide.MissionSide == BattleSideEnum.Defender ? struckParty : strikerParty,
+                struckSide.MissionSide == BattleSideEnum.Defender ? strikerParty : struckParty, MapEvent.EventType, MapEvent.MapEventSettlement);
+            int damage = model.SimulateHit(striker, struck, strikerParty, struckParty, MissionSide == BattleSideEnum.Attacker ? attackerAdvantage : defenderAdvantage, MapEvent);
+            struckSide._damageTaken += damage;
+            int wounded = 0;
+            for (; struckSide._damageTaken >= 100 && struckParty.MemberRoster.TotalHealthyCount > 0; struckSide._damageTaken -= 100, wounded++)
+            {
+                struckParty.MemberRoster.AddToCounts(struckParty.MemberRoster.Last(e => e.Number > e.WoundedNumber).Character, 0, false, 1);
+            }
+            System.Console.WriteLine("[battle] " + striker.Name + " of " + strikerParty.Name + " strikes " + struck.Name + " of " + struckParty.Name + " for " + damage + (wounded > 0 ? ", " + wounded + " wounded" : ""));
+        }
 
         public int GetTotalHealthyTroopCountOfSide()
         {

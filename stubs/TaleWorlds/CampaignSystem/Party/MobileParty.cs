@@ -4,12 +4,14 @@ using System.Globalization;
 using System.Linq;
 using System.Xml;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
+using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Siege;
+using TaleWorlds.Core;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
@@ -20,6 +22,7 @@ namespace TaleWorlds.CampaignSystem.Party
     {
         private TextObject _name = TextObject.Empty;
         private PartyComponent _partyComponent;
+        private CampaignTime _disorganizedUntil;
 
         public MobileParty()
         {
@@ -104,6 +107,8 @@ namespace TaleWorlds.CampaignSystem.Party
         public bool IsVillager { get; set; }
 
         public bool IsDisbanding { get; set; }
+
+        public bool IsDisorganized => _disorganizedUntil > CampaignTime.Now;
 
         public TroopRoster MemberRoster => Party.MemberRoster;
 
@@ -198,13 +203,30 @@ namespace TaleWorlds.CampaignSystem.Party
             }
         }
 
+        // The power of the party's (or its army's) healthy troops, as the military power model rates them.
         public float GetTotalStrengthWithFollowers(bool includeNonAttachedArmyMembers = true)
         {
             if (Army != null && Army.LeaderParty == this)
             {
-                return Army.Parties.Sum(p => (float)p.MemberRoster.TotalHealthyCount);
+                return Army.Parties.Sum(p => p.GetStrength());
             }
-            return MemberRoster.TotalHealthyCount;
+            return GetStrength();
+        }
+
+        private float GetStrength()
+        {
+            MilitaryPowerModel model = Campaign.Current.Models.MilitaryPowerModel;
+            return MemberRoster.Sum(e => (e.Number - e.WoundedNumber) * model.GetTroopPower(e.Character, BattleSideEnum.None, MapEvent.PowerCalculationContext.Default, 0f));
+        }
+
+        // After a battle the impairment model may leave the party disorganized for a while.
+        internal void SetDisorganized()
+        {
+            PartyImpairmentModel model = Campaign.Current.Models.PartyImpairmentModel;
+            if (model.CanGetDisorganized(Party))
+            {
+                _disorganizedUntil = CampaignTime.Now + CampaignTime.Hours(model.GetDisorganizedStateDuration(this));
+            }
         }
 
         public bool HasPerk(PerkObject perk, bool checkSecondaryRole = false)
@@ -252,6 +274,14 @@ namespace TaleWorlds.CampaignSystem.Party
             {
                 CharacterObject character = objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop);
                 MemberRoster.AddToCounts(character, int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
+            foreach (XmlNode troop in node.SelectNodes("PrisonRoster/Troop"))
+            {
+                PrisonRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<CharacterObject>("id", troop), int.TryParse(troop.Attributes?["count"]?.Value, out int count) ? count : 1);
+            }
+            foreach (XmlNode item in node.SelectNodes("ItemRoster/Item"))
+            {
+                ItemRoster.AddToCounts(objectManager.ReadObjectReferenceFromXml<ItemObject>("id", item), int.TryParse(item.Attributes?["count"]?.Value, out int count) ? count : 1);
             }
         }
 

@@ -19,6 +19,8 @@ namespace TaleWorlds.CampaignSystem.Settlements
 
         public float Loyalty { get; set; } = 50f;
 
+        public bool InRebelliousState { get; private set; }
+
         public int WallLevel { get; set; } = 1;
 
         public TownMarketData MarketData { get; } = new TownMarketData();
@@ -31,6 +33,19 @@ namespace TaleWorlds.CampaignSystem.Settlements
         public int GetWallLevel()
         {
             return WallLevel;
+        }
+
+        // The campaign's daily tick of a town: loyalty changes through the loyalty model.
+        internal void DailyTick()
+        {
+            var loyaltyModel = Campaign.Current.Models.SettlementLoyaltyModel;
+            Loyalty = System.Math.Max(0f, System.Math.Min(100f, Loyalty + loyaltyModel.CalculateLoyaltyChange(this).ResultNumber));
+            bool rebellious = Loyalty <= loyaltyModel.RebelliousStateStartLoyaltyThreshold;
+            if (rebellious != InRebelliousState)
+            {
+                InRebelliousState = rebellious;
+                System.Console.WriteLine("[settlement] " + Name + (rebellious ? " is in a rebellious state" : " is calm again"));
+            }
         }
     }
 }

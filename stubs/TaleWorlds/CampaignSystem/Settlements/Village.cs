@@ -19,5 +19,11 @@ namespace TaleWorlds.CampaignSystem.Settlements
         public VillageStates VillageState { get; set; }
 
         public float Hearth { get; set; } = 200f;
+
+        // The campaign's daily tick of a village: its hearths change through the prosperity model.
+        internal void DailyTick()
+        {
+            Hearth += Campaign.Current.Models.SettlementProsperityModel.CalculateHearthChange(this).ResultNumber;
+        }
     }
 }

@@ -9,6 +9,7 @@ namespace TaleWorlds.CampaignSystem.ViewModelCollection.Encyclopedia.Pages
         public EncyclopediaHeroPageVM(object obj)
         {
             Obj = obj;
+            RefreshValues();
         }
 
         public object Obj { get; }
