@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -41,9 +42,10 @@ namespace Launcher
             GameModels models = Campaign.Current.Models;
             if (settlement.Town != null)
             {
-                Console.WriteLine("  loyalty: " + settlement.Town.Loyalty + ", daily change " + models.SettlementLoyaltyModel.CalculateLoyaltyChange(settlement.Town).ResultNumber
-                    + " (rebellious at " + models.SettlementLoyaltyModel.RebelliousStateStartLoyaltyThreshold + ", rebels below " + models.SettlementLoyaltyModel.RebellionStartLoyaltyThreshold + ")"
-                    + (settlement.Town.InRebelliousState ? ", rebellious" : "") + (settlement.IsStarving ? ", starving" : ""));
+                DefaultSettlementLoyaltyModel loyalty = models.SettlementLoyaltyModel;
+                Console.WriteLine("  loyalty: " + settlement.Town.Loyalty + ", daily change " + loyalty.CalculateLoyaltyChange(settlement.Town).ResultNumber + (settlement.Town.InRebelliousState ? ", rebellious" : "") + (settlement.IsStarving ? ", starving" : "")
+                    + " (low security " + loyalty.LowSecurityLoyaltyEffect + ", owner of another culture " + loyalty.SettlementOwnerDifferentCultureLoyaltyEffect
+                    + ", rebellious at " + loyalty.RebelliousStateStartLoyaltyThreshold + ", rebels below " + loyalty.RebellionStartLoyaltyThreshold + ")");
             }
 
             if (settlement.Village != null)

@@ -49,10 +49,13 @@ namespace TaleWorlds.CampaignSystem.Party
             return true;
         }
 
+        // The next patrol point: a reachable point from the party towards the patrol's centre.
         private void GetPatrolBehavior(out AiBehavior patrolBehavior, out Vec2 patrolTargetPoint, out MobileParty patrolTargetParty, Vec2 patrollingCenterPoint)
         {
             patrolBehavior = AiBehavior.PatrolAroundPoint;
-            patrolTargetPoint = patrollingCenterPoint;
+            Vec2 toCenter = patrollingCenterPoint - _mobileParty.Position2D;
+            float distance = toCenter.Length;
+            GetAccessibleTargetPointInDirection(out patrolTargetPoint, distance > 0f ? toCenter * (1f / distance) : new Vec2(1f, 0f), distance, patrollingCenterPoint, 10);
             patrolTargetParty = null;
         }
     }

@@ -18,14 +18,18 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors
         {
         }
 
-        // Each day an AI clan weighs a barter with the kingdom whose ruler its leader likes best: a
-        // clan with no kingdom joins it (a minor faction as mercenaries), a vassal defects to it;
-        // clans with no kingdom at war with each other weigh peace.
+        // Each day an AI clan with no kingdom weighs peace with the clans with no kingdom it fights,
+        // and a barter with the kingdom whose ruler its leader likes best: a clan with no kingdom
+        // joins it (a minor faction as mercenaries), a vassal defects to it.
         private void DailyTickClan(Clan clan)
         {
             if (clan == Clan.PlayerClan || clan.IsBanditFaction || clan.IsEliminated || clan.Leader == null)
             {
                 return;
+            }
+            foreach (Clan enemy in clan.FactionsAtWarWith.OfType<Clan>().Where(c => c.Kingdom == null && clan.Kingdom == null && !c.IsBanditFaction && c != Clan.PlayerClan).ToList())
+            {
+                ConsiderPeace(clan, enemy);
             }
             Kingdom kingdom = Kingdom.All.Where(k => k != clan.Kingdom && !k.IsEliminated && k.Leader != null && k.Leader != clan.Leader)
                 .OrderByDescending(k => clan.Leader.GetRelation(k.Leader)).FirstOrDefault();
@@ -43,10 +47,6 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors
             else if (kingdom != null && clan.Kingdom.RulingClan != clan)
             {
                 ConsiderDefection(clan, kingdom);
-            }
-            foreach (Clan enemy in clan.FactionsAtWarWith.OfType<Clan>().Where(c => c.Kingdom == null && clan.Kingdom == null).ToList())
-            {
-                ConsiderPeace(clan, enemy);
             }
         }
 
