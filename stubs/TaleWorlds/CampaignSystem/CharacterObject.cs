@@ -100,7 +100,7 @@ namespace TaleWorlds.CampaignSystem
                 }
             }
             UpgradeTargets = targets.ToArray();
-            UpgradeRequiresItemFromCategory = objectManager.ReadObjectReferenceFromXml<ItemCategory>("upgrade_requires", node) ?? UpgradeRequiresItemFromCategory;
+            UpgradeRequiresItemFromCategory = objectManager.ReadObjectReferenceFromXml<ItemCategory>("upgrade_requires", node);
         }
     }
 }

@@ -54,11 +54,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return percentageToBoost;
         }
 
-        // The lords' parties of the leader's faction that are in no army, near the leader.
+        // The lords' parties of the leader's faction that are in no army.
         public override List<MobileParty> GetMobilePartiesToCallToArmy(MobileParty leaderParty)
         {
-            return MobileParty.All.Where(p => p != leaderParty && p.IsLordParty && !p.IsMainParty && p.Army == null && p.MapFaction == leaderParty.MapFaction
-                && p.Position2D.Distance(leaderParty.Position2D) <= Campaign.AverageDistanceBetweenTwoFortifications && CheckPartyEligibility(p)).ToList();
+            return MobileParty.All.Where(p => p != leaderParty && p.IsLordParty && !p.IsMainParty && p.Army == null && p.MapFaction == leaderParty.MapFaction && CheckPartyEligibility(p)).ToList();
         }
 
         public override int GetPartyRelation(Hero hero)

@@ -10,6 +10,8 @@ namespace TaleWorlds.CampaignSystem.GameComponents
 {
     public class DefaultPartyTroopUpgradeModel : PartyTroopUpgradeModel
     {
+        // A troop can be upgraded to a target when the party holds an item of the category the
+        // target needs.
         public override bool CanPartyUpgradeTroopToTarget(PartyBase party, CharacterObject character, CharacterObject target)
         {
             return DoesPartyHaveRequiredItemsForUpgrade(party, target);
@@ -20,17 +22,15 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return character.UpgradeTargets.Length > 0;
         }
 
-        // A target that needs an item of a category needs one in the party's inventory.
         public override bool DoesPartyHaveRequiredItemsForUpgrade(PartyBase party, CharacterObject upgradeTarget)
         {
-            ItemCategory category = upgradeTarget.UpgradeRequiresItemFromCategory;
-            return category == null || party.ItemRoster.Any(e => e.EquipmentElement.Item?.ItemCategory == category && e.Amount > 0);
+            return upgradeTarget.UpgradeRequiresItemFromCategory == null || party.ItemRoster.Any(e => e.EquipmentElement.Item?.ItemCategory == upgradeTarget.UpgradeRequiresItemFromCategory && e.Amount > 0);
         }
 
         public override bool DoesPartyHaveRequiredPerksForUpgrade(PartyBase party, CharacterObject character, CharacterObject upgradeTarget, out PerkObject requiredPerk)
         {
             requiredPerk = default;
-            return false;
+            return true;
         }
 
         public override int GetXpCostForUpgrade(PartyBase party, CharacterObject characterObject, CharacterObject upgradeTarget)

@@ -18,7 +18,7 @@ namespace TaleWorlds.CampaignSystem.Issues
         {
         }
 
-        // Each day the issue is looked for among the notables; a notable for whom it holds offers it once.
+        // Each day the issue is looked for among the notables; a notable for whom it holds has it from then on.
         private void CheckForIssues()
         {
             foreach (Hero notable in Settlement.All.SelectMany(s => s.Notables).Where(h => h.IsAlive && !_issueGivers.Contains(h)).ToList())
@@ -26,7 +26,6 @@ namespace TaleWorlds.CampaignSystem.Issues
                 if (ConditionsHold(notable, out Settlement hideout))
                 {
                     _issueGivers.Add(notable);
-                    System.Console.WriteLine("[issue] " + notable.Name + " in " + notable.CurrentSettlement?.Name + " needs stolen goods taken off their hands" + (hideout != null ? " (hideout " + hideout.Name + ")" : ""));
                 }
             }
         }
