@@ -92,9 +92,11 @@ namespace Launcher
 
                 Console.WriteLine("  no war may be proposed on: " + string.Join(", ", barredWars));
                 Console.WriteLine("  no peace may be proposed with: " + string.Join(", ", barredPeace));
-                Kingdom strongest = Kingdom.All.Where(k => k != kingdom).OrderByDescending(k => MobileParty.All.Where(p => p.MapFaction == k).Sum(p => p.MemberRoster.TotalHealthyCount)).First();
-                float score = models.DiplomacyModel.GetScoreOfWar(kingdom, strongest, kingdom.RulingClan, out TextObject warReason);
-                Console.WriteLine("  war on " + strongest.Name + ": score " + score + (TextObject.IsNullOrEmpty(warReason) ? "" : " (" + warReason + ")"));
+                foreach (Kingdom enemy in kingdom.FactionsAtWarWith.OfType<Kingdom>())
+                {
+                    float score = models.DiplomacyModel.GetScoreOfWar(kingdom, enemy, kingdom.RulingClan, out TextObject warReason);
+                    Console.WriteLine("  war on " + enemy.Name + ": score " + score + (TextObject.IsNullOrEmpty(warReason) ? "" : " (" + warReason + ")"));
+                }
             }
         }
     }
