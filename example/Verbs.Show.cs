@@ -3,6 +3,7 @@ using System.Linq;
 using SandBox.View.Map;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
+using TaleWorlds.CampaignSystem.Encyclopedia.Pages;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -43,6 +44,7 @@ namespace Launcher
                     TooltipRefresherCollection.AddPartyTroopProperties(tooltip, CopyOf(party.MemberRoster), new TextObject("{=!}Troops"), false, () => CopyOf(party.MemberRoster));
                     Console.WriteLine("  tooltip: " + string.Join(", ", tooltip.TooltipPropertyList.Select(p => p.Key + " " + p.Value)));
                     Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : "") + ", order " + party.DefaultBehavior + " " + (party.TargetSettlement?.Name ?? party.TargetParty?.Name));
+                    PartyFigures(party);
                     break;
                 case "settlement":
                     Settlement settlement = FindSettlement(id);
@@ -60,11 +62,14 @@ namespace Launcher
                         Console.WriteLine("  bound: " + settlement.Village.Bound?.Name + ", trade bound: " + settlement.Village.TradeBound?.Name);
                     }
 
+                    SettlementFigures(settlement);
+
                     break;
                 case "hero":
                     Hero hero = FindHero(id);
                     Console.WriteLine(hero.Name + " [" + hero.StringId + "] " + hero.HeroState + ", age " + (int)hero.Age + ", clan " + hero.Clan?.Name + ", faction " + hero.MapFaction?.Name + ", gold " + hero.Gold);
                     Console.WriteLine("  relation with player: " + hero.GetRelationWithPlayer() + ", party " + hero.PartyBelongedTo?.StringId + ", in " + hero.CurrentSettlement?.Name + ", race " + hero.CharacterObject.Race + ", mount " + hero.BattleEquipment[EquipmentIndex.Horse].Item?.Name);
+                    HeroFigures(hero);
                     break;
                 case "relation":
                     Hero hero1 = FindHero(id);
@@ -95,6 +100,7 @@ namespace Launcher
                         Console.WriteLine("  ruling clan: " + kingdom.RulingClan?.Name + ", ruler " + kingdom.Leader?.Name);
                     }
 
+                    FactionFigures(faction);
                     break;
                 default:
                     throw new ArgumentException("show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera");
@@ -113,7 +119,7 @@ namespace Launcher
             RequireCampaign();
             switch (what)
             {
-                case "heroes": Console.WriteLine(string.Join(", ", Hero.AllAliveHeroes.Select(h => h.StringId + "=" + h.Name))); break;
+                case "heroes": Console.WriteLine(string.Join(", ", new DefaultEncyclopediaHeroPage().GetListItems().Select(i => i.Id + "=" + i.Name))); break;
                 case "clans": Console.WriteLine(string.Join(", ", Clan.All.Select(c => c.StringId + "=" + c.Name))); break;
                 case "kingdoms": Console.WriteLine(string.Join(", ", Kingdom.All.Select(k => k.StringId + "=" + k.Name))); break;
                 case "settlements": Console.WriteLine(string.Join(", ", Settlement.All.Select(s => s.StringId + "=" + s.Name))); break;

@@ -69,6 +69,10 @@ namespace TaleWorlds.CampaignSystem
 
         public SettlementMilitiaModel SettlementMilitiaModel => Get<SettlementMilitiaModel>();
 
+        public DefaultSettlementLoyaltyModel SettlementLoyaltyModel => Get<DefaultSettlementLoyaltyModel>();
+
+        public DefaultSettlementProsperityModel SettlementProsperityModel => Get<DefaultSettlementProsperityModel>();
+
         public VoiceOverModel VoiceOverModel => Get<VoiceOverModel>();
 
         private T Get<T>() where T : class

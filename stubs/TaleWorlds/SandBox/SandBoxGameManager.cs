@@ -1,7 +1,9 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using Helpers;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.CampaignBehaviors.AiBehaviors;
@@ -10,6 +12,7 @@ using TaleWorlds.CampaignSystem.CharacterCreationContent;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameState;
+using TaleWorlds.CampaignSystem.Issues;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Workshops;
@@ -54,7 +57,11 @@ namespace SandBox
             objectManager.LoadXml(WorldXmlPath);
             CreatePlayer();
             CreateCharacter(game);
-            campaign.MapSceneWrapper = new MapScene();
+            var mapScene = new MapScene();
+            mapScene.Load();
+            campaign.MapSceneWrapper = mapScene;
+            string distanceCache = new SettlementPositionScript().DistanceCacheFilePath;
+            Console.WriteLine("[map] settlement distance cache " + distanceCache + (File.Exists(distanceCache) ? "" : " (none; distances are computed)"));
             campaign.CampaignMissionManager = new CampaignMissionManager();
             MissionGameModels.Current = new MissionGameModels(starter.Models);
             campaign.StartSession(starter);
@@ -98,6 +105,7 @@ namespace SandBox
             CharacterObject.PlayerCharacter = player;
             Hero hero = player.HeroObject;
             Clan.PlayerClan = hero.Clan;
+            Clan.PlayerClan.Name = FactionHelper.GenerateClanNameforPlayer();
             Settlement home = hero.HomeSettlement ?? Settlement.All.FirstOrDefault();
             MobileParty party = new MobileParty("player_party") { LeaderHero = hero, Name = new TextObject("{=!}" + hero.Name), Position2D = home?.Position2D ?? default };
             party.MemberRoster.AddToCounts(player, 1, false, 0);
@@ -152,7 +160,8 @@ namespace SandBox
                 new PlayerTownVisitCampaignBehavior(), new RansomOfferCampaignBehavior(), new RecruitmentCampaignBehavior(),
                 new RomanceCampaignBehavior(), new SiegeAftermathCampaignBehavior(), new SiegeEventCampaignBehavior(),
                 new TournamentCampaignBehavior(), new VassalAndMercenaryOfferCampaignBehavior(),
-                new VillageHostileActionCampaignBehavior(), new SandBox.CampaignBehaviors.WorkshopsCharactersCampaignBehavior()
+                new VillageHostileActionCampaignBehavior(), new SandBox.CampaignBehaviors.WorkshopsCharactersCampaignBehavior(),
+                new GangLeaderNeedsToOffloadStolenGoodsIssueBehavior()
             };
             foreach (CampaignBehaviorBase behavior in behaviors)
             {

@@ -1,7 +1,10 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
 using System.Collections.Generic;
+using System.Linq;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.TournamentGames;
+using TaleWorlds.Library;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -11,6 +14,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 
         public override void RegisterEvents()
         {
+            CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, DailyTick);
         }
 
         // A town holds a tournament; it is set up when first looked at.
@@ -25,6 +29,34 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 
         public override void SyncData(IDataStore dataStore)
         {
+        }
+
+        // Once a week each town's tournament is fought among the lords in the town who may join;
+        // the best simulation score wins and the town holds a new one.
+        private void DailyTick()
+        {
+            if ((int)CampaignTime.Now.ToDays % 7 != 0)
+            {
+                return;
+            }
+            foreach (Town town in Town.AllTowns.Where(t => t.IsTown))
+            {
+                FightTournamentGame tournament = GetTournamentGame(town);
+                var participants = new MBList<CharacterObject>();
+                foreach (Hero hero in Hero.AllAliveHeroes.Where(h => h.IsLord && h.CurrentSettlement == town.Settlement && h != Hero.MainHero))
+                {
+                    if (tournament.CanNpcJoinTournament(hero, participants, true))
+                    {
+                        participants.Add(hero.CharacterObject);
+                    }
+                }
+                if (participants.Count > 1)
+                {
+                    Hero winner = participants.Select(c => c.HeroObject).OrderByDescending(GetTournamentSimulationScore).First();
+                    Console.WriteLine("[tournament] " + winner.Name + " wins the tournament at " + town.Name + " among " + participants.Count);
+                    _tournaments.Remove(town);
+                }
+            }
         }
 
         private float GetTournamentSimulationScore(Hero hero)

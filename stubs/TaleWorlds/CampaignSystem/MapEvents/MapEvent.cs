@@ -117,6 +117,13 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             }
         }
 
+        // One round of the host's battle simulation: a troop of each side strikes the other side.
+        internal void SimulateBattleRound()
+        {
+            AttackerSide.SimulateHitOn(DefenderSide);
+            DefenderSide.SimulateHitOn(AttackerSide);
+        }
+
         public MapEventSide GetMapEventSide(BattleSideEnum side)
         {
             return side == BattleSideEnum.Attacker ? AttackerSide : DefenderSide;
