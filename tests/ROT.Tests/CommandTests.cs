@@ -22,8 +22,7 @@ using Xunit;
 namespace ROT.Tests
 {
     // The console commands (rot.*), each called as the launcher's console calls it.
-    [Collection("Campaign")]
-    public class CommandTests
+    public class CommandTests : CampaignTest
     {
         private static string Run(string command, params string[] args)
         {
@@ -139,7 +138,7 @@ namespace ROT.Tests
             Assert.Equal("", Run("rot.focus_party", "pLaYeR"));
             Assert.Equal(MobileParty.MainParty.Position2D, MapScreen.Instance.CameraPosition);
 
-            Assert.Equal("Yohn Royce does not belong to a party", Run("rot.focus_party", "Yohn", "Royce"));
+            Assert.Equal("Bronze Yohn Royce does not belong to a party", Run("rot.focus_party", "Yohn", "Royce"));
             Assert.Equal("Could not find Nobody", Run("rot.focus_party", "Nobody"));
         }
 
@@ -182,8 +181,8 @@ namespace ROT.Tests
             var offered = choice.InquiryElements.Select(e => (IFaction)e.Identifier).ToList();
             Assert.Equal(Kingdom.All.Count + Clan.All.Count(c => !c.IsBanditFaction), offered.Count);
             Assert.DoesNotContain(offered, f => f.IsBanditFaction);
-            IFaction vale = offered.Single(f => f.StringId == "vlandia");
-            IFaction royce = offered.Single(f => f.StringId == "clan_royce");
+            IFaction vale = offered.Single(f => f.StringId == "empire");
+            IFaction royce = offered.Single(f => f.StringId == "clan_empire_north_1");
             int before = WarList.Count;
 
             Assert.True(MBInformationManager.AnswerMultiSelectionInquiry(new[] { offered.IndexOf(vale), offered.IndexOf(royce) }));
@@ -239,9 +238,9 @@ namespace ROT.Tests
 
                 // With no main agent the item goes where the camera is, and with one, where the agent stands.
                 mission.CameraFrame = new MatrixFrame(Mat3.Identity, new Vec3(3f, 4f, 5f));
-                Assert.Equal("Spawned Dawn at (3, 4, 5)", Run("rot.spawn_weapon", "rot_easter_sword"));
+                Assert.Equal("Spawned Valyrian Steel Sword at (3, 4, 5)", Run("rot.spawn_weapon", "rot_easter_sword"));
                 mission.SpawnAgent(new AgentBuildData(CharacterObject.PlayerCharacter).Controller(true).InitialPosition(new Vec3(7f, 8f, 9f)));
-                Assert.Equal("Spawned Dawn at (7, 8, 9)", Run("rot.spawn_weapon", "rot_easter_sword"));
+                Assert.Equal("Spawned Valyrian Steel Sword at (7, 8, 9)", Run("rot.spawn_weapon", "rot_easter_sword"));
 
                 var spawned = mission.Scene.Entities.Where(e => e.HasScriptOfType<SpawnedItemEntity>()).ToList();
                 Assert.Equal(new[] { new Vec3(3f, 4f, 5f), new Vec3(7f, 8f, 9f) }, spawned.Select(e => e.GlobalPosition));

@@ -12,8 +12,7 @@ using Xunit;
 
 namespace ROT.Tests
 {
-    [Collection("Campaign")]
-    public class ModuleStartTests
+    public class ModuleStartTests : CampaignTest
     {
         private static readonly Assembly Module = typeof(SubModule).Assembly;
 
