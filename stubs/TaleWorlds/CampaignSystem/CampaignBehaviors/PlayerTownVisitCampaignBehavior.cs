@@ -52,6 +52,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void game_menu_town_on_init(MenuCallbackArgs args)
         {
             args.MenuContext.SetBackgroundMeshName("town");
+            CheckAndOpenNextLocation(args);
         }
 
         private void game_menu_settlement_leave_on_consequence(MenuCallbackArgs args)
