@@ -22,7 +22,7 @@ namespace Launcher
     {
         private void AddShowVerbs()
         {
-            Add("show", "show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera: figures the game models compute (speed, size limit, wage, food, militia, garrison...) and the facts the jobs change", a => Show(a[0], a.Length > 1 ? a[1] : "main", a.Length > 2 ? a[2] : "main_hero"));
+            Add("show", "show party|settlement|hero|troop|clan|faction|item <id>, show relation <hero> <hero>, show camera: figures the game models compute (speed, size limit, wage, food, militia, garrison...) and the facts the jobs change", a => Show(a[0], a.Length > 1 ? a[1] : "main", a.Length > 2 ? a[2] : "main_hero"));
             Add("list", "list heroes|clans|kingdoms|settlements|parties: ids in the world", a => List(a.Length > 0 ? a[0] : "kingdoms"));
         }
 
@@ -89,6 +89,10 @@ namespace Launcher
                     }
 
                     break;
+                case "troop":
+                    CharacterObject troop = CharacterObject.Find(id) ?? throw new ArgumentException("no troop " + id);
+                    Console.WriteLine(troop.Name + " [" + troop.StringId + "] equipment: " + string.Join(", ", Enumerable.Range(0, (int)EquipmentIndex.NumEquipmentSetSlots).Select(i => troop.FirstBattleEquipment[i].Item?.StringId).Where(i => i != null)));
+                    break;
                 case "camera":
                     Console.WriteLine("map camera at " + MapScreen.Instance?.CameraPosition);
                     break;
@@ -103,7 +107,7 @@ namespace Launcher
                     FactionFigures(faction);
                     break;
                 default:
-                    throw new ArgumentException("show party|settlement|hero|clan|faction|item <id>, show relation <hero> <hero>, show camera");
+                    throw new ArgumentException("show party|settlement|hero|troop|clan|faction|item <id>, show relation <hero> <hero>, show camera");
             }
         }
 
