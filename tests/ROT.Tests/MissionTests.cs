@@ -58,7 +58,7 @@ namespace ROT.Tests
             Play("endmission");
 
             // The town menu opens after phase one, and phase two opens from it in the town centre.
-            Assert.Equal("ROT_town3_center", Mission.Current.SceneName);
+            Assert.Equal("ROT_town3_center", Mission.Current?.SceneName);
             Assert.False(PhaseTwo.Value);
             Assert.True(Quest.IsOngoing);
             Assert.Contains(Mission.Current.Agents, a => a.Character == ROTLords.RooseBolton.CharacterObject);
