@@ -7,7 +7,7 @@ namespace TaleWorlds.CampaignSystem.Settlements
 {
     public class Town : Fief
     {
-        public static MBReadOnlyList<Town> AllTowns => CampaignObjectManager.Current.Settlements.Where(s => s.Town != null).Select(s => s.Town).ToMBList();
+        public static MBReadOnlyList<Town> AllTowns => CampaignObjectManager.Current.Settlements.Where(s => s.IsTown).Select(s => s.Town).ToMBList();
 
         public bool IsCastle { get; set; }
 
