@@ -21,6 +21,9 @@ namespace TaleWorlds.CampaignSystem
         public Campaign()
         {
             Current = this;
+            // A new campaign starts with no encounter or battle of the player's.
+            Encounters.PlayerEncounter.Current = null;
+            MapEvents.MapEvent.PlayerMapEvent = null;
             NewEvents();
             CampaignObjectManager = CampaignObjectManager.TakeLoose();
         }
