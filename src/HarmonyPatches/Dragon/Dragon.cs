@@ -102,6 +102,9 @@ namespace ROT.HarmonyPatches.Dragon
                     x.EquipmentElement.Item.HasHorseComponent &&
                     (x.EquipmentElement.Item.HorseComponent?.Monster?.MonsterUsage == null ||
                      !lootAnimals.Contains(x.EquipmentElement.Item.HorseComponent.Monster.MonsterUsage)));
+                // Dragons count among the animals, so with only dragons there is none to breed.
+                if (bredAnimal.EquipmentElement.Item == null)
+                    return false;
                 // At least one animal, else one per 50: 120 animals gives Round(2.4) = 2.
                 int num = MathF.Round(MathF.Max(1f, (float)totalAnimalsCount / 50f));
                 party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, num);

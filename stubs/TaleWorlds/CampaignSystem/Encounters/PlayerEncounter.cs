@@ -9,6 +9,7 @@ using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
 using TaleWorlds.MountAndBlade;
 
@@ -134,6 +135,12 @@ namespace TaleWorlds.CampaignSystem.Encounters
             if (Current != null)
             {
                 Current.IsInsideSettlement = false;
+            }
+
+            // The settlement's locations are emptied; their characters are placed again on the next visit.
+            foreach (Location location in EncounterSettlement?.LocationComplex?.Locations ?? new List<Location>())
+            {
+                location.GetCharacterList().ToList().ForEach(location.RemoveLocationCharacter);
             }
             LocationEncounter = null;
             Campaign.Current.GameMenuManager.PreviousLocation = null;

@@ -60,6 +60,10 @@ namespace SandBox.CampaignBehaviors
                 {
                     _workers[workshop] = new LocationCharacter(new AgentData(new SimpleAgentOrigin(worker)), agent => _workshopOfAgent[agent] = workshop,
                         workshop.Tag, true, LocationCharacter.CharacterRelations.Neutral, null, true);
+                }
+
+                if (center != null && worker != null && !center.GetCharacterList().Contains(_workers[workshop]))
+                {
                     center.AddCharacter(_workers[workshop]);
                 }
             }
