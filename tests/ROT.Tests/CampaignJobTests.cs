@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using HarmonyLib;
-using MCM.Abstractions.Base.Global;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
@@ -16,29 +15,61 @@ using Xunit;
 
 namespace ROT.Tests
 {
-    // The campaign jobs a player meets on the map: ravens, the gank, unique wanderers, traders and workshops,
-    // clan gold and gear requirements, AI marriages, and the recruiter, trade-bound, race-map and hideout behaviours.
-    public class CampaignJobTests : CampaignTest, IDisposable
+    // What the map jobs' tests share. The module keeps the traders' and the Valyrian thief's quest flags in statics that
+    // outlive a campaign, and a mission left open would too: each test starts and ends with them as a new game has them.
+    public abstract class MapJobTest : CampaignTest, IDisposable
     {
-        // A mission left open would outlive the campaign.
+        protected MapJobTest()
+        {
+            ResetModuleStatics();
+        }
+
         public void Dispose()
         {
             if (Mission.Current != null)
             {
                 Play("endmission");
             }
+
+            ResetModuleStatics();
         }
 
-        private static ItemObject Item(string id) => MBObjectManager.Instance.GetObject<ItemObject>(id);
+        private static void ResetModuleStatics()
+        {
+            foreach (string trader in new[] { "_pycelleMet", "_thorzakMet", "_magMet", "_brendelMet" })
+            {
+                AccessTools.Field(AccessTools.TypeByName("ROT.CampaignBehaviors.ROTTownTradersBehavior"), trader).SetValue(null, false);
+            }
 
-        // Chooses the line of the shown conversation (or inquiry) whose text is given, as the player would.
-        internal string Say(string shown, string line, string verb = "say")
+            Type quest = AccessTools.TypeByName("ROT.MissionBehaviors.ValyrianThiefMissionBehavior");
+            AccessTools.Field(quest, "questAllowed").SetValue(null, true);
+            AccessTools.Field(quest, "wantsQuest").SetValue(null, false);
+        }
+
+        protected static ItemObject Item(string id) => MBObjectManager.Instance.GetObject<ItemObject>(id);
+
+        // Chooses the line of the shown conversation whose text is given, as the player would.
+        protected string Say(string shown, string line)
         {
             Match match = Regex.Matches(shown, @"(\d+): " + Regex.Escape(line)).Cast<Match>().LastOrDefault();
             Assert.True(match != null, line + " is not offered in:\n" + shown);
-            return Play(verb + " " + match.Groups[1].Value);
+            return Play("say " + match.Groups[1].Value);
         }
 
+        protected string Agent(string name) => Regex.Match(Play("agents"), @"(\d+): " + name).Groups[1].Value;
+
+        // Walks to a location of the settlement the player is in and speaks to an agent there.
+        protected string SpeakTo(string location, string name)
+        {
+            Play("walk " + location);
+            return Play("speak " + Agent(name));
+        }
+    }
+
+    // The campaign jobs a player meets on the map: ravens, the gank, unique wanderers, traders and workshops,
+    // clan gold and gear requirements, AI marriages, and the recruiter, trade-bound, race-map and hideout behaviours.
+    public class CampaignJobTests : MapJobTest
+    {
         private static object Ravens => Traverse.Create(AccessTools.Field(typeof(SubModule), "RavenBehavior").GetValue(null)).Field("_ravenManager").Field("_ravens").GetValue();
 
         private string PressSendRaven(string hero) => Play("encyclopedia " + hero, "press SendRaven", "close");
@@ -104,7 +135,8 @@ namespace ROT.Tests
             Hero dany = Hero.Find("lord_1_14");
             string talk = Play("talk lord_1_14");
             Assert.DoesNotContain("Your dragon will fight for me now.", talk);
-            talk = Play("say " + Regex.Match(talk, @"(\d+): Farewell").Groups[1].Value, "capture lord_1_14", "talk lord_1_14");
+            Say(talk, "Farewell.");
+            talk = Play("capture lord_1_14", "talk lord_1_14");
             Assert.DoesNotContain("Your equipment belongs to me now.", talk);
 
             string taken = Say(talk, "Your dragon will fight for me now.");
@@ -155,44 +187,26 @@ namespace ROT.Tests
             Assert.DoesNotContain(Hero.AllAliveHeroes, h => h.Template == templates[0]);
         }
 
-        private static void TradersMet(bool met)
-        {
-            foreach (string trader in new[] { "_pycelleMet", "_thorzakMet", "_magMet", "_brendelMet" })
-            {
-                AccessTools.Field(AccessTools.TypeByName("ROT.CampaignBehaviors.ROTTownTradersBehavior"), trader).SetValue(null, met);
-            }
-        }
-
         [Fact]
         public void MeetingMaesterPycelleUnlocksHisMenuOptionAndHeSellsWhatThePlayerCanPayFor()
         {
-            // The traders' met flags are statics that outlive a campaign.
-            TradersMet(false);
-            try
-            {
-                string keep = Play("gold 5000", "enter ROT_castle61", "option castle_keep");
-                Assert.Contains("Speak to Maester Pycelle (disabled: You must meet with Septon at least once", keep);
-                string agents = Play("walk lordshall", "agents");
-                string offer = Play("speak " + Regex.Match(agents, @"(\d+): Septon").Groups[1].Value, "say 0", "say 0");
-                Assert.Contains("1: 5 - (gold)5000", offer);
-                Assert.Contains("2: 10 (disabled) - (gold)10000", offer);
+            string keep = Play("gold 5000", "enter ROT_castle61", "option castle_keep");
+            Assert.Contains("Speak to Maester Pycelle (disabled: You must meet with Septon at least once", keep);
+            SpeakTo("lordshall", "Septon");
+            string offer = Play("say 0", "say 0");
+            Assert.Contains("1: 5 - (gold)5000", offer);
+            Assert.Contains("2: 10 (disabled) - (gold)10000", offer);
 
-                Play("answer 1", "endmission");
-                Assert.Equal(0, Hero.MainHero.Gold);
-                Assert.Equal(5, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("poppy")));
-                Assert.DoesNotContain("(disabled", Play("menu castle_keep"));
-            }
-            finally
-            {
-                TradersMet(false);
-            }
+            Play("answer 1", "endmission");
+            Assert.Equal(0, Hero.MainHero.Gold);
+            Assert.Equal(5, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("poppy")));
+            Assert.DoesNotContain("(disabled", Play("menu castle_keep"));
         }
 
         [Fact]
         public void TheSmithUpgradesTheQualityOfAnEquippedItemForItsPrice()
         {
-            string smith = Play("gold 1000", "equip smithed_sword", "enter town_ES2", "walk center", "agents");
-            string talk = Play("speak " + Regex.Match(smith, @"(\d+): Smith").Groups[1].Value);
+            string talk = Play("gold 1000", "equip smithed_sword", "enter town_ES2") + SpeakTo("center", "Smith");
             string qualities = Say(Say(talk, "I'm interested in upgrading some of my equipment."), "Smithed Sword");
             Assert.Contains("Masterwork  ((gold)2000) (disabled: Not enough gold!)", qualities);
 

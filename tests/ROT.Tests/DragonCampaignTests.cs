@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using HarmonyLib;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;
@@ -13,18 +11,8 @@ using Xunit;
 namespace ROT.Tests
 {
     // Dragons on the campaign map (mount, perks, loot, upgrades, execution) and the Valyrian thief's quest that wins one.
-    public class DragonCampaignTests : CampaignTest, IDisposable
+    public class DragonCampaignTests : MapJobTest
     {
-        public void Dispose()
-        {
-            if (Mission.Current != null)
-            {
-                Play("endmission");
-            }
-        }
-
-        private static ItemObject Item(string id) => MBObjectManager.Instance.GetObject<ItemObject>(id);
-
         private static bool IsDragon(ItemObject item) => item.HorseComponent?.Monster?.MonsterUsage?.StartsWith("dragon") == true;
 
         private static bool DragonEquipped() => Traverse.Create(AccessTools.Field(typeof(SubModule), "DragonBehavior").GetValue(null)).Method("DragonEquipped", Hero.MainHero).GetValue<bool>();
@@ -114,21 +102,6 @@ namespace ROT.Tests
             Assert.False(Hero.Find("lord_1_5").IsAlive);
         }
 
-        private static void ThiefQuest(bool allowed, bool wanted)
-        {
-            Type quest = AccessTools.TypeByName("ROT.MissionBehaviors.ValyrianThiefMissionBehavior");
-            AccessTools.Field(quest, "questAllowed").SetValue(null, allowed);
-            AccessTools.Field(quest, "wantsQuest").SetValue(null, wanted);
-        }
-
-        private string Agent(string name) => Regex.Match(Play("agents"), @"(\d+): " + name).Groups[1].Value;
-
-        private string SpeakTo(string location, string name)
-        {
-            Play("walk " + location);
-            return Play("speak " + Agent(name));
-        }
-
         // The beggar's story up to his question, answered with the given line.
         private string HearTheBeggar(int answer)
         {
@@ -139,51 +112,34 @@ namespace ROT.Tests
         [Fact]
         public void TheBeggarsQuestLeadsToAFightWithTheThiefThatWinsTheRedDragon()
         {
-            // The quest's flags are statics that outlive a campaign.
-            ThiefQuest(true, false);
-            try
-            {
-                Play("enter town_ES2");
-                Assert.Contains("farewell and good luck", HearTheBeggar(1));
-                SpeakTo("center", "Valyrian Thief");
-                string fight = Play("say 0", "hit " + Agent("Valyrian Thief") + " 200");
-                Assert.Contains("You threaten a dragon, you die like a sheep!", fight);
-                Assert.Contains("Red Dragon added to Inventory", fight);
-                Assert.Null(Mission.Current);
-                Assert.Equal(1, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("dragon_red")));
+            Play("enter town_ES2");
+            Assert.Contains("farewell and good luck", HearTheBeggar(1));
+            SpeakTo("center", "Valyrian Thief");
+            string fight = Play("say 0", "hit " + Agent("Valyrian Thief") + " 200");
+            Assert.Contains("You threaten a dragon, you die like a sheep!", fight);
+            Assert.Contains("Red Dragon added to Inventory", fight);
+            Assert.Null(Mission.Current);
+            Assert.Equal(1, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("dragon_red")));
 
-                Play("leave", "enter town_ES2");
-                Assert.DoesNotContain("Valyrian Beggar", Play("walk tavern", "agents"));
-            }
-            finally
-            {
-                ThiefQuest(true, false);
-            }
+            Play("leave", "enter town_ES2");
+            Assert.DoesNotContain("Valyrian Beggar", Play("walk tavern", "agents"));
         }
 
         [Fact]
         public void TheThiefOnlyFightsAPlayerWhoTookTheQuestAndALostFightEndsIt()
         {
-            ThiefQuest(true, false);
-            try
-            {
-                Play("enter town_ES2");
-                Assert.Contains("smart guy", HearTheBeggar(0));
-                Assert.Contains("Aegon is a pretender, he doesn't even have a dragon.", SpeakTo("center", "Valyrian Thief"));
-                Play("endmission");
+            Play("enter town_ES2");
+            Assert.Contains("smart guy", HearTheBeggar(0));
+            Assert.Contains("Aegon is a pretender, he doesn't even have a dragon.", SpeakTo("center", "Valyrian Thief"));
+            Play("endmission");
 
-                HearTheBeggar(1);
-                SpeakTo("center", "Valyrian Thief");
-                Play("say 0", "hit 0 200 " + Agent("Valyrian Thief"));
-                Assert.Null(Mission.Current);
-                Assert.Equal(0, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("dragon_red")));
-                Play("leave", "enter town_ES2");
-                Assert.DoesNotContain("Valyrian Thief", Play("walk center", "agents"));
-            }
-            finally
-            {
-                ThiefQuest(true, false);
-            }
+            HearTheBeggar(1);
+            SpeakTo("center", "Valyrian Thief");
+            Play("say 0", "hit 0 200 " + Agent("Valyrian Thief"));
+            Assert.Null(Mission.Current);
+            Assert.Equal(0, MobileParty.MainParty.ItemRoster.GetItemNumber(Item("dragon_red")));
+            Play("leave", "enter town_ES2");
+            Assert.DoesNotContain("Valyrian Thief", Play("walk center", "agents"));
         }
     }
 }
