@@ -216,7 +216,7 @@ namespace ROT.Tests
             Assert.DoesNotContain("error", output);
             Assert.Contains("170 Pound Weirwood Bow [weirwood_bow] value 90000", output);
             Assert.Contains("[rot_archer] equipment: woodland_longbow, blunt_arrows", output);
-            Assert.Contains("[lord_1_14] equipment: dragon_red, armored_dragon_saddle", output);
+            Assert.Contains("[lord_1_14] equipment: dragon_black, armored_dragon_saddle", output);
         }
     }
 }
