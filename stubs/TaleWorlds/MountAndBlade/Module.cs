@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using TaleWorlds.Core;
@@ -57,7 +58,12 @@ namespace TaleWorlds.MountAndBlade
             {
                 subModule.OnBeforeInitialModuleScreenSetAsRoot();
             }
-            _splashScreenPlayed = true;
+            // The host plays its splash video unless a module marked it played.
+            if (!_splashScreenPlayed)
+            {
+                Console.WriteLine("[splash] the host's splash video plays");
+                _splashScreenPlayed = true;
+            }
             // The initial screen starts the music manager and plays the menu music.
             if (!MBMusicManager.IsActive())
             {

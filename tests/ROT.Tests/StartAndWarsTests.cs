@@ -1,0 +1,373 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Bannerlord.UIExtenderEx;
+using HarmonyLib;
+using ROT.CampaignBehaviors;
+using SandBox.ViewModelCollection.Missions.NameMarker;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.GameComponents;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.Core;
+using TaleWorlds.Core.ViewModelCollection.Information;
+using TaleWorlds.Engine;
+using TaleWorlds.Engine.GauntletUI;
+using TaleWorlds.Library;
+using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.ViewModelCollection.Inquiries;
+using TaleWorlds.ObjectSystem;
+using TaleWorlds.ScreenSystem;
+using Xunit;
+
+namespace ROT.Tests
+{
+    // The module's load, a new campaign's start and the settings; the storyline wars, their popup and the UI mixins.
+    public class StartAndWarsTests : CampaignTest
+    {
+        private static SubModule Module => Launcher.Host.SubModule;
+
+        private static ROTStorylineWars StorylineWars => (ROTStorylineWars)AccessTools.Field(typeof(SubModule), "StorylineWars").GetValue(null);
+
+        private static List<ROTStorylineWar> Wars => Traverse.Create(StorylineWars).Property<List<ROTStorylineWar>>("Wars").Value;
+
+        private static ROTStorylineWar War(string kingdom1, string kingdom2) => Wars.Single(w => w.Faction1.StringId == kingdom1 && w.Faction2.StringId == kingdom2);
+
+        private static ROTStorylineWar AddCustomWar(IFaction faction1, IFaction faction2)
+        {
+            return Traverse.Create(StorylineWars).Method("AddCustomWar", faction1, faction2).GetValue<ROTStorylineWar>();
+        }
+
+        private static bool AtWar(string faction1, string faction2) => FactionManager.IsAtWarAgainstFaction(Kingdom.Find(faction1), Kingdom.Find(faction2));
+
+        private static MultiSelectionQueryPopUpVM Popup => (MultiSelectionQueryPopUpVM)((GauntletLayer)StorylinePopup.Layer).Movies.Single().ViewModel;
+
+        private static GlobalLayer StorylinePopup => (GlobalLayer)AccessTools.Field(typeof(SubModule), "StorylinePopupManager").GetValue(null);
+
+        // A value a UI mixin binds on the view model, as the host's movie reads it.
+        private static object Bound(object viewModel, string name)
+        {
+            Assert.True(UIExtender.TryGetDataSourceValue(viewModel, name, out object value), name);
+            return value;
+        }
+
+        private static object Call(string method, params object[] args)
+        {
+            return AccessTools.Method(typeof(SubModule), method).Invoke(Module, args);
+        }
+
+        // What is printed while the action runs.
+        private static string Printed(Action action)
+        {
+            TextWriter console = Console.Out;
+            var output = new StringWriter();
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            return output.ToString();
+        }
+
+        [Fact]
+        public void ModuleLoadSkipsTheSplashLeavesIntoTheRealmAloneInTheStartMenuAndTellsOfDiplomacy()
+        {
+            var start = new ProcessStartInfo("mono", "Launcher.exe --modules Native,SandBoxCore,Sandbox,ROT-Core,Diplomacy")
+            {
+                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
+            };
+            string output;
+            using (Process launcher = Process.Start(start))
+            {
+                launcher.StandardInput.Close();
+                output = launcher.StandardOutput.ReadToEnd().Replace("\r", "");
+                launcher.WaitForExit();
+            }
+
+            Assert.DoesNotContain("[splash]", output);
+            Assert.Contains("[inquiry] Diplomacy Detected\nDiplomacy is compatible with this module.", output);
+            Assert.EndsWith("Start menu:\n  Into the Realm\n", output);
+
+            // Without Diplomacy in the load order (the fixture's) no popup is shown.
+            InquiryData before = InformationManager.CurrentInquiry;
+            Call("LaunchDiplomacyCompatibilityPopup");
+            Assert.Same(before, InformationManager.CurrentInquiry);
+        }
+
+        private static readonly List<string> Boxes = new List<string>();
+
+        // Stands in for the Windows Forms box (it needs a display): records it and answers Cancel, going on loading.
+        private static bool AnswerCancel(object[] __args, ref object __result)
+        {
+            Boxes.Add(__args[1] + ": " + __args[2] + ": " + __args[0]);
+            __result = Enum.Parse(__result.GetType(), "Cancel");
+            return false;
+        }
+
+        [Fact]
+        public void BannedIntegratedAndOverlappingModulesInTheLoadOrderAreListedInTheIncompatibilityBox()
+        {
+            var harmony = new Harmony("rot.tests.messagebox");
+            Type forms = AccessTools.TypeByName("System.Windows.Forms.MessageBox");
+            harmony.Patch(forms.GetMethods().Single(m => m.Name == "Show" && m.GetParameters().Select(p => p.Name).SequenceEqual(new[] { "text", "caption", "buttons", "icon" })),
+                new HarmonyMethod(typeof(StartAndWarsTests), nameof(AnswerCancel)));
+            string[] loadOrder = Utilities.LoadOrder;
+            Boxes.Clear();
+            try
+            {
+                Call("CheckBannedModules");
+                Utilities.LoadOrder = new[] { "Native", "MolochsDuels", "BannerKings", "RecruitYourOwnCulture", "StopStarvingYourselves", "ROT-Core", "TOR_Core" };
+                Call("CheckBannedModules");
+            }
+            finally
+            {
+                Utilities.LoadOrder = loadOrder;
+                harmony.UnpatchAll(harmony.Id);
+            }
+
+            Assert.Equal(new[]
+            {
+                "Mod Incompatibility Detected: OKCancel: "
+                + "The following modules have already been integrated into Realm of Thrones and should be disabled: MolochsDuels,StopStarvingYourselves\r\n\r\n"
+                + "The following modules are incompatible with Realm of Thrones and should be disabled: BannerKings,TOR_Core\r\n\r\n"
+                + "The following modules have overlapping features with Realm of Thrones and should be disabled: RecruitYourOwnCulture\r\n\r\n"
+                + "You should close Bannerlord now to avoid compatibility issues."
+            }, Boxes);
+        }
+
+        private class OtherModAgeModel : DefaultAgeModel
+        {
+        }
+
+        [Fact]
+        public void NewCampaignChainsTheModelsLoadsItsSpritesAndGivesBanditsTradeAndOneLeader()
+        {
+            // Each ROT model wraps the host's; the castle militia model wraps the ROT settlement militia model before it.
+            var models = typeof(GameModels).GetProperties().Select(p => p.GetValue(Campaign.Current.Models)).Append(MissionGameModels.Current.AgentStatCalculateModel)
+                .Where(m => m?.GetType().Assembly == typeof(SubModule).Assembly).ToList();
+            Assert.True(models.Count > 20);
+            foreach (object model in models)
+            {
+                object previous = Traverse.Create(model).Field("_previousModel").GetValue();
+                Assert.Equal(model.GetType().Name == "ROTEasyCastleMilitiaModel" ? "ROTSettlementMilitiaModel" : "TaleWorlds", previous.GetType().Assembly == typeof(Campaign).Assembly ? "TaleWorlds" : previous.GetType().Name);
+            }
+
+            Assert.True(UIResourceManager.SpriteData.SpriteCategories["ui_enlistment"].IsLoaded);
+
+            Settlement harrenhal = Settlement.Find("castle_EN1");
+            Assert.Same(harrenhal, Settlement.Find("castle_village_EN1_1").Village.TradeBound);
+            Assert.NotSame(Settlement.Find("ROT_castle26"), Settlement.Find("ROT_castle26_village1").Village.TradeBound);
+
+            Hero leader = Clan.BanditFactions.First().Leader;
+            Assert.StartsWith("lord_", leader.Template.StringId);
+            Assert.All(Clan.BanditFactions, c => Assert.Same(leader, c.Leader));
+            Assert.Same(Clan.BanditFactions.First(), leader.Clan);
+
+            // Another module's model stacked on a host model after ROT's gets the load-order warning; host and ROT models pass.
+            Assert.Contains("Game Model Error: Please move ROT-Core below ROT.Tests", Printed(() => Call("ValidateGameModel", new OtherModAgeModel())));
+            Assert.Equal("", Printed(() => Call("ValidateGameModel", new DefaultAgeModel())) + Printed(() => Call("ValidateGameModel", models[0])));
+        }
+
+        [Fact]
+        public void SettingsAreReadBackFromTheSettingsFileAndTheOthersKeepTheirDefaults()
+        {
+            Type settings = AccessTools.TypeByName("ROT.ROTSettingsMCM");
+            FieldInfo instance = AccessTools.Field(typeof(MCM.Abstractions.Base.Global.GlobalSettings<>).MakeGenericType(settings), "_instance");
+            string folder = Path.Combine(Path.GetTempPath(), "rot-settings-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(folder, "RealmOfThrones"));
+            File.WriteAllText(Path.Combine(folder, "RealmOfThrones", "RealmOfThrones_v1.json"), "{\"Duels\": false, \"SendRavenGoldCost\": 250}");
+            Environment.SetEnvironmentVariable("MCM_SETTINGS_DIR", folder);
+            try
+            {
+                // The game reads the file once, at its start.
+                instance.SetValue(null, null);
+                Launcher.Host.StartOption("Into the Realm");
+
+                Func<string, object> setting = name => AccessTools.Property(AccessTools.TypeByName("ROT.ROTSettings"), name).GetValue(null);
+                Assert.Equal(new object[] { false, 250, true, 3 }, new[] { "Duels", "SendRavenGoldCost", "Ravens", "RavenFlightTime" }.Select(setting));
+                Func<string, object> behavior = name => Campaign.Current.CampaignBehaviors.FirstOrDefault(b => b.GetType().Name == name);
+                Assert.Null(behavior("ROTDuelsBehavior"));
+                Assert.NotNull(behavior("ROTRavenBehavior"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("MCM_SETTINGS_DIR", null);
+                instance.SetValue(null, null);
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
+        public void StorylineWarsSettingsButtonOpensThePopupOnce()
+        {
+            Assert.Contains("[StorylineWarsPopup]\n  TitleText: Edit Storyline Wars", Play("setting Storyline Wars").Replace("\r", ""));
+            MultiSelectionQueryPopUpVM popup = Popup;
+            Assert.Equal(Wars.OrderBy(w => w.StartDay), popup.InquiryElements.Select(e => e.InquiryElement.Identifier));
+
+            // Pressed again while it is open, the same popup stays.
+            Assert.DoesNotContain("[StorylineWarsPopup]", Play("setting Storyline Wars"));
+            Assert.Same(popup, Popup);
+            Play("answer");
+            Assert.Empty(((GauntletLayer)StorylinePopup.Layer).Movies);
+        }
+
+        [Fact]
+        public void StorylineWarsAreSeededAtTheStartAndDeclaredOnTheDailyTick()
+        {
+            Assert.Equal(26, Wars.Count);
+            Assert.Equal(Enum.GetValues(typeof(WarID)).Cast<WarID>().Skip(1), Wars.Select(w => w.Id).Where(id => id != WarID.NONE).Distinct().OrderBy(id => id));
+            Assert.False(AtWar("dragonstone", "stormlands"));
+            Assert.False(AtWar("pentos", "tyrosh"));
+            ROTStorylineWar custom = AddCustomWar(Kingdom.Find("pentos"), Kingdom.Find("tyrosh"));
+
+            Play("days 2");
+            Assert.True(AtWar("dragonstone", "stormlands"));
+            Assert.True(AtWar("pentos", "tyrosh"));
+            Assert.Contains(custom, Wars);
+        }
+
+        [Fact]
+        public void WarsWaitForTheirStartDayAndTriggerStopAtTheirEndDayAndGoWithAnEliminatedKingdom()
+        {
+            AddCustomWar(Kingdom.Find("pentos"), Kingdom.Find("tyrosh")).EndDay = 1;
+            ROTStorylineWar sarnor = War("sarnor", "empire_s");
+            DestroyKingdomAction.Apply(Kingdom.Find("sarnor"));
+            Assert.Equal("The Sarnor is no more.", sarnor.FlavorText.ToString());
+
+            Play("days 2");
+            Assert.False(AtWar("empire", "sturgia"));
+            Assert.False(AtWar("empire", "vlandia"));
+            Assert.False(AtWar("pentos", "tyrosh"));
+            Assert.DoesNotContain(sarnor, Wars);
+            Assert.False(AtWar("sarnor", "empire_s"));
+        }
+
+        [Fact]
+        public void StoryEventsSwitchTheirWars()
+        {
+            List<string> Triggered() => Wars.Where(w => w.IsTriggered).Select(w => w.Id.ToString()).OrderBy(id => id).ToList();
+            Assert.Equal(new[] { "FIVE_KINGS_WESTERLANDS_REACH" }, Triggered());
+
+            ROTEvents.OnNedDeath();
+            ROTEvents.OnRenlysDeath();
+            ROTEvents.OnDaenerysInvasion();
+            ROTEvents.OnAegonInvasion();
+            ROTEvents.OnStealDaenerysDragon(MBObjectManager.Instance.GetObject<ItemObject>("dragon_red2"));
+            ROTEvents.OnTheRedWedding(true);
+            var on = new[]
+            {
+                "AEGON_INVASION_WESTERLANDS", "DANY_INVASION_DORNE_WESTERLANDS", "DANY_INVASION_TARGARYEN_WESTERLANDS", "DANY_INVASION_VALE_WESTERLANDS",
+                "DANYS_REVENGE", "FIVE_KINGS_NORTH_WESTERLANDS", "FIVE_KINGS_REACH_RIVERLANDS"
+            };
+            Assert.Equal(on, Triggered());
+            Assert.Equal("The Vale allied with the King in the North", War("empire", "vlandia").FlavorText.ToString());
+
+            // Robb murdered at the Red Wedding: the North's war on the Westerlands ends.
+            ROTEvents.OnTheRedWedding(false);
+            Assert.Equal(on.Where(id => id != "FIVE_KINGS_NORTH_WESTERLANDS"), Triggered());
+
+            Play("days 2");
+            Assert.True(AtWar("empire", "vlandia"));
+            Assert.True(FactionManager.IsAtWarAgainstFaction(Kingdom.Find("empire_s"), Clan.PlayerClan));
+        }
+
+        [Fact]
+        public void AWarUntickedOnTheKingdomScreensPopupIsNotDeclared()
+        {
+            Assert.Contains("button StorylineWarsButton (EditStorylineWars)", Play("kingdom"));
+            Play("press StorylineWarsButton");
+            ROTStorylineWar war = War("dragonstone", "stormlands");
+            int row = Popup.InquiryElements.ToList().FindIndex(e => e.InquiryElement.Identifier == war);
+            Play("answer " + row, "close", "days 2");
+
+            Assert.Equal(new[] { war }, Wars.Where(w => !w.IsEnabled));
+            Assert.False(AtWar("dragonstone", "stormlands"));
+        }
+
+        [Fact]
+        public void KingsDeclareWarOnAPlayerKingdomAttackingTheNightsWatchUnlessItIsTheFreeFolk()
+        {
+            Play("join freefolk rule", "peace freefolk nightswatch", "war freefolk nightswatch");
+            Assert.DoesNotContain(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value, k => k.IsAtWarWith(Kingdom.Find("freefolk")));
+
+            Launcher.Host.StartOption("Into the Realm");
+            Play("join vlandia rule", "war vlandia nightswatch");
+            Kingdom westerlands = Kingdom.Find("vlandia");
+            Assert.All(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value.Where(k => k != westerlands), k => Assert.True(k.IsAtWarWith(westerlands), k.Name.ToString()));
+        }
+
+        [Fact]
+        public void StorylineWarsKeepTheirStateOverSaveAndLoad()
+        {
+            War("empire_w", "battania").IsEnabled = false;
+            ROTEvents.OnNedDeath();
+            AddCustomWar(Kingdom.Find("pentos"), Clan.PlayerClan);
+            List<ROTStorylineWar> saved = Wars;
+            string file = Path.GetTempFileName();
+            Play("save " + file, "load " + file);
+            File.Delete(file);
+
+            List<ROTStorylineWar> loaded = Wars;
+            Assert.Empty(loaded.Intersect(saved));
+            Assert.Equal(saved.Select(w => (w.Faction1, w.Faction2, w.IsEnabled, w.IsTriggered, w.IsCustom, w.Id, w.StartDay, w.EndDay, w.FlavorText?.ToString())),
+                loaded.Select(w => (w.Faction1, w.Faction2, w.IsEnabled, w.IsTriggered, w.IsCustom, w.Id, w.StartDay, w.EndDay, w.FlavorText?.ToString())));
+        }
+
+        [Fact]
+        public void StorylineWarRowsShowBothSidesTheirDaysAndWhetherTheirLeadersLive()
+        {
+            ROTStorylineWar reachDorne = War("empire_w", "aserai");
+            reachDorne.IsEnabled = false;
+            Play("kill lord_of_clan_of_sarnor", "rot.edit_storyline_wars");
+            InquiryElementVM Row(ROTStorylineWar war) => Popup.InquiryElements.Single(r => r.InquiryElement.Identifier == war);
+            object[] Shown(InquiryElementVM row, params string[] names) => names.Select(n => Bound(row, n)).Append(row.IsSelected).ToArray();
+
+            Assert.Equal(new object[] { "The Reach", "Dorne", "5", "135", false, true, false },
+                Shown(Row(reachDorne), "SWFaction1Name", "SWFaction2Name", "Start", "End", "WarIcon", "PeaceIcon"));
+            InquiryElementVM stannis = Row(War("dragonstone", "stormlands"));
+            Assert.Equal(new object[] { "None", "None", true, false, true }, Shown(stannis, "Start", "End", "WarIcon", "PeaceIcon"));
+            Assert.StartsWith("Part of the War of the Five Kings, Stannis", stannis.Hint.HintText.ToString());
+            Assert.Equal("Triggered by story events", Bound(Row(War("empire", "vlandia")), "FlavorText"));
+
+            // Sarnor's leader is dead: his portrait is greyed and his hero's alive flag is off.
+            InquiryElementVM sarnor = Row(War("sarnor", "empire_s"));
+            Assert.Equal(new object[] { -100, 0, true }, Shown(sarnor, "SaturationFactor1", "SaturationFactor2"));
+            Assert.Equal(new[] { false, true }, new[] { "SWFaction1KingdomLeader", "SWFaction2KingdomLeader" }.Select(n => (bool)Bound(Bound(sarnor, n), "IsAlive")));
+            Play("answer");
+        }
+
+        // Stands in for a host whose quests mark every agent's name marker.
+        [HarmonyPriority(Priority.First)]
+        private static void MarkEveryone(MissionNameMarkerTargetVM __instance)
+        {
+            __instance.Quests.Add(new QuestMarkerVM(1));
+        }
+
+        [Fact]
+        public void MissionNameMarkersKeepQuestMarkersOnHeroesOnly()
+        {
+            var harmony = new Harmony("rot.tests.markers");
+            harmony.Patch(AccessTools.Method(typeof(MissionNameMarkerTargetVM), nameof(MissionNameMarkerTargetVM.UpdateQuestStatus)),
+                postfix: new HarmonyMethod(typeof(StartAndWarsTests), nameof(MarkEveryone)));
+            try
+            {
+                Assert.Contains("[name marker] Smith" + Environment.NewLine, Play("enter town_B2", "walk"));
+                Mission.Current.SpawnAgent(new AgentBuildData(Hero.Find("lord_5_1").CharacterObject));
+                Assert.Contains("[name marker] Robb Stark (quest)", Play("tick"));
+            }
+            finally
+            {
+                harmony.UnpatchAll(harmony.Id);
+                Play("endmission");
+            }
+        }
+    }
+}
