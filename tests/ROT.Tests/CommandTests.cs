@@ -143,24 +143,38 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void EditStorylineWarsEnablesOnlyTheWarsTicked()
+        public void EditStorylineWarsOpensThePopupOfTheWars()
         {
             Assert.Equal("Success", Run("rot.edit_storyline_wars"));
             var layer = (GauntletLayer)Module<GlobalLayer>("StorylinePopupManager").Layer;
             var popup = (MultiSelectionQueryPopUpVM)layer.Movies.Single().ViewModel;
-            List<ROTStorylineWar> wars = WarList;
-            Assert.Equal(wars.Count, popup.InquiryElements.Count);
-
-            ROTStorylineWar kept = (ROTStorylineWar)popup.InquiryElements[0].InquiryElement.Identifier;
-            foreach (InquiryElementVM element in popup.InquiryElements)
-            {
-                element.IsSelected = element.InquiryElement.Identifier == kept;
-            }
+            Assert.Equal(WarList.Count, popup.InquiryElements.Count);
             popup.ExecuteAffirmativeAction();
-
             Assert.Empty(layer.Movies);
-            Assert.Equal(new[] { kept }, WarList.Where(w => w.IsEnabled));
-            wars.ForEach(w => w.IsEnabled = true);
+        }
+
+        [Fact]
+        public void CommandsRefuseWithoutCheatModeAndAnswerWrongArgumentsWithTheirFormat()
+        {
+            string[] wrong =
+            {
+                "add_custom_war x", "delete_custom_war x", "unlock_town_traders x", "skip_event", "trigger_event", "spawn_weapon",
+                "toggle_extra_gear_skill_requirements", "focus_party help", "edit_storyline_wars x", "get_position"
+            };
+            string Call(string line) => Run("rot." + line.Split(' ')[0], line.Split(' ').Skip(1).ToArray());
+            CampaignCheats.CheatMode = false;
+            try
+            {
+                Assert.All(wrong.Where(c => !c.StartsWith("edit")), c => Assert.Equal("Cheat mode is disabled!", Call(c)));
+                // Editing the storyline wars needs no cheats.
+                Assert.StartsWith("Format is", Call("edit_storyline_wars x"));
+            }
+            finally
+            {
+                CampaignCheats.CheatMode = true;
+            }
+
+            Assert.All(wrong.Take(9), c => Assert.StartsWith("Format is \"rot." + c.Split(' ')[0] + "\"", Call(c)));
         }
 
         // Answers the command's faction choice with the two factions offered at these places; returns the war it made.

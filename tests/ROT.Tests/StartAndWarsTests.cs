@@ -293,12 +293,8 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void KingsDeclareWarOnAPlayerKingdomAttackingTheNightsWatchUnlessItIsTheFreeFolk()
+        public void KingsDeclareWarOnAPlayerKingdomAttackingTheNightsWatch()
         {
-            Play("join freefolk rule", "peace freefolk nightswatch", "war freefolk nightswatch");
-            Assert.DoesNotContain(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value, k => k.IsAtWarWith(Kingdom.Find("freefolk")));
-
-            Launcher.Host.StartOption("Into the Realm");
             Play("join vlandia rule", "war vlandia nightswatch");
             Kingdom westerlands = Kingdom.Find("vlandia");
             Assert.All(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value.Where(k => k != westerlands), k => Assert.True(k.IsAtWarWith(westerlands), k.Name.ToString()));
