@@ -30,12 +30,12 @@ namespace ROT.Tests
         }
 
         // The module keeps its behaviours in internal statics of SubModule.
-        private static T Module<T>(string field)
+        internal static T Module<T>(string field)
         {
             return (T)AccessTools.Field(typeof(SubModule), field).GetValue(null);
         }
 
-        private static List<ROTStorylineWar> WarList => Traverse.Create(Module<ROTStorylineWars>("StorylineWars")).Property<List<ROTStorylineWar>>("Wars").Value;
+        internal static List<ROTStorylineWar> WarList => Traverse.Create(Module<ROTStorylineWars>("StorylineWars")).Property<List<ROTStorylineWar>>("Wars").Value;
 
         private static void DeleteWar(ROTStorylineWar war)
         {

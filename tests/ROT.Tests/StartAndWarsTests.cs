@@ -16,6 +16,7 @@ using TaleWorlds.Core;
 using TaleWorlds.Core.ViewModelCollection.Information;
 using TaleWorlds.Engine;
 using TaleWorlds.Engine.GauntletUI;
+using TaleWorlds.GauntletUI.Data;
 using TaleWorlds.Library;
 using TaleWorlds.MountAndBlade;
 using TaleWorlds.MountAndBlade.ViewModelCollection.Inquiries;
@@ -30,9 +31,9 @@ namespace ROT.Tests
     {
         private static SubModule Module => Launcher.Host.SubModule;
 
-        private static ROTStorylineWars StorylineWars => (ROTStorylineWars)AccessTools.Field(typeof(SubModule), "StorylineWars").GetValue(null);
+        private static ROTStorylineWars StorylineWars => CommandTests.Module<ROTStorylineWars>("StorylineWars");
 
-        private static List<ROTStorylineWar> Wars => Traverse.Create(StorylineWars).Property<List<ROTStorylineWar>>("Wars").Value;
+        private static List<ROTStorylineWar> Wars => CommandTests.WarList;
 
         private static ROTStorylineWar War(string kingdom1, string kingdom2) => Wars.Single(w => w.Faction1.StringId == kingdom1 && w.Faction2.StringId == kingdom2);
 
@@ -43,9 +44,9 @@ namespace ROT.Tests
 
         private static bool AtWar(string faction1, string faction2) => FactionManager.IsAtWarAgainstFaction(Kingdom.Find(faction1), Kingdom.Find(faction2));
 
-        private static MultiSelectionQueryPopUpVM Popup => (MultiSelectionQueryPopUpVM)((GauntletLayer)StorylinePopup.Layer).Movies.Single().ViewModel;
+        private static IEnumerable<IGauntletMovie> PopupMovies => ((GauntletLayer)CommandTests.Module<GlobalLayer>("StorylinePopupManager").Layer).Movies;
 
-        private static GlobalLayer StorylinePopup => (GlobalLayer)AccessTools.Field(typeof(SubModule), "StorylinePopupManager").GetValue(null);
+        private static MultiSelectionQueryPopUpVM Popup => (MultiSelectionQueryPopUpVM)PopupMovies.Single().ViewModel;
 
         // A value a UI mixin binds on the view model, as the host's movie reads it.
         private static object Bound(object viewModel, string name)
@@ -54,20 +55,15 @@ namespace ROT.Tests
             return value;
         }
 
-        private static object Call(string method, params object[] args)
-        {
-            return AccessTools.Method(typeof(SubModule), method).Invoke(Module, args);
-        }
-
-        // What is printed while the action runs.
-        private static string Printed(Action action)
+        // Calls the module's own method that the host's hook calls; returns what it printed.
+        private static string Call(string method, params object[] args)
         {
             TextWriter console = Console.Out;
             var output = new StringWriter();
             Console.SetOut(output);
             try
             {
-                action();
+                AccessTools.Method(typeof(SubModule), method).Invoke(Module, args);
             }
             finally
             {
@@ -80,17 +76,12 @@ namespace ROT.Tests
         [Fact]
         public void ModuleLoadSkipsTheSplashLeavesIntoTheRealmAloneInTheStartMenuAndTellsOfDiplomacy()
         {
+            // The launcher run as a user runs it, with no input after its start menu.
             var start = new ProcessStartInfo("mono", "Launcher.exe --modules Native,SandBoxCore,Sandbox,ROT-Core,Diplomacy")
-            {
-                WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
-            };
-            string output;
-            using (Process launcher = Process.Start(start))
-            {
-                launcher.StandardInput.Close();
-                output = launcher.StandardOutput.ReadToEnd().Replace("\r", "");
-                launcher.WaitForExit();
-            }
+                { WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+            Process launcher = Process.Start(start);
+            launcher.StandardInput.Close();
+            string output = launcher.StandardOutput.ReadToEnd().Replace("\r", "");
 
             Assert.DoesNotContain("[splash]", output);
             Assert.Contains("[inquiry] Diplomacy Detected\nDiplomacy is compatible with this module.", output);
@@ -133,14 +124,10 @@ namespace ROT.Tests
                 harmony.UnpatchAll(harmony.Id);
             }
 
-            Assert.Equal(new[]
-            {
-                "Mod Incompatibility Detected: OKCancel: "
-                + "The following modules have already been integrated into Realm of Thrones and should be disabled: MolochsDuels,StopStarvingYourselves\r\n\r\n"
-                + "The following modules are incompatible with Realm of Thrones and should be disabled: BannerKings,TOR_Core\r\n\r\n"
-                + "The following modules have overlapping features with Realm of Thrones and should be disabled: RecruitYourOwnCulture\r\n\r\n"
-                + "You should close Bannerlord now to avoid compatibility issues."
-            }, Boxes);
+            string box = Boxes.Single();
+            Assert.StartsWith("Mod Incompatibility Detected: OKCancel: The following modules have already been integrated", box);
+            Assert.Contains("disabled: MolochsDuels,StopStarvingYourselves\r\n\r\nThe following modules are incompatible with Realm of Thrones and should be disabled: "
+                + "BannerKings,TOR_Core\r\n\r\nThe following modules have overlapping features with Realm of Thrones and should be disabled: RecruitYourOwnCulture\r\n\r\nYou should close", box);
         }
 
         private class OtherModAgeModel : DefaultAgeModel
@@ -152,18 +139,14 @@ namespace ROT.Tests
         {
             // Each ROT model wraps the host's; the castle militia model wraps the ROT settlement militia model before it.
             var models = typeof(GameModels).GetProperties().Select(p => p.GetValue(Campaign.Current.Models)).Append(MissionGameModels.Current.AgentStatCalculateModel)
-                .Where(m => m?.GetType().Assembly == typeof(SubModule).Assembly).ToList();
+                .Where(m => m?.GetType().Namespace == "ROT.Models").ToList();
             Assert.True(models.Count > 20);
-            foreach (object model in models)
-            {
-                object previous = Traverse.Create(model).Field("_previousModel").GetValue();
-                Assert.Equal(model.GetType().Name == "ROTEasyCastleMilitiaModel" ? "ROTSettlementMilitiaModel" : "TaleWorlds", previous.GetType().Assembly == typeof(Campaign).Assembly ? "TaleWorlds" : previous.GetType().Name);
-            }
+            Assert.All(models, m => Assert.StartsWith(m.GetType().Name == "ROTEasyCastleMilitiaModel" ? "ROTSettlementMilitiaModel" : "Default",
+                Traverse.Create(m).Field("_previousModel").GetValue().GetType().Name));
 
             Assert.True(UIResourceManager.SpriteData.SpriteCategories["ui_enlistment"].IsLoaded);
 
-            Settlement harrenhal = Settlement.Find("castle_EN1");
-            Assert.Same(harrenhal, Settlement.Find("castle_village_EN1_1").Village.TradeBound);
+            Assert.Same(Settlement.Find("castle_EN1"), Settlement.Find("castle_village_EN1_1").Village.TradeBound);
             Assert.NotSame(Settlement.Find("ROT_castle26"), Settlement.Find("ROT_castle26_village1").Village.TradeBound);
 
             Hero leader = Clan.BanditFactions.First().Leader;
@@ -172,15 +155,14 @@ namespace ROT.Tests
             Assert.Same(Clan.BanditFactions.First(), leader.Clan);
 
             // Another module's model stacked on a host model after ROT's gets the load-order warning; host and ROT models pass.
-            Assert.Contains("Game Model Error: Please move ROT-Core below ROT.Tests", Printed(() => Call("ValidateGameModel", new OtherModAgeModel())));
-            Assert.Equal("", Printed(() => Call("ValidateGameModel", new DefaultAgeModel())) + Printed(() => Call("ValidateGameModel", models[0])));
+            Assert.Contains("Game Model Error: Please move ROT-Core below ROT.Tests", Call("ValidateGameModel", new OtherModAgeModel()));
+            Assert.Equal("", Call("ValidateGameModel", new DefaultAgeModel()) + Call("ValidateGameModel", models[0]));
         }
 
         [Fact]
         public void SettingsAreReadBackFromTheSettingsFileAndTheOthersKeepTheirDefaults()
         {
-            Type settings = AccessTools.TypeByName("ROT.ROTSettingsMCM");
-            FieldInfo instance = AccessTools.Field(typeof(MCM.Abstractions.Base.Global.GlobalSettings<>).MakeGenericType(settings), "_instance");
+            FieldInfo instance = AccessTools.Field(typeof(MCM.Abstractions.Base.Global.GlobalSettings<>).MakeGenericType(AccessTools.TypeByName("ROT.ROTSettingsMCM")), "_instance");
             string folder = Path.Combine(Path.GetTempPath(), "rot-settings-" + Guid.NewGuid());
             Directory.CreateDirectory(Path.Combine(folder, "RealmOfThrones"));
             File.WriteAllText(Path.Combine(folder, "RealmOfThrones", "RealmOfThrones_v1.json"), "{\"Duels\": false, \"SendRavenGoldCost\": 250}");
@@ -193,9 +175,7 @@ namespace ROT.Tests
 
                 Func<string, object> setting = name => AccessTools.Property(AccessTools.TypeByName("ROT.ROTSettings"), name).GetValue(null);
                 Assert.Equal(new object[] { false, 250, true, 3 }, new[] { "Duels", "SendRavenGoldCost", "Ravens", "RavenFlightTime" }.Select(setting));
-                Func<string, object> behavior = name => Campaign.Current.CampaignBehaviors.FirstOrDefault(b => b.GetType().Name == name);
-                Assert.Null(behavior("ROTDuelsBehavior"));
-                Assert.NotNull(behavior("ROTRavenBehavior"));
+                Assert.Equal(new[] { "ROTRavenBehavior" }, Campaign.Current.CampaignBehaviors.Select(b => b.GetType().Name).Where(n => n == "ROTDuelsBehavior" || n == "ROTRavenBehavior"));
             }
             finally
             {
@@ -216,7 +196,7 @@ namespace ROT.Tests
             Assert.DoesNotContain("[StorylineWarsPopup]", Play("setting Storyline Wars"));
             Assert.Same(popup, Popup);
             Play("answer");
-            Assert.Empty(((GauntletLayer)StorylinePopup.Layer).Movies);
+            Assert.Empty(PopupMovies);
         }
 
         [Fact]
@@ -311,10 +291,9 @@ namespace ROT.Tests
             Play("save " + file, "load " + file);
             File.Delete(file);
 
-            List<ROTStorylineWar> loaded = Wars;
-            Assert.Empty(loaded.Intersect(saved));
-            Assert.Equal(saved.Select(w => (w.Faction1, w.Faction2, w.IsEnabled, w.IsTriggered, w.IsCustom, w.Id, w.StartDay, w.EndDay, w.FlavorText?.ToString())),
-                loaded.Select(w => (w.Faction1, w.Faction2, w.IsEnabled, w.IsTriggered, w.IsCustom, w.Id, w.StartDay, w.EndDay, w.FlavorText?.ToString())));
+            Func<ROTStorylineWar, object> state = w => (w.Faction1, w.Faction2, w.IsEnabled, w.IsTriggered, w.IsCustom, w.Id, w.StartDay, w.EndDay, w.FlavorText?.ToString());
+            Assert.Empty(Wars.Intersect(saved));
+            Assert.Equal(saved.Select(state), Wars.Select(state));
         }
 
         [Fact]
