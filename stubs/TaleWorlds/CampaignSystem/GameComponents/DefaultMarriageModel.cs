@@ -17,9 +17,15 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return new List<Hero>();
         }
 
+        // The couple lives in the clan one of them leads, or else in the husband's.
         public override Clan GetClanAfterMarriage(Hero firstHero, Hero secondHero)
         {
-            return null;
+            if (secondHero.Clan?.Leader == secondHero && firstHero.Clan?.Leader != firstHero)
+            {
+                return secondHero.Clan;
+            }
+
+            return firstHero.Clan?.Leader == firstHero || !firstHero.IsFemale ? firstHero.Clan : secondHero.Clan;
         }
 
         public override int GetEffectiveRelationIncrease(Hero firstHero, Hero secondHero)
@@ -32,10 +38,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return clan != null;
         }
 
-        // Two adults, both unmarried, of two different clans.
+        // A man and a woman, both adult and unmarried, of two different clans.
         public override bool IsCoupleSuitableForMarriage(Hero firstHero, Hero secondHero)
         {
-            return IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
+            return firstHero.IsFemale != secondHero.IsFemale && IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
         }
 
         public override bool IsSuitableForMarriage(Hero hero)
