@@ -30,20 +30,22 @@ namespace ROT.Tests
             return Line(output, label).Split(',')[0];
         }
 
+        // The module's settings object (ROTSettingsMCM).
+        internal static object Settings => AccessTools.Property(AccessTools.TypeByName("ROT.ROTSettingsMCM"), "Instance").GetValue(null);
+
         // Runs the body with one of the module's settings changed, then puts the setting back.
         internal static T WithSetting<T>(string name, object value, Func<T> body)
         {
-            object settings = AccessTools.Property(AccessTools.TypeByName("ROT.ROTSettingsMCM"), "Instance").GetValue(null);
-            PropertyInfo property = AccessTools.Property(settings.GetType(), name);
-            object before = property.GetValue(settings);
-            property.SetValue(settings, value);
+            PropertyInfo property = AccessTools.Property(Settings.GetType(), name);
+            object before = property.GetValue(Settings);
+            property.SetValue(Settings, value);
             try
             {
                 return body();
             }
             finally
             {
-                property.SetValue(settings, before);
+                property.SetValue(Settings, before);
             }
         }
 

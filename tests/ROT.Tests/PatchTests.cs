@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using HarmonyLib;
+using psai.net;
+using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.BarterSystem.Barterables;
+using TaleWorlds.CampaignSystem.Encounters;
+using TaleWorlds.CampaignSystem.Issues;
+using TaleWorlds.CampaignSystem.Map;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.ViewModelCollection.Party;
+using TaleWorlds.Core;
+using TaleWorlds.Engine;
+using TaleWorlds.ObjectSystem;
+using Xunit;
+using static ROT.Tests.ModelTests;
+
+namespace ROT.Tests
+{
+    // The host rules the module's Harmony patches change (src/HarmonyPatches), seen where the host calls them.
+    public class PatchTests : CampaignTest
+    {
+        [Fact]
+        public void ATownLosesALoyaltyForLowSecurityAndOneForAForeignOwnerAndRebelsOnlyAt15()
+        {
+            Settlement winterfell = Settlement.Find("town_B2");
+            ChangeOwnerOfSettlementAction.ApplyByGift(winterfell, Hero.Find("lord_4_1"));
+            winterfell.Town.Security = 10f;
+            winterfell.Town.Loyalty = 19f;
+            string output = Play("days 1", "show settlement town_B2");
+            Assert.Equal("17", Figure(output, "loyalty:"));
+            Assert.DoesNotContain("rebellious state", output);
+            Assert.Contains("[settlement] Winterfell is in a rebellious state", Play("days 1"));
+        }
+
+        [Fact]
+        public void AVillageBoundToNoTownOrCastleKeepsItsHearths()
+        {
+            Settlement.Find("village_wolfswood").Village.Bound = Settlement.Find("hideout_forest_1");
+            string output = Play("days 1", "show settlement village_wolfswood", "show settlement village_B2_1");
+            Assert.Equal(new[] { "200", "201" }, Regex.Matches(output, @"hearths: (\d+)").Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
+        [Fact]
+        public void TheRulingClanKeepsTheCrownAndEnemiesAreFearedForDevouringTheRealm()
+        {
+            ChangeRulingClanAction.Apply(Kingdom.Find("vlandia"), Clan.Find("ROTclan_1"));
+            Assert.Matches(@"\[kingdom\] Westerlands chooses .+ of Baratheon Joffrey to rule", Play("kill ROTlord_1", "days 1"));
+            Assert.Contains("war on Westerlands: score -1000 (The Westerlands will devour all of Westeros and Essos if we do not stop them.)", Play("show faction battania"));
+        }
+
+        [Fact]
+        public void ClansWithNoKingdomJoinOneVassalsWithAFiefNeverDefectAndTheWhiteWalkersStayApart()
+        {
+            Hero tywin = Hero.Find("lord_4_1");
+            Hero.Find("lord_of_ROTclan_7").SetPersonalRelation(tywin, 50);
+            Hero.Find("lord_5_20").SetPersonalRelation(tywin, 50);
+            Assert.Contains("[barter] Dustin defects to Westerlands", Play("days 1"));
+            Assert.Equal("battania", Clan.Find("clan_battania_5").Kingdom.StringId);
+            Clan pono = Clan.Find("clan_khuzait_1"), walkers = Clan.Find("ROTclan_126");
+            Assert.False(pono.IsEliminated || pono.Kingdom == null);
+            Assert.False(walkers.IsEliminated || walkers.Kingdom != null);
+        }
+
+        [Fact]
+        public void AMinorFactionsUniqueLeaderIsSpawnedUnderItsOwnNameAndAgeAndNeverAgain()
+        {
+            Clan sellswords = Clan.Find("ROTclan_sellswords");
+            Hero unique = sellswords.Heroes.Single(h => h.Name.ToString() == "Ser Unique Sellsword");
+            Assert.True(unique.IsMinorFactionHero && (int)unique.Age == 38);
+            Assert.Contains(sellswords.Heroes, h => h.Name.ToString() == "Sellsword Lieutenant");
+            Play("kill " + unique.StringId, "days 3");
+            Assert.DoesNotContain(sellswords.Heroes, h => h.IsAlive && h.Name.ToString() == "Ser Unique Sellsword");
+        }
+
+        [Fact]
+        public void WhileEnlistedThePlayerTakesItsRoleInTheLordsPartyUnderTheLordsBannerAsEnlistedSoldiers()
+        {
+            Enlist("lord_5_1");
+            Traverse.Create(AccessTools.Field(typeof(SubModule), "EnlistmentBehavior").GetValue(null)).Field("PartyRole").SetValue(SkillEffect.PerkRole.Scout);
+            Assert.Equal("scout Player, engineer Robb Stark", Line(Play("show party party_lord_5_1"), "roles:").Substring(0, 33));
+            Assert.Contains("Enlisted Soldiers [player_party]", Play("show party main"));
+            Assert.Same(Hero.Find("lord_5_1").ClanBanner, Clan.PlayerClan.Banner);
+        }
+
+        [Fact]
+        public void SeaBattlesAreFoughtOnTheSeaSceneWithoutHorses()
+        {
+            var sea = new MapPatchData(239, 0f, 0f);
+            Assert.Equal("scn_generic_seabattle", PlayerEncounter.GetBattleSceneForMapPatch(sea));
+            Assert.Equal("battle_terrain_sea", WithSetting("NavalCombat", false, () => PlayerEncounter.GetBattleSceneForMapPatch(sea)));
+            Assert.Contains("(mount", Play("mission battle_terrain_a lord_4_1", "agents", "endmission"));
+            Assert.DoesNotContain("(mount", Play("mission scn_generic_seabattle lord_4_1", "agents"));
+        }
+
+        [Fact]
+        public void KingsLandingAndDorneHaveTheirLoadingScreensAndTheModulesSoundtrackPlaysUnlessNativeMusicIsChosen()
+        {
+            Assert.Contains("[loading] ui_loading_15", Play("enter town_EW4", "walk", "endmission", "leave"));
+            Assert.Contains("[loading] ui_loading_14", Play("enter town_A1", "walk"));
+            Assert.EndsWith("ROT-Content/music/soundtrack.xml", PsaiCore.Instance.SoundtrackPath);
+            Assert.Equal(401, PsaiCore.Instance.MenuThemeId);
+            object tracks = AccessTools.Property(Settings.GetType(), "ROTMusicTracks").GetValue(Settings);
+            try
+            {
+                Traverse.Create(tracks).Property("SelectedIndex").SetValue(1);
+                MBMusicManager.Current.Initialize();
+                Assert.EndsWith("ROT-Content/music/soundtrack2.xml", PsaiCore.Instance.SoundtrackPath);
+                Traverse.Create(tracks).Property("SelectedIndex").SetValue(2);
+                MBMusicManager.Current.Initialize();
+                Assert.EndsWith("ROT-Content/music/soundtrack2.xml", PsaiCore.Instance.SoundtrackPath);
+            }
+            finally
+            {
+                Traverse.Create(tracks).Property("SelectedIndex").SetValue(0);
+                MBMusicManager.Current.Initialize();
+            }
+        }
+
+        [Fact]
+        public void TheGangLeadersIssueIsOnlyLookedForInTownsAndTheBarterOfAClanlessHeroIsSkipped()
+        {
+            Play("days 1");
+            var givers = Traverse.Create(Campaign.Current.GetCampaignBehavior<GangLeaderNeedsToOffloadStolenGoodsIssueBehavior>()).Field<HashSet<Hero>>("_issueGivers").Value;
+            Assert.Contains(Settlement.Find("town_B2").Notables.First(), givers);
+            Assert.DoesNotContain(Settlement.Find("village_B2_1").Notables.First(), givers);
+            new LeaveKingdomAsClanBarterable(Settlement.Find("town_B2").Notables.First(), null).Apply();
+        }
+
+        [Fact]
+        public void DragonsNeverDropAsLootNorCountForAnUpgradeAndDragonRidersExecuteByFireButNoChild()
+        {
+            Assert.DoesNotContain("Dragon", Line(Play("battle caravan_1", "endbattle win"), "OtherInventory:"));
+            MobileParty.MainParty.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("rot_squire"), 2);
+            Assert.Contains("Squire x2, upgrade to Rider (needs horse) unavailable", Play("give rot_young_dragon", "party"));
+            UpgradeTargetVM upgrade = PartyScreenManager.PartyVM.MainPartyTroops.Single(t => t.Character.StringId == "rot_squire").Upgrades[0];
+            upgrade.Refresh(true);
+            Assert.False(upgrade.IsAvailable);
+            Assert.EndsWith("(needs horse)", Line(Play("give rot_palfrey", "party"), "Squire x2,"));
+            string execution = Play("equip dragon_red", "capture lord_5_13_1", "capture lord_5_1", "party execute lord_5_13_1", "party execute lord_5_1");
+            Assert.Contains("[scene scn_cutscene_execution_dragon] Player gives Robb Stark to the fire.", execution);
+            Assert.True(Hero.Find("lord_5_13_1").IsAlive);
+        }
+    }
+}
