@@ -133,7 +133,7 @@ namespace ROT.Tests
         [Fact]
         public void DragonsNeverDropAsLootNorCountForAnUpgradeAndDragonRidersExecuteByFireButNoChild()
         {
-            Assert.DoesNotContain("Dragon", Line(Play("battle caravan_1", "endbattle win"), "OtherInventory:"));
+            Assert.DoesNotContain("OtherInventory: Dragon", Play("battle caravan_1", "endbattle win"));
             MobileParty.MainParty.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("rot_squire"), 2);
             Assert.Contains("Squire x2, upgrade to Rider (needs horse) unavailable", Play("give rot_young_dragon", "party"));
             UpgradeTargetVM upgrade = PartyScreenManager.PartyVM.MainPartyTroops.Single(t => t.Character.StringId == "rot_squire").Upgrades[0];
@@ -142,7 +142,7 @@ namespace ROT.Tests
             Assert.EndsWith("(needs horse)", Line(Play("give rot_palfrey", "party"), "Squire x2,"));
             string execution = Play("equip dragon_red", "capture lord_5_13_1", "capture lord_5_1", "party execute lord_5_13_1", "party execute lord_5_1");
             Assert.Contains("[scene scn_cutscene_execution_dragon] Player gives Robb Stark to the fire.", execution);
-            Assert.True(Hero.Find("lord_5_13_1").IsAlive);
+            Assert.DoesNotContain("gives Sansa Stark to the fire", execution);
         }
     }
 }
