@@ -28,6 +28,12 @@ namespace ROT.Tests
 
         protected CampaignTest()
         {
+            // A mission an earlier test left open ends first, as it does before the host starts a new game.
+            if (TaleWorlds.MountAndBlade.Mission.Current != null)
+            {
+                Play("endmission");
+            }
+
             Launcher.Host.StartOption("Into the Realm");
             Assert.NotNull(Campaign.Current);
         }

@@ -17,15 +17,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return new List<Hero>();
         }
 
-        // The couple lives in the clan one of them leads, or else in the husband's.
+        // The couple lives in the clan the second hero leads, or else in the first hero's.
         public override Clan GetClanAfterMarriage(Hero firstHero, Hero secondHero)
         {
-            if (secondHero.Clan?.Leader == secondHero && firstHero.Clan?.Leader != firstHero)
-            {
-                return secondHero.Clan;
-            }
-
-            return firstHero.Clan?.Leader == firstHero || !firstHero.IsFemale ? firstHero.Clan : secondHero.Clan;
+            return secondHero.Clan?.Leader == secondHero && firstHero.Clan?.Leader != firstHero ? secondHero.Clan : firstHero.Clan;
         }
 
         public override int GetEffectiveRelationIncrease(Hero firstHero, Hero secondHero)
@@ -38,10 +33,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return clan != null;
         }
 
-        // A man and a woman, both adult and unmarried, of two different clans.
+        // Two adults, both unmarried, of two different clans.
         public override bool IsCoupleSuitableForMarriage(Hero firstHero, Hero secondHero)
         {
-            return firstHero.IsFemale != secondHero.IsFemale && IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
+            return IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
         }
 
         public override bool IsSuitableForMarriage(Hero hero)
