@@ -8,8 +8,14 @@ namespace TaleWorlds.CampaignSystem.Actions
             Clan clanAfterMarriage = Campaign.Current?.Models?.MarriageModel?.GetClanAfterMarriage(firstHero, secondHero) ?? firstHero.Clan;
             firstHero.Spouse = secondHero;
             secondHero.Spouse = firstHero;
-            firstHero.Clan = clanAfterMarriage;
-            secondHero.Clan = clanAfterMarriage;
+            // A clan's leader stays with the clan he or she leads.
+            foreach (Hero hero in new[] { firstHero, secondHero })
+            {
+                if (hero.Clan?.Leader != hero)
+                {
+                    hero.Clan = clanAfterMarriage;
+                }
+            }
             if (showNotification)
             {
                 System.Console.WriteLine("[marriage] " + firstHero.Name + " and " + secondHero.Name + " are married");
