@@ -385,8 +385,8 @@ namespace ROT.CampaignBehaviors
                                             // offered, so the selected identifier always unboxes
                                             // to int. The cost is read again here rather than
                                             // captured, so it follows the settlement current at
-                                            // confirm time: 25 troops cost 12500 gold at King's
-                                            // Landing and 5000 elsewhere.
+                                            // confirm time: 25 troops cost 12500 gold at the Red
+                                            // Keep and 5000 elsewhere.
                                             int num = (int)e.FirstOrDefault().Identifier;
                                             // A null giver with a negative amount takes the gold
                                             // from the player. The only guard against overspending

@@ -6,6 +6,7 @@ using SandBox.Missions.MissionLogics;
 using SandBox.Missions.MissionLogics.Towns;
 using SandBox.View.Missions;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Conversation;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
@@ -21,12 +22,23 @@ namespace SandBox
     {
         public Mission OpenTownCenterMission(string scene, Location location, CharacterObject talkToChar, int townUpgradeLevel, string playerSpawnTag)
         {
-            return MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), mission =>
+            Mission mission = MissionState.OpenNew("TownCenter", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", false, DecalAtlasGroup.Town), m =>
             {
                 List<MissionBehavior> behaviors = SettlementBehaviors(location, playerSpawnTag);
                 behaviors.Add(new MissionNameMarkerView());
                 return behaviors;
             });
+            TalkTo(talkToChar);
+            return mission;
+        }
+
+        // A mission opened to meet someone starts with the player talking to that character.
+        private static void TalkTo(CharacterObject talkToChar)
+        {
+            if (talkToChar != null)
+            {
+                CampaignMapConversation.OpenConversation(new ConversationCharacterData(CharacterObject.PlayerCharacter, PartyBase.MainParty), new ConversationCharacterData(talkToChar));
+            }
         }
 
         // The player's map battle: its teams, spawn logic, deployment, a caravan's handler and the
@@ -38,6 +50,8 @@ namespace SandBox
             {
                 mission.IsFieldBattle = mapEvent.IsFieldBattle;
                 mission.IsSiegeBattle = mapEvent.IsSiegeAssault;
+                // The battle opens in its deployment phase.
+                mission.SetMissionMode(MissionMode.Deployment, true);
                 mission.PlayerTeam = mission.AddTeam(mapEvent.PlayerSide);
                 mission.PlayerEnemyTeam = mission.AddTeam(mapEvent.PlayerSide == BattleSideEnum.Attacker ? BattleSideEnum.Defender : BattleSideEnum.Attacker);
                 mission.PlayerTeam.IsPlayerSergeant = mapEvent.IsPlayerSergeant();
@@ -54,7 +68,9 @@ namespace SandBox
 
         public Mission OpenIndoorMission(string scene, int townUpgradeLevel, Location location, CharacterObject talkToChar)
         {
-            return MissionState.OpenNew("Indoor", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", true, DecalAtlasGroup.Town), mission => SettlementBehaviors(location, null));
+            Mission mission = MissionState.OpenNew("Indoor", SandBoxMissions.CreateSandBoxMissionInitializerRecord(scene, "", true, DecalAtlasGroup.Town), m => SettlementBehaviors(location, null));
+            TalkTo(talkToChar);
+            return mission;
         }
 
         public Mission OpenPrisonBreakMission(string scene, Location location, CharacterObject prisonerCharacter, CharacterObject companionCharacter)

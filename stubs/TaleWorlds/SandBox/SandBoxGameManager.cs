@@ -10,9 +10,11 @@ using TaleWorlds.CampaignSystem.CampaignBehaviors.AiBehaviors;
 using TaleWorlds.CampaignSystem.CampaignBehaviors.BarterBehaviors;
 using TaleWorlds.CampaignSystem.CharacterCreationContent;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
+using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.GameState;
 using TaleWorlds.CampaignSystem.Issues;
+using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Workshops;
@@ -51,6 +53,10 @@ namespace SandBox
             objectManager.RegisterType<MobileParty>("MobileParty", "MobileParties");
             objectManager.RegisterType<ItemModifier>("ItemModifier", "ItemModifiers");
             objectManager.RegisterType<WorkshopType>("WorkshopType", "WorkshopTypes");
+            // A new game starts with no encounter, battle or mission left from the last one.
+            PlayerEncounter.Current = null;
+            MapEvent.PlayerMapEvent = null;
+            Mission.Current = null;
             Campaign campaign = new Campaign();
             Game game = new Game(campaign, objectManager);
             CampaignGameStarter starter = CreateStarter(campaign, game);
