@@ -179,6 +179,19 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void TheEnlistmentAndItsRoleOutlastASaveAndLoad()
+        {
+            string save = System.IO.Path.GetTempFileName();
+            Enlist();
+            Play("relation lord_5_3 10", "option choose_role", "answer 4", "save " + save);
+            string menu = Play("load " + save, "wait 1");
+            System.IO.File.Delete(save);
+            Assert.Contains("You are enlisted in Jeor Mormont's party.", menu);
+            Assert.Contains("choose_role: Party Role: Scout (disabled", menu);
+            Assert.False(MobileParty.MainParty.IsVisible);
+        }
+
+        [Fact]
         public void TheVassalPromotionOnceTheQuestIsDoneGivesTheKingdomTroopsAndACastle()
         {
             Enlist();

@@ -79,7 +79,7 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void AKingdomlessClanLeaderAsksTheRulerAloneRefusesOnLowRelationAndWaitsForThePrice()
+        public void AKingdomlessClanLeaderAsksTheRulerAloneWaitsForThePriceRefusesAnEnemyAndJoinsAFriendAtOnce()
         {
             Assert.DoesNotContain("Now that your realm has fallen", Play("talk lord_of_clan_khuzait_1"));
             string output = Play("join vlandia rule", "talk lord_of_clan_khuzait_1", "say 0");
@@ -88,6 +88,8 @@ namespace ROT.Tests
 
             Assert.Contains("[npc] Serve you? be gone from my sight!", Play("relation lord_of_clan_khuzait_1 -50", "talk lord_of_clan_khuzait_1", "say 0"));
             Assert.Null(Clan.All.First(c => c.StringId == "clan_khuzait_1").Kingdom);
+            Assert.Contains("[npc] You are honorable and proved worthy, my sword is yours", Play("relation lord_of_clan_khuzait_1 140", "talk lord_of_clan_khuzait_1", "say 0"));
+            Assert.Equal(Clan.PlayerClan.Kingdom, Clan.All.First(c => c.StringId == "clan_khuzait_1").Kingdom);
         }
 
         [Fact]
