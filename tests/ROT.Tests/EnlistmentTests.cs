@@ -29,9 +29,9 @@ namespace ROT.Tests
         private static Hero Jeor => Hero.Find("lord_5_3");
 
         // Day 5, when enlisting opens, with that day's story popups closed.
-        private string WaitFiveDays()
+        private void WaitFiveDays()
         {
-            return Play("days 5", "press ExecuteDone", "press ExecuteDone");
+            Play("days 5", "press ExecuteDone", "press ExecuteDone");
         }
 
         private string Enlist()
