@@ -186,7 +186,8 @@ namespace TaleWorlds.CampaignSystem.Encounters
             switch (state)
             {
                 case PlayerEncounterState.Begin:
-                    if (_meetingDone || _encounteredParty == null)
+                    // A meeting is held with a party on the map, not with a settlement.
+                    if (_meetingDone || _encounteredParty?.MobileParty == null)
                     {
                         _mapEventState = PlayerEncounterState.Wait;
                     }

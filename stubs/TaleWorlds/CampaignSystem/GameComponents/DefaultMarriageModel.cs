@@ -17,9 +17,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return new List<Hero>();
         }
 
+        // A clan leader keeps the clan; the spouse joins it.
         public override Clan GetClanAfterMarriage(Hero firstHero, Hero secondHero)
         {
-            return null;
+            return secondHero.Clan?.Leader == secondHero ? secondHero.Clan : firstHero.Clan;
         }
 
         public override int GetEffectiveRelationIncrease(Hero firstHero, Hero secondHero)
@@ -32,10 +33,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return clan != null;
         }
 
-        // Two adults, both unmarried, of two different clans.
+        // A man and a woman, both adults and unmarried, of two different clans, not both leading their clans.
         public override bool IsCoupleSuitableForMarriage(Hero firstHero, Hero secondHero)
         {
-            return IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
+            return firstHero.IsFemale != secondHero.IsFemale && (firstHero.Clan?.Leader != firstHero || secondHero.Clan?.Leader != secondHero) && IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
         }
 
         public override bool IsSuitableForMarriage(Hero hero)
