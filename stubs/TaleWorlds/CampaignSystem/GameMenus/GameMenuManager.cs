@@ -192,6 +192,8 @@ namespace TaleWorlds.CampaignSystem.GameMenus
             {
                 handler.Invoke(null, new object[] { args });
             }
+            // The menu is open: the modules may leave it or switch it at once.
+            CampaignEventDispatcher.Instance.OnGameMenuOpened(args);
             if (CurrentMenuContext == context && context.GameMenu == menu)
             {
                 Show(context);
