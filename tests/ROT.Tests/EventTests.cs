@@ -142,12 +142,14 @@ namespace ROT.Tests
         [Theory]
         [InlineData("rot.trigger_event RenlyDeathEvent", 14, "lord_1_9", "stormlands", "dragonstone", "ROTclan_55", "town_EW3", "lord_1_11")]
         [InlineData("kill lord_1_11", 1, "lord_1_11", "dragonstone", "stormlands", "clan_empire_west_6", "town_EW1", "lord_1_9")]
-        public void KingsDeathFoldsHisKingdomIntoHisBrothers(string start, int days, string deadId, string foldedId, string heirKingdomId, string bannermanId, string seatId, string heirId)
+        public void KingsDeathFoldsHisKingdomIntoHisBrothers(string start, int lastDay, string deadId, string foldedId, string heirKingdomId, string bannermanId, string seatId, string heirId)
         {
             Hero dead = Lord(deadId);
             Clan deadHouse = dead.Clan;
             OnlyEvents("RenlyDeathEvent", "StannisDeathEvent");
-            Play(start, "days " + days);
+            Play(start);
+            Clock(lastDay, 0);
+            Play("days 1");
 
             Assert.False(dead.IsAlive);
             Assert.True(Kingdom.Find(foldedId).IsEliminated);
@@ -171,7 +173,8 @@ namespace ROT.Tests
                 Play("kill lord_1_5");
             }
 
-            Play("days 13");
+            Clock(13, 0);
+            Play("days 1");
             Assert.True(robb.IsAlive);
             string wedding = Play("days 1");
             Assert.Equal(held, wedding.Contains("EventTitle: The Red Wedding"));
@@ -189,7 +192,9 @@ namespace ROT.Tests
         public void RooseDeathEventShowsItsPopupAndChangesAfterTwoWeeks()
         {
             OnlyEvents("RooseDeathEvent");
-            Assert.DoesNotContain("[EventXml]", Play("rot.trigger_event RooseDeathEvent", "days 13"));
+            Play("rot.trigger_event RooseDeathEvent");
+            Clock(13, 0);
+            Assert.DoesNotContain("[EventXml]", Play("days 1"));
             Assert.Equal("battania", House("clan_sturgia_6").Kingdom.StringId);
 
             Assert.Contains("EventTitle: The Demise of Roose Bolton.", Play("days 1"));

@@ -188,7 +188,9 @@ namespace ROT.Tests
         {
             string file = Path.GetTempFileName();
             OnlyEvents("BlackwaterSiegeEvent", "RenlyDeathEvent");
-            Play("rot.trigger_event RenlyDeathEvent", "rot.trigger_event BlackwaterSiegeEvent", "press ExecuteDone", "wait 1", "days 13", "save " + file, "load " + file);
+            Play("rot.trigger_event RenlyDeathEvent", "rot.trigger_event BlackwaterSiegeEvent", "press ExecuteDone", "wait 1");
+            Clock(14, 1);
+            Play("save " + file, "load " + file);
             File.Delete(file);
 
             EventBase siege = Event("BlackwaterSiegeEvent");
