@@ -6,16 +6,29 @@ using ROT.CampaignBehaviors;
 using ROT.Events;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Inventory;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.Siege;
 using TaleWorlds.Core;
 using Xunit;
 
 namespace ROT.Tests
 {
     // What the story-event tests share: the module's events and the campaign clock.
-    public abstract class EventTest : CampaignTest
+    public abstract class EventTest : CampaignTest, IDisposable
     {
+        // The host keeps the player's encounter and siege, and the popups' screens, past a campaign: a test leaves none.
+        public void Dispose()
+        {
+            while (GameStateManager.Current.ActiveState is EventPopupState)
+            {
+                GameStateManager.Current.PopState();
+            }
+            PlayerEncounter.Finish();
+            PlayerSiege.ClosePlayerSiege();
+        }
+
         private static object Behavior => AccessTools.Field(typeof(SubModule), "EventBehavior").GetValue(null);
 
         protected static List<EventBase> Events => Traverse.Create(Behavior).Field<List<EventBase>>("_events").Value;
