@@ -62,10 +62,9 @@ namespace ROT.Tests
         [Fact]
         public void DailyTickStartsAStoryEventWithItsPopupMusicAndEffects()
         {
-            Hero joffrey = Lord("ROTlord_1");
-            Hero robb = Lord("lord_5_1");
             EventBase ned = Event("NedEvent");
-            Assert.DoesNotContain("Ned Stark", Play("days 1"));
+            OnlyEvents("NedEvent");
+            Assert.False(ned.IsActive);
 
             string day2 = Play("days 1");
             Assert.Contains("[EventXml]" + Environment.NewLine + "  EventTitle: Execution of Ned Stark" + Environment.NewLine
@@ -73,15 +72,14 @@ namespace ROT.Tests
             Assert.Contains("[music] segment 418", day2);
             Assert.Contains("[influence] Stark +3000", day2);
             // -80 each way, held at the host's floor.
-            Assert.Equal(-100, joffrey.GetRelation(robb));
-            Assert.True(ned.IsActive);
-            Play("press ExecuteDone");
+            Assert.Equal(-100, Lord("ROTlord_1").GetRelation(Lord("lord_5_1")));
             Assert.Same(ned, Traverse.Create(GameStateManager.Current.ActiveState).Property<EventBase>("Event").Value);
             Play("press ExecuteDone");
             Assert.IsNotType<EventPopupState>(GameStateManager.Current.ActiveState);
 
             // Its conditions no longer hold, so the next daily tick ends it for good.
-            Play("days 2");
+            Assert.True(ned.IsActive);
+            Play("days 1");
             Assert.False(ned.IsActive);
             Assert.Equal(1, ned.TotalEvents);
         }
@@ -103,6 +101,7 @@ namespace ROT.Tests
                 Play(setup);
             }
 
+            // The popup comes at once; half a day on nothing has changed, a day on the lord is dead.
             Assert.Contains("[EventXml]", Play("wait 12", "rot.trigger_event " + name));
             Play("days 1");
             Assert.True(victim.IsAlive);

@@ -85,6 +85,7 @@ namespace ROT.Tests
             Assert.Equal((int)(army.TotalManCount * militiaShare), (int)seat.Militia);
             Assert.Contains("[menu encounter]", Play("wait 2"));
             Assert.Same(leader.MapEvent, MobileParty.MainParty.MapEvent);
+            Assert.Equal(chain == "Bastards", PlayerEncounter.GetBattleSceneForMapPatch(default) == "ROT_battle_bastards");
 
             // The battle ends either way; the siege with it, and the outcome follows on the next day.
             Play("endbattle " + (win ? "win" : "lose"), "wait 1");
