@@ -79,7 +79,10 @@ namespace ROT.Tests
             // The player joins the besiegers; the camp is ready a day later.
             Play("siege " + leaderId + " " + seatId, "enter " + seatId, "option " + join, "days 1");
             Assert.Equal(besiegers, Clan.PlayerClan.Kingdom.StringId);
-            Clock(day, hour - 1);
+            // The assault waits for its night.
+            Clock(day, hour - 2);
+            Play("wait 1");
+            Assert.Null(leader.MapEvent);
             Play("wait 1");
             Assert.NotNull(leader.MapEvent);
             Assert.Equal((int)(army.TotalManCount * militiaShare), (int)seat.Militia);
