@@ -34,7 +34,8 @@ namespace Launcher
                 case "party":
                     MobileParty party = FindParty(id);
                     Console.WriteLine(party.Name + " [" + party.StringId + "] led by " + party.LeaderHero?.Name + ", clan " + party.ActualClan?.Name + ", " + party.MemberRoster.TotalManCount + " men, " + party.PrisonRoster.TotalManCount + " prisoners");
-                    Console.WriteLine("  speed: " + models.PartySpeedModel.CalculateFinalSpeed(party, models.PartySpeedModel.CalculateBaseSpeed(party)).ResultNumber);
+                    ExplainedNumber speed = models.PartySpeedModel.CalculateFinalSpeed(party, models.PartySpeedModel.CalculateBaseSpeed(party, true));
+                    Console.WriteLine("  speed: " + speed.ResultNumber + ", " + string.Join(", ", speed.Lines.Select(l => (l.Item1 + " " + l.Item2).Trim())));
                     Console.WriteLine("  size limit: " + models.PartySizeLimitModel.GetPartyMemberSizeLimit(party.Party).ResultNumber + ", prisoner limit: " + models.PartySizeLimitModel.GetPartyPrisonerSizeLimit(party.Party).ResultNumber);
                     Console.WriteLine("  daily wage: " + models.PartyWageModel.GetTotalWage(party).ResultNumber);
                     Console.WriteLine("  daily food: " + models.MobilePartyFoodConsumptionModel.CalculateDailyFoodConsumptionf(party, models.MobilePartyFoodConsumptionModel.CalculateDailyBaseFoodConsumptionf(party)).ResultNumber
@@ -44,6 +45,13 @@ namespace Launcher
                     TooltipRefresherCollection.AddPartyTroopProperties(tooltip, CopyOf(party.MemberRoster), new TextObject("{=!}Troops"), false, () => CopyOf(party.MemberRoster));
                     Console.WriteLine("  tooltip: " + string.Join(", ", tooltip.TooltipPropertyList.Select(p => p.Key + " " + p.Value)));
                     Console.WriteLine("  at " + party.Position2D + (party.CurrentSettlement != null ? " in " + party.CurrentSettlement.Name : "") + ", order " + party.DefaultBehavior + " " + (party.TargetSettlement?.Name ?? party.TargetParty?.Name));
+                    PartyVisual visual = MapScreen.Instance?.GetPartyVisual(party);
+                    if (visual != null)
+                    {
+                        Console.WriteLine("  on the map: " + Campaign.Current.MapSceneWrapper.GetTerrainTypeAtPosition(party.Position2D) + " terrain, height " + visual.StrategicEntity.GlobalPosition.z + " (water level " + visual.StrategicEntity.Scene.GetWaterLevel() + "), drawn as "
+                            + (visual.StrategicEntity.ChildCount > 0 ? string.Join("+", visual.StrategicEntity.GetChildren().SelectMany(c => c.MultiMeshes).Select(m => m.Name)) : "troops") + (MapScreen.Instance.StepSoundParties.Contains(party) ? ", steps heard" : ", no steps"));
+                    }
+
                     PartyFigures(party);
                     break;
                 case "settlement":

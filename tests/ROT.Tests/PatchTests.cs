@@ -14,6 +14,8 @@ using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.ViewModelCollection.Party;
 using TaleWorlds.Core;
 using TaleWorlds.Engine;
+using TaleWorlds.MountAndBlade;
+using TaleWorlds.MountAndBlade.Source.Missions;
 using TaleWorlds.ObjectSystem;
 using Xunit;
 using static ROT.Tests.ModelTests;
@@ -143,6 +145,19 @@ namespace ROT.Tests
             string execution = Play("equip dragon_red", "capture lord_5_13_1", "capture lord_5_1", "party execute lord_5_13_1", "party execute lord_5_1");
             Assert.Contains("[scene scn_cutscene_execution_dragon] Player gives Robb Stark to the fire.", execution);
             Assert.DoesNotContain("gives Sansa Stark to the fire", execution);
+        }
+
+        [Fact]
+        public void OnAFordPartiesSailSilentlyAtTheWaterLevelAsBoatsOfTheirSizeAndACaravanBattleThereSetsNoCaravanUp()
+        {
+            string output = Play("enter town_V2", "leave", "siege party_lord_4_14 town_V2", "wait 1", "show party main", "show party party_lord_4_14", "show party caravan_1");
+            Assert.Equal(new[] { "7, Base 5, Sailing 0.4", "7, Base 5, Sailing 0.4", "5, Base 5" }, Regex.Matches(output, @"speed: ([^\r\n]*)").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains("on the map: Fording terrain, height 0 (water level 0), drawn as boat_sail_on, no steps", output);
+            Assert.Contains("on the map: Fording terrain, height 0 (water level 0), drawn as rot_boat1, no steps", output);
+            Assert.Contains("on the map: Plain terrain, height 0 (water level 0), drawn as troops, steps heard", output);
+            Play("battle caravan_1", "option attack");
+            Assert.False(Mission.Current.GetMissionBehavior<CaravanBattleMissionHandler>().CaravanSpawned);
+            Play("endmission");
         }
     }
 }

@@ -39,6 +39,8 @@ namespace TaleWorlds.Engine
 
         public int ChildCount => _children.Count;
 
+        public IReadOnlyList<MetaMesh> MultiMeshes => _multiMeshes;
+
         public string[] Tags => _tags.ToArray();
 
         public Vec3 GlobalPosition => GetGlobalFrame().origin;

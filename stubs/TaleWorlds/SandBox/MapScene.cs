@@ -3,6 +3,7 @@ using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.Core;
 using TaleWorlds.Engine;
 using TaleWorlds.Library;
+using TaleWorlds.ObjectSystem;
 
 namespace SandBox
 {
@@ -31,25 +32,29 @@ namespace SandBox
             UsesTerrainMeshBlending = initData.UseTerrainMeshBlending;
         }
 
+        // The stand-in map is one island of plain land; each terrain area of the world (a ford) is a
+        // face of its own, numbered from 1.
+        private static MBReadOnlyList<TerrainArea> Areas => MBObjectManager.Instance.GetObjectTypeList<TerrainArea>();
+
         public void GetHeightAtPoint(Vec2 point, ref float height)
         {
-            height = Scene != null ? Scene.GetTerrainHeight(point) : 0f;
+            int face = GetFaceIndex(point).FaceIndex;
+            height = face > 0 ? Areas[face - 1].Height : Scene != null ? Scene.GetTerrainHeight(point) : 0f;
         }
 
-        // The stand-in map is one plain island.
         public PathFaceRecord GetFaceIndex(Vec2 position)
         {
-            return new PathFaceRecord(0, 0);
+            return new PathFaceRecord(Areas.FindIndex(a => a.Position2D.Distance(position) <= a.Radius) + 1, 0);
         }
 
         public TerrainType GetFaceTerrainType(PathFaceRecord navMeshFace)
         {
-            return TerrainType.Plain;
+            return navMeshFace.FaceIndex > 0 ? Areas[navMeshFace.FaceIndex - 1].TerrainType : TerrainType.Plain;
         }
 
         public TerrainType GetTerrainTypeAtPosition(Vec2 position)
         {
-            return TerrainType.Plain;
+            return GetFaceTerrainType(GetFaceIndex(position));
         }
 
         public bool AreFacesOnSameIsland(PathFaceRecord startingFace, PathFaceRecord endFace, bool ignoreDisabled)

@@ -53,6 +53,7 @@ namespace SandBox
             objectManager.RegisterType<MobileParty>("MobileParty", "MobileParties");
             objectManager.RegisterType<ItemModifier>("ItemModifier", "ItemModifiers");
             objectManager.RegisterType<WorkshopType>("WorkshopType", "WorkshopTypes");
+            objectManager.RegisterType<TerrainArea>("TerrainArea", "TerrainAreas");
             // A new game starts with no encounter, battle or mission left from the last one.
             PlayerEncounter.Current = null;
             MapEvent.PlayerMapEvent = null;

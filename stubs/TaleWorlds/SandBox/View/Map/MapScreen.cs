@@ -31,7 +31,8 @@ namespace SandBox.View.Map
 
         public Vec2 CameraPosition { get; private set; }
 
-        public MobileParty LastStepSoundParty { get; private set; }
+        // The parties whose steps sounded in the last frame that time ran.
+        public HashSet<MobileParty> StepSoundParties { get; } = new HashSet<MobileParty>();
 
         public void FastMoveCameraToPosition(Vec2 target)
         {
@@ -40,16 +41,25 @@ namespace SandBox.View.Map
 
         public void StepSounds(MobileParty party)
         {
-            LastStepSoundParty = party;
+            StepSoundParties.Add(party);
         }
 
         private readonly Dictionary<MobileParty, (PartyVisual Visual, PartyNameplateVM Nameplate)> _parties = new Dictionary<MobileParty, (PartyVisual, PartyNameplateVM)>();
+
+        public PartyVisual GetPartyVisual(MobileParty party)
+        {
+            return _parties.TryGetValue(party, out var shown) ? shown.Visual : null;
+        }
 
         // Each frame the map shows every party: its visual at the map's height, its nameplate, and
         // its steps while time runs.
         protected override void OnFrameTick(float dt)
         {
             var mapScene = (MapScene)Campaign.Current.MapSceneWrapper;
+            if (dt > 0f)
+            {
+                StepSoundParties.Clear();
+            }
             foreach (MobileParty party in MobileParty.All.Where(p => p.IsActive).ToList())
             {
                 if (!_parties.TryGetValue(party, out var shown))
@@ -61,6 +71,9 @@ namespace SandBox.View.Map
                 {
                     float height = 0f;
                     mapScene.GetHeightAtPoint(party.Position2D, ref height);
+                    MatrixFrame frame = MatrixFrame.Identity;
+                    frame.origin = party.Position2D.ToVec3(height);
+                    shown.Visual.StrategicEntity.SetFrame(ref frame);
                 }
                 if (dt > 0f)
                 {
