@@ -1,9 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using Helpers;
 using TaleWorlds.CampaignSystem;
-using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.MapEvents;
@@ -44,11 +42,7 @@ namespace ROT.CampaignBehaviors
         internal MapEvent NKBattle;
         internal bool nkDefeated;
 
-        private const float DuelCooldownDays = 7f;
-        private const float RenownForWinning = 5f;
-
         private Hero _duelOpponent;
-        private Dictionary<Hero, CampaignTime> _lastDuels = new();
 
         public ROTDuelsBehavior()
         {
@@ -80,8 +74,6 @@ namespace ROT.CampaignBehaviors
 
         public override void SyncData(IDataStore dataStore)
         {
-            dataStore.SyncData("_lastDuels", ref _lastDuels);
-            _lastDuels ??= new Dictionary<Hero, CampaignTime>();
         }
 
         private void OnMapEventStarted(MapEvent mapEvent, PartyBase attackerParty, PartyBase defenderParty)
@@ -122,12 +114,6 @@ namespace ROT.CampaignBehaviors
                     if (Math.Abs(Clan.PlayerClan.Tier - hero.Clan.Tier) > ROTSettings.AllowableClanTierDifference)
                     {
                         explanation = new TextObject("{=ROTdlTierDiff}{HERO} will not duel someone whose house is so far from {?HERO.GENDER}her{?}his{\\?} own.");
-                        StringHelpers.SetCharacterProperties("HERO", hero.CharacterObject, explanation);
-                        return false;
-                    }
-                    if (_lastDuels.TryGetValue(hero, out CampaignTime last) && last.ElapsedDaysUntilNow < DuelCooldownDays)
-                    {
-                        explanation = new TextObject("{=ROTdlRecent}You have dueled {HERO.NAME} too recently.");
                         StringHelpers.SetCharacterProperties("HERO", hero.CharacterObject, explanation);
                         return false;
                     }
@@ -176,7 +162,6 @@ namespace ROT.CampaignBehaviors
                 {
                     Hero opponent = _duelOpponent;
                     _duelOpponent = null;
-                    _lastDuels[opponent] = CampaignTime.Now;
                     GameMenu.ExitToLast();
                     StartDuel(opponent, winner => OnDuelEnded(opponent, winner));
                 });
@@ -236,14 +221,9 @@ namespace ROT.CampaignBehaviors
         private void OnDuelEnded(Hero opponent, CharacterObject winner)
         {
             if (winner == CharacterObject.PlayerCharacter)
-            {
-                GainRenownAction.Apply(Hero.MainHero, RenownForWinning);
                 MBInformationManager.AddQuickInformation(new TextObject("{=ROTdlWon}You have bested {HERO} in single combat.").SetTextVariable("HERO", opponent.Name));
-            }
             else
-            {
                 MBInformationManager.AddQuickInformation(new TextObject("{=ROTdlLost}{HERO} has bested you in single combat.").SetTextVariable("HERO", opponent.Name));
-            }
         }
 
         private void OnNightKingDuelEnded(CharacterObject winner)

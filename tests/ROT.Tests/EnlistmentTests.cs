@@ -208,19 +208,5 @@ namespace ROT.Tests
             Assert.Contains(Clan.PlayerClan.Settlements, s => s.IsCastle);
             Assert.True(Enlistment.Field<bool>("HasCompletedVassalageQuest").Value);
         }
-
-        // Issue 9 item 2: a wight player is enlisted by the Walker it picks, keeping its settings, and the camp menu opens.
-        [Fact]
-        public void AWightPlayerEnlistsWithTheWalkerItPicksAndItsCampMenuOpens()
-        {
-            Hero.MainHero.CharacterObject.Race = 2;
-            Clan.PlayerClan.Culture = Clan.All.First(c => c.StringId == "ROTclan_126").Culture;
-
-            Assert.Contains("[inquiry] Select a White Walker", Play("wait 1"));
-            string menu = Play("answer 0", "wait 1", "menu");
-            Assert.Contains("You are enlisted in The Night King's party.", menu);
-            Assert.Contains("choose_equipment: Equipment: None", menu);
-            Assert.Null(Quest);
-        }
     }
 }

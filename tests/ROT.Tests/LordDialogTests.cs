@@ -20,21 +20,18 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void AChallengedLordMeetsThePlayerInTheArenaAndLosingToThePlayerGivesRenownAndACooldown()
+        public void AChallengedLordMeetsThePlayerInTheArena()
         {
             string output = Play("enter town_B2", "talk lord_5_1", "say 2");
             Assert.Contains("[menu Duels] Robb Stark waits for you, blade drawn.", output);
             Assert.Contains("[mission] arena duel town_B2_arena against Robb Stark", Play("option duel_fight"));
             Assert.Contains("You have bested Robb Stark in single combat.", Play("hit 1 500"));
-            Assert.Equal(5f, Clan.PlayerClan.Renown);
-            Assert.Contains("I challenge you to a duel! (disabled: You have dueled Robb Stark too recently.)", Play("talk lord_5_1"));
         }
 
         [Fact]
-        public void ADuelIsRefusedAcrossClanTiersOrWhenWoundedAndLosingOrWithdrawingGivesNothing()
+        public void ADuelIsRefusedAcrossClanTiersOrWhenWoundedAndCanBeLostOrWithdrawn()
         {
             Assert.Contains("Walder Frey has bested you in single combat.", Play("talk lord_1_5", "say 2", "option duel_fight", "hit 0 500 1"));
-            Assert.Equal(0f, Clan.PlayerClan.Renown);
             Play("talk lord_1_3", "say 2", "option duel_withdraw");
             Assert.Contains("I challenge you to a duel!\n", Play("talk lord_1_3").Replace("\r", ""));
 

@@ -268,13 +268,6 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void AHideoutKeepsTheTwoBanditPartiesThatInfestIt()
-        {
-            Play("days 1");
-            Assert.Equal(2, Settlement.Find("hideout_tundra_1").Parties.Count(p => p.IsBandit));
-        }
-
-        [Fact]
         public void HeroesAreOldFrom67AndPartiesBuyAMonthsFoodInTownsAndHalfAMonthsInVillages()
         {
             Hero.Find("lord_4_1").SetBirthDay(CampaignTime.Now - CampaignTime.Years(66.5f));

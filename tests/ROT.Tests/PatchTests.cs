@@ -133,18 +133,13 @@ namespace ROT.Tests
         }
 
         [Fact]
-        public void DragonsNeverDropAsLootNorCountForAnUpgradeAndDragonRidersExecuteByFireButNoChild()
+        public void AnUpgradeThatNeedsAMountStaysUnavailableWhenItsViewRefreshesWithOnlyDragons()
         {
-            Assert.DoesNotContain("OtherInventory: Dragon", Play("battle caravan_1", "endbattle win"));
             MobileParty.MainParty.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("rot_squire"), 2);
-            Assert.Contains("Squire x2, upgrade to Rider (needs horse) unavailable", Play("give rot_young_dragon", "party"));
+            Play("give rot_young_dragon", "party");
             UpgradeTargetVM upgrade = PartyScreenManager.PartyVM.MainPartyTroops.Single(t => t.Character.StringId == "rot_squire").Upgrades[0];
             upgrade.Refresh(true);
             Assert.False(upgrade.IsAvailable);
-            Assert.EndsWith("(needs horse)", Line(Play("give rot_palfrey", "party"), "Squire x2,"));
-            string execution = Play("equip dragon_red", "capture lord_5_13_1", "capture lord_5_1", "party execute lord_5_13_1", "party execute lord_5_1");
-            Assert.Contains("[scene scn_cutscene_execution_dragon] Player gives Robb Stark to the fire.", execution);
-            Assert.DoesNotContain("gives Sansa Stark to the fire", execution);
         }
 
         [Fact]

@@ -97,7 +97,9 @@ namespace ROT.Tests
             Assert.False(FactionManager.IsAtWarAgainstFaction(Clan.PlayerClan, WhiteWalkers));
 
             Assert.Contains("Select a White Walker", Play("answer yes", "wait 1"));
-            Assert.Contains("[menu enlistment_wait]", Play("answer 0", "wait 1"));
+            string camp = Play("answer 0", "wait 1");
+            Assert.Contains("[menu enlistment_wait]", camp);
+            Assert.Contains("choose_equipment: Equipment: None", camp);
             Assert.Equal(Hero.Find("lord_of_ROTclan_126"), Traverse.Create(AccessTools.Field(typeof(SubModule), "EnlistmentBehavior").GetValue(null)).Field<Hero>("EnlistedHero").Value);
         }
     }
