@@ -7,6 +7,7 @@ using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
+using TaleWorlds.Engine;
 using TaleWorlds.InputSystem;
 using TaleWorlds.Library;
 using TaleWorlds.MountAndBlade;
@@ -29,7 +30,7 @@ namespace Launcher
             Add("walk", "walk [location id]: walks around a location of the current settlement (default center; lordshall, tavern, prison...)", a => Walk(a.Length > 0 ? a[0] : "center"));
             Add("pickup", "pickup [item id]: the player's agent picks up an item lying in the mission", a => PickUp(a.Length > 0 ? a[0] : null));
             Add("order", "order <Charge|StandYourGround|FollowMe|Retreat>: the player gives an order to the team's formations", a => (Mission.Current ?? throw new InvalidOperationException("no mission")).PlayerTeam.PlayerOrderController.SetOrder((OrderType)Enum.Parse(typeof(OrderType), a[0], true)));
-            Add("agents", "agents: lists the mission's agents", _ => Agents());
+            Add("agents", "agents: lists the mission's agents (with their firing orders) and a naval battle's ships (sail and rope)", _ => Agents());
             Add("deploy", "deploy: ends the battle's deployment (the Ready button): battle mode, deployment finished", _ => Deploy());
             Add("place", "place <agent index|main> <x> <y> [z]: puts an agent (and its mount) at a position", a => FindAgent(a[0]).TeleportToPosition(new Vec3(ParseFloat(a[1]), ParseFloat(a[2]), a.Length > 3 ? ParseFloat(a[3]) : 0f)));
             Add("turn", "turn <agent index|main> <x> <y>: the agent (and its mount) turns to face a direction on the ground", a => FindAgent(a[0]).SetMovementDirection(new Vec2(ParseFloat(a[1]), ParseFloat(a[2]))));
@@ -179,7 +180,14 @@ namespace Launcher
             foreach (Agent agent in mission.Agents)
             {
                 Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount " + agent.Monster?.MonsterUsage + ")") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position + " facing " + agent.Frame.rotation.f
-                    + (agent.IsHuman ? ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") : ""));
+                    + (agent.IsHuman ? ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") + ", firing order " + agent.FiringOrder : ""));
+            }
+
+            // The ships of a naval battle: the sail's height as scaled, and whether the rope still holds it.
+            foreach (GameEntity ship in mission.Scene.Entities.Where(e => e.GetChildren().Any(c => c.HasTag("sail"))))
+            {
+                Console.WriteLine("  ship " + ship.Name + " at " + ship.GlobalPosition + ": sail scale " + ship.GetChildren().First(c => c.HasTag("sail")).GetFrame().GetScale().z.ToString("0.##")
+                    + (ship.GetChildren().Any(c => c.HasTag("sail_rope")) ? ", rope on" : ", rope removed"));
             }
         }
     }

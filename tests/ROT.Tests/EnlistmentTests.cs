@@ -100,7 +100,7 @@ namespace ROT.Tests
         public void InTheLordsBattleThePlayerIsGivenAFormationAndOnlyHisKillsOfEnemiesCountForTheQuest()
         {
             Enlist();
-            Play("battle party_lord_5_3 party_lord_of_ROTclan_126", "wait 1", "option attack", "deploy");
+            Assert.Matches("Jeor Mormont: \\w+! Charge", Play("battle party_lord_5_3 party_lord_of_ROTclan_126", "wait 1", "option attack", "deploy"));
             Assert.Equal(Mission.Current.PlayerTeam, Traverse.Create(AccessTools.TypeByName("ROT.MissionBehaviors.ROTEnlistmentMissionBehavior")).Property<Formation>("PlayerAssignedFormation").Value.Team);
 
             int wight = AgentIndex(a => a.Character?.StringId == "angry_wight");

@@ -54,7 +54,7 @@ namespace ROT.Tests
         {
             StartEscape();
             int gold = Hero.MainHero.Gold;
-            HitEnemies();
+            Assert.Contains("keep_door closes", HitEnemies());
             Play("endmission");
 
             // The town menu opens after phase one, and phase two opens from it in the town centre.
@@ -63,8 +63,10 @@ namespace ROT.Tests
             Assert.True(Quest.IsOngoing);
             Assert.Contains(Mission.Current.Agents, a => a.Character == ROTLords.RooseBolton.CharacterObject);
 
+            Assert.Contains("Roose Bolton: A holdfast", Play("hit " + Agent("Roose Bolton").Index + " 30"));
+            Assert.Contains("You must defeat your pursuers", Play("place " + Agent("Robb Stark").Index + " 900 900", "tick 12"));
             HitEnemies();
-            string output = Play("place " + Agent("Robb Stark").Index + " 900 900", "tick 12");
+            string output = Play("tick 12");
             Assert.Null(Mission.Current);
             Assert.Equal(QuestBase.QuestCompleteDetails.Success, Quest.CompleteDetails);
             Assert.Contains("capture of Roose Bolton", output);
@@ -140,12 +142,15 @@ namespace ROT.Tests
             Setting("DragonHealth", 1234);
             try
             {
-                Play("mission battle_terrain_a lord_1_14");
+                Play("mission battle_terrain_a levy levy +lord_1_14");
                 Agent dragon = Agent("Daenerys Targaryen").MountAgent;
                 Assert.Equal(100, dragon.Health);
                 Play("deploy");
                 Assert.Equal(1234, dragon.Health);
                 Assert.Equal(1234, dragon.HealthLimit);
+                // It breathes fire on the enemy in front of it, not on the one beside.
+                Play("tick 40");
+                Assert.Single(Mission.Current.Agents, a => a.Character?.Name.ToString() == "Levy");
                 Play("endmission");
             }
             finally
@@ -169,6 +174,9 @@ namespace ROT.Tests
                 Play("tick 10 1");
                 Assert.Equal(position, ship.Field<GameEntity>("ship").Value.GlobalPosition);
             }
+            string shown = Play("tick 1200", "agents");
+            Assert.Contains("sail scale 0, rope removed", shown);
+            Assert.DoesNotContain("HoldYourFire", shown);
             Play("endmission");
         }
 

@@ -326,6 +326,7 @@ namespace TaleWorlds.MountAndBlade
                 Health = 0f;
                 Mission?.KillAgent(this, attacker, AgentState.Killed, new KillingBlow(blow));
             }
+            Mission?.AlarmAgents(this, attacker);
         }
 
         public void MakeDead(bool isKilled, ActionIndexValueCache actionIndex)
@@ -355,8 +356,13 @@ namespace TaleWorlds.MountAndBlade
             Mission?.KillAgent(this, null, AgentState.None, default(KillingBlow));
         }
 
+        // In battle, an agent with no living target takes the nearest enemy to fight.
         internal void TickAsAI(float dt)
         {
+            if (Mission.Mode == MissionMode.Battle && _targetAgent?.IsActive() != true)
+            {
+                SetTargetAgent(Mission.Agents.Where(IsEnemyOf).OrderBy(a => a.Position.Distance(Position)).FirstOrDefault());
+            }
             foreach (AgentComponent component in _components.ToList())
             {
                 component.OnTickAsAI(dt);

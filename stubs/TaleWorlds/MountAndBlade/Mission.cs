@@ -146,15 +146,15 @@ namespace TaleWorlds.MountAndBlade
             }
         }
 
-        // The battle begins: where the player is a sergeant, the side's general orders its
-        // formations to charge.
+        // The battle begins: where the player is a sergeant or the team is under AI control, the
+        // side's general orders its formations to charge.
         public void OnDeploymentFinished()
         {
             foreach (MissionBehavior behavior in MissionBehaviors.ToList())
             {
                 behavior.OnDeploymentFinished();
             }
-            foreach (Formation formation in Teams.Where(t => t.IsPlayerSergeant).SelectMany(t => t.FormationsIncludingEmpty).Where(f => f.CountOfUnits > 0).ToList())
+            foreach (Formation formation in Teams.Where(t => t.IsPlayerSergeant || t.IsAIControlled).SelectMany(t => t.FormationsIncludingEmpty).Where(f => f.CountOfUnits > 0).ToList())
             {
                 formation.SetBehavior(new BehaviorCharge(formation));
             }
@@ -354,6 +354,24 @@ namespace TaleWorlds.MountAndBlade
             foreach (MissionBehavior behavior in MissionBehaviors.ToList())
             {
                 behavior.OnAgentHit(affectedAgent, affectorAgent, in affectorWeapon, in blow, in attackCollisionData);
+            }
+        }
+
+        // A blow alarms the struck agent and the attacker's enemies who see the fight (within 30 m), if
+        // they can get alarmed; the behaviours hear of each.
+        internal void AlarmAgents(Agent affectedAgent, Agent affectorAgent)
+        {
+            foreach (Agent agent in Agents.Where(a => a.IsAIControlled && (a == affectedAgent || (a.IsEnemyOf(affectorAgent) && a.Position.Distance(affectorAgent.Position) < 30f))).ToList())
+            {
+                if (agent.CurrentWatchState != Agent.WatchState.Alarmed && (agent.GetAgentFlags() & AgentFlag.CanGetAlarmed) != 0)
+                {
+                    agent.CurrentWatchState = Agent.WatchState.Alarmed;
+                    agent.AIStateFlags |= Agent.AIStateFlag.Alarmed;
+                    foreach (MissionBehavior behavior in MissionBehaviors.ToList())
+                    {
+                        behavior.OnAgentAlarmedStateChanged(agent, Agent.AIStateFlag.Alarmed);
+                    }
+                }
             }
         }
 

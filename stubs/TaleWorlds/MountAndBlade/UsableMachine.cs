@@ -7,11 +7,19 @@ namespace TaleWorlds.MountAndBlade
 
         public void Activate()
         {
+            if (IsDeactivated)
+            {
+                System.Console.WriteLine("[mission] " + GameEntity?.Name + " opens");
+            }
             IsDeactivated = false;
         }
 
         public void Deactivate()
         {
+            if (!IsDeactivated)
+            {
+                System.Console.WriteLine("[mission] " + GameEntity?.Name + " closes");
+            }
             IsDeactivated = true;
         }
     }

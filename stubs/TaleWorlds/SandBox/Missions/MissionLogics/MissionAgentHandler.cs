@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using SandBox.Objects;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Settlements.Locations;
 using TaleWorlds.Core;
@@ -61,7 +62,8 @@ namespace SandBox.Missions.MissionLogics
             SpawnedAnimalCount++;
         }
 
-        // The scene's tagged entities are its spawn points: each is a usable point under each of its tags.
+        // The scene's tagged entities are its spawn points: each is a usable point under each of its tags;
+        // its doors (Passage scripts) are the town's passages.
         public override void OnBehaviorInitialize()
         {
             AddUsablePoints(Mission.Scene.Entities);
@@ -79,6 +81,10 @@ namespace SandBox.Missions.MissionLogics
                     {
                         AddUsablePoint(tag, point);
                     }
+                }
+                if (entity.HasScriptOfType<Passage>())
+                {
+                    TownPassageProps.Add(entity.GetFirstScriptOfType<Passage>());
                 }
                 AddUsablePoints(entity.GetChildren());
             }
