@@ -180,7 +180,7 @@ namespace Launcher
             foreach (Agent agent in mission.Agents)
             {
                 Console.WriteLine("  " + agent.Index + ": " + (agent.Character?.Name?.ToString() ?? "(mount " + agent.Monster?.MonsterUsage + ")") + (agent == mission.MainAgent ? " (you)" : "") + " team " + agent.Team?.Side + " health " + agent.Health + " at " + agent.Position + " facing " + agent.Frame.rotation.f
-                    + (agent.IsHuman ? ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") + ", firing order " + agent.FiringOrder : ""));
+                    + (agent.IsHuman ? ", firing order " + agent.FiringOrder + ", swing/ready/move speed x" + agent.AgentDrivenProperties.SwingSpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.ThrustOrRangedReadySpeedMultiplier.ToString("0.##") + "/" + agent.AgentDrivenProperties.CombatMaxSpeedMultiplier.ToString("0.##") : ""));
             }
 
             // The ships of a naval battle: the sail's height as scaled, and whether the rope still holds it.
