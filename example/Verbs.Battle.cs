@@ -22,7 +22,7 @@ namespace Launcher
     {
         private void AddBattleVerbs()
         {
-            Add("battle", "battle <party, hero or village id> [attacker party or hero id]: the main party (or the given party) attacks that party or raids that village (a map event starts)", a => Battle(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("battle", "battle <party, hero, village or besieged settlement id> [attacker party or hero id]: the main party (or the given party) attacks that party, raids that village or assaults that settlement's walls (a map event starts)", a => Battle(a[0], a.Length > 1 ? a[1] : "main"));
             Add("endbattle", "endbattle win|lose: ends the player's map event (map event ended, player battle end)", a => EndBattle(a.Length == 0 || a[0] != "lose"));
             Add("kill", "kill <hero id>: the hero is murdered", a => KillCharacterAction.ApplyByMurder(FindHero(a[0])));
             Add("war", "war <faction> <faction>: the first declares war on the second (kingdom or clan ids)", a => War(a[0], a[1], true));
@@ -49,6 +49,14 @@ namespace Launcher
                 StartBattleAction.ApplyStartRaid(attacker, village);
                 _lastBattle = attacker.MapEvent;
                 Console.WriteLine("[battle] " + attacker.Name + " raids " + village.Name);
+                return;
+            }
+
+            if (Settlement.Find(id) is Settlement besieged && besieged.IsUnderSiege)
+            {
+                StartBattleAction.ApplyStartAssaultAgainstWalls(attacker, besieged);
+                _lastBattle = attacker.MapEvent;
+                Console.WriteLine("[battle] " + attacker.Name + " assaults " + besieged.Name);
                 return;
             }
 
@@ -158,7 +166,7 @@ namespace Launcher
 
         private static void EndBattle(bool playerWon)
         {
-            MapEvent mapEvent = MapEvent.PlayerMapEvent ?? _lastBattle ?? throw new InvalidOperationException("no battle; battle <party> first");
+            MapEvent mapEvent = MapEvent.PlayerMapEvent ?? (_lastBattle?.IsFinished == false ? _lastBattle : null) ?? throw new InvalidOperationException("no battle; battle <party> first");
             _lastBattle = null;
             bool playerBattle = mapEvent == MapEvent.PlayerMapEvent;
             Console.WriteLine("[battle] " + (playerWon ? "won" : "lost"));

@@ -40,7 +40,7 @@ namespace ROT.Tests
             Assert.Equal(81, walker.MemberRoster.TotalManCount);
 
             int hearths = (int)Settlement.Find("ROT_castle24_village2").Village.Hearth;
-            Play("battle ROT_castle24_village2 party_white_walker_1", "wait 12", "endbattle win");
+            Play("battle ROT_castle24_village2 party_white_walker_1", "wait 12");
             Assert.Equal(81 + hearths / 2, walker.MemberRoster.TotalManCount);
             Assert.True(walker.MemberRoster.TotalManCount > 100);
         }

@@ -1,4 +1,5 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
+using System.Linq;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -7,12 +8,26 @@ namespace TaleWorlds.CampaignSystem.Actions
 {
     public static class StartBattleAction
     {
-        // The besiegers (the party and its army) attack the walls; the settlement and the parties
-        // inside defend.
+        // The attacker (and its army) attacks the defender (and its army); a besieging party is
+        // fought at its siege camp.
+        public static void Apply(PartyBase attackerParty, PartyBase defenderParty)
+        {
+            var mapEvent = new MapEvent { EventType = defenderParty.MobileParty.BesiegerCamp != null ? MapEvent.BattleTypes.SiegeOutside : MapEvent.BattleTypes.FieldBattle, MapEventSettlement = defenderParty.MobileParty.BesiegedSettlement };
+            JoinWithArmy(mapEvent.AttackerSide, attackerParty.MobileParty);
+            JoinWithArmy(mapEvent.DefenderSide, defenderParty.MobileParty);
+            CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attackerParty, defenderParty);
+        }
+
+        // The besiegers (the party and its army, and the parties of its siege camp) attack the
+        // walls; the settlement and the parties inside defend.
         public static void ApplyStartAssaultAgainstWalls(MobileParty attackerParty, Settlement settlement)
         {
             var mapEvent = new MapEvent { EventType = MapEvent.BattleTypes.Siege, MapEventSettlement = settlement };
             JoinWithArmy(mapEvent.AttackerSide, attackerParty);
+            foreach (MobileParty party in MobileParty.All.Where(p => p.BesiegerCamp != null && p.BesiegerCamp == attackerParty.BesiegerCamp && p.MapEvent == null).ToList())
+            {
+                party.MapEventSide = mapEvent.AttackerSide;
+            }
             JoinWithSettlement(mapEvent.DefenderSide, settlement);
             CampaignEventDispatcher.Instance.OnMapEventStarted(mapEvent, attackerParty.Party, settlement.Party);
         }

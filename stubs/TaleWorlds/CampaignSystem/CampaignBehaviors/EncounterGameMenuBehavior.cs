@@ -45,7 +45,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void OnSessionLaunched(CampaignGameStarter starter)
         {
             starter.AddGameMenu("encounter", "{=!}{ENCOUNTER_TEXT}", game_menu_encounter_on_init);
-            starter.AddGameMenuOption("encounter", "attack", "{=!}Attack!", args => PlayerEncounter.Battle != null && !PlayerEncounter.Battle.IsFinished, MenuHelper.EncounterAttackConsequence);
+            starter.AddGameMenuOption("encounter", "attack", "{=!}Attack!", game_menu_encounter_attack_on_condition, game_menu_encounter_attack_on_consequence);
             starter.AddGameMenuOption("encounter", "order_attack", "{=!}Send troops.", game_menu_encounter_order_attack_on_condition, game_menu_encounter_order_attack_on_consequence);
             starter.AddGameMenuOption("encounter", "capture_the_enemy", "{=!}Capture the enemy.", game_menu_encounter_capture_the_enemy_on_condition, MenuHelper.EncounterCaptureTheEnemyOnConsequence);
             starter.AddGameMenuOption("encounter", "leave_soldiers_behind", "{=!}Leave some soldiers behind.", game_menu_encounter_leave_your_soldiers_behind_on_condition, args => PlayerEncounter.Finish());
@@ -67,6 +67,22 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void game_menu_encounter_on_init(MenuCallbackArgs args)
         {
             MBTextManager.SetTextVariable("ENCOUNTER_TEXT", new TextObject("{=!}You have encountered a party."));
+        }
+
+        // A battle under way, or an enemy party met, can be attacked.
+        private bool game_menu_encounter_attack_on_condition(MenuCallbackArgs args)
+        {
+            return PlayerEncounter.Battle != null ? !PlayerEncounter.Battle.IsFinished : PlayerEncounter.EncounteredParty?.MobileParty != null && FactionManager.IsAtWarAgainstFaction(PlayerEncounter.EncounteredParty.MapFaction, Hero.MainHero.MapFaction);
+        }
+
+        // Attacking a party met starts the battle with it first.
+        private void game_menu_encounter_attack_on_consequence(MenuCallbackArgs args)
+        {
+            if (PlayerEncounter.Battle == null)
+            {
+                PlayerEncounter.StartBattle();
+            }
+            MenuHelper.EncounterAttackConsequence(args);
         }
 
         private bool game_menu_encounter_capture_the_enemy_on_condition(MenuCallbackArgs args)
@@ -120,10 +136,18 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             args.MenuContext.SetBackgroundMeshName("siege");
         }
 
-        // The player joins the besiegers of an enemy settlement, else its defenders.
+        // The player joins the besiegers' camp at an enemy settlement, else its defenders.
         private void game_menu_join_siege_event_on_consequence(MenuCallbackArgs args)
         {
-            GameMenu.SwitchToMenu(FactionManager.IsAtWarAgainstFaction(PlayerEncounter.EncounterSettlement.MapFaction, Hero.MainHero.MapFaction) ? "menu_siege_strategies" : "menu_siege_defender");
+            Settlement settlement = PlayerEncounter.EncounterSettlement;
+            if (!FactionManager.IsAtWarAgainstFaction(settlement.MapFaction, Hero.MainHero.MapFaction))
+            {
+                GameMenu.SwitchToMenu("menu_siege_defender");
+                return;
+            }
+            MobileParty.MainParty.BesiegerCamp = settlement.SiegeEvent.BesiegerCamp;
+            PlayerSiege.StartPlayerSiege(BattleSideEnum.Attacker, false, settlement);
+            GameMenu.SwitchToMenu("menu_siege_strategies");
         }
 
         // The main party gets inside the besieged settlement and stands with its defenders.

@@ -1,8 +1,11 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Linq;
 using TaleWorlds.CampaignSystem.Actions;
+using TaleWorlds.CampaignSystem.Party;
+using TaleWorlds.CampaignSystem.Party.PartyComponents;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
+using TaleWorlds.Localization;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -15,6 +18,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             CampaignEvents.DailyTickClanEvent.AddNonSerializedListener(this, OnDailyTickClan);
             CampaignEvents.OnNewGameCreatedEvent.AddNonSerializedListener(this, OnNewGameCreated);
             CampaignEvents.OnNewGameCreatedEvent.AddNonSerializedListener(this, SpawnMinorFactionHeroesAtStart);
+            CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, SpawnLordParties);
             CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, TeleportHeroes);
         }
 
@@ -64,6 +68,21 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
                     EnterSettlementAction.ApplyForCharacterOnly(hero, settlement);
                     hero.ChangeState(Hero.CharacterStates.Active);
                 }
+            }
+        }
+
+        // A lord who lost the party he led (taken prisoner) and is free in a settlement again
+        // raises a new one there, of his clan's troops.
+        private void SpawnLordParties()
+        {
+            foreach (Hero hero in Hero.AllAliveHeroes.Where(h => h.IsLord && h.IsActive && h.PartyBelongedTo == null && h.CurrentSettlement != null && h.Clan.WarPartyComponents.Any(c => c.Leader == h)).ToList())
+            {
+                var party = new MobileParty(hero.StringId + "_party_" + MobileParty.All.Count) { Name = new TextObject("{=!}" + hero.Name + "'s Party"), PartyComponent = new WarPartyComponent(hero.Clan, hero) };
+                party.InitializeMobilePartyAroundPosition(hero.Clan.DefaultPartyTemplate ?? hero.Culture.DefaultPartyTemplate, hero.CurrentSettlement.GatePosition, 0f);
+                party.MemberRoster.AddToCounts(hero.CharacterObject, 1, true);
+                party.ChangePartyLeader(hero);
+                EnterSettlementAction.ApplyForParty(party, hero.CurrentSettlement);
+                CampaignEventDispatcher.Instance.OnMobilePartyCreated(party);
             }
         }
 

@@ -106,6 +106,13 @@ namespace TaleWorlds.CampaignSystem.Encounters
             Init();
         }
 
+        // The encounter's attacker attacks the party met; the encounter takes that battle.
+        public static void StartBattle()
+        {
+            StartBattleAction.Apply(Current._attackerParty, Current._defenderParty);
+            Current._mapEvent = MapEvent.PlayerMapEvent;
+        }
+
         public static void SetMeetingDone()
         {
             if (Current != null)
@@ -212,6 +219,9 @@ namespace TaleWorlds.CampaignSystem.Encounters
                 case PlayerEncounterState.PlayerVictory:
                     DoPlayerVictory();
                     break;
+                case PlayerEncounterState.PlayerTotalDefeat:
+                    DoPlayerDefeat();
+                    break;
                 case PlayerEncounterState.CaptureHeroes:
                     DoCaptureHeroes();
                     break;
@@ -241,6 +251,15 @@ namespace TaleWorlds.CampaignSystem.Encounters
         {
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.CaptureHeroes;
+        }
+
+        // The player's side is beaten: the winners' leading party takes the player prisoner.
+        private void DoPlayerDefeat()
+        {
+            TakePrisonerAction.Apply(Battle.Winner.LeaderParty, Hero.MainHero);
+            GameMenu.ActivateGameMenu("taken_prisoner");
+            _stateHandled = true;
+            _mapEventState = PlayerEncounterState.End;
         }
 
         // One captured hero at a time is taken prisoner, from the prisoners the player's party got

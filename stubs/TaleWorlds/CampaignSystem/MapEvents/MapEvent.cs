@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using Helpers;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
@@ -69,6 +70,16 @@ namespace TaleWorlds.CampaignSystem.MapEvents
         // and the parties leave the battle.
         public void FinishBattle(BattleSideEnum winningSide)
         {
+            // The walls of a town won by the player's side: its defenders hold the lord's hall,
+            // fought for with the troops the player chooses, twenty at most.
+            if (PlayerMapEvent == this && IsSiegeAssault && winningSide == BattleSideEnum.Attacker && PlayerSide == winningSide && MapEventSettlement.IsTown)
+            {
+                MapEventSettlement.CurrentSiegeState = Settlement.SiegeState.InTheLordsHall;
+                var fullRoster = new TroopRoster();
+                fullRoster.Add(PartyBase.MainParty.MemberRoster);
+                Campaign.Current.CurrentMenuContext?.OpenTroopSelection(fullRoster, MobilePartyHelper.GetStrongestAndPriorTroops(fullRoster.ToFlattenedRoster(), 20, true), troop => true, troops => { }, 20);
+                MapEventSettlement.CurrentSiegeState = Settlement.SiegeState.OnTheWalls;
+            }
             WinningSide = winningSide;
             IsFinished = true;
             foreach (MapEventParty party in AttackerSide.Parties.Concat(DefenderSide.Parties))
@@ -117,11 +128,16 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             }
         }
 
-        // One round of the host's battle simulation: a troop of each side strikes the other side.
+        // One round of the host's battle simulation: a troop of each side strikes the other side;
+        // a side left with no healthy men has lost.
         internal void SimulateBattleRound()
         {
             AttackerSide.SimulateHitOn(DefenderSide);
             DefenderSide.SimulateHitOn(AttackerSide);
+            if (!HasTroopsOnBothSides())
+            {
+                FinishBattle(AttackerSide.GetTotalHealthyTroopCountOfSide() > 0 ? BattleSideEnum.Attacker : BattleSideEnum.Defender);
+            }
         }
 
         public MapEventSide GetMapEventSide(BattleSideEnum side)
