@@ -220,7 +220,7 @@ namespace ROT.Tests
         public void KingsLandingEventRewardsALordOfBothTheCityAndTheRedKeepWithTheArmory()
         {
             OnlyEvents("KingsLandingEvent");
-            ChangeOwnerOfSettlementAction.ApplyByDefault(Hero.MainHero, Settlement.Find("town_EW4"));
+            Play("siege main town_EW4", "menu menu_siege_strategies", "option menu_siege_strategies_lead_assault", "option attack", "endbattle win");
             Assert.DoesNotContain("[EventXml]", Play("days 1"));
 
             ChangeOwnerOfSettlementAction.ApplyByDefault(Hero.MainHero, Settlement.Find("ROT_castle61"));

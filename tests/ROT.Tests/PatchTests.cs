@@ -89,6 +89,22 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void TheEnlistedPlayersTroopsForTheLordsHallAreChosenFromEveryPartyOfHisSide()
+        {
+            Enlist("lord_5_3");
+            string hall = Play("siege lord_5_3 town_S7", "enter town_S7", "battle town_S7 lord_5_3", "endbattle win");
+            Assert.Contains("[troop selection] 20 of " + (Hero.Find("lord_5_3").PartyBelongedTo.MemberRoster.TotalManCount + 1) + " troops chosen", hall);
+        }
+
+        [Fact]
+        public void APlayerBeatenByTheDeadIsNotHeldPrisoner()
+        {
+            Assert.Contains("[menu taken_prisoner]", Play("battle party_lord_of_ROTclan_126", "endbattle lose"));
+            Assert.True(Hero.MainHero.IsActive);
+            Assert.NotEqual("taken_prisoner", Campaign.Current.CurrentMenuContext?.GameMenu.StringId);
+        }
+
+        [Fact]
         public void SeaBattlesAreFoughtOnTheSeaSceneWithoutHorses()
         {
             var sea = new MapPatchData(239, 0f, 0f);

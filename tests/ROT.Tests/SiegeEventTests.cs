@@ -28,10 +28,10 @@ namespace ROT.Tests
         }
 
         [Theory]
-        [InlineData("Blackwater", 170, "[BlackwaterEventWarning]", 177, "Battle of the Blackwater")]
-        [InlineData("Wall", 260, "EventTitle: Freefolk March South", 274, "Freefolk Attack The Wall")]
-        [InlineData("Bastards", 350, "[influence] Snow +2000", 357, "Battle of the Bastards")]
-        public void DailyTickWarnsOfTheSiegeFirstAndStartsItOnItsDay(string chain, int warnDay, string warning, int siegeDay, string title)
+        [InlineData("Blackwater", 170, "[BlackwaterEventWarning]", 177, "Battle of the Blackwater", "lord_1_11", "town_EW4")]
+        [InlineData("Wall", 260, "EventTitle: Freefolk March South", 274, "Freefolk Attack The Wall", "lord_2_3", "ROT_castle60")]
+        [InlineData("Bastards", 350, "[influence] Snow +2000", 357, "Battle of the Bastards", "lord_5_17", "town_B2")]
+        public void DailyTickWarnsOfTheSiegeFirstAndStartsItOnItsDay(string chain, int warnDay, string warning, int siegeDay, string title, string leaderId, string seatId)
         {
             if (chain == "Bastards")
             {
@@ -46,6 +46,22 @@ namespace ROT.Tests
             Assert.DoesNotContain("EventTitle", Play("days 1"));
             Assert.Contains("EventTitle: " + title, Play("days 1"));
             Assert.True(Event(chain + "SiegeEvent").IsActive);
+
+            // Nobody joins: the assault is fought out without the player, and the outcome follows.
+            Play("press ExecuteDone", "wait 1", "siege " + leaderId + " " + seatId, "days 40");
+            Assert.False(Event(chain + "SiegeEvent").IsActive);
+            Assert.Equal(1, Event(chain + "Event").TotalEvents);
+        }
+
+        [Fact]
+        public void AFreedSiegeLeaderRaisesANewPartyAndHisNoticeFollows()
+        {
+            OnlyEvents("BlackwaterSiegeNotificationEvent", "BlackwaterSiegeEvent", "BlackwaterEvent");
+            Play("capture lord_1_11");
+            Clock(168, 0);
+            Assert.DoesNotContain("EventTitle", Play("days 2"));
+            Assert.Contains("[BlackwaterEventWarning]", Play("days 2"));
+            Assert.Same(Lord("lord_1_11"), Lord("lord_1_11").PartyBelongedTo.LeaderHero);
         }
 
         [Theory]
