@@ -110,7 +110,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
         public static void StartBattle()
         {
             StartBattleAction.Apply(Current._attackerParty, Current._defenderParty);
-            Current._mapEvent = MapEvent.PlayerMapEvent;
+            Init();
         }
 
         public static void SetMeetingDone()
