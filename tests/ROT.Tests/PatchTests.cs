@@ -101,6 +101,7 @@ namespace ROT.Tests
         {
             Assert.Contains("[menu taken_prisoner]", Play("battle party_lord_of_ROTclan_126", "endbattle lose"));
             Assert.True(Hero.MainHero.IsActive);
+            Assert.Equal(1, MobileParty.MainParty.MemberRoster.TotalManCount);
             Assert.NotEqual("taken_prisoner", Campaign.Current.CurrentMenuContext?.GameMenu.StringId);
         }
 

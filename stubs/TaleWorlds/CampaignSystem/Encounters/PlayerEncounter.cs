@@ -253,9 +253,11 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _mapEventState = PlayerEncounterState.CaptureHeroes;
         }
 
-        // The player's side is beaten: the winners' leading party takes the player prisoner.
+        // The player's side is beaten: the player leaves the broken party and the winners' leading
+        // party takes the player prisoner.
         private void DoPlayerDefeat()
         {
+            PartyBase.MainParty.MemberRoster.RemoveTroop(CharacterObject.PlayerCharacter);
             TakePrisonerAction.Apply(Battle.Winner.LeaderParty, Hero.MainHero);
             GameMenu.ActivateGameMenu("taken_prisoner");
             _stateHandled = true;
