@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using SandBox;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -18,7 +19,7 @@ namespace Launcher
         public Verbs()
         {
             Add("help", "lists the verbs", _ => Help());
-            Add("start", "start <option>: starts a start-menu option, e.g. start Into the Realm", a => Host.StartOption(string.Join(" ", a)));
+            Add("start", "start <option> [culture <culture id>] [race <n>]: starts a start-menu option, e.g. start Into the Realm; a new game's character creation takes the culture and the race (its place in the races it prints, from 0) chosen, e.g. start Into the Realm culture whitewalker race 2 (a wight)", a => Start(a.ToList()));
             AddTimeVerbs();
             AddMenuVerbs();
             AddBattleVerbs();
@@ -55,6 +56,23 @@ namespace Launcher
             if (Campaign.Current != null && words[0] != "help")
             {
                 ApplicationTick(0f);
+            }
+        }
+
+        // The start-menu option, with the player's picks at character creation (none: the world's).
+        private static void Start(List<string> words)
+        {
+            int culture = words.IndexOf("culture"), race = words.IndexOf("race");
+            SandBoxGameManager.CultureChoice = culture >= 0 ? words[culture + 1] : null;
+            SandBoxGameManager.RaceChoice = race >= 0 ? int.Parse(words[race + 1]) : (int?)null;
+            try
+            {
+                Host.StartOption(string.Join(" ", words.Take(new[] { culture, race, words.Count }.Where(i => i >= 0).Min())));
+            }
+            finally
+            {
+                SandBoxGameManager.CultureChoice = null;
+                SandBoxGameManager.RaceChoice = null;
             }
         }
 

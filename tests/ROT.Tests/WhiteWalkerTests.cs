@@ -1,8 +1,5 @@
-using System;
-using System.IO;
 using HarmonyLib;
 using System.Linq;
-using SandBox;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
@@ -74,24 +71,8 @@ namespace ROT.Tests
         [Fact]
         public void PlayingAsAWightShowsItsPopupAtCharacterCreationsEndAndOffersAWalkerToServe()
         {
-            // The player's character and clan chosen as a wight of the White Walkers' culture, in a copy of the world.
-            string world = SandBoxGameManager.WorldXmlPath;
-            string wightWorld = Path.Combine(Path.GetTempPath(), "rot-wight-" + Guid.NewGuid() + ".xml");
-            File.WriteAllText(wightWorld, File.ReadAllText(world)
-                .Replace("<NPCCharacter id=\"main_hero\" name=\"Player\" occupation=\"Lord\" is_hero=\"true\" culture=\"Culture.vlandia\"", "<NPCCharacter id=\"main_hero\" name=\"Player\" occupation=\"Lord\" is_hero=\"true\" culture=\"Culture.whitewalker\" race=\"2\"")
-                .Replace("<Faction id=\"player_faction\" name=\"Player Clan\" owner=\"Hero.main_hero\" culture=\"Culture.vlandia\"", "<Faction id=\"player_faction\" name=\"Player Clan\" owner=\"Hero.main_hero\" culture=\"Culture.whitewalker\""));
-            string output;
-            try
-            {
-                SandBoxGameManager.WorldXmlPath = wightWorld;
-                output = Play("start Into the Realm");
-            }
-            finally
-            {
-                SandBoxGameManager.WorldXmlPath = world;
-                File.Delete(wightWorld);
-            }
-
+            // The player's character chosen at character creation as a wight of the White Walkers' culture.
+            string output = Play("start Into the Realm culture whitewalker race 2");
             Assert.Contains("[inquiry] Playing as a Wight", output);
             Assert.All(Kingdom.All, k => Assert.True(FactionManager.IsAtWarAgainstFaction(Clan.PlayerClan, k)));
             Assert.False(FactionManager.IsAtWarAgainstFaction(Clan.PlayerClan, WhiteWalkers));

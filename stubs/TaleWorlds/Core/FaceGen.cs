@@ -1,12 +1,22 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System;
+using System.Linq;
+using System.Xml;
 using TaleWorlds.ObjectSystem;
 
 namespace TaleWorlds.Core
 {
     public static class FaceGen
     {
-        private static readonly string[] _raceNames = { "human" };
+        private static string[] _raceNames = { "human" };
+
+        // The races the modules' skins declare, in their order, read before the objects that name them;
+        // a world declaring none keeps the one human race.
+        internal static void ReadRaces(XmlDocument world)
+        {
+            string[] races = world.SelectNodes("/Objects/Race/@id").Cast<XmlNode>().Select(n => n.Value).ToArray();
+            _raceNames = races.Length > 0 ? races : _raceNames;
+        }
 
         public static string[] GetRaceNames()
         {

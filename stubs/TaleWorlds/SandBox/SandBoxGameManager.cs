@@ -36,6 +36,12 @@ namespace SandBox
         // names the player's character with the id "main_hero".
         public static string WorldXmlPath { get; set; }
 
+        // The player's picks at character creation: a culture id and a race's place in the race selector
+        // (none: the world's for the player's character).
+        public static string CultureChoice { get; set; }
+
+        public static int? RaceChoice { get; set; }
+
         protected override void OnNewGameStarted()
         {
             MBObjectManager objectManager = MBObjectManager.Init();
@@ -61,6 +67,7 @@ namespace SandBox
             Campaign campaign = new Campaign();
             Game game = new Game(campaign, objectManager);
             CampaignGameStarter starter = CreateStarter(campaign, game);
+            FaceGen.ReadRaces(MBObjectManager.CreateDocumentFromXmlFile(WorldXmlPath, null));
             objectManager.LoadXml(WorldXmlPath);
             CreatePlayer();
             CreateCharacter(game);
@@ -120,16 +127,19 @@ namespace SandBox
             hero.PartyBelongedTo = party;
         }
 
-        // Character creation as the player passes it with the world's choices: the culture stage with
-        // the player's culture, then the face generator's race selector.
+        // Character creation as the player passes it with the player's choices (or the world's): the culture
+        // stage with the culture, given to the player's character and clan, then the face generator's race
+        // selector, whose selected race the character takes.
         private static void CreateCharacter(Game game)
         {
             var content = new CharacterCreationContentBase();
-            content.SetSelectedCulture(CharacterObject.PlayerCharacter.Culture);
+            content.SetSelectedCulture(CultureChoice != null ? MBObjectManager.Instance.GetObject<CultureObject>(CultureChoice) ?? throw new ArgumentException("no culture " + CultureChoice) : CharacterObject.PlayerCharacter.Culture);
             game.GameStateManager.PushState(new CharacterCreationState(content));
             new CharacterCreationCultureStageVM().OnCultureSelection(new CharacterCreationCultureVM(content.GetSelectedCulture()));
-            var faceGen = new FaceGenVM { RaceSelector = new SelectorVM<SelectorItemVM>(FaceGen.GetRaceNames(), CharacterObject.PlayerCharacter.Race, null) };
-            Console.WriteLine("[character creation] culture " + CharacterObject.PlayerCharacter.Culture?.Name + ", races: "
+            CharacterObject.PlayerCharacter.Culture = Clan.PlayerClan.Culture = content.GetSelectedCulture();
+            var faceGen = new FaceGenVM { RaceSelector = new SelectorVM<SelectorItemVM>(FaceGen.GetRaceNames(), RaceChoice ?? CharacterObject.PlayerCharacter.Race, null) };
+            CharacterObject.PlayerCharacter.Race = faceGen.RaceSelector.SelectedIndex;
+            Console.WriteLine("[character creation] culture " + CharacterObject.PlayerCharacter.Culture?.Name + ", race " + faceGen.RaceSelector.SelectedItem?.StringItem + "; races: "
                 + string.Join(", ", faceGen.RaceSelector.ItemList.Select(r => r.StringItem + (r.CanBeSelected ? "" : " (locked)"))));
             game.GameStateManager.PopState();
         }
