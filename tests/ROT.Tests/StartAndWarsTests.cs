@@ -188,7 +188,11 @@ namespace ROT.Tests
         [Fact]
         public void StorylineWarsSettingsButtonOpensThePopupOnce()
         {
-            Assert.Contains("[StorylineWarsPopup]\n  TitleText: Edit Storyline Wars", Play("setting Storyline Wars").Replace("\r", ""));
+            // A dead leader is bound as not alive, a living one as alive.
+            string shown = Play("kill lord_of_clan_vlandia_3", "setting Storyline Wars").Replace("\r", "");
+            Assert.Contains("[StorylineWarsPopup]\n  TitleText: Edit Storyline Wars", shown);
+            Assert.Contains("NameText: Lord Arryn\n  IsAlive: False", shown);
+            Assert.Contains("NameText: Tywin Lannister\n  IsAlive: True", shown);
             MultiSelectionQueryPopUpVM popup = Popup;
             Assert.Equal(Wars.OrderBy(w => w.StartDay), popup.InquiryElements.Select(e => e.InquiryElement.Identifier));
 

@@ -73,7 +73,7 @@ namespace TaleWorlds.GauntletUI.Data
             return true;
         }
 
-        // Prints every "@Property" bound to a text attribute (Text, IntText, ...) or to IsSelected and each named button,
+        // Prints every "@Property" bound to a text attribute (Text, IntText, ...) or to a flag (IsSelected, IsEnabled, ...) and each named button,
         // following DataSource="{Property}" into sub view models and numbered list rows.
         private void PrintBindings(XmlElement element, object context)
         {
@@ -84,7 +84,7 @@ namespace TaleWorlds.GauntletUI.Data
             foreach (XmlAttribute attribute in element.Attributes)
             {
                 string value = attribute.Value.Trim();
-                if (value.StartsWith("@") && (attribute.Name.EndsWith("Text") || attribute.Name == "IsSelected"))
+                if (value.StartsWith("@") && (attribute.Name.EndsWith("Text") || attribute.Name.StartsWith("Is")))
                 {
                     Console.WriteLine("  " + value.Substring(1) + ": " + ReadPath(context, value.Substring(1)));
                 }
