@@ -5,7 +5,6 @@ using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.Core;
 using TaleWorlds.MountAndBlade;
-using TaleWorlds.ObjectSystem;
 using Xunit;
 
 namespace ROT.Tests
@@ -71,9 +70,10 @@ namespace ROT.Tests
         [Fact]
         public void ADragonDoesNotMeetAnUpgradesMountRequirement()
         {
-            MobileParty.MainParty.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("rot_squire"), 3);
-            Assert.Contains("Squire x3, upgrade to Rider (needs horse) unavailable", Play("give rot_young_dragon", "party"));
-            Assert.Contains("Squire x3, upgrade to Rider (needs horse)\n", Play("give rot_palfrey", "party").Replace("\r", ""));
+            // Recruited levies can become riders, who need a horse.
+            Play("wait 24", "recruit main town_B2");
+            Assert.Contains("Levy x6, upgrade to Footman, upgrade to Rider (needs horse) unavailable", Play("give rot_young_dragon", "party"));
+            Assert.Contains("Levy x6, upgrade to Footman, upgrade to Rider (needs horse)\n", Play("give rot_palfrey", "party").Replace("\r", ""));
         }
 
         [Fact]
