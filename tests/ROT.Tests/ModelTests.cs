@@ -246,7 +246,7 @@ namespace ROT.Tests
         [Fact]
         public void ALineWithARecordingNamedAfterItsIdIsVoicedFromTheModule()
         {
-            string file = Path.Combine(Utilities.GetFullModulePath("ROT-Content"), "ModuleData/ROTVoiceovers/ROTDQvppNYY.ogg");
+            string file = Path.Combine(Utilities.GetFullModulePath("ROT-Content"), "ModuleData/ROTVoiceovers/ROTixFychgd.ogg");
             Directory.CreateDirectory(Path.GetDirectoryName(file));
             File.WriteAllText(file, "");
             try

@@ -74,6 +74,8 @@ namespace ROT.Tests
             Assert.True(defender.Ai.IsDisabled);
             Army army = leader.Army;
             Assert.True(army.Parties.Count > 1);
+            // The army musters by the seat's walls (Davos a little off King's Landing's shore).
+            Assert.All(army.Parties, p => Assert.True(p.Position2D.Distance(seat.Position2D) < 25f, p.Name + " musters at " + p.Position2D));
             Assert.Equal(AiBehavior.BesiegeSettlement, leader.DefaultBehavior);
 
             // The player joins the besiegers; the camp is ready a day later.

@@ -1,6 +1,8 @@
 using HarmonyLib;
 using System.Linq;
+using ROT.Misc;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.ObjectSystem;
@@ -48,14 +50,18 @@ namespace ROT.Tests
             MobileParty walker = Party("party_white_walker_1");
             MobileParty nightKing = Party("party_lord_of_ROTclan_126");
             walker.MemberRoster.AddToCounts(Wight, 500);
-            Play("wait 1");
-            Assert.Equal(AiBehavior.None, walker.DefaultBehavior);
 
-            // Nothing in this world lies beyond the Wall, so the invasion starts on the first day; the Night King's 300 stay.
+            // Before the invasion the Walkers patrol beyond the Wall, where Hardhome is the Free Folk's until day 500.
             Play("days 1");
-            Assert.Equal(AiBehavior.None, nightKing.DefaultBehavior);
+            Assert.Equal(AiBehavior.PatrolAroundPoint, walker.DefaultBehavior);
+            Assert.True(walker.TargetSettlement.Position2D.IsBeyondTheWall());
+
+            // With all beyond the Wall theirs the invasion starts at the day's end: the Wall is the first target; the Night King's 300 stay.
+            ChangeOwnerOfSettlementAction.ApplyByDefault(nightKing.LeaderHero, Settlement.Find("town_S7"));
+            Play("days 1", "wait 1");
+            Assert.NotEqual(AiBehavior.BesiegeSettlement, nightKing.DefaultBehavior);
             Assert.Equal(AiBehavior.BesiegeSettlement, walker.DefaultBehavior);
-            Assert.Equal("ROT_town9", walker.TargetSettlement.StringId);
+            Assert.Equal("ROT_castle60", walker.TargetSettlement.StringId);
         }
 
         [Fact]
