@@ -1,9 +1,8 @@
-using System;
-using System.IO;
 using HarmonyLib;
 using System.Linq;
-using SandBox;
+using ROT.Misc;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.ObjectSystem;
@@ -51,14 +50,18 @@ namespace ROT.Tests
             MobileParty walker = Party("party_white_walker_1");
             MobileParty nightKing = Party("party_lord_of_ROTclan_126");
             walker.MemberRoster.AddToCounts(Wight, 500);
-            Play("wait 1");
-            Assert.Equal(AiBehavior.None, walker.DefaultBehavior);
 
-            // Nothing in this world lies beyond the Wall, so the invasion starts on the first day; the Night King's 300 stay.
+            // Before the invasion the Walkers patrol beyond the Wall, where Hardhome is the Free Folk's until day 500.
             Play("days 1");
-            Assert.Equal(AiBehavior.None, nightKing.DefaultBehavior);
+            Assert.Equal(AiBehavior.PatrolAroundPoint, walker.DefaultBehavior);
+            Assert.True(walker.TargetSettlement.Position2D.IsBeyondTheWall());
+
+            // With all beyond the Wall theirs the invasion starts at the day's end: the Wall is the first target; the Night King's 300 stay.
+            ChangeOwnerOfSettlementAction.ApplyByDefault(nightKing.LeaderHero, Settlement.Find("town_S7"));
+            Play("days 1", "wait 1");
+            Assert.NotEqual(AiBehavior.BesiegeSettlement, nightKing.DefaultBehavior);
             Assert.Equal(AiBehavior.BesiegeSettlement, walker.DefaultBehavior);
-            Assert.Equal("ROT_town9", walker.TargetSettlement.StringId);
+            Assert.Equal("ROT_castle60", walker.TargetSettlement.StringId);
         }
 
         [Fact]
@@ -74,24 +77,8 @@ namespace ROT.Tests
         [Fact]
         public void PlayingAsAWightShowsItsPopupAtCharacterCreationsEndAndOffersAWalkerToServe()
         {
-            // The player's character and clan chosen as a wight of the White Walkers' culture, in a copy of the world.
-            string world = SandBoxGameManager.WorldXmlPath;
-            string wightWorld = Path.Combine(Path.GetTempPath(), "rot-wight-" + Guid.NewGuid() + ".xml");
-            File.WriteAllText(wightWorld, File.ReadAllText(world)
-                .Replace("<NPCCharacter id=\"main_hero\" name=\"Player\" occupation=\"Lord\" is_hero=\"true\" culture=\"Culture.vlandia\"", "<NPCCharacter id=\"main_hero\" name=\"Player\" occupation=\"Lord\" is_hero=\"true\" culture=\"Culture.whitewalker\" race=\"2\"")
-                .Replace("<Faction id=\"player_faction\" name=\"Player Clan\" owner=\"Hero.main_hero\" culture=\"Culture.vlandia\"", "<Faction id=\"player_faction\" name=\"Player Clan\" owner=\"Hero.main_hero\" culture=\"Culture.whitewalker\""));
-            string output;
-            try
-            {
-                SandBoxGameManager.WorldXmlPath = wightWorld;
-                output = Play("start Into the Realm");
-            }
-            finally
-            {
-                SandBoxGameManager.WorldXmlPath = world;
-                File.Delete(wightWorld);
-            }
-
+            // The player's character chosen at character creation as a wight of the White Walkers' culture.
+            string output = Play("start Into the Realm culture whitewalker race 2");
             Assert.Contains("[inquiry] Playing as a Wight", output);
             Assert.All(Kingdom.All, k => Assert.True(FactionManager.IsAtWarAgainstFaction(Clan.PlayerClan, k)));
             Assert.False(FactionManager.IsAtWarAgainstFaction(Clan.PlayerClan, WhiteWalkers));
