@@ -31,8 +31,8 @@ namespace Launcher
             Add("talk", "talk <hero or character id>: opens a conversation (e.g. with a hero, a castellan, a trader)", a => Talk(a[0]));
             Add("say", "say <n>: chooses line n in the conversation", a => RequireCampaign().ConversationManager.ChoosePlayerOption(int.Parse(a[0])));
             Add("answer", "answer yes|no|<n>[,<n>...]|<text>: answers the open inquiry; on a popup of rows (the storyline wars) clicks rows n... then Done, or no: Cancel", a => Answer(a));
-            Add("enter", "enter <settlement id>: the main party enters a settlement and its menu opens (a besieged one offers to join the siege)", a => Enter(a[0]));
-            Add("leave", "leave: the main party leaves its settlement", _ => Leave());
+            Add("enter", "enter <settlement id> [party or hero id]: the main party enters a settlement and its menu opens (a besieged one offers to join the siege), or another party enters it", a => Enter(a[0], a.Length > 1 ? a[1] : "main"));
+            Add("leave", "leave [party or hero id]: the main party (or another party) leaves its settlement", a => Leave(a.Length > 0 ? a[0] : "main"));
         }
 
         private static void Menu(string[] args)
@@ -137,11 +137,18 @@ namespace Launcher
             movie.Click(cancel ? "ExecuteNegativeAction" : "ExecuteAffirmativeAction");
         }
 
-        private static void Enter(string settlementId)
+        private static void Enter(string settlementId, string partyId)
         {
             Settlement settlement = FindSettlement(settlementId);
-            MobileParty party = MobileParty.MainParty;
+            MobileParty party = FindParty(partyId);
             party.Position2D = settlement.GatePosition;
+            if (!party.IsMainParty)
+            {
+                Console.WriteLine("[map] " + party.Name + " enters " + settlement.Name);
+                EnterSettlementAction.ApplyForParty(party, settlement);
+                return;
+            }
+
             EncounterManager.StartSettlementEncounter(party, settlement);
             if (settlement.IsUnderSiege && party.BesiegerCamp == null)
             {
@@ -163,8 +170,16 @@ namespace Launcher
             GameMenu.ActivateGameMenu(settlement.IsCastle ? (enemy ? "castle_outside" : "castle") : settlement.IsVillage ? "village" : enemy ? "town_outside" : "town");
         }
 
-        private static void Leave()
+        private static void Leave(string partyId)
         {
+            MobileParty party = FindParty(partyId);
+            if (!party.IsMainParty)
+            {
+                Console.WriteLine("[map] " + party.Name + " leaves " + party.CurrentSettlement?.Name);
+                LeaveSettlementAction.ApplyForParty(party);
+                return;
+            }
+
             RequireCampaign().GameMenuManager.ExitAll();
             LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
             PlayerEncounter.LeaveSettlement();

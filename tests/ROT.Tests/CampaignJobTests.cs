@@ -175,6 +175,7 @@ namespace ROT.Tests
             var templates = CharacterObject.All.Where(c => c.Occupation == Occupation.Wanderer && c.StringId.StartsWith("ROTwanderer")).ToList();
             Assert.Equal(2, templates.Count);
             Play("wait 48");
+            Assert.Single(Hero.AllAliveHeroes, h => h.Template?.StringId == "spc_wanderer_empire_0");
             foreach (CharacterObject template in templates)
             {
                 Hero wanderer = Assert.Single(Hero.AllAliveHeroes, h => h.Template == template);
@@ -243,9 +244,12 @@ namespace ROT.Tests
         public void AiHeroesMarryOnTheDailyTickButNotTheModulesUnmarriableHeroes()
         {
             Play("wait 24");
+            int firstDay = Hero.AllAliveHeroes.Count(h => h.Spouse != null);
+            Play("days 4");
             var married = Hero.AllAliveHeroes.Where(h => h.Spouse != null).ToList();
-            Assert.True(married.Count > 20);
+            Assert.True(firstDay < 20 && married.Count > firstDay);
             Assert.All(married, h => Assert.Same(h, h.Spouse.Spouse));
+            Assert.All(married, h => Assert.NotEqual(h.IsFemale, h.Spouse.IsFemale));
             Assert.DoesNotContain(married, h => h.Clan == Clan.PlayerClan || h.Clan?.Kingdom?.StringId == "nightswatch" || h.Clan?.StringId == "ROTclan_126");
             string[] unmarriable = { "lord_1_14", "lord_1_47", "lord_1_12", "ROTlord_2", "lord_2_3", "ROTlord_3", "lord_4_21", "lord_S9_l", "ROTlord_4", "lord_S9_u", "ROTlord_6", "ROTlord_5" };
             Assert.DoesNotContain(married, h => unmarriable.Contains(h.StringId));

@@ -3,7 +3,6 @@ using System.Linq;
 using HarmonyLib;
 using ROT.CampaignBehaviors;
 using TaleWorlds.CampaignSystem;
-using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
 using TaleWorlds.Core;
@@ -152,13 +151,14 @@ namespace ROT.Tests
         {
             Enlist();
             Settlement castleBlack = Settlement.Find("town_B5");
-            EnterSettlementAction.ApplyForParty(Jeor.PartyBelongedTo, castleBlack);
-            Assert.Contains("enter_settlement: Enter Castle Black", Play("wait 1"));
+            Assert.Contains("enter_settlement: Enter Castle Black", Play("enter town_B5 lord_5_3", "wait 1"));
             Assert.Null(MobileParty.MainParty.CurrentSettlement);
+            Play("option enter_settlement");
+            Assert.Equal(castleBlack, MobileParty.MainParty.CurrentSettlement);
 
-            LeaveSettlementAction.ApplyForParty(Jeor.PartyBelongedTo);
-            Assert.Contains("wait_in_towns: Pause in Towns: Yes", Play("wait 1", "option wait_in_towns"));
-            EnterSettlementAction.ApplyForParty(Jeor.PartyBelongedTo, castleBlack);
+            Assert.Contains("wait_in_towns: Pause in Towns: Yes", Play("leave lord_5_3", "option town_leave", "wait 1", "option wait_in_towns"));
+            Assert.Null(MobileParty.MainParty.CurrentSettlement);
+            Play("enter town_B5 lord_5_3");
             Assert.Equal(castleBlack, MobileParty.MainParty.CurrentSettlement);
             Assert.Equal("town", Campaign.Current.CurrentMenuContext.GameMenu.StringId);
         }

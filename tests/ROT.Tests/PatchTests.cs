@@ -148,6 +148,16 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void OnPatrolTheEnlistedLordEngagesAWeakerEnemyNearbyAndAWalkerPartyHoldsRatherThanHeadOntoAFord()
+        {
+            Enlist("lord_5_3");
+            Hero.Find("lord_5_3").PartyBelongedTo.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("levy"), 20);
+            Assert.Contains("order EngageParty Mance Rayder's Party", Play("enter town_B5 lord_5_3", "leave lord_5_3", "enter town_B5 lord_2_3", "leave lord_2_3", "wait 1", "show party lord_5_3"));
+            ChangeOwnerOfSettlementAction.ApplyByGift(Settlement.Find("town_V2"), Hero.Find("white_walker_1"));
+            Assert.Contains("order PatrolAroundPoint Riverrun, heading to (425, 625)", Play("days 1", "enter ROT_castle19 lord_of_ROTclan_126", "leave lord_of_ROTclan_126", "wait 1", "show party lord_of_ROTclan_126"));
+        }
+
+        [Fact]
         public void OnAFordPartiesSailSilentlyAtTheWaterLevelAsBoatsOfTheirSizeAndACaravanBattleThereSetsNoCaravanUp()
         {
             string output = Play("enter town_V2", "leave", "siege party_lord_4_14 town_V2", "wait 1", "show party main", "show party party_lord_4_14", "show party caravan_1");

@@ -52,11 +52,11 @@ namespace ROT.Tests
             MobileParty nightKing = Party("party_lord_of_ROTclan_126");
             walker.MemberRoster.AddToCounts(Wight, 500);
             Play("wait 1");
-            Assert.Equal(AiBehavior.None, walker.DefaultBehavior);
+            Assert.NotEqual(AiBehavior.BesiegeSettlement, walker.DefaultBehavior);
 
             // Nothing in this world lies beyond the Wall, so the invasion starts on the first day; the Night King's 300 stay.
             Play("days 1");
-            Assert.Equal(AiBehavior.None, nightKing.DefaultBehavior);
+            Assert.NotEqual(AiBehavior.BesiegeSettlement, nightKing.DefaultBehavior);
             Assert.Equal(AiBehavior.BesiegeSettlement, walker.DefaultBehavior);
             Assert.Equal("ROT_town9", walker.TargetSettlement.StringId);
         }

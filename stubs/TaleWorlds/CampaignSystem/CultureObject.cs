@@ -1,6 +1,7 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Xml;
 using TaleWorlds.Core;
+using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.ObjectSystem;
 
@@ -26,6 +27,8 @@ namespace TaleWorlds.CampaignSystem
 
         public CharacterObject MilitiaVeteranSpearman { get; private set; }
 
+        public MBList<CharacterObject> NotableAndWandererTemplates { get; } = new MBList<CharacterObject>();
+
         public override void Deserialize(MBObjectManager objectManager, XmlNode node)
         {
             base.Deserialize(objectManager, node);
@@ -37,6 +40,10 @@ namespace TaleWorlds.CampaignSystem
             MilitiaSpearman = objectManager.ReadObjectReferenceFromXml<CharacterObject>("militia_spearman", node);
             MilitiaVeteranArcher = objectManager.ReadObjectReferenceFromXml<CharacterObject>("militia_veteran_archer", node);
             MilitiaVeteranSpearman = objectManager.ReadObjectReferenceFromXml<CharacterObject>("militia_veteran_spearman", node);
+            foreach (XmlNode template in node.SelectNodes("notable_and_wanderer_templates/template"))
+            {
+                NotableAndWandererTemplates.Add(objectManager.ReadObjectReferenceFromXml<CharacterObject>("name", template));
+            }
         }
 
         public override string ToString()

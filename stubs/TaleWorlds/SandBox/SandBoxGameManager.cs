@@ -160,7 +160,7 @@ namespace SandBox
         {
             CampaignBehaviorBase[] behaviors =
             {
-                new AiVisitSettlementBehavior(), new BanditsCampaignBehavior(), new CompanionsCampaignBehavior(),
+                new AiVisitSettlementBehavior(), new AiPatrollingBehavior(), new BanditsCampaignBehavior(), new CompanionsCampaignBehavior(),
                 new CraftingCampaignBehavior(), new DiplomaticBartersBehavior(), new EncounterGameMenuBehavior(),
                 new FactionDiscontinuationCampaignBehavior(), new FindingItemOnMapBehavior(), new FoodConsumptionBehavior(),
                 new HeroSpawnCampaignBehavior(), new LordConversationsCampaignBehavior(), new MarriageOfferCampaignBehavior(),

@@ -1,7 +1,9 @@
 // Plain stand-in for the host game (TaleWorlds engine), written from the module's callers.
 using System.Collections.Generic;
 using System.Linq;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.Core;
 
 namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 {
@@ -13,6 +15,7 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
 
         public override void RegisterEvents()
         {
+            CampaignEvents.OnSessionLaunchedEvent.AddNonSerializedListener(this, InitializeCompanionTemplateList);
             CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, TrySpawnNewCompanion);
             CampaignEvents.DailyTickEvent.AddNonSerializedListener(this, WeeklyTick);
         }
@@ -20,6 +23,13 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         public override void SyncData(IDataStore dataStore)
         {
             dataStore.SyncData("_aliveCompanionTemplates", ref _aliveCompanionTemplates);
+        }
+
+        // The wanderer templates of every culture in the world.
+        private void InitializeCompanionTemplateList(CampaignGameStarter starter)
+        {
+            _companionTemplates.Clear();
+            _companionTemplates.AddRange(Campaign.Current.ObjectManager.GetObjectTypeList<CultureObject>().SelectMany(c => c.NotableAndWandererTemplates).Where(t => t.Occupation == Occupation.Wanderer));
         }
 
         private void TrySpawnNewCompanion()
@@ -55,6 +65,9 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             CharacterObject template = GetCompanionTemplateToSpawn();
             if (template != null && settlement != null)
             {
+                Hero hero = HeroCreator.CreateSpecialHero(template, settlement);
+                hero.ChangeState(Hero.CharacterStates.Active);
+                EnterSettlementAction.ApplyForCharacterOnly(hero, settlement);
                 _aliveCompanionTemplates.Add(template);
             }
         }

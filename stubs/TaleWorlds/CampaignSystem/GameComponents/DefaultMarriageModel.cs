@@ -33,10 +33,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return clan != null;
         }
 
-        // Two adults, both unmarried, of two different clans.
+        // A man and a woman, both adult and unmarried, of two different clans.
         public override bool IsCoupleSuitableForMarriage(Hero firstHero, Hero secondHero)
         {
-            return IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
+            return firstHero.IsFemale != secondHero.IsFemale && IsSuitableForMarriage(firstHero) && IsSuitableForMarriage(secondHero) && firstHero.Clan != secondHero.Clan;
         }
 
         public override bool IsSuitableForMarriage(Hero hero)
@@ -44,9 +44,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return hero.IsAlive && hero.Spouse == null && hero.Age >= (hero.IsFemale ? MinimumMarriageAgeFemale : MinimumMarriageAgeMale);
         }
 
+        // A suitable couple marries on a given day with a small chance.
         public override float NpcCoupleMarriageChance(Hero firstHero, Hero secondHero)
         {
-            return IsCoupleSuitableForMarriage(firstHero, secondHero) ? 1f : 0f;
+            return IsCoupleSuitableForMarriage(firstHero, secondHero) ? 0.02f : 0f;
         }
 
         public override bool ShouldNpcMarriageBetweenClansBeAllowed(Clan consideringClan, Clan targetClan)

@@ -34,7 +34,7 @@ namespace TaleWorlds.CampaignSystem.Party
         }
 
         // The party's hourly think: the behaviours scored for it in the AI hourly tick, of which the
-        // best becomes its order.
+        // best becomes its order; a patrol's next point becomes its target.
         internal void HourlyTick()
         {
             if (IsDisabled || DoNotMakeNewDecisions || _mobileParty.IsMainParty)
@@ -49,6 +49,11 @@ namespace TaleWorlds.CampaignSystem.Party
                 _mobileParty.DefaultBehavior = best.AiBehavior;
                 _mobileParty.TargetSettlement = best.Party as Settlement;
                 _mobileParty.TargetParty = best.Party as MobileParty;
+            }
+            if (_mobileParty.DefaultBehavior == AiBehavior.PatrolAroundPoint && _mobileParty.TargetSettlement != null)
+            {
+                GetPatrolBehavior(out _, out Vec2 patrolTargetPoint, out _, _mobileParty.TargetSettlement.GatePosition);
+                _mobileParty.AiBehaviorTarget = patrolTargetPoint;
             }
         }
 
