@@ -109,7 +109,6 @@ namespace Launcher
             Settlement settlement = FindSettlement(settlementId);
             party.Position2D = settlement.GatePosition;
             new SiegeEvent(settlement, party);
-            Console.WriteLine("[siege] " + party.Name + " besieges " + settlement.Name);
         }
 
         private static void Join(string kingdomId, bool rule)

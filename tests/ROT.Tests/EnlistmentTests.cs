@@ -51,7 +51,7 @@ namespace ROT.Tests
             string output = Enlist();
 
             Assert.Contains("I want to enlist in the Night's Watch.", output);
-            Assert.Contains("[menu enlistment_wait] You are enlisted in Jeor Mormont's party.", output);
+            Assert.Contains("[menu enlistment_wait] You are enlisted in Jeor Mormont's party." + Environment.NewLine + "Currently Patrolling around ", output);
             Assert.Equal(1, MobileParty.MainParty.MemberRoster.TotalManCount);
             Assert.False(MobileParty.MainParty.IsVisible);
             Assert.Equal(Jeor.MapFaction, Traverse.Create(Quest).Property<Kingdom>("Kingdom").Value);

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using HarmonyLib;
+using MCM.Abstractions.Base;
 using MCM.Abstractions.Base.Global;
 using ROT.Misc;
 using TaleWorlds.CampaignSystem;
@@ -203,8 +204,9 @@ namespace ROT.Tests
             // The module looks for RBM once per process, so the launcher is run as a player runs it: RBM in its load order
             // before ROT-Content, and the RBM integration on in the settings file.
             string settings = Path.Combine(Path.GetTempPath(), "rot-rbm-" + Guid.NewGuid());
-            Directory.CreateDirectory(Path.Combine(settings, "RealmOfThrones"));
-            File.WriteAllText(Path.Combine(settings, "RealmOfThrones", "RealmOfThrones_v1.json"), "{\"RBMIntegration\": true}");
+            var module = (BaseSettings)Activator.CreateInstance(AccessTools.TypeByName("ROT.ROTSettingsMCM"));
+            Directory.CreateDirectory(Path.Combine(settings, module.FolderName));
+            File.WriteAllText(Path.Combine(settings, module.FolderName, module.Id + ".json"), "{\"RBMIntegration\": true}");
             var start = new ProcessStartInfo("mono", "Launcher.exe --modules Native,SandBoxCore,Sandbox,RBM,ROT-Core,ROT-Content")
             {
                 WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory, RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false

@@ -19,13 +19,14 @@ namespace ROT.Tests
         [Fact]
         public void ModuleLoadPatchesEveryHarmonyPatchClassAndTheRunTimePatches()
         {
+            string harmonyId = ((Harmony)AccessTools.Field(typeof(SubModule), "_harmony").GetValue(Launcher.Host.SubModule)).Id;
             var patchClasses = new HashSet<Type>();
             foreach (MethodBase original in Harmony.GetAllPatchedMethods())
             {
                 Patches info = Harmony.GetPatchInfo(original);
                 foreach (Patch patch in info.Prefixes.Concat(info.Postfixes).Concat(info.Transpilers).Concat(info.Finalizers))
                 {
-                    if (patch.owner == "realmofthrones.core")
+                    if (patch.owner == harmonyId)
                     {
                         patchClasses.Add(patch.PatchMethod.DeclaringType);
                     }

@@ -164,7 +164,9 @@ namespace ROT.Tests
         {
             Enlist("lord_5_3");
             Hero.Find("lord_5_3").PartyBelongedTo.MemberRoster.AddToCounts(MBObjectManager.Instance.GetObject<CharacterObject>("levy"), 20);
-            Assert.Contains("order EngageParty Mance Rayder's Party", Play("enter town_B5 lord_5_3", "leave lord_5_3", "enter town_B5 lord_2_3", "leave lord_2_3", "wait 1", "show party lord_5_3"));
+            string engaged = Play("enter town_B5 lord_5_3", "leave lord_5_3", "enter town_B5 lord_2_3", "leave lord_2_3", "wait 1", "show party lord_5_3");
+            Assert.Contains("order EngageParty Mance Rayder's Party", engaged);
+            Assert.Contains("Currently Engaging Mance Rayder's Party", engaged);
             // All beyond the Wall the Walkers', the invasion starts and their parties may stay south of it.
             ChangeOwnerOfSettlementAction.ApplyByGift(Settlement.Find("town_S7"), Hero.Find("white_walker_1"));
             ChangeOwnerOfSettlementAction.ApplyByGift(Settlement.Find("town_V2"), Hero.Find("white_walker_1"));

@@ -47,8 +47,9 @@ namespace ROT.Tests
             Assert.Contains("EventTitle: " + title, Play("days 1"));
             Assert.True(Event(chain + "SiegeEvent").IsActive);
 
-            // Nobody joins: the assault is fought out without the player, and the outcome follows.
-            Play("press ExecuteDone", "wait 1", "siege " + leaderId + " " + seatId, "days 40");
+            // Nobody joins: the leader lays the siege himself, the assault is fought out within its night, and the outcome follows.
+            Assert.Contains("[siege] " + Lord(leaderId).PartyBelongedTo.Name + " besieges " + Settlement.Find(seatId).Name, Play("press ExecuteDone", "wait 2"));
+            Play("days 5");
             Assert.False(Event(chain + "SiegeEvent").IsActive);
             Assert.Equal(1, Event(chain + "Event").TotalEvents);
         }

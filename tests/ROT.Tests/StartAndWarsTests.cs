@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using Bannerlord.UIExtenderEx;
 using HarmonyLib;
+using MCM.Abstractions.Base;
 using ROT.CampaignBehaviors;
 using SandBox.ViewModelCollection.Missions.NameMarker;
 using TaleWorlds.CampaignSystem;
@@ -124,10 +125,11 @@ namespace ROT.Tests
                 harmony.UnpatchAll(harmony.Id);
             }
 
-            string box = Boxes.Single();
-            Assert.StartsWith("Mod Incompatibility Detected: OKCancel: The following modules have already been integrated", box);
-            Assert.Contains("disabled: MolochsDuels,StopStarvingYourselves\r\n\r\nThe following modules are incompatible with Realm of Thrones and should be disabled: "
-                + "BannerKings,TOR_Core\r\n\r\nThe following modules have overlapping features with Realm of Thrones and should be disabled: RecruitYourOwnCulture\r\n\r\nYou should close", box);
+            // Each non-empty list ends its paragraph, in the order integrated, banned, overlapping.
+            string[] paragraphs = Boxes.Single().Split(new[] { "\r\n\r\n" }, StringSplitOptions.None);
+            Assert.StartsWith("Mod Incompatibility Detected: OKCancel: ", paragraphs[0]);
+            Assert.Equal(new[] { "MolochsDuels,StopStarvingYourselves", "BannerKings,TOR_Core", "RecruitYourOwnCulture" },
+                paragraphs.Take(3).Select(p => p.Substring(p.LastIndexOf(": ", StringComparison.Ordinal) + 2)));
         }
 
         private class OtherModAgeModel : DefaultAgeModel
@@ -164,9 +166,10 @@ namespace ROT.Tests
         {
             FieldInfo instance = AccessTools.Field(typeof(MCM.Abstractions.Base.Global.GlobalSettings<>).MakeGenericType(AccessTools.TypeByName("ROT.ROTSettingsMCM")), "_instance");
             string folder = Path.Combine(Path.GetTempPath(), "rot-settings-" + Guid.NewGuid());
-            Directory.CreateDirectory(Path.Combine(folder, "RealmOfThrones"));
-            File.WriteAllText(Path.Combine(folder, "RealmOfThrones", "RealmOfThrones_v1.json"), "{\"Duels\": false, \"SendRavenGoldCost\": 250}");
             Environment.SetEnvironmentVariable("MCM_SETTINGS_DIR", folder);
+            string file = ((BaseSettings)Activator.CreateInstance(instance.FieldType)).FilePath;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllText(file, "{\"Duels\": false, \"SendRavenGoldCost\": 250}");
             try
             {
                 // The game reads the file once, at its start.

@@ -65,6 +65,15 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void UnshackledWalkerArmyOfFiveHundredMarchesOnHardhomeAndLaysItsSiege()
+        {
+            MobileParty walker = Party("party_white_walker_1");
+            walker.MemberRoster.AddToCounts(Wight, 500);
+            Assert.Contains("[siege] White Walker's Party besieges Hardhome", ModelTests.WithSetting("OthersAIShackles", false, () => Play("days 1")));
+            Assert.Equal("town_S7", walker.BesiegedSettlement.StringId);
+        }
+
+        [Fact]
         public void NightKingsDeathHandsTheWalkersCastlesToTheNearestHideoutsOwnerAndEndsTheirClan()
         {
             string output = Play("kill lord_of_ROTclan_126", "wait 1");

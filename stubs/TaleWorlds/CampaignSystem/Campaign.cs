@@ -137,8 +137,12 @@ namespace TaleWorlds.CampaignSystem
         {
             CampaignEvents.Instance = new CampaignEvents();
             CampaignEvents.HourlyTickEvent.AddNonSerializedListener(QuestManager, QuestManager.HourlyTick);
-            // Each party's AI thinks once an hour.
-            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(this, () => MobileParty.All.ToList().ForEach(p => p.Ai.HourlyTick()));
+            // Each party's AI thinks once an hour, and the party marches.
+            CampaignEvents.HourlyTickEvent.AddNonSerializedListener(this, () => MobileParty.All.ToList().ForEach(p =>
+            {
+                p.Ai.HourlyTick();
+                p.HourlyMove();
+            }));
         }
 
         protected void InitializeScenes()

@@ -28,9 +28,10 @@ namespace TaleWorlds.CampaignSystem.GameComponents
             return 1f;
         }
 
+        // Each healthy man of a side strikes once a round.
         public override (int, int) GetSimulationRoundsForBattle(MapEvent mapEvent, int numDefenders, int numAttackers)
         {
-            return (1, 1);
+            return (System.Math.Max(1, numDefenders), System.Math.Max(1, numAttackers));
         }
 
         public override int SimulateHit(CharacterObject strikerTroop, CharacterObject struckTroop, PartyBase strikerParty, PartyBase struckParty, float strikerAdvantage, MapEvent battle)

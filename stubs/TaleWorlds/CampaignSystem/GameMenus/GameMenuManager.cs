@@ -14,6 +14,8 @@ namespace TaleWorlds.CampaignSystem.GameMenus
 
         private readonly List<MenuContext> _contexts = new List<MenuContext>();
 
+        private string _shownText;
+
         // The host's and the modules' [GameMenuInitializationHandler] methods, by menu id.
         private static ILookup<string, MethodInfo> _initializationHandlers;
 
@@ -166,12 +168,18 @@ namespace TaleWorlds.CampaignSystem.GameMenus
                 menu.SetProgressOfWaitingInMenu(0f);
                 menu.OnWaitConsequence?.Invoke(args);
             }
+            // The host redraws a wait menu each frame: a text the tick changed is shown again.
+            if (CurrentMenuContext == context && context.GameMenu == menu && menu.MenuTitle.ToString() != _shownText)
+            {
+                Show(context);
+            }
         }
 
         public void Show(MenuContext context)
         {
             GameMenu menu = context.GameMenu;
-            Console.WriteLine("[menu " + menu.StringId + "] " + menu.MenuTitle);
+            _shownText = menu.MenuTitle.ToString();
+            Console.WriteLine("[menu " + menu.StringId + "] " + _shownText);
             int place = 0;
             foreach (GameMenuOption option in menu.MenuOptions)
             {
@@ -192,8 +200,13 @@ namespace TaleWorlds.CampaignSystem.GameMenus
             {
                 handler.Invoke(null, new object[] { args });
             }
-            // The menu is open: the modules may leave it or switch it at once.
+            // The menu is open: the modules may leave it or switch it at once. A wait menu's first
+            // frame ticks it before it is drawn.
             CampaignEventDispatcher.Instance.OnGameMenuOpened(args);
+            if (CurrentMenuContext == context && context.GameMenu == menu && menu.IsWaitMenu)
+            {
+                menu.OnTick?.Invoke(args, CampaignTime.Zero);
+            }
             if (CurrentMenuContext == context && context.GameMenu == menu)
             {
                 Show(context);

@@ -128,12 +128,30 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             }
         }
 
-        // One round of the host's battle simulation: a troop of each side strikes the other side;
-        // a side left with no healthy men has lost.
+        // One round of the host's battle simulation: each side strikes the other as many times as the
+        // combat simulation model gives it (the same strikes are printed once, counted); a side left
+        // with no healthy men has lost.
         internal void SimulateBattleRound()
         {
-            AttackerSide.SimulateHitOn(DefenderSide);
-            DefenderSide.SimulateHitOn(AttackerSide);
+            (int defenderStrikes, int attackerStrikes) = Campaign.Current.Models.CombatSimulationModel.GetSimulationRoundsForBattle(this,
+                DefenderSide.GetTotalHealthyTroopCountOfSide(), AttackerSide.GetTotalHealthyTroopCountOfSide());
+            var strikes = new List<(string Line, int Wounded)>();
+            for (int strike = 0; strike < System.Math.Max(attackerStrikes, defenderStrikes) && HasTroopsOnBothSides(); strike++)
+            {
+                if (strike < attackerStrikes)
+                {
+                    strikes.Add(AttackerSide.SimulateHitOn(DefenderSide, strike));
+                }
+                if (strike < defenderStrikes && HasTroopsOnBothSides())
+                {
+                    strikes.Add(DefenderSide.SimulateHitOn(AttackerSide, strike));
+                }
+            }
+            foreach (IGrouping<string, (string Line, int Wounded)> same in strikes.GroupBy(s => s.Line))
+            {
+                int wounded = same.Sum(s => s.Wounded);
+                System.Console.WriteLine("[battle] " + same.Key + (same.Count() > 1 ? " x" + same.Count() : "") + (wounded > 0 ? ", " + wounded + " wounded" : ""));
+            }
             if (!HasTroopsOnBothSides())
             {
                 FinishBattle(AttackerSide.GetTotalHealthyTroopCountOfSide() > 0 ? BattleSideEnum.Attacker : BattleSideEnum.Defender);

@@ -29,17 +29,19 @@ namespace TaleWorlds.CampaignSystem.MapEvents
 
         public float CasualtyStrength { get; set; }
 
-        // The side's first standing troop strikes the other side's last one; each 100 damage a side
-        // takes wounds one of its troops.
-        internal void SimulateHitOn(MapEventSide struckSide)
+        // The side's healthy men strike in turn (the strike's place among them; a place past them is no
+        // strike), each at the other side's last standing troop; each 100 damage a side takes wounds one
+        // of its troops. Returns what happened and how many were wounded.
+        internal (string, int) SimulateHitOn(MapEventSide struckSide, int strike)
         {
-            PartyBase strikerParty = Parties.Select(p => p.Party).FirstOrDefault(p => p.MemberRoster.TotalHealthyCount > 0);
+            var strikers = Parties.Select(p => p.Party).SelectMany(p => p.MemberRoster.Where(e => e.Number > e.WoundedNumber).Select(e => (Party: p, e.Character, Healthy: e.Number - e.WoundedNumber))).ToList();
             PartyBase struckParty = struckSide.Parties.Select(p => p.Party).LastOrDefault(p => p.MemberRoster.TotalHealthyCount > 0);
+            int place = strike;
+            (PartyBase strikerParty, CharacterObject striker, int _) = strikers.SkipWhile(s => (place -= s.Healthy) >= 0).FirstOrDefault();
             if (strikerParty == null || struckParty == null)
             {
-                return;
+                return (null, 0);
             }
-            CharacterObject striker = strikerParty.MemberRoster.First(e => e.Number > e.WoundedNumber).Character;
             CharacterObject struck = struckParty.MemberRoster.Last(e => e.Number > e.WoundedNumber).Character;
             CombatSimulationModel model = Campaign.Current.Models.CombatSimulationModel;
             (float defenderAdvantage, float attackerAdvantage) = model.GetBattleAdvantage(struckSide.MissionSide == BattleSideEnum.Defender ? struckParty : strikerParty,
@@ -51,7 +53,7 @@ namespace TaleWorlds.CampaignSystem.MapEvents
             {
                 struckParty.MemberRoster.AddToCounts(struckParty.MemberRoster.Last(e => e.Number > e.WoundedNumber).Character, 0, false, 1);
             }
-            System.Console.WriteLine("[battle] " + striker.Name + " of " + strikerParty.Name + " strikes " + struck.Name + " of " + struckParty.Name + " for " + damage + (wounded > 0 ? ", " + wounded + " wounded" : ""));
+            return (striker.Name + " of " + strikerParty.Name + " strikes " + struck.Name + " of " + struckParty.Name + " for " + damage, wounded);
         }
 
         public int GetTotalHealthyTroopCountOfSide()

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Xml;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.CampaignSystem.Map;
@@ -87,7 +88,7 @@ namespace TaleWorlds.CampaignSystem.Party
 
         public PathFaceRecord CurrentNavigationFace => Campaign.Current?.MapSceneWrapper?.GetFaceIndex(Position2D) ?? PathFaceRecord.NullFaceRecord;
 
-        public float Speed { get; set; } = 4f;
+        public float Speed => Campaign.Current.Models.PartySpeedModel.CalculateFinalSpeed(this, Campaign.Current.Models.PartySpeedModel.CalculateBaseSpeed(this)).ResultNumber;
 
         public bool IsActive { get; set; } = true;
 
@@ -244,6 +245,39 @@ namespace TaleWorlds.CampaignSystem.Party
             if (model.CanGetDisorganized(Party))
             {
                 _disorganizedUntil = CampaignTime.Now + CampaignTime.Hours(model.GetDisorganizedStateDuration(this));
+            }
+        }
+
+        // The party's hourly march: a party ordered to besiege goes to the settlement's gate at its
+        // speed and there lays the siege of an enemy settlement, or joins the siege its side laid.
+        // A party disorganized by a battle regroups first.
+        internal void HourlyMove()
+        {
+            Settlement settlement = TargetSettlement;
+            if (IsMainParty || DefaultBehavior != AiBehavior.BesiegeSettlement || settlement == null || BesiegerCamp != null || MapEvent != null || IsDisorganized)
+            {
+                return;
+            }
+            if (CurrentSettlement != null)
+            {
+                LeaveSettlementAction.ApplyForParty(this);
+            }
+            Vec2 toGate = settlement.GatePosition - Position2D;
+            bool arrived = toGate.Length <= Speed;
+            Position2D = arrived ? settlement.GatePosition : Position2D + toGate * (Speed / toGate.Length);
+            if (!arrived)
+            {
+                return;
+            }
+            if (settlement.SiegeEvent == null && FactionManager.IsAtWarAgainstFaction(MapFaction, settlement.MapFaction))
+            {
+                new SiegeEvent(settlement, this);
+            }
+            else if (settlement.SiegeEvent != null && settlement.SiegeEvent.CanPartyJoinSide(Party, BattleSideEnum.Attacker))
+            {
+                BesiegerCamp = settlement.SiegeEvent.BesiegerCamp;
+                BesiegerCamp.Parties.Add(this);
+                System.Console.WriteLine("[siege] " + Name + " joins the siege of " + settlement.Name);
             }
         }
 

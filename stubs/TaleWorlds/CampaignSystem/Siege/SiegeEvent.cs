@@ -17,6 +17,7 @@ namespace TaleWorlds.CampaignSystem.Siege
             BesiegerCamp = new BesiegerCamp(this, besiegerParty);
             besiegedSettlement.SiegeEvent = this;
             besiegerParty.BesiegerCamp = BesiegerCamp;
+            System.Console.WriteLine("[siege] " + besiegerParty.Name + " besieges " + besiegedSettlement.Name);
         }
 
         public Settlement BesiegedSettlement { get; }
