@@ -5,7 +5,6 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.CharacterDevelopment;
 using TaleWorlds.CampaignSystem.Encounters;
-using TaleWorlds.CampaignSystem.GameMenus;
 using TaleWorlds.CampaignSystem.Inventory;
 using TaleWorlds.CampaignSystem.MapEvents;
 using TaleWorlds.CampaignSystem.Party;
@@ -175,10 +174,6 @@ namespace Launcher
             {
                 PlayerEncounter.Update();
                 PlayerEncounter.Finish();
-                if (Campaign.Current.CurrentMenuContext?.GameMenu.StringId == "encounter")
-                {
-                    GameMenu.ExitToLast();
-                }
             }
         }
     }

@@ -94,6 +94,7 @@ namespace ROT.Tests
             Enlist("lord_5_3");
             string hall = Play("siege lord_5_3 town_S7", "enter town_S7", "battle town_S7 lord_5_3", "endbattle win");
             Assert.Contains("[troop selection] 20 of " + (Hero.Find("lord_5_3").PartyBelongedTo.MemberRoster.TotalManCount + 1) + " troops chosen", hall);
+            Assert.Null(Campaign.Current.CurrentMenuContext);
         }
 
         [Fact]
@@ -102,7 +103,7 @@ namespace ROT.Tests
             Assert.Contains("[menu taken_prisoner]", Play("battle party_lord_of_ROTclan_126", "endbattle lose"));
             Assert.True(Hero.MainHero.IsActive);
             Assert.Equal(1, MobileParty.MainParty.MemberRoster.TotalManCount);
-            Assert.NotEqual("taken_prisoner", Campaign.Current.CurrentMenuContext?.GameMenu.StringId);
+            Assert.Null(Campaign.Current.CurrentMenuContext);
         }
 
         [Fact]

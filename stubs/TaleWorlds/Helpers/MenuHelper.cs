@@ -35,7 +35,6 @@ namespace Helpers
         public static void EncounterCaptureTheEnemyOnConsequence(MenuCallbackArgs args)
         {
             PlayerEncounter.Finish();
-            GameMenu.ExitToLast();
         }
     }
 }

@@ -53,8 +53,8 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
             starter.AddGameMenu("town_outside", "{=!}You are outside the town.", game_menu_town_outside_on_init);
             starter.AddGameMenu("castle_outside", "{=!}You are outside the castle.", game_menu_castle_outside_on_init);
             starter.AddGameMenuOption("castle_outside", "request_meeting", "{=!}Request a meeting with someone inside.", game_menu_request_meeting_on_condition, args => System.Console.WriteLine("[menu] you ask for a meeting"));
-            starter.AddGameMenuOption("castle_outside", "leave", "{=!}Leave.", args => true, args => { PlayerEncounter.Finish(); GameMenu.ExitToLast(); }, true);
-            starter.AddGameMenuOption("town_outside", "leave", "{=!}Leave.", args => true, args => { PlayerEncounter.Finish(); GameMenu.ExitToLast(); }, true);
+            starter.AddGameMenuOption("castle_outside", "leave", "{=!}Leave.", args => true, args => PlayerEncounter.Finish(), true);
+            starter.AddGameMenuOption("town_outside", "leave", "{=!}Leave.", args => true, args => PlayerEncounter.Finish(), true);
             starter.AddGameMenu("join_siege_event", "{=!}A siege is under way.", game_menu_join_siege_event_on_init);
             starter.AddGameMenuOption("join_siege_event", "join_siege", "{=!}Join the siege.", args => true, game_menu_join_siege_event_on_consequence);
             starter.AddGameMenu("break_in_menu", "{=!}You can try to slip through the besiegers' lines into the settlement.", null);

@@ -58,12 +58,11 @@ namespace TaleWorlds.CampaignSystem.CampaignBehaviors
         private void game_menu_settlement_leave_on_consequence(MenuCallbackArgs args)
         {
             PlayerEncounter.LeaveSettlement();
-            PlayerEncounter.Finish();
             if (MobileParty.MainParty != null)
             {
                 LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
             }
-            GameMenu.ExitToLast();
+            PlayerEncounter.Finish();
         }
 
         private bool game_menu_recruit_volunteers_on_condition(MenuCallbackArgs args)

@@ -37,6 +37,9 @@ namespace TaleWorlds.CampaignSystem.Encounters
 
         private List<TroopRosterElement> _helpedHeroes;
 
+        // The menus open when the encounter began; the ones opened later are the encounter's.
+        private int _menuCount;
+
         public static PlayerEncounter Current { get; set; }
 
         public static MapEvent Battle => Current?._mapEvent ?? MapEvent.PlayerMapEvent;
@@ -65,7 +68,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
 
         public static void Start()
         {
-            Current = new PlayerEncounter();
+            Current = new PlayerEncounter { _menuCount = Campaign.Current.GameMenuManager.MenuCount };
             LeaveEncounter = false;
         }
 
@@ -78,21 +81,29 @@ namespace TaleWorlds.CampaignSystem.Encounters
             Current._mapEvent = MapEvent.PlayerMapEvent;
         }
 
+        // The encounter goes on with other parties, from the menu it is restarted in.
         public static void RestartPlayerEncounter(PartyBase defenderParty, PartyBase attackerParty, bool forcePlayerOutFromSettlement = true)
         {
-            Finish(forcePlayerOutFromSettlement);
             Start();
+            Current._menuCount--;
+            LocationEncounter = null;
             Current.SetupFields(attackerParty, defenderParty);
         }
 
+        // The encounter ends and the menus it opened close.
         public static void Finish(bool forcePlayerOutFromSettlement = true)
         {
+            PlayerEncounter encounter = Current;
             if (Current != null && forcePlayerOutFromSettlement)
             {
                 Current.IsInsideSettlement = false;
             }
             Current = null;
             LocationEncounter = null;
+            if (encounter != null)
+            {
+                Campaign.Current.GameMenuManager.ExitToMenuCount(encounter._menuCount);
+            }
         }
 
         // The main party joins the encountered party's battle (or the player's) on that side.
@@ -253,12 +264,13 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _mapEventState = PlayerEncounterState.CaptureHeroes;
         }
 
-        // The player's side is beaten: the player leaves the broken party and the winners' leading
-        // party takes the player prisoner.
+        // The player's side is beaten: the player leaves the broken party, the winners' leading
+        // party takes the player prisoner, and the encounter ends before the captivity menu opens.
         private void DoPlayerDefeat()
         {
             PartyBase.MainParty.MemberRoster.RemoveTroop(CharacterObject.PlayerCharacter);
             TakePrisonerAction.Apply(Battle.Winner.LeaderParty, Hero.MainHero);
+            Finish();
             GameMenu.ActivateGameMenu("taken_prisoner");
             _stateHandled = true;
             _mapEventState = PlayerEncounterState.End;
@@ -301,7 +313,8 @@ namespace TaleWorlds.CampaignSystem.Encounters
             _mapEventState = PlayerEncounterState.LootInventory;
         }
 
-        // The items of the player's share are offered on the loot screen.
+        // The items of the player's share are offered on the loot screen; a won assault ends the
+        // encounter and the taken settlement's menu opens.
         private void DoLootInventory()
         {
             ItemRoster items = _mapEvent.GetItemRosterReceivingLootShare(PartyBase.MainParty);
@@ -311,6 +324,7 @@ namespace TaleWorlds.CampaignSystem.Encounters
             }
             if (_mapEvent.IsSiegeAssault && _mapEvent.PlayerSide == BattleSideEnum.Attacker)
             {
+                Finish();
                 GameMenu.ActivateGameMenu("menu_settlement_taken");
             }
             _stateHandled = true;

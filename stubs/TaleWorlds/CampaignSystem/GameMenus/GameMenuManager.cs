@@ -39,6 +39,8 @@ namespace TaleWorlds.CampaignSystem.GameMenus
 
         public MenuContext CurrentMenuContext => _contexts.Count > 0 ? _contexts[_contexts.Count - 1] : null;
 
+        public int MenuCount => _contexts.Count;
+
         public IEnumerable<GameMenu> Menus => _menus.Values;
 
         public void AddGameMenu(GameMenu gameMenu)
@@ -101,6 +103,16 @@ namespace TaleWorlds.CampaignSystem.GameMenus
             else
             {
                 Console.WriteLine("[menu] closed");
+            }
+        }
+
+        // The menus opened after the first menuCount close (a finished encounter's); the one under them shows again.
+        public void ExitToMenuCount(int menuCount)
+        {
+            if (_contexts.Count > menuCount)
+            {
+                _contexts.RemoveRange(menuCount + 1, _contexts.Count - menuCount - 1);
+                ExitToLast();
             }
         }
 
