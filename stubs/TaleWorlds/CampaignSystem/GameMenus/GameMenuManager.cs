@@ -196,7 +196,8 @@ namespace TaleWorlds.CampaignSystem.GameMenus
             foreach (GameMenuOption option in menu.MenuOptions)
             {
                 var args = new MenuCallbackArgs(context, option.Text);
-                if (option.GetConditionsHold(args))
+                // A condition may close the menu; a closed menu shows no more options.
+                if (option.GetConditionsHold(args) && _contexts.Contains(context))
                 {
                     Console.WriteLine("  " + place++ + " " + option.IdString + ": " + option.Text + (args.IsEnabled ? "" : " (disabled" + (args.Tooltip != null ? ": " + args.Tooltip : "") + ")"));
                 }
