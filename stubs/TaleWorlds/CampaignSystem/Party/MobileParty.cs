@@ -263,8 +263,9 @@ namespace TaleWorlds.CampaignSystem.Party
                 LeaveSettlementAction.ApplyForParty(this);
             }
             Vec2 toGate = settlement.GatePosition - Position2D;
-            bool arrived = toGate.Length <= Speed;
-            Position2D = arrived ? settlement.GatePosition : Position2D + toGate * (Speed / toGate.Length);
+            float speed = Speed;
+            bool arrived = toGate.Length <= speed;
+            Position2D = arrived ? settlement.GatePosition : Position2D + toGate * (speed / toGate.Length);
             if (!arrived)
             {
                 return;
