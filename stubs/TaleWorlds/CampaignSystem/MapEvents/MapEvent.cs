@@ -129,8 +129,8 @@ namespace TaleWorlds.CampaignSystem.MapEvents
         }
 
         // One round of the host's battle simulation: each side strikes the other as many times as the
-        // combat simulation model gives it (the same strikes are printed once, counted); a side left
-        // with no healthy men has lost.
+        // combat simulation model gives it (the strikes made are printed, the same ones once, counted);
+        // a side left with no healthy men has lost.
         internal void SimulateBattleRound()
         {
             (int defenderStrikes, int attackerStrikes) = Campaign.Current.Models.CombatSimulationModel.GetSimulationRoundsForBattle(this,
@@ -147,7 +147,7 @@ namespace TaleWorlds.CampaignSystem.MapEvents
                     strikes.Add(DefenderSide.SimulateHitOn(AttackerSide, strike));
                 }
             }
-            foreach (IGrouping<string, (string Line, int Wounded)> same in strikes.GroupBy(s => s.Line))
+            foreach (IGrouping<string, (string Line, int Wounded)> same in strikes.Where(s => s.Line != null).GroupBy(s => s.Line))
             {
                 int wounded = same.Sum(s => s.Wounded);
                 System.Console.WriteLine("[battle] " + same.Key + (same.Count() > 1 ? " x" + same.Count() : "") + (wounded > 0 ? ", " + wounded + " wounded" : ""));
