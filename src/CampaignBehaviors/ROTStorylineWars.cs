@@ -81,7 +81,7 @@ namespace ROT.CampaignBehaviors
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.Westerlands, Misc.ROTKingdoms.TheReach, 135, 0, true, true, true, null, new TextObject("{=ROTnKBnEwId}The Reach allies with the Stormlands during the War of the Five Kings."), WarID.FIVE_KINGS_WESTERLANDS_REACH));
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.IronIslands, Misc.ROTKingdoms.TheNorth, 150, 235, true, false, false, null, new TextObject("{=ROTjyDNOqwN}With the Northern forces occupied in the south, Balon Greyjoy orders his Ironborn to reave the North.")));
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.TheVale, Misc.ROTKingdoms.IronIslands, 5, 250, true, false, false));
-            _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.TheReach, Misc.ROTKingdoms.Dorne, 5, 135, true, false, false, null, new TextObject("{reachdornefued}The Reach and Dorne feud go backs for centuries.")));
+            _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.TheReach, Misc.ROTKingdoms.Dorne, 5, 135, true, false, false, null, new TextObject("{=reachdornefued}The Reach and Dorne feud go backs for centuries.")));
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.TheVale, Misc.ROTKingdoms.Westerlands, 0, 0, true, true, false, _storyEventsString, null, WarID.DANY_INVASION_VALE_WESTERLANDS));
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.HouseTargaryen, Misc.ROTKingdoms.Westerlands, 0, 0, true, true, false, _storyEventsString, null, WarID.DANY_INVASION_TARGARYEN_WESTERLANDS));
             _storyLineWars.Add(new ROTStorylineWar(Misc.ROTKingdoms.Dorne, Misc.ROTKingdoms.Westerlands, 0, 0, true, true, false, _storyEventsString, null, WarID.DANY_INVASION_DORNE_WESTERLANDS));
@@ -214,9 +214,7 @@ namespace ROT.CampaignBehaviors
 			if (war != null)
 			{
 				war.Trigger(true);
-				// This text key matches the Vale text key in OnDaenerysInvasion, so a translation
-				// lookup may show the Vale text instead of this one.
-				war.FlavorText = new TextObject("{=ROT2DQI72Ci}Aegon has arrived in Westeros to clain the Iron Throne");
+				war.FlavorText = new TextObject("{=aegoninvasion}Aegon has arrived in Westeros to clain the Iron Throne");
 			}
 		}
 
@@ -254,7 +252,7 @@ namespace ROT.CampaignBehaviors
             // enumeration.
             foreach (ROTStorylineWar war in _storyLineWars.AsEnumerable().Reverse())
             {
-                if (war.Faction1.IsEliminated || war.Faction2.IsEliminated)
+                if (war.Faction1?.IsEliminated == true || war.Faction2?.IsEliminated == true)
                 {
                     _storyLineWars.Remove(war);
                 }
@@ -306,7 +304,7 @@ namespace ROT.CampaignBehaviors
 
         /// <summary>
         /// If the setting is on and the player's kingdom is one side of a war with the Night's
-        /// Watch, the defender kingdoms declare war on faction1.
+        /// Watch, the defender kingdoms declare war on the player's kingdom.
         /// </summary>
         private void OnWarDeclared(IFaction faction1, IFaction faction2, DeclareWarAction.DeclareWarDetail declareWarDetail)
         {
@@ -327,9 +325,8 @@ namespace ROT.CampaignBehaviors
                     // The player's own kingdom is skipped so it never declares war on itself.
                     if(k!= null && !k.Equals(PlayerKingdom))
                     {
-                        // Declares on faction1, the side that declared. When the Night's Watch is
-                        // faction1, defenders target it instead of the player.
-                        DeclareWarAction.ApplyByDefault(k, faction1);
+                        // Declares on the player's kingdom, whichever side declared.
+                        DeclareWarAction.ApplyByDefault(k, PlayerKingdom);
                     }
                 }
             }

@@ -8,6 +8,7 @@ using Bannerlord.UIExtenderEx;
 using HarmonyLib;
 using MCM.Abstractions.Base;
 using ROT.CampaignBehaviors;
+using SandBox;
 using SandBox.ViewModelCollection.Missions.NameMarker;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
@@ -238,6 +239,27 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void AWarWithAKingdomAbsentFromTheWorldStaysListedAndTheOthersAreStillDeclared()
+        {
+            string world = SandBoxGameManager.WorldXmlPath, trimmed = Path.GetTempFileName();
+            File.WriteAllLines(trimmed, File.ReadLines(world).Where(l => !l.Contains("id=\"sarnor\"")).Select(l => l.Replace(" super_faction=\"Kingdom.sarnor\"", "")));
+            SandBoxGameManager.WorldXmlPath = trimmed;
+            try
+            {
+                Launcher.Host.StartOption("Into the Realm");
+            }
+            finally
+            {
+                SandBoxGameManager.WorldXmlPath = world;
+                File.Delete(trimmed);
+            }
+
+            Play("days 2");
+            Assert.True(AtWar("dragonstone", "stormlands"));
+            Assert.Contains(Wars, w => w.Faction1 == null);
+        }
+
+        [Fact]
         public void StoryEventsSwitchTheirWars()
         {
             List<string> Triggered() => Wars.Where(w => w.IsTriggered).Select(w => w.Id.ToString()).OrderBy(id => id).ToList();
@@ -285,6 +307,15 @@ namespace ROT.Tests
             Play("join vlandia rule", "war vlandia nightswatch");
             Kingdom westerlands = Kingdom.Find("vlandia");
             Assert.All(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value.Where(k => k != westerlands), k => Assert.True(k.IsAtWarWith(westerlands), k.Name.ToString()));
+        }
+
+        [Fact]
+        public void KingsDeclareWarOnAPlayerKingdomTheNightsWatchAttacks()
+        {
+            ModelTests.WithSetting("NightsWatchMayNotWar", false, () => Play("join vlandia rule", "war nightswatch vlandia"));
+            Kingdom westerlands = Kingdom.Find("vlandia");
+            Assert.All(Traverse.Create(StorylineWars).Property<Kingdom[]>("NightsWatchDefenders").Value.Where(k => k != westerlands),
+                k => Assert.True(k.IsAtWarWith(westerlands) && !k.IsAtWarWith(Kingdom.Find("nightswatch")), k.Name.ToString()));
         }
 
         [Fact]
