@@ -54,6 +54,7 @@ namespace ROT.CampaignBehaviors
         private List<IFaction> _preexistingWars;
         private Dictionary<IFaction, CampaignTime> _lastBattleWith = new Dictionary<IFaction, CampaignTime>();
         private CraftingCampaignBehavior _craftingBehavior;
+        private static Action<InformationData> _mapNoticeHandler;
         private const float DaysWithoutBattleBeforeBandits = 3f;
         private const float DaysBetweenBanditSpawns = 3f;
         private const float BanditSpawnChancePerHour = 0.1f;
@@ -322,7 +323,9 @@ namespace ROT.CampaignBehaviors
 
         private void OnSessionLaunched(CampaignGameStarter campaignGameStarter)
         {
-            MBInformationManager.OnAddMapNotice += AddMapNotification;
+            // The static event drops the last campaign's behaviour, so only this one acts on notices.
+            MBInformationManager.OnAddMapNotice -= _mapNoticeHandler;
+            MBInformationManager.OnAddMapNotice += _mapNoticeHandler = AddMapNotification;
 
             campaignGameStarter.AddPlayerLine("rot_enlistment_ask_to_join", "hero_main_options", "rot_enlistment_join_response",
                 "{ENLISTMENT_JOIN_TEXT}", EnlistmentJoinCondition, null, 100,
@@ -615,8 +618,9 @@ namespace ROT.CampaignBehaviors
             {
 
                 // Restores the captured wars: factions in the saved list are at war again and
-                // every other war is ended. Requires _preexistingWars to be non-null, which only
-                // the hide branch guarantees.
+                // every other war is ended. A list already restored and cleared (the lord lost a
+                // battle while the player stays enlisted) leaves nothing to restore.
+                if (_preexistingWars == null) return;
                 foreach (var faction in Campaign.Current.Factions)
                 {
                     if (faction?.IsAtWarWith(Clan.PlayerClan.MapFaction) == false && _preexistingWars.Contains(faction))
@@ -781,9 +785,9 @@ namespace ROT.CampaignBehaviors
             if (!IsEnlisted) return;
             foreach (var hero in Clan.PlayerClan.Heroes)
             {
-                // Only clan heroes travelling in the main party are healed, plus the player, who
-                // is always healed.
-                if (hero.PartyBelongedTo == MobileParty.MainParty)
+                // Only clan heroes travelling in the main party are healed here; the player is
+                // always healed, once, below.
+                if (hero.PartyBelongedTo == MobileParty.MainParty && hero != Hero.MainHero)
                 {
                     hero.Heal(amount);
                 }

@@ -596,7 +596,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
                                                                                                  // and needs relation 15.
                                                                                                  affordable = GetGearCost(gear) <= Hero.MainHero.Gold && heroRelation >= gear.Tier * 5;
 
-                                                                                                 if (!affordable)
+                                                                                                 if (heroRelation < gear.Tier * 5)
                                                                                                  {
                                                                                                      hint += Environment.NewLine + "Requires " + gear.Tier * 5 + " reputation with " + relationHero2.Name + ". You have " + heroRelation + ".";
                                                                                                  }
@@ -871,7 +871,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
 
     //_____________________________________BEGIN Equipment Methods_____________________________________
 
-    private static readonly Dictionary<Hero, IEnumerable<CharacterObject>> _equipmentCache = new();
+    private readonly Dictionary<Clan, IEnumerable<CharacterObject>> _equipmentCache = new();
 
     /// <summary>
     /// An empty list is returned while not enlisted or for a null hero, so callers can enumerate
@@ -884,9 +884,10 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
             return new List<CharacterObject> { };
         }
 
-        // Each hero key is filled once and reused afterwards. The list always comes from the
+        // Each clan's list is filled once and reused afterwards. The list always comes from the
         // current lord's clan template, whichever hero is passed in.
-        if (_equipmentCache.ContainsKey(hero) == false)
+        Clan clan = SubModule.EnlistmentBehavior.EnlistedHero.Clan;
+        if (_equipmentCache.ContainsKey(clan) == false)
         {
             IEnumerable<CharacterObject> troops = new List<CharacterObject> { };
 
@@ -899,9 +900,9 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
 
             // Duplicates from shared upgrade trees are removed. The list is ordered by tier, then
             // by the fallback formation class, so each tier groups troops by type.
-            _equipmentCache[hero] = troops.Distinct().OrderBy(c => c.Tier).ThenBy(c => c.DefaultFormationClass.FallbackClass());
+            _equipmentCache[clan] = troops.Distinct().OrderBy(c => c.Tier).ThenBy(c => c.DefaultFormationClass.FallbackClass());
         }
-        return _equipmentCache[hero];
+        return _equipmentCache[clan];
     }
 
     private void ChooseEquipment(Hero hero)

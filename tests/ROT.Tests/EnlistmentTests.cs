@@ -64,6 +64,15 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void TheEnlistedPlayerHealsThirtyThreeHitPointsADay()
+        {
+            Enlist();
+            Hero.MainHero.HitPoints = 30;
+            Play("days 1");
+            Assert.Equal(63, Hero.MainHero.HitPoints);
+        }
+
+        [Fact]
         public void TheJoinLineIsRefusedBeforeDayFiveToKingsWithoutTrustAndToLordsWithoutAParty()
         {
             Assert.Contains("(disabled: You must wait at least 5 days before enlisting.)", Play("talk lord_5_3"));
@@ -176,6 +185,15 @@ namespace ROT.Tests
             Assert.True(MobileParty.MainParty.IsVisible);
             Assert.False(Clan.PlayerClan.IsAtWarWith(freeFolk));
             Assert.Null(Campaign.Current.CurrentMenuContext);
+        }
+
+        [Fact]
+        public void WhenTheLordDiesAfterALostBattleTheServiceEndsAndThePlayerKeepsHisOwnWars()
+        {
+            Enlist();
+            Play("battle party_lord_5_3 looters_1", "wait 1", "option attack", "endbattle lose", "kill lord_5_3", "wait 1");
+            Assert.Null(Enlistment.Field<Hero>("EnlistedHero").Value);
+            Assert.False(Clan.PlayerClan.IsAtWarWith(Kingdom.All.First(k => k.StringId == "freefolk")));
         }
 
         [Fact]
