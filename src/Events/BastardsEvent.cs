@@ -121,9 +121,9 @@ namespace ROT.Events
             if (JonWon)
                 return;
 
-            // A copy of the list is used because joining a kingdom can change TheNorth.Clans
-            // during the loop.
-            foreach (var clan in ROTKingdoms.TheNorth.Clans.ToList())
+            // Karstark and Umber are visited wherever they stand, since after the siege they may
+            // serve another kingdom.
+            foreach (var clan in new[] { ROTClans.Karstark, ROTClans.Umber })
             {
                 if (ROTClans.IsEliminated(clan))
                     continue;

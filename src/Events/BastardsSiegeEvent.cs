@@ -227,7 +227,7 @@ namespace ROT.Events
                 {
                     // Re-issue the besiege order whenever the leader drifts off it;
                     // SetDoNotMakeNewDecisions stops the AI choosing something else.
-                    if (SiegeLeaderParty.DefaultBehavior != AiBehavior.BesiegeSettlement && SiegeLeaderParty.AiBehaviorTarget != ROTSettlements.KingsLanding.GatePosition)
+                    if (SiegeLeaderParty.DefaultBehavior != AiBehavior.BesiegeSettlement && SiegeLeaderParty.AiBehaviorTarget != ROTSettlements.Winterfell.GatePosition)
                     {
                         SetPartyAiAction.GetActionForBesiegingSettlement(SiegeLeaderParty, ROTSettlements.Winterfell);
                     }
@@ -325,9 +325,9 @@ namespace ROT.Events
             SetupSiegeArmy = false;
             SiegeLeaderParty = ROTLords.JonSnow.PartyBelongedTo;
             if (SiegeLeaderParty.CurrentSettlement != null) LeaveSettlementAction.ApplyForParty(SiegeLeaderParty);
-            // If the leader already besieges Winterfell the army is reused and no new one is
-            // built.
-            bool needSetup = SiegeLeaderParty.SiegeEvent == null || SiegeLeaderParty.SiegeEvent != ROTSettlements.Winterfell.SiegeEvent; 
+            // If the leader already besieges Winterfell with an army, that army is reused and no
+            // new one is built.
+            bool needSetup = SiegeLeaderParty.Army == null || SiegeLeaderParty.SiegeEvent == null || SiegeLeaderParty.SiegeEvent != ROTSettlements.Winterfell.SiegeEvent; 
             if (needSetup)
             {
                 if (SiegeLeaderParty.Army != null) DisbandArmyAction.ApplyByUnknownReason(SiegeLeaderParty.Army);                

@@ -75,7 +75,7 @@ namespace ROT.Events
                 {
                     ChangeKingdomAction.ApplyByJoinToKingdom(ROTClans.Giantsbane, ROTKingdoms.TheNorth, true);
                 }                
-                if (ROTLords.JonSnow.NotDeadOrWhiteWalker())
+                if (ROTLords.JonSnow.NotDeadOrWhiteWalker() && ROTClans.Snow.Kingdom == ROTKingdoms.TheNorth)
                 {
                     // Snow becomes the ruling clan only after it has joined the North, which
                     // happens above.

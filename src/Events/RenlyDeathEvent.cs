@@ -120,7 +120,7 @@ internal class RenlyDeathEvent : EventBase
         // collection while the loop runs.
         foreach (Clan clan in ((IEnumerable<Clan>)ROTKingdoms.Stormlands.Clans).ToList())
         {
-            if (clan != ROTClans.BaratheonRenly && clan != Clan.PlayerClan && clan != ROTClans.Buckler)
+            if (clan != ROTClans.BaratheonRenly && clan != Clan.PlayerClan && (clan != ROTClans.Buckler || ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands)))
             {
                 ChangeKingdomAction.ApplyByJoinToKingdomByDefection(clan, ROTKingdoms.Dragonstone, true);
             }

@@ -79,7 +79,7 @@ namespace ROT.Events
             {
                 // Each clan's move is guarded on its own, so one eliminated clan does not stop the
                 // other.
-                if (!ROTClans.IsEliminated(ROTClans.Karstark) && !ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands)) ChangeKingdomAction.ApplyByJoinToKingdom(ROTClans.Karstark, ROTKingdoms.Westerlands, true);
+                if (!ROTClans.IsEliminated(ROTClans.Bolton) && !ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands)) ChangeKingdomAction.ApplyByJoinToKingdom(ROTClans.Bolton, ROTKingdoms.Westerlands, true);
 
                 if (!ROTClans.IsEliminated(ROTClans.Frey) && !ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands)) ChangeKingdomAction.ApplyByJoinToKingdom(ROTClans.Frey, ROTKingdoms.Westerlands, true);
                 

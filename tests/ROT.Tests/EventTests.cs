@@ -207,10 +207,11 @@ namespace ROT.Tests
             Play("rot.trigger_event RooseDeathEvent");
             Clock(13, 0);
             Assert.DoesNotContain("[EventXml]", Play("days 1"));
-            Assert.Equal("battania", House("clan_sturgia_6").Kingdom.StringId);
+            Assert.Equal("battania", House("clan_empire_south_3").Kingdom.StringId);
 
             Assert.Contains("EventTitle: The Demise of Roose Bolton.", Play("days 1"));
-            Assert.Equal("vlandia", House("clan_sturgia_6").Kingdom.StringId);
+            Assert.Equal("vlandia", House("clan_empire_south_3").Kingdom.StringId);
+            Assert.Equal("battania", House("clan_sturgia_6").Kingdom.StringId);
             Assert.Equal("vlandia", House("clan_empire_north_3").Kingdom.StringId);
             Assert.Same(Lord("lord_1_29"), House("clan_empire_south_3").Leader);
             Assert.True(Lord("lord_1_17").IsAlive);

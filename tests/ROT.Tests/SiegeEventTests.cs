@@ -156,6 +156,21 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void BastardsLeaderAlreadyBesiegingWinterfellAloneGetsHisArmyForTheNightAssault()
+        {
+            StoryAtWinterfell();
+            OnlyEvents("BastardsSiegeEvent", "BastardsEvent");
+            MobileParty jon = Lord("lord_5_17").PartyBelongedTo;
+            Play("rot.trigger_event BastardsSiegeEvent", "siege lord_5_17 town_B2", "press ExecuteDone", "wait 1", "days 1");
+            Assert.True(jon.Army.Parties.Count > 1);
+
+            Clock(357, 20);
+            Play("wait 1");
+            Assert.NotNull(jon.MapEvent);
+            Assert.Equal((int)(jon.Army.TotalManCount * 0.1f), (int)Settlement.Find("town_B2").Militia);
+        }
+
+        [Fact]
         public void PlayerInTheScriptedSiegeLeavesThePledgeMenuAndStartsTheSiegeByMeetingTheEnemy()
         {
             EventBase siege = Event("BlackwaterSiegeEvent");
@@ -204,6 +219,9 @@ namespace ROT.Tests
             Assert.Equal(!jonHolds, House("clan_battania_6").IsEliminated);
             Assert.Equal(!jonHolds, Lord("lord_5_20").IsAlive);
             Assert.Equal(jonHolds ? "clan_battania_6" : "clan_battania_1", Kingdom.Find("battania").RulingClan.StringId);
+            // After Ramsay's win the Karstarks and Umbers go back to the North.
+            Assert.Equal(jonHolds ? "vlandia" : "battania", House("clan_sturgia_6").Kingdom.StringId);
+            Assert.Equal(jonHolds ? "vlandia" : "battania", House("clan_battania_5").Kingdom.StringId);
         }
 
         [Fact]
