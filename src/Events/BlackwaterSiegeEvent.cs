@@ -360,9 +360,9 @@ namespace ROT.Events
             if (SiegeLeaderParty.CurrentSettlement != null)
                 LeaveSettlementAction.ApplyForParty(SiegeLeaderParty);
 
-            // If a siege of King's Landing is already under way, the current army and siege are
-            // kept and no parties are moved.
-            var startedBefore = (SiegeLeaderParty.SiegeEvent != null &&
+            // If a siege of King's Landing is already under way with an army, the current army
+            // and siege are kept and no parties are moved.
+            var startedBefore = (SiegeLeaderParty.Army != null && SiegeLeaderParty.SiegeEvent != null &&
                                SiegeLeaderParty.SiegeEvent == ROTSettlements.KingsLanding.SiegeEvent);
             if (!startedBefore)
             {

@@ -347,9 +347,9 @@ namespace ROT.Events
             if (SiegeLeaderParty.CurrentSettlement != null)
                 LeaveSettlementAction.ApplyForParty(SiegeLeaderParty);
 
-            // Avoid microtransactions; if the leader has already been assigned a siege, then it means we've dutifully created
-            // an army already and attempting to recreate it will cause us to lose troops
-            bool alreadyBesieging = SiegeLeaderParty.SiegeEvent == null || (SiegeLeaderParty.SiegeEvent != ROTSettlements.TheWall.SiegeEvent);
+            // Avoid microtransactions; if the leader has already been assigned a siege with an army, then it means we've dutifully created
+            // it already and attempting to recreate it will cause us to lose troops
+            bool alreadyBesieging = SiegeLeaderParty.Army == null || SiegeLeaderParty.SiegeEvent == null || (SiegeLeaderParty.SiegeEvent != ROTSettlements.TheWall.SiegeEvent);
             if (alreadyBesieging)
             {
                 if (SiegeLeaderParty.Army != null)

@@ -155,19 +155,25 @@ namespace ROT.Tests
             Assert.Same(Lord(leaderId).PartyBelongedTo.Party, PlayerEncounter.EncounteredParty);
         }
 
-        [Fact]
-        public void BastardsLeaderAlreadyBesiegingWinterfellAloneGetsHisArmyForTheNightAssault()
+        [Theory]
+        [InlineData("Blackwater", "lord_1_11", "town_EW4", 180, 22, 0.4f)]
+        [InlineData("Wall", "lord_2_3", "ROT_castle60", 267, 22, 0.4f)]
+        [InlineData("Bastards", "lord_5_17", "town_B2", 357, 21, 0.1f)]
+        public void LeaderAlreadyBesiegingTheSeatAloneGetsHisArmyForTheNightAssault(string chain, string leaderId, string seatId, int day, int hour, float militiaShare)
         {
-            StoryAtWinterfell();
-            OnlyEvents("BastardsSiegeEvent", "BastardsEvent");
-            MobileParty jon = Lord("lord_5_17").PartyBelongedTo;
-            Play("rot.trigger_event BastardsSiegeEvent", "siege lord_5_17 town_B2", "press ExecuteDone", "wait 1", "days 1");
-            Assert.True(jon.Army.Parties.Count > 1);
+            if (chain == "Bastards")
+            {
+                StoryAtWinterfell();
+            }
+            OnlyEvents(chain + "SiegeEvent", chain + "Event");
+            MobileParty leader = Lord(leaderId).PartyBelongedTo;
+            Play("rot.trigger_event " + chain + "SiegeEvent", "siege " + leaderId + " " + seatId, "press ExecuteDone", "wait 1", "days 1");
+            Assert.True(leader.Army.Parties.Count > 1);
 
-            Clock(357, 20);
+            Clock(day, hour - 1);
             Play("wait 1");
-            Assert.NotNull(jon.MapEvent);
-            Assert.Equal((int)(jon.Army.TotalManCount * 0.1f), (int)Settlement.Find("town_B2").Militia);
+            Assert.NotNull(leader.MapEvent);
+            Assert.Equal((int)(leader.Army.TotalManCount * militiaShare), (int)Settlement.Find(seatId).Militia);
         }
 
         [Fact]
