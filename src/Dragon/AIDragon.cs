@@ -74,9 +74,14 @@ namespace ROT.Dragon
                     for (int i = list.Count - 1; i >= 0; i--)
                     {
                         // A dismounted or dead rider is dropped from every parallel list at the
-                        // same index.
+                        // same index. A breath still burning is taken off the mount first.
                         if (list[i].MountAgent == null || list[i].Health <= 0f)
                         {
+                            if (particleEntity[i] != null)
+                            {
+                                particleEntity[i].RemoveAllParticleSystems();
+                                particleEntity[i].Parent?.Skeleton.RemoveBoneComponent(8, fireParticle[i]);
+                            }
                             list.RemoveAt(i);
                             canFire.RemoveAt(i);
                             fireInProgress.RemoveAt(i);

@@ -23,7 +23,7 @@ namespace ROT.Dragon
     {
         /// <summary>
         /// Set the first time a dragon or dragonfly tick runs, so the mount component and timers
-        /// are created once. It is cleared only by the no-mount reset.
+        /// are created once per mount. It is cleared by the no-mount reset and on landing.
         /// </summary>
         public static bool initialized= false;
 
@@ -417,11 +417,12 @@ namespace ROT.Dragon
                             oldAgent.FadeOut(false, false);
                             mainAgent.SetActionChannel(0, ROTDragonMissionBehavior.fireActions[2], false, 0U, 0f, 1f, 0f, 0f, 0f, false, 0f, 0, true);
                             mainAgent.MountAgent.SetActionChannel(0, ROTDragonMissionBehavior.fireActions[2], false, 0U, 0f, 1f, 0f, 0f, 0f, false, 0f, 0, true);
-                            // The floor and flag are cleared so that the next take-off builds a
-                            // new floor.
+                            // The floor and flags are cleared so that the next take-off builds a
+                            // new floor and the new ground mount gets its component.
                             dragonFakeFloor.Remove(0);
                             dragonFakeFloor = null;
                             dragonRepositionFlight = false;
+                            initialized = false;
                         }
                     }
 

@@ -469,8 +469,8 @@ namespace ROT.MissionBehaviors
 
 
                 // Samples the flame at 1-metre steps (i = 1..36). A target inside several step
-                // spheres is hit once per step, so close targets can take up to about five blows
-                // in one tick.
+                // spheres is hit once per step until it dies, so close targets can take up to about
+                // five blows in one tick.
                 while (i <= raycastAmount)
                 {
                     // Once the cast has hit (hitTerrain), sampling stops at the nearest hit
@@ -559,6 +559,11 @@ namespace ROT.MissionBehaviors
                                         newUserParticleEntity, ref targetParticleFrame);
                                 target.SetActionChannel(0, fireActions[randomInt]);
                             }
+                        }
+
+                        if (target.Health <= 0)
+                        {
+                            break;
                         }
                     }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -35,6 +36,8 @@ namespace ROT.Tests
         }
 
         private static Agent Agent(string name) => Mission.Current.Agents.First(a => a.Character?.Name.ToString() == name);
+
+        private static IEnumerable<ParticleSystem> Particles(GameEntity entity) => Traverse.Create(entity).Property<IReadOnlyList<GameEntityComponent>>("Components").Value.OfType<ParticleSystem>();
 
         // The player strikes down every enemy of the mission.
         private string HitEnemies()
@@ -125,15 +128,23 @@ namespace ROT.Tests
         [Fact]
         public void PlayerDragonFireKillsTheManInFrontThenTheDragonTakesOffAndLandsWhenLookingDown()
         {
-            Play("equip dragon_red", "mission battle_terrain_a levy", "deploy");
+            // Two more men stand on a wall ahead, where the rising flame reaches them at several of its steps.
+            Play("equip dragon_red", "mission battle_terrain_a levy levy levy", "deploy", "place 3 0 9 4.4", "place 4 0 10 5.2");
             Agent levy = Agent("Levy");
             Play("key F", "tick 40");
             Assert.False(levy.IsActive());
+            // Each man burns once, not once for every step of the flame that still reaches his body.
+            var burning = Mission.Current.Scene.Entities.SelectMany(Particles).Where(p => p.Name == "dragon_terrain_fire_nosmoke").Select(p => p.LocalFrame.origin.ToString()).ToList();
+            Assert.Equal(burning.Distinct().Count(), burning.Count);
 
             Play("tick 200", "key NumpadPlus", "tick 5");
             Assert.Equal("dragonfly", Mission.Current.MainAgent.MountAgent.Monster.MonsterUsage);
             Play("look 0 0 -1", "hold Space", "tick 100", "release Space");
             Assert.Equal("dragon", Mission.Current.MainAgent.MountAgent.Monster.MonsterUsage);
+            // The landed dragon, hit ten times on the move, flinches as the first one does.
+            Agent dragon = Mission.Current.MainAgent.MountAgent;
+            Play(new[] { "move main 2" }.Concat(Enumerable.Repeat("hit " + dragon.Index + " 1", 10)).ToArray());
+            Assert.Equal("act_dragon_strike_front", dragon.GetCurrentAction(0).Name);
             Play("endmission");
         }
 
@@ -152,6 +163,10 @@ namespace ROT.Tests
                 // It breathes fire on the enemy in front of it, not on the one beside.
                 Play("tick 40");
                 Assert.Single(Mission.Current.Agents, a => a.Character?.Name.ToString() == "Levy");
+                // Her fire goes out when she falls in the middle of it.
+                Play("hit " + Agent("Daenerys Targaryen").Index + " 500", "tick");
+                Assert.Empty(dragon.AgentVisuals.GetEntity().GetChildren().SelectMany(Particles)
+                    .Concat(Traverse.Create(dragon.AgentVisuals.GetSkeleton()).Field<Dictionary<int, List<GameEntityComponent>>>("_boneComponents").Value[8]));
                 Play("endmission");
             }
             finally

@@ -34,9 +34,8 @@ namespace ROT.HarmonyPatches.Dragon
         [HarmonyPostfix]
         static void Postfix(TroopRoster memberRoster, TroopRoster prisonerRoster, ref ItemRoster itemRoster, PartyBase winnerParty, float lootAmount, MapEvent mapEvent)
         {
-            // Removing while enumerating the roster; the item is then also checked again below
-            // even if already removed.
-            foreach (var itemRosterElement in itemRoster)
+            // The roster is copied first, as elements are removed from it on the way.
+            foreach (var itemRosterElement in itemRoster.ToList())
             {
                 var item = itemRosterElement.EquipmentElement.Item;
                 // Remove dragon bc they are op and added with commands against logic
@@ -50,7 +49,7 @@ namespace ROT.HarmonyPatches.Dragon
 
                 // Custom mounts use dummy mounts to create the thumbnails,
                 // and these shouldn't drop as loot ever...
-                if (item.StringId == "dragon_thumbnail" ||
+                else if (item.StringId == "dragon_thumbnail" ||
                     item.StringId == "wolf_thumbnail")
                 {
                     itemRoster.Remove(itemRosterElement);
