@@ -110,32 +110,36 @@ namespace ROT.MissionBehaviors
 
             if (HasReachedPoint)
             {
-                foreach (var agent in _agents)
+                foreach (var agent in _agents.ToList())
                 {
                     if (agent.Health > 0)
                     {
                         if (agent.IsRunningAway)
                         {
                             var blow = BattleHelper.CreateFakeBlow(agent, agent);
+                            agent.Die(blow);
                         }
-                        if (agent.Position.z < 10f)
+                        else if (agent.Position.z < 10f)
                         {
                             var blow = BattleHelper.CreateFakeBlow(agent, agent);
+                            agent.Die(blow);
                         }
                     }
-                    if (agent.Position.z < 10f)
+                    else if (agent.Position.z < 10f)
                     {
                         var blow = BattleHelper.CreateFakeBlow(agent, agent);
+                        agent.Die(blow);
                     }
                 }
             }
             else
             {
-                foreach (var agent in _agents)
+                foreach (var agent in _agents.ToList())
                 {
                     if (agent.Position.z < 10f)
                     {
                         var blow = BattleHelper.CreateFakeBlow(agent, agent);
+                        agent.Die(blow);
                     }
                     // Only AI agents already within 0.5 units of their assigned spawn entity are
                     // snapped onto it; the player is never moved here.

@@ -182,6 +182,21 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void NavalBattleSoldiersWhoFallIntoTheSeaOrRunAwayDie()
+        {
+            Play("mission scn_generic_seabattle levy levy +levy", "deploy", "tick 1");
+            Agent[] soldiers = Enumerable.Range(1, 3).Select(Mission.Current.FindAgentWithIndex).ToArray();
+            Play("place 1 0 100", "tick 1");
+            Assert.Equal(new[] { false, true, true }, soldiers.Select(a => a.IsActive()));
+            Play("tick 60 1", "place 2 0 100");
+            soldiers[2].IsRunningAway = true;
+            Play("tick 1");
+            Assert.DoesNotContain(soldiers, a => a.IsActive());
+            Assert.True(Mission.Current.MainAgent.IsActive());
+            Play("endmission");
+        }
+
+        [Fact]
         public void ChariotAtSpeedKnocksDownAnEnemyOnFootOnceInThreeSeconds()
         {
             Play("mission battle_terrain_a levy +chariot_rider", "deploy");

@@ -117,6 +117,21 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void AModuleSceneOpenedOutsideACampaignIsLitAtNoon()
+        {
+            Campaign campaign = Campaign.Current;
+            Campaign.Current = null;
+            try
+            {
+                Assert.Equal(12, new Mission(new MissionInitializerRecord("ROT_red_wedding"), null).InitializerRecord.AtmosphereOnCampaign.TimeInfo.TimeOfDay);
+            }
+            finally
+            {
+                Campaign.Current = campaign;
+            }
+        }
+
+        [Fact]
         public void KingsLandingAndDorneHaveTheirLoadingScreensAndTheModulesSoundtrackPlaysUnlessNativeMusicIsChosen()
         {
             Assert.Contains("[loading] ui_loading_15", Play("enter town_EW4", "walk", "endmission", "leave"));

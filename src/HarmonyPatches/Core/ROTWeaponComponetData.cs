@@ -88,9 +88,9 @@ namespace ROT.HarmonyPatches.Core
             {
                 // Share of damage that got through armor: 30 / 40 = 0.75.
                 float damagePercentage = (float)collisionData.InflictedDamage / (float)(inflictedAndArmor);
-                // Momentum left for further targets: 0.75 * 0.8 = 0.6, so it always shrinks and
-                // drops more against armor.
-                inOutMomentumRemaining = damagePercentage * 0.8f;
+                // Momentum left for further targets is scaled by 0.75 * 0.8 = 0.6, so it always
+                // shrinks and drops more against armor.
+                inOutMomentumRemaining *= damagePercentage * 0.8f;
             }
         }
 

@@ -324,9 +324,9 @@ namespace ROT.HarmonyPatches.ModCompatibility
                     case "Swing":
                     case "Thrust":
                         // Blade swing and thrust damage factors are cut to 40%, e.g. 1.5 becomes
-                        // 0.6; parsing and printing use the current culture.
-                        float result = float.Parse(node.Attributes["damage_factor"].Value) * 0.4f;
-                        node.Attributes["damage_factor"].Value = result.ToString();
+                        // 0.6; parsing and printing use the invariant culture, as the XML does.
+                        float result = float.Parse(node.Attributes["damage_factor"].Value, System.Globalization.CultureInfo.InvariantCulture) * 0.4f;
+                        node.Attributes["damage_factor"].Value = result.ToString(System.Globalization.CultureInfo.InvariantCulture);
                         break;
                     default:
                         break;

@@ -17,7 +17,7 @@ namespace ROT.HarmonyPatches.TimeLock
             // campaign night and to 12 otherwise.
             if (__result.SceneName.StartsWith("ROT_"))
             {
-                __result.AtmosphereOnCampaign.TimeInfo.TimeOfDay = Campaign.Current.IsNight ? 22 : 12;
+                __result.AtmosphereOnCampaign.TimeInfo.TimeOfDay = Campaign.Current?.IsNight == true ? 22 : 12;
             }
         }
     }

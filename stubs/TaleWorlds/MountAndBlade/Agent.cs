@@ -329,6 +329,17 @@ namespace TaleWorlds.MountAndBlade
             Mission?.AlarmAgents(this, attacker);
         }
 
+        // The blow kills the agent whatever its damage.
+        public void Die(Blow b)
+        {
+            if (!IsActive())
+            {
+                return;
+            }
+            Health = 0f;
+            Mission?.KillAgent(this, Mission.FindAgentWithIndex(b.OwnerId), AgentState.Killed, new KillingBlow(b));
+        }
+
         public void MakeDead(bool isKilled, ActionIndexValueCache actionIndex)
         {
             if (!IsActive())
