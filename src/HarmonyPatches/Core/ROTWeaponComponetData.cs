@@ -68,9 +68,19 @@ namespace ROT.HarmonyPatches.Core
             }
         }
 
+        /// <summary>
+        /// Keeps the momentum the blow came in with, which the game clears on a Stuck reaction.
+        /// </summary>
+        [HarmonyPrefix]
+        [HarmonyPatch(typeof(Mission), "MeleeHitCallback")]
+        private static void patch3Prefix(ref float inOutMomentumRemaining, out float __state)
+        {
+            __state = inOutMomentumRemaining;
+        }
+
         [HarmonyPostfix]
         [HarmonyPatch(typeof(Mission), "MeleeHitCallback")]
-        private static void patch3(ref AttackCollisionData collisionData, Agent attacker, Agent victim, GameEntity realHitEntity, ref float inOutMomentumRemaining, ref MeleeCollisionReaction colReaction, CrushThroughState crushThroughState, Vec3 blowDir, Vec3 swingDir, ref HitParticleResultData hitParticleResultData, bool crushedThroughWithoutAgentCollision)
+        private static void patch3(ref AttackCollisionData collisionData, Agent attacker, Agent victim, GameEntity realHitEntity, ref float inOutMomentumRemaining, ref MeleeCollisionReaction colReaction, CrushThroughState crushThroughState, Vec3 blowDir, Vec3 swingDir, ref HitParticleResultData hitParticleResultData, bool crushedThroughWithoutAgentCollision, float __state)
         {
             // Reapplies Stuck if it was changed between the two callbacks; this relies on the
             // field left by the last collision decided.
@@ -88,9 +98,9 @@ namespace ROT.HarmonyPatches.Core
             {
                 // Share of damage that got through armor: 30 / 40 = 0.75.
                 float damagePercentage = (float)collisionData.InflictedDamage / (float)(inflictedAndArmor);
-                // Momentum left for further targets is scaled by 0.75 * 0.8 = 0.6, so it always
-                // shrinks and drops more against armor.
-                inOutMomentumRemaining *= damagePercentage * 0.8f;
+                // Momentum left for further targets is the incoming one scaled by 0.75 * 0.8 = 0.6,
+                // so it always shrinks and drops more against armor.
+                inOutMomentumRemaining = __state * damagePercentage * 0.8f;
             }
         }
 
