@@ -77,7 +77,7 @@ namespace ROT
                     "{=lordrecruit2}You are honorable and proved worthy, my sword is yours for the rest of my days.",
                     new ConversationSentence.OnConditionDelegate(() => 
                     Hero.OneToOneConversationHero.GetRelationWithPlayer() >= 90f), // acceptable relation to score a yes
-                    this.Conversation_DisplacedRulerJoinsPlayerKingdom
+                    () => ChangeKingdomAction.ApplyByJoinToKingdom(Hero.OneToOneConversationHero.Clan, Hero.MainHero.Clan.Kingdom, true)
                     , 100);
                 // This reply is checked only when acceptance failed, so it covers a relation of
                 // -50 or less.

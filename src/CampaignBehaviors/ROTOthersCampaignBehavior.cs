@@ -801,7 +801,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             int num = mapEvent.GetMapEventSide(mapEvent.WinningSide.GetOppositeSide()).Parties
                 .Sum(p => p.HealthyManCountAtStart);
             int num2 = mapEvent.GetMapEventSide(mapEvent.WinningSide).Parties.Sum(p => p.ContributionToBattle);
-            if (num2 > 0)
+            if (num2 > 0 && mapEventParty.Party.Side == mapEvent.WinningSide)
             {
                 float num3 = mapEventParty.ContributionToBattle / (float)num2;
                 int num4 = (int)(num * num3 * ROTSettings.OthersNecromancyMultiplier);
@@ -886,7 +886,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
                     if (v.Settlement.MilitiaPartyComponent?.MobileParty?.MemberRoster != null)
                     {
                         ChangeMilitiaCulture(v.Settlement.MilitiaPartyComponent.MobileParty.MemberRoster,
-                            _cultureMap[settlement]);
+                            _cultureMap[v.Settlement]);
                     }
 
                     ChangeNotableCulture(v.Settlement, 0);
@@ -981,9 +981,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             // untouched.
             if (race == 0 && h.CharacterObject.Race != 1 &&
                 h.CharacterObject.Race != 2) continue;
-            if (race == 1 && h.IsFemale)
-                race = 2;
-            h.CharacterObject.Race = race;
+            h.CharacterObject.Race = race == 1 && h.IsFemale ? 2 : race;
             // Volunteer slots are replaced with six empty ones, so recruits are regenerated for
             // the new culture.
             h.VolunteerTypes = new CharacterObject[6];

@@ -74,6 +74,8 @@ namespace ROT.CampaignBehaviors
                         // He is released before the wait so that he is free when the scene opens.
                         EndCaptivityAction.ApplyByEscape(ROTLords.RobbStark, null);
                     }
+                    _eventWaitProgressHours = 0f;
+                    _eventWaitTargetHours = 0f;
                     GameMenu.SwitchToMenu("red_wedding_wait");
                 },
                 false,

@@ -26,13 +26,13 @@ namespace ROT.CampaignBehaviors
     internal partial class ROTTownTradersBehavior : CampaignBehaviorBase
     {
         /// <summary>
-        /// These flags live in static fields, so they are shared by every instance of the behavior.
-        /// SyncData saves and loads them with each campaign save.
+        /// These flags belong to the campaign's instance of the behavior, so a new campaign starts
+        /// with them unset. SyncData saves and loads them with each campaign save.
         /// </summary>
-        private static bool _pycelleMet = false;
-        private static bool _thorzakMet = false;
-        private static bool _magMet = false;
-        private static bool _brendelMet = false;
+        private bool _pycelleMet = false;
+        private bool _thorzakMet = false;
+        private bool _magMet = false;
+        private bool _brendelMet = false;
         
         private static readonly int _poppyCost = 1000;
         private static readonly int _unsulliedCost = 1000;

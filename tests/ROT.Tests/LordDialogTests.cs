@@ -87,6 +87,7 @@ namespace ROT.Tests
             Assert.Null(Clan.All.First(c => c.StringId == "clan_khuzait_1").Kingdom);
             Assert.Contains("[npc] You are honorable and proved worthy, my sword is yours", Play("relation lord_of_clan_khuzait_1 140", "talk lord_of_clan_khuzait_1", "say 0"));
             Assert.Equal(Clan.PlayerClan.Kingdom, Clan.All.First(c => c.StringId == "clan_khuzait_1").Kingdom);
+            Assert.Equal(0, Hero.MainHero.Gold);
         }
 
         [Fact]

@@ -96,6 +96,14 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void RedWeddingWaitLeftEarlyAndTakenUpOnAnotherDayEndsAtNightfall()
+        {
+            Play("rot.trigger_event RedWeddingEvent", "key Enter", "enter ROT_town3", "option rescue_robb_stark", "wait 10", "option leave", "wait 14");
+            Assert.DoesNotContain("[menu red_wedding_after_wait]", Play("enter ROT_town3", "option rescue_robb_stark", "wait 22"));
+            Assert.Contains("[menu red_wedding_after_wait]", Play("wait 1"));
+        }
+
+        [Fact]
         public void EasterEggWeaponLiesInItsTownCentreUntilPickedUpOnce()
         {
             ItemObject ice = MBObjectManager.Instance.GetObject<ItemObject>("stark_sword_1");

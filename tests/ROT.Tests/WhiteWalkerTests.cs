@@ -5,6 +5,7 @@ using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.Core;
 using TaleWorlds.ObjectSystem;
 using Xunit;
 
@@ -42,6 +43,16 @@ namespace ROT.Tests
             Play("battle ROT_castle24_village2 party_white_walker_1", "wait 12");
             Assert.Equal(81 + hearths / 2, walker.MemberRoster.TotalManCount);
             Assert.True(walker.MemberRoster.TotalManCount > 100);
+        }
+
+        [Fact]
+        public void ATownTakenByTheWalkersMakesItsWomenNotablesRaceTwoAndItsMenRaceOne()
+        {
+            Settlement town = Settlement.Find("town_B2");
+            town.Notables[0].IsFemale = true;
+            town.Notables.Add(HeroCreator.CreateHeroAtOccupation(Occupation.Merchant, town));
+            ChangeOwnerOfSettlementAction.ApplyByDefault(Hero.Find("lord_of_ROTclan_126"), town);
+            Assert.Equal(new[] { 2, 1 }, town.Notables.Select(h => h.CharacterObject.Race));
         }
 
         [Fact]
