@@ -15,7 +15,7 @@ using Xunit;
 
 namespace ROT.Tests
 {
-    // What the map jobs' tests share. The module keeps the traders' and the Valyrian thief's quest flags in statics that
+    // What the map jobs' tests share. The module keeps the Valyrian thief's quest flags in statics that
     // outlive a campaign, and a mission left open would too: each test starts and ends with them as a new game has them.
     public abstract class MapJobTest : CampaignTest, IDisposable
     {
@@ -36,11 +36,6 @@ namespace ROT.Tests
 
         private static void ResetModuleStatics()
         {
-            foreach (string trader in new[] { "_pycelleMet", "_thorzakMet", "_magMet", "_brendelMet" })
-            {
-                AccessTools.Field(AccessTools.TypeByName("ROT.CampaignBehaviors.ROTTownTradersBehavior"), trader).SetValue(null, false);
-            }
-
             Type quest = AccessTools.TypeByName("ROT.MissionBehaviors.ValyrianThiefMissionBehavior");
             AccessTools.Field(quest, "questAllowed").SetValue(null, true);
             AccessTools.Field(quest, "wantsQuest").SetValue(null, false);
