@@ -53,6 +53,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
 
     private CharacterObject _wight;
     private IEnumerable<Settlement> _settlementsToSiege;
+    private static Action<InformationData> _mapNoticeHandler;
 
     internal Hero NightKing => _nightKing;
     internal int PartySizeBonus => (int)_partySizeGrowth;
@@ -118,7 +119,9 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
                 _nightKing.SetBirthDay(CampaignTime.Zero - CampaignTime.Years(11200f));
             }
 
-            MBInformationManager.OnAddMapNotice += AddMapNotification;
+            // The static event drops the last campaign's behaviour, so only this one acts on notices.
+            MBInformationManager.OnAddMapNotice -= _mapNoticeHandler;
+            MBInformationManager.OnAddMapNotice += _mapNoticeHandler = AddMapNotification;
             start.AddGameMenuOption(
                 "enlistment_wait",
                 "switch_wight",
