@@ -252,6 +252,7 @@ namespace ROT
 
 		private Harmony _harmony;
 		private UIExtender _extender;
+		private bool _runTimePatched;
 
 		protected override void OnSubModuleLoad()
 		{
@@ -304,10 +305,15 @@ namespace ROT
 				return;
 			}
 			// These patches are applied at run time after the game finishes initialising, not
-			// through PatchAll at load. Both TakePrisonerAction prefixes run on the same method.
-			this._harmony.Patch(AccessTools.Method(typeof(DefaultSettlementProsperityModel), "CalculateHearthChangeInternal"), new HarmonyMethod(AccessTools.Method(typeof(ROT.HarmonyPatches.Core.DefaultSettlementProsperityModelPatches), "Prefix")));
-			this._harmony.Patch(AccessTools.Method(typeof(TakePrisonerAction), "ApplyInternal"), new HarmonyMethod(AccessTools.Method(typeof(TakePrisonerActionPatch), "ApplyInternalPrefix")));
-			this._harmony.Patch(AccessTools.Method(typeof(TakePrisonerAction), "ApplyInternal"), new HarmonyMethod(AccessTools.Method(typeof(TakePrisonerActionPatch2), "ApplyInternalPrefix")));
+			// through PatchAll at load, and only on the first campaign of the process. Both
+			// TakePrisonerAction prefixes run on the same method.
+			if (!_runTimePatched)
+			{
+				this._harmony.Patch(AccessTools.Method(typeof(DefaultSettlementProsperityModel), "CalculateHearthChangeInternal"), new HarmonyMethod(AccessTools.Method(typeof(ROT.HarmonyPatches.Core.DefaultSettlementProsperityModelPatches), "Prefix")));
+				this._harmony.Patch(AccessTools.Method(typeof(TakePrisonerAction), "ApplyInternal"), new HarmonyMethod(AccessTools.Method(typeof(TakePrisonerActionPatch), "ApplyInternalPrefix")));
+				this._harmony.Patch(AccessTools.Method(typeof(TakePrisonerAction), "ApplyInternal"), new HarmonyMethod(AccessTools.Method(typeof(TakePrisonerActionPatch2), "ApplyInternalPrefix")));
+				_runTimePatched = true;
+			}
 			base.OnGameInitializationFinished(game);
 
 			foreach (var village in Settlement.FindAll(s => s.IsVillage).Select(s => s.Village))

@@ -69,6 +69,8 @@ namespace ROT.Models
             {
                 if (FactionManager.IsAtWarAgainstFaction(firstHero.MapFaction, secondHero.MapFaction)) return false;
                 
+                if(firstHero.HomeSettlement == null || secondHero.HomeSettlement == null) return false;
+                
                 if (ROTUtilities.IsBeyondTheWall(firstHero.HomeSettlement.Position2D) != ROTUtilities.IsBeyondTheWall(secondHero.HomeSettlement.Position2D)) return false;
                 
                 return _previousModel.IsCoupleSuitableForMarriage(firstHero, secondHero);

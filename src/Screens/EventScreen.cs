@@ -76,6 +76,6 @@ namespace ROT.Screens
         }
 
         void IGameStateListener.OnInitialize() { }
-        void IGameStateListener.OnFinalize() { }
+        void IGameStateListener.OnFinalize() { _category.Unload(); }
     }
 }

@@ -186,6 +186,16 @@ namespace ROT.Tests
         }
 
         [Fact]
+        public void ALannisterWhoseClanHoldsNoFortressHasNoMatch()
+        {
+            foreach (Settlement fief in Clan.Find("clan_vlandia_1").Settlements.ToList())
+            {
+                ChangeOwnerOfSettlementAction.ApplyByGift(fief, Hero.Find("lord_1_7"));
+            }
+            Assert.False(Campaign.Current.Models.MarriageModel.IsCoupleSuitableForMarriage(Hero.Find("lord_4_1"), Hero.Find("lord_1_8")));
+        }
+
+        [Fact]
         public void WhileEnlistedTheLordsPartyIsFasterThePlayerEatsNothingAndIsPaidUnlessServingTheFreeFolk()
         {
             Enlist("lord_5_1");

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using HarmonyLib;
 using TaleWorlds.CampaignSystem;
+using TaleWorlds.CampaignSystem.Actions;
 using TaleWorlds.CampaignSystem.CampaignBehaviors;
 using TaleWorlds.CampaignSystem.ComponentInterfaces;
 using TaleWorlds.Core;
@@ -40,6 +41,12 @@ namespace ROT.Tests
                 .ToList();
             Assert.True(expected.Count > 40);
             Assert.Empty(expected.Where(t => !patchClasses.Contains(t)).Select(t => t.FullName));
+
+            // Another campaign in the same session patches nothing twice.
+            int Prefixes() => Harmony.GetPatchInfo(AccessTools.Method(typeof(TakePrisonerAction), "ApplyInternal")).Prefixes.Count(p => p.owner == harmonyId);
+            int once = Prefixes();
+            Launcher.Host.StartOption("Into the Realm");
+            Assert.Equal(once, Prefixes());
         }
 
         // Harmony's own rule: a patch method is named after its kind or carries that kind's attribute.

@@ -11,6 +11,7 @@ using TaleWorlds.CampaignSystem.Issues;
 using TaleWorlds.CampaignSystem.Map;
 using TaleWorlds.CampaignSystem.Party;
 using TaleWorlds.CampaignSystem.Settlements;
+using TaleWorlds.CampaignSystem.GameComponents;
 using TaleWorlds.CampaignSystem.ViewModelCollection.Party;
 using TaleWorlds.Core;
 using TaleWorlds.Engine;
@@ -76,6 +77,29 @@ namespace ROT.Tests
             Assert.Contains(sellswords.Heroes, h => h.Name.ToString() == "Sellsword Lieutenant");
             Play("kill " + unique.StringId, "days 3");
             Assert.DoesNotContain(sellswords.Heroes, h => h.IsAlive && h.Name.ToString() == "Ser Unique Sellsword");
+        }
+
+        private class DailySpawnMinorFactionsModel : DefaultMinorFactionsModel
+        {
+            public override float DailyMinorFactionHeroSpawnChance => 1f;
+        }
+
+        [Fact]
+        public void AMinorFactionOfUniqueLeadersOnlyGetsNoNewHeroOnTheDailyRoll()
+        {
+            Clan sellswords = Clan.Find("ROTclan_sellswords");
+            sellswords.MinorFactionCharacterTemplates.RemoveAll(t => t.StringId == "sellsword_lieutenant");
+            ((List<GameModel>)Traverse.Create(Campaign.Current.Models).Field("_models").GetValue()).Add(new DailySpawnMinorFactionsModel());
+            int heroes = sellswords.Heroes.Count;
+            Play("days 1");
+            Assert.Equal(heroes, sellswords.Heroes.Count);
+        }
+
+        [Fact]
+        public void TheArenaPrizeIsDrawnThoughARewardItemIsNotLoaded()
+        {
+            MBObjectManager.Instance.GetObject<ItemObject>("thenn_scale_armor").StringId = "thenn_scale_armor_unloaded";
+            Assert.Equal("Ice", Line(Play("show settlement town_B2"), "tournament prize:"));
         }
 
         [Fact]

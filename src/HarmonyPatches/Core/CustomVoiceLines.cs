@@ -230,17 +230,12 @@ namespace ROT.HarmonyPatches.Core
 
             if (hero == ROTLords.MaceTyrell)
             {
-                // Here the localization brace is followed by ") " inside the string, so the key
-                // and the text are both exactly as written. Renaming the key or trimming the text
-                // changes what the localizer looks up.
-                line = new TextObject("{=mace2}) Are you mad? The Reach is the most powerful of the Seven Kingdoms. The Tyrells have always been allies to the crown, and you should consider that carefully before making a decision. If war is your choice, it will cost you dearly.");
+                line = new TextObject("{=mace2}Are you mad? The Reach is the most powerful of the Seven Kingdoms. The Tyrells have always been allies to the crown, and you should consider that carefully before making a decision. If war is your choice, it will cost you dearly.");
             }
 
             if (hero == ROTLords.BarristanSelmy)
             {
-                // As with mace2, a ")" sits directly after the key block and belongs to the
-                // string.
-                line = new TextObject("{=barristan2})You would dare suggest war against Queen Daenerys? Think carefully before you act, for it may be your last mistake.");
+                line = new TextObject("{=barristan2}You would dare suggest war against Queen Daenerys? Think carefully before you act, for it may be your last mistake.");
             }
         }
 

@@ -18,6 +18,7 @@ namespace ROT.HarmonyPatches.Core
     {
         private static ROTEasterEggWeapons _easterEggWeapons;
         private static ROTGankBehavior _gankBehavior;
+        private static Campaign _campaign;
 
         [HarmonyPostfix]
         [HarmonyPatch(typeof(SPItemVM), MethodType.Constructor, new Type[]
@@ -63,8 +64,9 @@ namespace ROT.HarmonyPatches.Core
         [HarmonyPatch(typeof(InventoryItemTupleWidget), nameof(InventoryItemTupleWidget.ItemID), MethodType.Setter)]
         private static void patch2(InventoryItemTupleWidget __instance, string value)
         {
-            // The behaviors are cached on first use, which assumes the campaign they came from
-            // stays loaded.
+            // The behaviors are cached on first use in each campaign.
+            if (_campaign != Campaign.Current)
+                (_campaign, _easterEggWeapons, _gankBehavior) = (Campaign.Current, null, null);
             if (_easterEggWeapons == null)
                 _easterEggWeapons = Campaign.Current.GetCampaignBehavior<ROTEasterEggWeapons>();
             if (_gankBehavior == null)

@@ -113,11 +113,13 @@ namespace ROT.HarmonyPatches.Core
             // plus these items.
             foreach (var name in namesToAdd)
             {
-                // No null check here: an id with no loaded item would add a null entry to the
-                // cache.
+                // Ids that no loaded item matches return null and are skipped.
                 var item2 = MBObjectManager.Instance.GetObject<ItemObject>(name);
                 // No Contains check, so an item already cached gains a second entry.
-                ____possibleEliteRewardItemObjectsCache.Add(item2);
+                if (item2 != null)
+                {
+                    ____possibleEliteRewardItemObjectsCache.Add(item2);
+                }
             }
         }
         

@@ -53,7 +53,7 @@ namespace ROT.HarmonyPatches.CustomCompanions
                 // from zero up to the remaining number of heroes.
                 if (remaining > 0)
                 {
-                    if (clan.MinorFactionCharacterTemplates == null || clan.MinorFactionCharacterTemplates.IsEmpty())
+                    if (clan.MinorFactionCharacterTemplates == null || randomLeaders.IsEmpty())
                     {
                         return false;
                     }
