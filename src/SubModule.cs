@@ -56,6 +56,7 @@ namespace ROT
 				ROTSettlements.ResetCache();
 				ROTKingdoms.ResetCache();
 				ROTClans.ResetCache();
+				ROT.HarmonyPatches.Core.InventoryPatches.ResetCache();
 
 
 			}

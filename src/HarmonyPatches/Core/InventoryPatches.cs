@@ -18,7 +18,8 @@ namespace ROT.HarmonyPatches.Core
     {
         private static ROTEasterEggWeapons _easterEggWeapons;
         private static ROTGankBehavior _gankBehavior;
-        private static Campaign _campaign;
+
+        internal static void ResetCache() => (_easterEggWeapons, _gankBehavior) = (null, null);
 
         [HarmonyPostfix]
         [HarmonyPatch(typeof(SPItemVM), MethodType.Constructor, new Type[]
@@ -64,9 +65,8 @@ namespace ROT.HarmonyPatches.Core
         [HarmonyPatch(typeof(InventoryItemTupleWidget), nameof(InventoryItemTupleWidget.ItemID), MethodType.Setter)]
         private static void patch2(InventoryItemTupleWidget __instance, string value)
         {
-            // The behaviors are cached on first use in each campaign.
-            if (_campaign != Campaign.Current)
-                (_campaign, _easterEggWeapons, _gankBehavior) = (Campaign.Current, null, null);
+            // The behaviors are cached on first use; ResetCache empties the cache at each
+            // campaign start.
             if (_easterEggWeapons == null)
                 _easterEggWeapons = Campaign.Current.GetCampaignBehavior<ROTEasterEggWeapons>();
             if (_gankBehavior == null)
