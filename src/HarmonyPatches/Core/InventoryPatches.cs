@@ -19,6 +19,8 @@ namespace ROT.HarmonyPatches.Core
         private static ROTEasterEggWeapons _easterEggWeapons;
         private static ROTGankBehavior _gankBehavior;
 
+        internal static void ResetCache() => (_easterEggWeapons, _gankBehavior) = (null, null);
+
         [HarmonyPostfix]
         [HarmonyPatch(typeof(SPItemVM), MethodType.Constructor, new Type[]
         {
@@ -63,8 +65,8 @@ namespace ROT.HarmonyPatches.Core
         [HarmonyPatch(typeof(InventoryItemTupleWidget), nameof(InventoryItemTupleWidget.ItemID), MethodType.Setter)]
         private static void patch2(InventoryItemTupleWidget __instance, string value)
         {
-            // The behaviors are cached on first use, which assumes the campaign they came from
-            // stays loaded.
+            // The behaviors are cached on first use; ResetCache empties the cache at each
+            // campaign start.
             if (_easterEggWeapons == null)
                 _easterEggWeapons = Campaign.Current.GetCampaignBehavior<ROTEasterEggWeapons>();
             if (_gankBehavior == null)
