@@ -65,6 +65,10 @@ namespace ROT.Dragon
             if (currentMission == null || mainAgent == null || mainAgent.MountAgent == null)
             {
                 PlayerDragon.dragonRepositionFlight = false;
+                // A floor left in this mission's scene is removed; one from an earlier mission went
+                // with its scene.
+                if (PlayerDragon.dragonFakeFloor != null && PlayerDragon.dragonFakeFloor.Scene == scene)
+                    PlayerDragon.dragonFakeFloor.Remove(0);
                 PlayerDragon.dragonFakeFloor = null;
                 PlayerDragon.amount = 0;
                 PlayerDragon.height = 1;
