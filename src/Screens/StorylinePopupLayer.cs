@@ -50,14 +50,14 @@ namespace ROT.Screens
             // CloseQuery. The popup is also never opened during a mission.
             if (_datasource != null || Mission.Current != null) return;
 
-            var ss = UIResourceManager.SpriteData;
+            var spriteData = UIResourceManager.SpriteData;
             var ctx = UIResourceManager.ResourceContext;
             var depot = UIResourceManager.UIResourceDepot;
 
             // Loaded here and unloaded in CloseQuery, so each show must be paired with one close.
-            _clanCategory = ss.SpriteCategories["ui_clan"];
+            _clanCategory = spriteData.SpriteCategories["ui_clan"];
             _clanCategory.Load(ctx, depot);
-            _kingdomCategory = ss.SpriteCategories["ui_kingdom"];
+            _kingdomCategory = spriteData.SpriteCategories["ui_kingdom"];
             _kingdomCategory.Load(ctx, depot);
 
             _datasource = new MultiSelectionQueryPopUpVM(CloseQuery);
