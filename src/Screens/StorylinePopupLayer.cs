@@ -33,7 +33,7 @@ namespace ROT.Screens
             // order 1.
             _gauntletLayer = new GauntletLayer(4600, "GauntletLayer", false);
             _gauntletLayer.Input.RegisterHotKeyCategory(HotKeyManager.GetCategory("GenericPanelGameKeyCategory"));
-            base.Layer = _gauntletLayer;
+            Layer = _gauntletLayer;
             ScreenManager.AddGlobalLayer(this, true);
             // Starts suspended; SetLayerFocus(true) wakes it only when the popup is shown.
             ScreenManager.SetSuspendLayer(Layer, true);
