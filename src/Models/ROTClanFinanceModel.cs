@@ -55,9 +55,9 @@ namespace ROT.Models
                 // counted twice. The loop variable only filters. Each clan member riding in the
                 // main party adds one copy of the main hero's troop wage, so three such members
                 // add three wages.
-                foreach (var unused in Clan.PlayerClan.Heroes.Concat(Clan.PlayerClan.Companions).Distinct())
+                foreach (var member in Clan.PlayerClan.Heroes.Concat(Clan.PlayerClan.Companions).Distinct())
                 {
-                    if (!ReferenceEquals(unused.PartyBelongedTo, MobileParty.MainParty)) continue;
+                    if (!ReferenceEquals(member.PartyBelongedTo, MobileParty.MainParty)) continue;
 
                     result.Add((float) Hero.MainHero.CharacterObject.TroopWage,
                         new TextObject("{=ROT6XLMpdVS}Wages from {PARTY}")
