@@ -59,7 +59,7 @@ namespace ROT.Models
                 {
                     if (!ReferenceEquals(member.PartyBelongedTo, MobileParty.MainParty)) continue;
 
-                    result.Add((float) Hero.MainHero.CharacterObject.TroopWage,
+                    result.Add(Hero.MainHero.CharacterObject.TroopWage,
                         new TextObject("{=ROT6XLMpdVS}Wages from {PARTY}")
                             .SetTextVariable("PARTY", SubModule.EnlistmentBehavior.EnlistedParty.Name));
                 }
