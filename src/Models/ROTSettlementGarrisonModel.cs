@@ -46,14 +46,14 @@ namespace ROT.Models
 
         public override int FindNumberOfTroopsToLeaveToGarrison(MobileParty mobileParty, Settlement settlement)
         {
-            if (mobileParty.ActualClan.IsWhiteWalker() && ((Fief) settlement.Town)
+            if (mobileParty.ActualClan.IsWhiteWalker() && settlement.Town
                 ?.GarrisonParty?.Party != null)
             {
                 // Leaves a quarter of the party, capped at the garrison's free room. Example: 80
                 // men and a garrison with limit 200 at ratio 0.9 leave min(20, 20) = 20.
                 return (int)Mathf.Min(mobileParty.MemberRoster?.TotalManCount / 4f ?? 0
-                    , ((Fief) settlement.Town).GarrisonParty.Party.PartySizeLimit
-                      * (1f - ((Fief) settlement.Town).GarrisonParty.PartySizeRatio));
+                    , settlement.Town.GarrisonParty.Party.PartySizeLimit
+                      * (1f - settlement.Town.GarrisonParty.PartySizeRatio));
             }
 
             return _previousModel.FindNumberOfTroopsToLeaveToGarrison(mobileParty, settlement);
