@@ -25,11 +25,11 @@ namespace ROT.Models
         {
             // A new, empty ExplainedNumber stands for a consumption of zero.
             if (party != null && party.ActualClan.IsWhiteWalker()) return new ExplainedNumber();
-            var previousModel = _previousModel.CalculateDailyBaseFoodConsumptionf(party, includeDescription);
+            var baseConsumption = _previousModel.CalculateDailyBaseFoodConsumptionf(party, includeDescription);
             // The wrapped model is still called before this check. While enlisted, the main
             // party's base consumption is zeroed.
             if (SubModule.EnlistmentBehavior.IsEnlisted && ReferenceEquals(party, MobileParty.MainParty)) return new ExplainedNumber();
-            return previousModel;
+            return baseConsumption;
         }
 
         public override ExplainedNumber CalculateDailyFoodConsumptionf(MobileParty party, ExplainedNumber baseConsumption)
