@@ -58,8 +58,8 @@ namespace ROT.Models
 				return;
 			}
 
-			// Heroes count as "human" here and take a lighter swing and ready penalty.
-			bool agentIsHuman = agent.Character?.IsHero ?? false;
+			// Heroes take a lighter swing and ready penalty.
+			bool agentIsHero = agent.Character?.IsHero ?? false;
 			float gearWeight = 0.0f;
 
 			// Plate weights add up to at most 1.0: cape 0.2, body 0.5, legs 0.3.
@@ -68,8 +68,8 @@ namespace ROT.Models
 			gearWeight += IsPlate(agent, EquipmentIndex.Leg) ? 0.3f : 0.0f;
 
 			// Speed Calculations
-			float gearEffectOnSwingSpeed = 1f - gearWeight * (1f - (agentIsHuman ? 0.9f : 0.66f));
-			float gearEffectOnReloadReadySpeed = 1f - gearWeight * (1f - (agentIsHuman ? 0.9f : 0.66f));
+			float gearEffectOnSwingSpeed = 1f - gearWeight * (1f - (agentIsHero ? 0.9f : 0.66f));
+			float gearEffectOnReloadReadySpeed = 1f - gearWeight * (1f - (agentIsHero ? 0.9f : 0.66f));
 			// Movement uses 0.66 at full plate for everyone, heroes included.
 			float gearEffectOnCombatMoveSpeed = 1f - gearWeight * (1f - 0.66f);
 
