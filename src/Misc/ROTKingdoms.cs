@@ -61,8 +61,8 @@ namespace ROT.Misc
             // stores one, so in practice only the missing-key case triggers a lookup.
             if (!_kingdoms.ContainsKey(id) || _kingdoms[id] == null)
             {
-                Kingdom e = Campaign.Current.Kingdoms.FirstOrDefault(k => k.StringId == id);
-                if (e == null)
+                Kingdom kingdom = Campaign.Current.Kingdoms.FirstOrDefault(k => k.StringId == id);
+                if (kingdom == null)
                 {
                     // A miss is not cached, so an absent id is searched for again on every call.
                     return null;
@@ -71,7 +71,7 @@ namespace ROT.Misc
                 {
                     // Add is reached only when the key is absent, because stored values are never
                     // null; it cannot throw on a duplicate key here.
-                    _kingdoms.Add(id, e);
+                    _kingdoms.Add(id, kingdom);
                 }
             }
             return _kingdoms[id];
