@@ -19,10 +19,7 @@ namespace ROT.Models
 
         public override ExplainedNumber CalculateMilitiaChange(Settlement settlement, bool includeDescriptions = false)
         {
-            // Both sides of the ?? make the same call, so a null previous model still throws on
-            // the right-hand side.
-            var result = _previousModel?.CalculateMilitiaChange(settlement, includeDescriptions)
-                         ?? _previousModel.CalculateMilitiaChange(settlement, includeDescriptions);
+            var result = _previousModel.CalculateMilitiaChange(settlement, includeDescriptions);
 
             switch (settlement.StringId)
             {
@@ -56,8 +53,7 @@ namespace ROT.Models
 
         public override float CalculateEliteMilitiaSpawnChance(Settlement settlement)
         {
-            var result = _previousModel?.CalculateEliteMilitiaSpawnChance(settlement)
-                         ?? _previousModel.CalculateEliteMilitiaSpawnChance(settlement);
+            var result = _previousModel.CalculateEliteMilitiaSpawnChance(settlement);
 
             switch (settlement.StringId)
             {
