@@ -45,17 +45,14 @@ namespace ROT
             /// </summary>
             private bool CanPlayerRecruitIntoKingdom()
             {
-                Hero hero = null;
-                hero = Hero.OneToOneConversationHero;
+                Hero hero = Hero.OneToOneConversationHero;
                 if (hero != null && hero.Clan != null && hero.Clan.Kingdom == null &&
                     Hero.MainHero.Clan.Kingdom != null && Hero.MainHero.Clan.Kingdom.Leader == Hero.MainHero &&
                     hero.Clan.Leader != null && hero.Clan.Leader == hero)
                 {
-                    float relationWithPlayer = hero.GetRelationWithPlayer();
-                    int roll = 50000;
                     // The price scales with clan tier. For example, a tier 3 clan costs 50000 * 3
                     // = 150000 gold, and a tier 0 clan costs nothing.
-                    goldNeededForRulingClanToJoin = roll * hero.Clan.Tier;
+                    goldNeededForRulingClanToJoin = 50000 * hero.Clan.Tier;
                     return true;
                 }
                 return false;
