@@ -27,8 +27,8 @@ class AddCustomWar
         }
 
         // Kingdoms and clans go into one list of factions, and bandit factions are left out.
-        List<InquiryElement> factions = ((List<Kingdom>)Campaign.Current.Kingdoms).ConvertAll(k => (IFaction)k)
-            .Concat(((List<Clan>)Campaign.Current.Clans).ConvertAll(c => (IFaction)c))
+        List<InquiryElement> factions = Campaign.Current.Kingdoms.ConvertAll(k => (IFaction)k)
+            .Concat(Campaign.Current.Clans.ConvertAll(c => (IFaction)c))
             .Where(f => !f.IsBanditFaction)
             .ToList().ConvertAll(f => new InquiryElement(f, f.Name.ToString(), new ImageIdentifier(f.Banner)));
 
