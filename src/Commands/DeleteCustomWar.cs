@@ -35,7 +35,7 @@ internal class DeleteCustomWar
             {
                 ROTStorylineWar war = (ROTStorylineWar)wars[0].Identifier;
                 SubModule.StorylineWars.DeleteCustomWar(war);
-            }, (List<InquiryElement> factions) => { },
+            }, (List<InquiryElement> wars) => { },
             string.Empty, true), true);
 
         return string.Empty;
