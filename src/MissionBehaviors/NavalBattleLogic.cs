@@ -179,35 +179,32 @@ namespace ROT.MissionBehaviors
 
             int playersPerShip = 123;
 
-            // The list named for defenders holds the Attacker side and is passed with
-            // BattleSideEnum.Attacker, so the names and sides are swapped together and stay
-            // consistent within this method.
-            List<Agent> allDefenderAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Attacker).SelectMany((t) => t.ActiveAgents).ToList();
-            List<Agent> allAttackerAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Defender).SelectMany((t) => t.ActiveAgents).ToList();
+            List<Agent> allAttackerAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Attacker).SelectMany((t) => t.ActiveAgents).ToList();
+            List<Agent> allDefenderAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Defender).SelectMany((t) => t.ActiveAgents).ToList();
 
             // Ceiling division into ships of up to playersPerShip agents each, e.g. 250 agents /
             // 123 gives 2 full ships plus 1 for the remaining 4, so 3 ships; 0 agents gives 0
             // ships.
-            int shipCountDefender = allDefenderAgents.Count / playersPerShip + (allDefenderAgents.Count % playersPerShip == 0 ? 0 : 1);
             int shipCountAttacker = allAttackerAgents.Count / playersPerShip + (allAttackerAgents.Count % playersPerShip == 0 ? 0 : 1);
+            int shipCountDefender = allDefenderAgents.Count / playersPerShip + (allDefenderAgents.Count % playersPerShip == 0 ? 0 : 1);
 
 
             // Keep the ship counts of both sides within one of each other
-            if (shipCountDefender - shipCountAttacker > 1)
-            {
-                shipCountAttacker = shipCountDefender - 1;
-            }
-
             if (shipCountAttacker - shipCountDefender > 1)
             {
                 shipCountDefender = shipCountAttacker - 1;
             }
 
-            CreateShip(allDefenderAgents, BattleSideEnum.Attacker, shipCountDefender, 0);
-            // When the attacker count was lowered to one below the defender count, this side
+            if (shipCountDefender - shipCountAttacker > 1)
+            {
+                shipCountAttacker = shipCountDefender - 1;
+            }
+
+            CreateShip(allAttackerAgents, BattleSideEnum.Attacker, shipCountAttacker, 0);
+            // When the defender count was lowered to one below the attacker count, this side
             // starts one spawnpoint further along its array, e.g. 3 versus 2 ships uses indices 1
             // and 2 here instead of 0 and 1.
-            CreateShip(allAttackerAgents, BattleSideEnum.Defender, shipCountAttacker, shipCountAttacker < shipCountDefender ? 1 : 0);
+            CreateShip(allDefenderAgents, BattleSideEnum.Defender, shipCountDefender, shipCountDefender < shipCountAttacker ? 1 : 0);
 
             
             // Remove the spawnpoint entities
