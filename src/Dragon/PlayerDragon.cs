@@ -118,8 +118,7 @@ namespace ROT.Dragon
                         {
                             fireInProgress = true;
                                             SoundEvent soundEvent= SoundEvent.CreateEvent(SoundEvent.GetEventIdFromString("dragonfire"), TaleWorlds.MountAndBlade.Mission.Current.Scene);
-                                            Vec3 vec = new Vec3(200, 200, 200);
-                                            soundEvent.SetEventMinMaxDistance(vec);
+                                            soundEvent.SetEventMinMaxDistance(new Vec3(200, 200, 200));
                                             soundEvent.PlayInPosition(mainAgent.Position);
                             // The music segment plays at most once per behavior instance, because
                             // PlayedSound is never cleared here.
@@ -232,11 +231,10 @@ namespace ROT.Dragon
                                 mountString = $"{mountString}2";
                             }
                             Equipment equipment2 = basicCharacterObject.Equipment.Clone(false);
-                            EquipmentIndex index = EquipmentIndex.Horse;
                             ItemObject horse = Game.Current.ObjectManager.GetObject<ItemObject>(mountString);
                             EquipmentElement item = new EquipmentElement(horse, null, null, false);
                             EquipmentElement item2 = new EquipmentElement(null, null, null, false);
-                            equipment2.AddEquipmentToSlotWithoutAgent(index, item);
+                            equipment2.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, item);
                             Agent oldAgent = mainAgent.MountAgent;
                             // The flying mount spawns at the old mount's position, facing the
                             // rider's flat forward direction.
@@ -294,8 +292,7 @@ namespace ROT.Dragon
                                     dragonSkeleton.AddComponentToBone(8, fireParticle);
                                 }
                                 SoundEvent soundEvent = SoundEvent.CreateEvent(SoundEvent.GetEventIdFromString("dragonfire"), TaleWorlds.MountAndBlade.Mission.Current.Scene);
-                                Vec3 vec = new Vec3(200, 200, 200);
-                                soundEvent.SetEventMinMaxDistance(vec);
+                                soundEvent.SetEventMinMaxDistance(new Vec3(200, 200, 200));
                                 soundEvent.PlayInPosition(mainAgent.Position);
                                 if (ROTSettings.DanysMusic && behavior.PlayedSound == false)
                                 {
@@ -410,11 +407,10 @@ namespace ROT.Dragon
                                 mountString = mountString.Substring(0, mountString.Length - 1);
                             }
                             Equipment equipment2 = basicCharacterObject.Equipment.Clone(false);
-                            EquipmentIndex index = EquipmentIndex.Horse;
                             ItemObject horse = Game.Current.ObjectManager.GetObject<ItemObject>(mountString);
                             EquipmentElement item = new EquipmentElement(horse, null, null, false);
                             EquipmentElement item2 = new EquipmentElement(null, null, null, false);
-                            equipment2.AddEquipmentToSlotWithoutAgent(index, item);
+                            equipment2.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, item);
                             Agent oldAgent = mainAgent.MountAgent;
                             Agent newAgent = currentMission.SpawnMonster(item, item2, oldAgent.Position, baseDirection);
                             ChangePlayerMount(newAgent);

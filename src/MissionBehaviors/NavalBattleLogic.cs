@@ -106,9 +106,8 @@ namespace ROT.MissionBehaviors
 
         public override void OnAgentHit(Agent affectedAgent, Agent affectorAgent, in MissionWeapon affectorWeapon, in Blow blow, in AttackCollisionData attackCollisionData)
         {
-            AttackCollisionData attackCollisionData2 = attackCollisionData;
             // Any fall damage kills outright, so troops falling from a ship do not survive.
-            if (attackCollisionData2.IsFallDamage)
+            if (attackCollisionData.IsFallDamage)
             {
                 affectedAgent.MakeDead(false, ActionIndexValueCache.act_none);
             }
@@ -234,9 +233,7 @@ namespace ROT.MissionBehaviors
 
                 int agentCount = Math.Min(123, agents.Count);
 
-                var shipAgents = agents.Take(agentCount).ToArray();
-
-                shipSystem.CreateSoldiers(shipAgents.ToList());
+                shipSystem.CreateSoldiers(agents.Take(agentCount).ToList());
                 // Removing the taken agents from the shared list is what makes the next ship
                 // receive the following batch rather than the same one.
                 agents.RemoveRange(0,agentCount);

@@ -39,8 +39,7 @@ namespace ROT.MissionBehaviors
             }
             foreach (Agent nearbyAgent in Mission.Current.GetNearbyAgents(Agent.Main.Position.AsVec2, 10f, new MBList<Agent>()))
             {
-                bool flag2 = nearbyAgent.Character.StringId == "valyrian_thief";
-                if (flag2)
+                if (nearbyAgent.Character.StringId == "valyrian_thief")
                 {
                     list.Add(nearbyAgent);
                 }
@@ -48,8 +47,7 @@ namespace ROT.MissionBehaviors
                 {
                     // Stops scanning once the thief count reaches the player team size plus one,
                     // but only when a non-thief agent comes next.
-                    bool flag3 = list.Count == Mission.Current.PlayerTeam.ActiveAgents.Count + 1;
-                    if (flag3)
+                    if (list.Count == Mission.Current.PlayerTeam.ActiveAgents.Count + 1)
                     {
                         break;
                     }
@@ -81,8 +79,7 @@ namespace ROT.MissionBehaviors
         protected override void OnEndMission()
         {
             base.OnEndMission();
-            bool flag = ValyrianThiefMissionBehavior.hasPlayerWon;
-            if (flag)
+            if (ValyrianThiefMissionBehavior.hasPlayerWon)
             {
                 InformationManager.DisplayMessage(new InformationMessage("Red Dragon added to Inventory"));
                 ValyrianThiefMissionBehavior.hasPlayerWon = false;
