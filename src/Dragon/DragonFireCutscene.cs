@@ -30,7 +30,7 @@ namespace ROT.Dragon
             particlePos.origin.y += 5.5f;
             particlePos.origin.z += 1.9f;
             particlePos.Elevate(0f);
-            ParticleSystem p = ParticleSystem.CreateParticleSystemAttachedToEntity("dragon_fire_air_cutscene", base.GameEntity, ref particlePos);
+            ParticleSystem.CreateParticleSystemAttachedToEntity("dragon_fire_air_cutscene", base.GameEntity, ref particlePos);
 
         }
     }

@@ -29,7 +29,7 @@ namespace ROT.MissionBehaviors
             {
                 var matrixFrame = new MatrixFrame(item.Item3, item.Item2);
                 var weapon = new MissionWeapon(item.Item1, null, null);
-                GameEntity spawnedItemEntity = Mission.Current.SpawnWeaponWithNewEntity(ref weapon, Mission.WeaponSpawnFlags.WithPhysics, matrixFrame);
+                Mission.Current.SpawnWeaponWithNewEntity(ref weapon, Mission.WeaponSpawnFlags.WithPhysics, matrixFrame);
 
                 spawnedWeapon = true;
                 _weapons.Add(item.Item1);

@@ -553,8 +553,7 @@ namespace ROT.MissionBehaviors
 
                                 targetParticleFrame.Elevate(0);
 
-                                ParticleSystem userParticle =
-                                    ParticleSystem.CreateParticleSystemAttachedToEntity(
+                                ParticleSystem.CreateParticleSystemAttachedToEntity(
                                         "dragon_terrain_fire_nosmoke",
                                         newUserParticleEntity, ref targetParticleFrame);
                                 target.SetActionChannel(0, fireActions[randomInt]);
