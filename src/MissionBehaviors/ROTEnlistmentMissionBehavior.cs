@@ -233,7 +233,7 @@ namespace ROT.MissionBehaviors
 
             MatrixFrame frame = MatrixFrame.Identity;
             frame.origin = teleport ? targetPos : curPos + targetDir;
-            frame.rotation.ApplyScaleLocal((float)ROTSettings.MarkerSize);
+            frame.rotation.ApplyScaleLocal(ROTSettings.MarkerSize);
 
 
             _markerEntity.SetFrame(ref frame);

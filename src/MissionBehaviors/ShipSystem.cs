@@ -85,7 +85,7 @@ namespace ROT.MissionBehaviors
             var matrix = ship.GetGlobalFrame();
             var vec3 = matrix.rotation.GetEulerAngles();
             // Converts radians to degrees so the value compares with xAngle.
-            var angle = (double)vec3.X * (180.0 / Math.PI);
+            var angle = vec3.X * (180.0 / Math.PI);
             if ((shouldNegativeWave && angle < xAngle) ||
                 !shouldNegativeWave && angle > xAngle)
             {
