@@ -444,8 +444,8 @@ namespace ROT.MissionBehaviors
                                                        a.Team.Side !=
                                                        mainAgent.Team.Side) &&
                                                       (a.RiderAgent?.Team == null ||
-                                                       !(a.RiderAgent.Team.Side ==
-                                                         mainAgent.Team.Side)))).ToList())
+                                                       a.RiderAgent.Team.Side !=
+                                                       mainAgent.Team.Side))).ToList())
             {
                 float d1 = (fireFrame.origin.x - target.Position.x) * (fireFrame.origin.x - target.Position.x) +
                            (fireFrame.origin.y - target.Position.y) * (fireFrame.origin.y - target.Position.y) +
