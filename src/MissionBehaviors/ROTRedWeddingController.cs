@@ -416,7 +416,7 @@ namespace ROT.MissionBehaviors
 		{
 			foreach (Agent agent in _guardAgents)
 			{
-				if (_prisonerAgent != null && _prisonerAgent.Position.DistanceSquared(agent.Position) < 3f)
+				if (_prisonerAgent != null && _prisonerAgent.Position.DistanceSquared(agent.Position) < PrisonerSwitchToAlarmedDistance)
 				{
 					var flags2 = _prisonerAgent.GetAgentFlags();
 					_prisonerAgent.SetAgentFlags(flags2 | AgentFlag.CanGetAlarmed);
