@@ -70,10 +70,10 @@ namespace ROT.MissionBehaviors
                 _spawnLogic.OnReinforcementsSpawned += _spawnLogic_OnReinforcementsSpawned;
             // The same id variable is reused for both sound events; each is created in the mission
             // scene and started once here.
-            int event_start_hash1 = SoundEvent.GetEventIdFromString("ship_sail");
-            _soundSail = SoundEvent.CreateEvent(event_start_hash1, Mission.Current.Scene);
-            event_start_hash1 = SoundEvent.GetEventIdFromString("ship_move");
-            _soundMove = SoundEvent.CreateEvent(event_start_hash1, Mission.Current.Scene);
+            int eventId = SoundEvent.GetEventIdFromString("ship_sail");
+            _soundSail = SoundEvent.CreateEvent(eventId, Mission.Current.Scene);
+            eventId = SoundEvent.GetEventIdFromString("ship_move");
+            _soundMove = SoundEvent.CreateEvent(eventId, Mission.Current.Scene);
 
             _soundSail.Play();
             _soundMove.Play();
