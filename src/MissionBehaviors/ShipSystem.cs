@@ -34,13 +34,13 @@ namespace ROT.MissionBehaviors
         {
             // The parent must have "ship_body_stop" and "ship_body_start" children, or First
             // throws. Each marker's frame is read before the marker is removed.
-            var location = parent.CollectChildrenEntitiesWithTag("ship_body_stop").First();
-            positionToStop = location.GetGlobalFrame();
-            location.Remove(-1);
+            var stopMarker = parent.CollectChildrenEntitiesWithTag("ship_body_stop").First();
+            positionToStop = stopMarker.GetGlobalFrame();
+            stopMarker.Remove(-1);
 
-            var location2 = parent.CollectChildrenEntitiesWithTag("ship_body_start").First();
-            positionToSpawn = location2.GetGlobalFrame();
-            location2.Remove(-1);
+            var startMarker = parent.CollectChildrenEntitiesWithTag("ship_body_start").First();
+            positionToSpawn = startMarker.GetGlobalFrame();
+            startMarker.Remove(-1);
 
             _agents = new List<Agent>();
             _agentPos = new Dictionary<Agent, GameEntity>();
@@ -222,10 +222,10 @@ namespace ROT.MissionBehaviors
         {
             // Spawn points are consumed in order; agents beyond the available points are left
             // where they are and untracked.
-            List<GameEntity> spawnedSoldier = ship.CollectChildrenEntitiesWithTag("ship_sp");
+            List<GameEntity> spawnPoints = ship.CollectChildrenEntitiesWithTag("ship_sp");
             foreach (var agent in agents)
             {
-                SpawnSoldier(agent, ref spawnedSoldier);
+                SpawnSoldier(agent, ref spawnPoints);
             }
         }
 
