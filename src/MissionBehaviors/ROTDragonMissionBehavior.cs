@@ -538,12 +538,12 @@ namespace ROT.MissionBehaviors
                             int seed = (int) (target.Position.x * 1000) + (int) (target.Position.y * 1000) +
                                        (int) (target.Position.z * 1000);
 
-                            Random randoma = new Random((int) (DateTime.UtcNow.Ticks + seed));
+                            Random random = new Random((int) (DateTime.UtcNow.Ticks + seed));
 
                             // Next(5, 11) gives 5..10, and all of these are valid indices into
                             // fireActions (11 entries). Only 5..7 pass the check below, so only
                             // the act_fire_death_* actions are played.
-                            int randomInt = randoma.Next(5, 11);
+                            int randomInt = random.Next(5, 11);
                             if (randomInt < 8 && !base.Mission.IsNavalBattle())
                             {
                                 GameEntity newUserParticleEntity = GameEntity.CreateEmpty(Mission.Current.Scene);
