@@ -24,7 +24,7 @@ namespace ROT.MissionBehaviors
 
         private float _teleportCooldown = 0;
 
-        private float _bobbAmount;
+        private float _bobAmount;
         private bool _bobDown;
 
         private string _cachedColor;
@@ -193,24 +193,24 @@ namespace ROT.MissionBehaviors
                 {
                     // Bobbing moves at 3 units per second between 0 and 3 above the marker height,
                     // e.g. a full rise takes one second.
-                    _bobbAmount -= dt * 3;
-                    if (_bobbAmount <= 0)
+                    _bobAmount -= dt * 3;
+                    if (_bobAmount <= 0)
                     {
-                        _bobbAmount = 0;
+                        _bobAmount = 0;
                         _bobDown = false;
                     }
                 }
                 else
                 {
-                    _bobbAmount += dt * 3;
-                    if (_bobbAmount >= 3)
+                    _bobAmount += dt * 3;
+                    if (_bobAmount >= 3)
                     {
-                        _bobbAmount = 3;
+                        _bobAmount = 3;
                         _bobDown = true;
                     }
                 }
 
-                targetPos.z += _bobbAmount;
+                targetPos.z += _bobAmount;
             }
 
 
