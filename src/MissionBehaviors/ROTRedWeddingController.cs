@@ -283,34 +283,34 @@ namespace ROT.MissionBehaviors
 		private void ArrangeGuardCount()
 		{
 			_agentsToRemove = new List<Agent>();
-			MissionAgentHandler missionBehavior = Mission.GetMissionBehavior<MissionAgentHandler>();
+			MissionAgentHandler missionAgentHandler = Mission.GetMissionBehavior<MissionAgentHandler>();
 			_guardAgents = new List<Agent>();
 			int count;
 			if (_phase == 2)
 			{
 				MakeGuard("roose_patrol", ROTClans.Bolton.Banner, ROTLords.RooseBolton.CharacterObject.StringId, false, true);
             }
-			count = missionBehavior.GetAllUsablePointsWithTag("sp_bolton_with_spear").Count;
+			count = missionAgentHandler.GetAllUsablePointsWithTag("sp_bolton_with_spear").Count;
 			for (int i = 0; i < count; i++)
 			{
 				MakeGuard("sp_bolton_with_spear", ROTClans.Bolton.Banner, "bolton_flayer", true, false);
 			}
-			count = missionBehavior.GetAllUsablePointsWithTag("sp_bolton").Count;
+			count = missionAgentHandler.GetAllUsablePointsWithTag("sp_bolton").Count;
 			for (int i = 0; i < count; i++)
 			{
 				MakeGuard("sp_bolton", ROTClans.Bolton.Banner, "bolton_flayer", false, false);
 			}
-			count = missionBehavior.GetAllUsablePointsWithTag("sp_frey_patrol").Count;
+			count = missionAgentHandler.GetAllUsablePointsWithTag("sp_frey_patrol").Count;
 			for (int i = 0; i < count; i++)
 			{
 				MakeGuard("sp_frey_patrol", ROTClans.Frey.Banner, "frey_assassin", false, true);
 			}
-			count = missionBehavior.GetAllUsablePointsWithTag("sp_guard_archer").Count;
+			count = missionAgentHandler.GetAllUsablePointsWithTag("sp_guard_archer").Count;
 			for (int i = 0; i < count; i++)
 			{
 				MakeGuard("sp_guard_archer", ROTClans.Frey.Banner, "frey_assassin", false, true);
 			}
-			count = missionBehavior.GetAllUsablePointsWithTag("sp_frey_with_spear").Count;
+			count = missionAgentHandler.GetAllUsablePointsWithTag("sp_frey_with_spear").Count;
 			for (int i = 0; i < count; i++)
 			{
 				MakeGuard("sp_frey_with_spear", ROTClans.Frey.Banner, "guard_of_the_crossing", true, false);
@@ -552,10 +552,10 @@ namespace ROT.MissionBehaviors
 			if (_phase != 1)
 				return;
 
-			bool flag = _guardAgents.IsEmpty() || _guardAgents.All(x => x.CurrentWatchState != Agent.WatchState.Alarmed);
+			bool noGuardAlarmed = _guardAgents.IsEmpty() || _guardAgents.All(x => x.CurrentWatchState != Agent.WatchState.Alarmed);
 			foreach (UsableMachine item in base.Mission.GetMissionBehavior<MissionAgentHandler>().TownPassageProps)
 			{
-				if (flag)
+				if (noGuardAlarmed)
 				{
 					item.Activate();
 				}
