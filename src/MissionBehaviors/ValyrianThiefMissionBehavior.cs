@@ -31,23 +31,23 @@ namespace ROT.MissionBehaviors
         public static void StartFight()
         {
             ValyrianThiefMissionBehavior.startFight = true;
-            List<Agent> list = new List<Agent>();
-            List<Agent> list2 = new List<Agent>();
+            List<Agent> thieves = new List<Agent>();
+            List<Agent> playerAgents = new List<Agent>();
             foreach (Agent activeAgent in Mission.Current.PlayerTeam.ActiveAgents)
             {
-                list2.Add(activeAgent);
+                playerAgents.Add(activeAgent);
             }
             foreach (Agent nearbyAgent in Mission.Current.GetNearbyAgents(Agent.Main.Position.AsVec2, 10f, new MBList<Agent>()))
             {
                 if (nearbyAgent.Character.StringId == "valyrian_thief")
                 {
-                    list.Add(nearbyAgent);
+                    thieves.Add(nearbyAgent);
                 }
                 else
                 {
                     // Stops scanning once the thief count reaches the player team size plus one,
                     // but only when a non-thief agent comes next.
-                    if (list.Count == Mission.Current.PlayerTeam.ActiveAgents.Count + 1)
+                    if (thieves.Count == Mission.Current.PlayerTeam.ActiveAgents.Count + 1)
                     {
                         break;
                     }
@@ -55,13 +55,13 @@ namespace ROT.MissionBehaviors
             }
             // Either outcome blocks the quest from being offered again. Only a win grants one red
             // dragon item.
-            Mission.Current.GetMissionBehavior<MissionFightHandler>().StartCustomFight(list2, list, false, false, delegate(bool isPlayerSideWon)
+            Mission.Current.GetMissionBehavior<MissionFightHandler>().StartCustomFight(playerAgents, thieves, false, false, delegate(bool isPlayerSideWon)
             {
-                ItemObject @object = MBObjectManager.Instance.GetObject<ItemObject>("dragon_red");
+                ItemObject redDragon = MBObjectManager.Instance.GetObject<ItemObject>("dragon_red");
                 Mission.Current.EndMission();
                 if (isPlayerSideWon)
                 {
-                    MobileParty.MainParty.ItemRoster.AddToCounts(@object, 1);
+                    MobileParty.MainParty.ItemRoster.AddToCounts(redDragon, 1);
                     ValyrianThiefMissionBehavior.hasPlayerWon = true;
                     ValyrianThiefMissionBehavior.questAllowed = false;
                 }
