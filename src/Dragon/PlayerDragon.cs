@@ -230,22 +230,22 @@ namespace ROT.Dragon
                             {
                                 mountString = $"{mountString}2";
                             }
-                            Equipment equipment2 = basicCharacterObject.Equipment.Clone(false);
+                            Equipment equipment = basicCharacterObject.Equipment.Clone(false);
                             ItemObject horse = Game.Current.ObjectManager.GetObject<ItemObject>(mountString);
-                            EquipmentElement item = new EquipmentElement(horse, null, null, false);
-                            EquipmentElement item2 = new EquipmentElement(null, null, null, false);
-                            equipment2.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, item);
+                            EquipmentElement mountElement = new EquipmentElement(horse, null, null, false);
+                            EquipmentElement harnessElement = new EquipmentElement(null, null, null, false);
+                            equipment.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, mountElement);
                             Agent oldAgent = mainAgent.MountAgent;
                             // The flying mount spawns at the old mount's position, facing the
                             // rider's flat forward direction.
-                            Agent newAgent = currentMission.SpawnMonster(item, item2, oldAgent.Position, baseDirection);
+                            Agent newAgent = currentMission.SpawnMonster(mountElement, harnessElement, oldAgent.Position, baseDirection);
                             // The rider is moved to the new mount before the old one fades out.
                             ChangePlayerMount(newAgent);
                             oldAgent.FadeOut(false, false);
                             Agent.Main.SetActionChannel(0, ROTDragonMissionBehavior.fireActions[1], false, 0U, 0f, 1f, 0f, 0f, 0f, false, 0f, 0, true);
                             Agent.Main.MountAgent.SetActionChannel(0, ROTDragonMissionBehavior.fireActions[1], false, 0U, 0f, 1f, 0f, 0f, 0f, false, 0f, 0, true);
-                            GameEntity oldMount = currentMission.MainAgent.MountAgent.AgentVisuals.GetEntity();
-                            MatrixFrame animFrame = oldMount.GetFrame();
+                            GameEntity mountEntity = currentMission.MainAgent.MountAgent.AgentVisuals.GetEntity();
+                            MatrixFrame animFrame = mountEntity.GetFrame();
                             // Flight starts from the take-off animation's current height.
                             height = animFrame.origin.z;
                         }
@@ -332,8 +332,8 @@ namespace ROT.Dragon
                 {
                     // First flying tick: place an invisible "dragon_plane" floor at the mount's
                     // current height and put the rider on it.
-                    GameEntity oldMount = mainAgent.MountAgent.AgentVisuals.GetEntity();
-                    MatrixFrame animFrame = oldMount.GetFrame();
+                    GameEntity mountEntity = mainAgent.MountAgent.AgentVisuals.GetEntity();
+                    MatrixFrame animFrame = mountEntity.GetFrame();
                     height = animFrame.origin.z;
                     dragonFakeFloor=GameEntity.Instantiate(scene, "dragon_plane", animFrame);
                     Vec3 fakeFloorPos = mainAgent.Position;
@@ -346,8 +346,8 @@ namespace ROT.Dragon
                     // The floor is rebuilt every tick at the new height so the mount rests on it
                     // as the altitude changes.
                     dragonFakeFloor.Remove(0);
-                    GameEntity oldMount = mainAgent.MountAgent.AgentVisuals.GetEntity();
-                    MatrixFrame animFrame = oldMount.GetFrame();
+                    GameEntity mountEntity = mainAgent.MountAgent.AgentVisuals.GetEntity();
+                    MatrixFrame animFrame = mountEntity.GetFrame();
                     animFrame.origin.z = height;
                     dragonFakeFloor = GameEntity.Instantiate(scene, "dragon_plane", animFrame);
                     if ((Input.IsKeyDown(InputKey.Space) || Input.IsKeyPressed(InputKey.ControllerRDown)))
@@ -406,13 +406,13 @@ namespace ROT.Dragon
                             {
                                 mountString = mountString.Substring(0, mountString.Length - 1);
                             }
-                            Equipment equipment2 = basicCharacterObject.Equipment.Clone(false);
+                            Equipment equipment = basicCharacterObject.Equipment.Clone(false);
                             ItemObject horse = Game.Current.ObjectManager.GetObject<ItemObject>(mountString);
-                            EquipmentElement item = new EquipmentElement(horse, null, null, false);
-                            EquipmentElement item2 = new EquipmentElement(null, null, null, false);
-                            equipment2.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, item);
+                            EquipmentElement mountElement = new EquipmentElement(horse, null, null, false);
+                            EquipmentElement harnessElement = new EquipmentElement(null, null, null, false);
+                            equipment.AddEquipmentToSlotWithoutAgent(EquipmentIndex.Horse, mountElement);
                             Agent oldAgent = mainAgent.MountAgent;
-                            Agent newAgent = currentMission.SpawnMonster(item, item2, oldAgent.Position, baseDirection);
+                            Agent newAgent = currentMission.SpawnMonster(mountElement, harnessElement, oldAgent.Position, baseDirection);
                             ChangePlayerMount(newAgent);
                             oldAgent.FadeOut(false, false);
                             mainAgent.SetActionChannel(0, ROTDragonMissionBehavior.fireActions[2], false, 0U, 0f, 1f, 0f, 0f, 0f, false, 0f, 0, true);
