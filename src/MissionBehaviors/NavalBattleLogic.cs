@@ -70,10 +70,10 @@ namespace ROT.MissionBehaviors
                 _spawnLogic.OnReinforcementsSpawned += _spawnLogic_OnReinforcementsSpawned;
             // The same id variable is reused for both sound events; each is created in the mission
             // scene and started once here.
-            int event_start_hash1 = SoundEvent.GetEventIdFromString("ship_sail");
-            _soundSail = SoundEvent.CreateEvent(event_start_hash1, Mission.Current.Scene);
-            event_start_hash1 = SoundEvent.GetEventIdFromString("ship_move");
-            _soundMove = SoundEvent.CreateEvent(event_start_hash1, Mission.Current.Scene);
+            int eventId = SoundEvent.GetEventIdFromString("ship_sail");
+            _soundSail = SoundEvent.CreateEvent(eventId, Mission.Current.Scene);
+            eventId = SoundEvent.GetEventIdFromString("ship_move");
+            _soundMove = SoundEvent.CreateEvent(eventId, Mission.Current.Scene);
 
             _soundSail.Play();
             _soundMove.Play();
@@ -106,9 +106,8 @@ namespace ROT.MissionBehaviors
 
         public override void OnAgentHit(Agent affectedAgent, Agent affectorAgent, in MissionWeapon affectorWeapon, in Blow blow, in AttackCollisionData attackCollisionData)
         {
-            AttackCollisionData attackCollisionData2 = attackCollisionData;
             // Any fall damage kills outright, so troops falling from a ship do not survive.
-            if (attackCollisionData2.IsFallDamage)
+            if (attackCollisionData.IsFallDamage)
             {
                 affectedAgent.MakeDead(false, ActionIndexValueCache.act_none);
             }
@@ -179,35 +178,32 @@ namespace ROT.MissionBehaviors
 
             int playersPerShip = 123;
 
-            // The list named for defenders holds the Attacker side and is passed with
-            // BattleSideEnum.Attacker, so the names and sides are swapped together and stay
-            // consistent within this method.
-            List<Agent> allDefenderAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Attacker).SelectMany((t) => t.ActiveAgents).ToList();
-            List<Agent> allAttackerAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Defender).SelectMany((t) => t.ActiveAgents).ToList();
+            List<Agent> allAttackerAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Attacker).SelectMany((t) => t.ActiveAgents).ToList();
+            List<Agent> allDefenderAgents = Mission.Teams.Where((t) => t.Side == BattleSideEnum.Defender).SelectMany((t) => t.ActiveAgents).ToList();
 
             // Ceiling division into ships of up to playersPerShip agents each, e.g. 250 agents /
             // 123 gives 2 full ships plus 1 for the remaining 4, so 3 ships; 0 agents gives 0
             // ships.
-            int shipCountDefender = allDefenderAgents.Count / playersPerShip + (allDefenderAgents.Count % playersPerShip == 0 ? 0 : 1);
             int shipCountAttacker = allAttackerAgents.Count / playersPerShip + (allAttackerAgents.Count % playersPerShip == 0 ? 0 : 1);
+            int shipCountDefender = allDefenderAgents.Count / playersPerShip + (allDefenderAgents.Count % playersPerShip == 0 ? 0 : 1);
 
 
             // Keep the ship counts of both sides within one of each other
-            if (shipCountDefender - shipCountAttacker > 1)
-            {
-                shipCountAttacker = shipCountDefender - 1;
-            }
-
             if (shipCountAttacker - shipCountDefender > 1)
             {
                 shipCountDefender = shipCountAttacker - 1;
             }
 
-            CreateShip(allDefenderAgents, BattleSideEnum.Attacker, shipCountDefender, 0);
-            // When the attacker count was lowered to one below the defender count, this side
+            if (shipCountDefender - shipCountAttacker > 1)
+            {
+                shipCountAttacker = shipCountDefender - 1;
+            }
+
+            CreateShip(allAttackerAgents, BattleSideEnum.Attacker, shipCountAttacker, 0);
+            // When the defender count was lowered to one below the attacker count, this side
             // starts one spawnpoint further along its array, e.g. 3 versus 2 ships uses indices 1
             // and 2 here instead of 0 and 1.
-            CreateShip(allAttackerAgents, BattleSideEnum.Defender, shipCountAttacker, shipCountAttacker < shipCountDefender ? 1 : 0);
+            CreateShip(allDefenderAgents, BattleSideEnum.Defender, shipCountDefender, shipCountDefender < shipCountAttacker ? 1 : 0);
 
             
             // Remove the spawnpoint entities
@@ -237,9 +233,7 @@ namespace ROT.MissionBehaviors
 
                 int agentCount = Math.Min(123, agents.Count);
 
-                var shipAgents = agents.Take(agentCount).ToArray();
-
-                shipSystem.CreateSoldiers(shipAgents.ToList());
+                shipSystem.CreateSoldiers(agents.Take(agentCount).ToList());
                 // Removing the taken agents from the shared list is what makes the next ship
                 // receive the following batch rather than the same one.
                 agents.RemoveRange(0,agentCount);

@@ -444,8 +444,8 @@ namespace ROT.MissionBehaviors
                                                        a.Team.Side !=
                                                        mainAgent.Team.Side) &&
                                                       (a.RiderAgent?.Team == null ||
-                                                       !(a.RiderAgent.Team.Side ==
-                                                         mainAgent.Team.Side)))).ToList())
+                                                       a.RiderAgent.Team.Side !=
+                                                       mainAgent.Team.Side))).ToList())
             {
                 float d1 = (fireFrame.origin.x - target.Position.x) * (fireFrame.origin.x - target.Position.x) +
                            (fireFrame.origin.y - target.Position.y) * (fireFrame.origin.y - target.Position.y) +
@@ -538,12 +538,12 @@ namespace ROT.MissionBehaviors
                             int seed = (int) (target.Position.x * 1000) + (int) (target.Position.y * 1000) +
                                        (int) (target.Position.z * 1000);
 
-                            Random randoma = new Random((int) (DateTime.UtcNow.Ticks + seed));
+                            Random random = new Random((int) (DateTime.UtcNow.Ticks + seed));
 
                             // Next(5, 11) gives 5..10, and all of these are valid indices into
                             // fireActions (11 entries). Only 5..7 pass the check below, so only
                             // the act_fire_death_* actions are played.
-                            int randomInt = randoma.Next(5, 11);
+                            int randomInt = random.Next(5, 11);
                             if (randomInt < 8 && !base.Mission.IsNavalBattle())
                             {
                                 GameEntity newUserParticleEntity = GameEntity.CreateEmpty(Mission.Current.Scene);
@@ -553,8 +553,7 @@ namespace ROT.MissionBehaviors
 
                                 targetParticleFrame.Elevate(0);
 
-                                ParticleSystem userParticle =
-                                    ParticleSystem.CreateParticleSystemAttachedToEntity(
+                                ParticleSystem.CreateParticleSystemAttachedToEntity(
                                         "dragon_terrain_fire_nosmoke",
                                         newUserParticleEntity, ref targetParticleFrame);
                                 target.SetActionChannel(0, fireActions[randomInt]);
