@@ -57,9 +57,9 @@ namespace ROT.Events
         /// </summary>
         internal static bool SiegeLeaderReadyToAttackTarget()
         {
-            Kingdom wforces = ROTKingdoms.FreeFolk;
+            Kingdom freeFolk = ROTKingdoms.FreeFolk;
 
-            if (ROTKingdoms.IsEliminated(wforces) || ROTClans.IsEliminated(ROTClans.Rayder) || ROTSettlements.TheWall.OwnerClan.Kingdom == wforces)
+            if (ROTKingdoms.IsEliminated(freeFolk) || ROTClans.IsEliminated(ROTClans.Rayder) || ROTSettlements.TheWall.OwnerClan.Kingdom == freeFolk)
             {
                 return false;
             }
@@ -150,36 +150,36 @@ namespace ROT.Events
 
             if (CanDefendSiegeTarget(hero))
             {
-                MobileParty diedDefend = hero.PartyBelongedTo;
+                MobileParty defenderParty = hero.PartyBelongedTo;
 
                 // Leave settlements
-                if (diedDefend.CurrentSettlement != null)
+                if (defenderParty.CurrentSettlement != null)
                 {
-                    LeaveSettlementAction.ApplyForParty(diedDefend);
+                    LeaveSettlementAction.ApplyForParty(defenderParty);
                 }
 
                 // The enlisted player's party follows its lord's party, so it is moved out and
                 // into the Wall along with it.
                 bool playerEnlisted = SubModule.EnlistmentBehavior.IsEnlisted &&
-                                      diedDefend == SubModule.EnlistmentBehavior.EnlistedParty;
+                                      defenderParty == SubModule.EnlistmentBehavior.EnlistedParty;
                 if (playerEnlisted && MobileParty.MainParty.CurrentSettlement != null)
                 {
                     LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
                 }
 
                 // Discard armies
-                Army defenderArmy = diedDefend.Army;
+                Army defenderArmy = defenderParty.Army;
                 if (defenderArmy != null)
                 {
                     // Disbanding a whole army is done only when this party leads it; a follower
                     // only detaches.
-                    if (defenderArmy.LeaderParty == diedDefend)
+                    if (defenderArmy.LeaderParty == defenderParty)
                     {
                         DisbandArmyAction.ApplyByUnknownReason(defenderArmy);
                     }
                     else
                     {
-                        diedDefend.Army = null;
+                        defenderParty.Army = null;
                     }
                 }
 
@@ -191,11 +191,11 @@ namespace ROT.Events
 
                 // The party is teleported to the gate and entered directly instead of walking
                 // there. Its AI is then frozen so it stays inside for the siege.
-                diedDefend.Position2D = wall.GatePosition;
-                SetPartyAiAction.GetActionForVisitingSettlement(diedDefend, wall);
-                EnterSettlementAction.ApplyForParty(diedDefend, wall);
-                diedDefend.Ai.DisableAi();
-                diedDefend.Ai.SetDoNotMakeNewDecisions(true);
+                defenderParty.Position2D = wall.GatePosition;
+                SetPartyAiAction.GetActionForVisitingSettlement(defenderParty, wall);
+                EnterSettlementAction.ApplyForParty(defenderParty, wall);
+                defenderParty.Ai.DisableAi();
+                defenderParty.Ai.SetDoNotMakeNewDecisions(true);
             }
         }
 
@@ -349,8 +349,8 @@ namespace ROT.Events
 
             // Avoid microtransactions; if the leader has already been assigned a siege with an army, then it means we've dutifully created
             // it already and attempting to recreate it will cause us to lose troops
-            bool alreadyBesieging = SiegeLeaderParty.Army == null || SiegeLeaderParty.SiegeEvent == null || (SiegeLeaderParty.SiegeEvent != ROTSettlements.TheWall.SiegeEvent);
-            if (alreadyBesieging)
+            bool needSetup = SiegeLeaderParty.Army == null || SiegeLeaderParty.SiegeEvent == null || (SiegeLeaderParty.SiegeEvent != ROTSettlements.TheWall.SiegeEvent);
+            if (needSetup)
             {
                 if (SiegeLeaderParty.Army != null)
                     DisbandArmyAction.ApplyByUnknownReason(SiegeLeaderParty.Army);
@@ -364,7 +364,7 @@ namespace ROT.Events
 
             SiegeArmy = SiegeLeaderParty.Army;
 
-            if (alreadyBesieging)
+            if (needSetup)
             {
                 // Consolidate Free Folk armies... (use AI)
                 foreach (Clan clan in ROTKingdoms.FreeFolk.Clans)
@@ -498,15 +498,15 @@ namespace ROT.Events
         {
             // Reset AI flags for wildlings
             Hero manceHero = ROTLords.ManceRayder;
-            MobileParty manceArmy = manceHero.PartyBelongedTo;
-            if (manceArmy != null && manceArmy.Army != null)
+            MobileParty manceParty = manceHero.PartyBelongedTo;
+            if (manceParty != null && manceParty.Army != null)
             {
-                if (manceArmy.CurrentSettlement != null)
+                if (manceParty.CurrentSettlement != null)
                 {
-                    LeaveSettlementAction.ApplyForParty(manceArmy);
+                    LeaveSettlementAction.ApplyForParty(manceParty);
                 }
 
-                DisbandArmyAction.ApplyByObjectiveFinished(manceArmy.Army);
+                DisbandArmyAction.ApplyByObjectiveFinished(manceParty.Army);
             }
 
             // Reset parties as necessary
