@@ -155,30 +155,30 @@ namespace ROT.Events
                     LeaveSettlementAction.ApplyForParty(mobileParty);
                 }
 
-                // is eneline party?
-                bool isInEnlinedParty = SubModule.EnlistmentBehavior.IsEnlisted &&
+                // is enlisted party?
+                bool isInEnlistedParty = SubModule.EnlistmentBehavior.IsEnlisted &&
                                         mobileParty == SubModule.EnlistmentBehavior.EnlistedParty;
 
                 // The enlisted player is carried with the lord, so the main party must leave its
                 // settlement too, or it would be left behind when the lord is moved.
-                if (isInEnlinedParty && MobileParty.MainParty.CurrentSettlement != null)
+                if (isInEnlistedParty && MobileParty.MainParty.CurrentSettlement != null)
                 {
                     LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
                 }
 
                 // Leading an army disbands it, joining one only detaches this party; either way
                 // the party must be free of any army before it is moved into the city.
-                var billelwayLord = mobileParty.Army;
-                if (billelwayLord != null)
+                var partyArmy = mobileParty.Army;
+                if (partyArmy != null)
                 {
-                    if (billelwayLord.LeaderParty == mobileParty)
-                        DisbandArmyAction.ApplyByUnknownReason(billelwayLord);
+                    if (partyArmy.LeaderParty == mobileParty)
+                        DisbandArmyAction.ApplyByUnknownReason(partyArmy);
                     else
                         mobileParty.Army = null;
                 }
 
                 // after army dismissal, br careful of order
-                if (isInEnlinedParty)
+                if (isInEnlistedParty)
                 {
                     MobileParty.MainParty.Position2D = kingsLanding.GatePosition;
                     EnterSettlementAction.ApplyForParty(MobileParty.MainParty, kingsLanding);
@@ -206,23 +206,23 @@ namespace ROT.Events
         {
             var kingsLanding = ROTSettlements.KingsLanding;
 
-            var hideout = kingsLanding?.LocationComplex?.GetLocationWithId("center");
-            if (hideout == null)
+            var center = kingsLanding?.LocationComplex?.GetLocationWithId("center");
+            if (center == null)
                 return;
 
             if (blackwater)
             {
-                hideout.SetSceneName(0, "ROT_kings_landing2");
-                hideout.SetSceneName(1, "ROT_kings_landing2");
-                hideout.SetSceneName(2, "ROT_kings_landing2");
-                hideout.SetSceneName(3, "ROT_kings_landing2");
+                center.SetSceneName(0, "ROT_kings_landing2");
+                center.SetSceneName(1, "ROT_kings_landing2");
+                center.SetSceneName(2, "ROT_kings_landing2");
+                center.SetSceneName(3, "ROT_kings_landing2");
             }
             else
             {
-                hideout.SetSceneName(0, "ROT_kings_landing");
-                hideout.SetSceneName(1, "ROT_kings_landing");
-                hideout.SetSceneName(2, "ROT_kings_landing");
-                hideout.SetSceneName(3, "ROT_kings_landing");
+                center.SetSceneName(0, "ROT_kings_landing");
+                center.SetSceneName(1, "ROT_kings_landing");
+                center.SetSceneName(2, "ROT_kings_landing");
+                center.SetSceneName(3, "ROT_kings_landing");
             }
         }
 
@@ -436,8 +436,8 @@ namespace ROT.Events
                     warParty.Position2D = new Vec2(510.0178f, 396.9625f);
                     // The enlisted player is moved along with the lord's party to the same
                     // gathering point.
-                    bool isRosterInEnlinedParty = SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty;
-                    if (isRosterInEnlinedParty)
+                    bool isRosterInEnlistedParty = SubModule.EnlistmentBehavior.IsEnlisted && warParty == SubModule.EnlistmentBehavior.EnlistedParty;
+                    if (isRosterInEnlistedParty)
                     {
                         if (MobileParty.MainParty.CurrentSettlement != null)
                         {
