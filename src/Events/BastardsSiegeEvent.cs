@@ -132,8 +132,8 @@ namespace ROT.Events
             {
                 if (hero.NotDeadOrWhiteWalker() && !hero.IsPrisoner)
                 {
-                    MobileParty siegeLeaderParty = hero.PartyBelongedTo;
-                    if (siegeLeaderParty != null && siegeLeaderParty.MapEvent == null && siegeLeaderParty.LeaderHero == hero)
+                    MobileParty defenderParty = hero.PartyBelongedTo;
+                    if (defenderParty != null && defenderParty.MapEvent == null && defenderParty.LeaderHero == hero)
                     {
                         return true;
                     }
@@ -151,30 +151,30 @@ namespace ROT.Events
             if (currentSettlement == winterfell || currentSettlement != null && (currentSettlement.IsUnderRaid || currentSettlement.IsUnderSiege)) return;
             if (CanDefendSiegeTarget(hero))
             {
-                MobileParty siegeLeaderParty = hero.PartyBelongedTo;
-                if (siegeLeaderParty.CurrentSettlement != null)
+                MobileParty defenderParty = hero.PartyBelongedTo;
+                if (defenderParty.CurrentSettlement != null)
                 {
-                    LeaveSettlementAction.ApplyForParty(siegeLeaderParty);
+                    LeaveSettlementAction.ApplyForParty(defenderParty);
                 }
                 // When the player is enlisted with this lord, the main party is moved in step so
                 // it is not left outside the walls.
-                bool playerEnlisted = SubModule.EnlistmentBehavior.IsEnlisted && siegeLeaderParty == SubModule.EnlistmentBehavior.EnlistedParty;
+                bool playerEnlisted = SubModule.EnlistmentBehavior.IsEnlisted && defenderParty == SubModule.EnlistmentBehavior.EnlistedParty;
                 if (playerEnlisted && MobileParty.MainParty.CurrentSettlement != null)
                 {
                     LeaveSettlementAction.ApplyForParty(MobileParty.MainParty);
                 }
-                Army siegeLeaderArmy = siegeLeaderParty.Army;
-                if (siegeLeaderArmy != null)
+                Army defenderArmy = defenderParty.Army;
+                if (defenderArmy != null)
                 {
                     // An army led by this lord is disbanded; if he only follows another army he is
                     // just detached, leaving that army intact.
-                    if (siegeLeaderArmy.LeaderParty == siegeLeaderParty)
+                    if (defenderArmy.LeaderParty == defenderParty)
                     {
-                        DisbandArmyAction.ApplyByUnknownReason(siegeLeaderArmy);
+                        DisbandArmyAction.ApplyByUnknownReason(defenderArmy);
                     }
                     else
                     {
-                        siegeLeaderParty.Army = null;
+                        defenderParty.Army = null;
                     }
                 }
                 if (playerEnlisted)
@@ -182,13 +182,13 @@ namespace ROT.Events
                     MobileParty.MainParty.Position2D = winterfell.GatePosition;
                     EnterSettlementAction.ApplyForParty(MobileParty.MainParty, winterfell);
                 }
-                siegeLeaderParty.Position2D = winterfell.GatePosition;
+                defenderParty.Position2D = winterfell.GatePosition;
                 // Set a visiting goal before entering so the AI state agrees with the forced
                 // entry, then freeze the AI so the lord stays inside.
-                SetPartyAiAction.GetActionForVisitingSettlement(siegeLeaderParty, winterfell);
-                EnterSettlementAction.ApplyForParty(siegeLeaderParty, winterfell);
-                siegeLeaderParty.Ai.DisableAi();
-                siegeLeaderParty.Ai.SetDoNotMakeNewDecisions(true);
+                SetPartyAiAction.GetActionForVisitingSettlement(defenderParty, winterfell);
+                EnterSettlementAction.ApplyForParty(defenderParty, winterfell);
+                defenderParty.Ai.DisableAi();
+                defenderParty.Ai.SetDoNotMakeNewDecisions(true);
             }
         }
 
