@@ -118,7 +118,7 @@ namespace ROT.Events
                 GainKingdomInfluenceAction.ApplyForDefault(ROTLords.DaenerysTargaryen, 3000f);
                 IncreaseSettlementHealthAction.Apply(ROTSettlements.Dragonstone, 100f);
 
-                var daenerysAgeSettlements = new[]
+                var settlementGrants = new[]
                 {
                 (ROTSettlements.VaesDiaf, ROTClans.Moro),
                 (ROTSettlements.Meereen, ROTClans.Pono),
@@ -148,7 +148,7 @@ namespace ROT.Events
                 (ROTSettlements.Sarys, ROTClans.Amai)
             };
 
-                foreach (var (settlement, oldClan) in daenerysAgeSettlements)
+                foreach (var (settlement, newOwnerClan) in settlementGrants)
                 {
                     // A settlement goes to its listed clan's leader only while Daenerys's kingdom
                     // still holds it, it is not the player's or in a player-ruled kingdom, it is
@@ -158,9 +158,9 @@ namespace ROT.Events
                         settlement.OwnerClan != Clan.PlayerClan &&
                         !IsPlayerKing(settlement.OwnerClan) &&
                         !settlement.IsUnderSiege &&
-                        !ROTClans.IsEliminated(oldClan))
+                        !ROTClans.IsEliminated(newOwnerClan))
                     {
-                        ChangeOwnerOfSettlementAction.ApplyByDefault(oldClan.Leader, settlement);
+                        ChangeOwnerOfSettlementAction.ApplyByDefault(newOwnerClan.Leader, settlement);
                     }
                 }
 
