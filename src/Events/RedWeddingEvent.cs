@@ -262,8 +262,8 @@ internal class RedWeddingEvent : EventBase
             {
                 ChangeOwnerOfSettlementAction.ApplyByDefault(ROTLords.WalderFrey, ROTSettlements.Harroway);
             }
-            var xcNorth = new Clan[] { ROTClans.Bolton, ROTClans.Dustin, ROTClans.Whitehill, ROTClans.Ryswell, ROTClans.Stout, ROTClans.Umber };
-            foreach (var clan in xcNorth)
+            var northClans = new Clan[] { ROTClans.Bolton, ROTClans.Dustin, ROTClans.Whitehill, ROTClans.Ryswell, ROTClans.Stout, ROTClans.Umber };
+            foreach (var clan in northClans)
             {
                 // Only clans still sworn to the North move, and only if the Westerlands still
                 // exists to take them.
@@ -272,8 +272,8 @@ internal class RedWeddingEvent : EventBase
                     ChangeKingdomAction.ApplyByJoinToKingdom(clan, ROTKingdoms.Westerlands, true);
                 }
             }
-            var xcRiverlands = new Clan[] { ROTClans.Frey, ROTClans.Mooton, ROTClans.Cox, ROTClans.Bracken };
-            foreach (var clan in xcRiverlands)
+            var riverlandsClans = new Clan[] { ROTClans.Frey, ROTClans.Mooton, ROTClans.Cox, ROTClans.Bracken };
+            foreach (var clan in riverlandsClans)
             {
                 if (!ROTClans.IsEliminated(clan) && clan.Kingdom == ROTKingdoms.Riverlands && !ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands))
                 {
