@@ -314,8 +314,7 @@ internal class RedWeddingEvent : EventBase
             // Saved so that DailyTickEvent still runs the wedding after a reload, because a
             // timed-out quest is finalized.
             this.IsTimedOut = true;
-            var logText = new TextObject("{=JTPmw3cb}You couldn't complete the quest in time.");
-            AddLog(logText, false);
+            AddLog(new TextObject("{=JTPmw3cb}You couldn't complete the quest in time."), false);
         }
     }
 }
