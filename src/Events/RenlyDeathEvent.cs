@@ -118,7 +118,7 @@ internal class RenlyDeathEvent : EventBase
         }
         // The clan list is copied first because each defection changes the kingdom's Clans
         // collection while the loop runs.
-        foreach (Clan clan in ((IEnumerable<Clan>)ROTKingdoms.Stormlands.Clans).ToList())
+        foreach (Clan clan in ROTKingdoms.Stormlands.Clans.ToList())
         {
             if (clan != ROTClans.BaratheonRenly && clan != Clan.PlayerClan && (clan != ROTClans.Buckler || ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands)))
             {
