@@ -56,8 +56,8 @@ namespace ROT.Events
                 TaleWorlds.CampaignSystem.Actions.DestroyClanAction.ApplyByClanLeaderDeath(BaratheonStannis);
                 // Reaches the campaign's private "_clans" list by reflection. If the game renames
                 // that field, this lookup fails.
-                var _clans = (List<Clan>)(AccessTools.Field(typeof(CampaignObjectManager), "_clans").GetValue(Campaign.Current.CampaignObjectManager));
-                _clans.Remove(BaratheonStannis);
+                var clans = (List<Clan>)AccessTools.Field(typeof(CampaignObjectManager), "_clans").GetValue(Campaign.Current.CampaignObjectManager);
+                clans.Remove(BaratheonStannis);
             }
 
             // Loop over a snapshot, because joining the Stormlands changes Dragonstone's clan list
