@@ -12,7 +12,6 @@ using TaleWorlds.Engine;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.SaveSystem;
-using static ROT.Events.RedWeddingEvent;
 
 namespace ROT.Events;
 /// <summary>
