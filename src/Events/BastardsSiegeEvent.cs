@@ -239,8 +239,8 @@ namespace ROT.Events
                 if (SiegeLeaderParty.MapEvent == null)
                 {
                     CampaignTime now = CampaignTime.Now;
-                    CampaignTime startFixedHere = Campaign.Current.CampaignStartTime + CampaignTime.Days(357f);
-                    if (now > startFixedHere)
+                    CampaignTime earliestAssault = Campaign.Current.CampaignStartTime + CampaignTime.Days(357f);
+                    if (now > earliestAssault)
                     {
                         if (siegeEvent.BesiegerCamp.IsPreparationComplete)
                         {
