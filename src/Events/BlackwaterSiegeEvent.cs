@@ -301,9 +301,7 @@ namespace ROT.Events
             }
             else if ((MobileParty.MainParty.SiegeEvent == stannisSiege || MobileParty.MainParty.CurrentSettlement == ROTSettlements.KingsLanding) && CampaignTime.Now.CurrentHourInDay >= 22)
             {
-                var battleSide = PlayerSiege.PlayerSide;
-
-                SetupPlayerEncounter(battleSide);
+                SetupPlayerEncounter(PlayerSiege.PlayerSide);
                 if (MobileParty.MainParty.MapEvent == SiegeLeaderParty.MapEvent && Campaign.Current.CurrentMenuContext?.GameMenu?.StringId != "encounter")
                 {
                     SiegeStarted = true;
