@@ -8,20 +8,13 @@ using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.ViewModelCollection.Encounter;
 using TaleWorlds.CampaignSystem;
 using TaleWorlds.CampaignSystem.Actions;
-using TaleWorlds.CampaignSystem.Encounters;
 using TaleWorlds.CampaignSystem.Extensions;
-using TaleWorlds.CampaignSystem.Roster;
 using TaleWorlds.CampaignSystem.Settlements;
-using TaleWorlds.CampaignSystem.ViewModelCollection.Encounter;
 using TaleWorlds.CampaignSystem.ViewModelCollection.GameMenu;
 using TaleWorlds.Core;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.MountAndBlade;
-using System.Collections.Generic;
-using System.Linq;
-using TaleWorlds.CampaignSystem;
-using TaleWorlds.Library;
 
 namespace ROT.Events
 {
@@ -118,7 +111,7 @@ namespace ROT.Events
                 GainKingdomInfluenceAction.ApplyForDefault(ROTLords.DaenerysTargaryen, 3000f);
                 IncreaseSettlementHealthAction.Apply(ROTSettlements.Dragonstone, 100f);
 
-                var daenerysAgeSettlements = new[]
+                var settlementGrants = new[]
                 {
                 (ROTSettlements.VaesDiaf, ROTClans.Moro),
                 (ROTSettlements.Meereen, ROTClans.Pono),
@@ -148,7 +141,7 @@ namespace ROT.Events
                 (ROTSettlements.Sarys, ROTClans.Amai)
             };
 
-                foreach (var (settlement, oldClan) in daenerysAgeSettlements)
+                foreach (var (settlement, newOwnerClan) in settlementGrants)
                 {
                     // A settlement goes to its listed clan's leader only while Daenerys's kingdom
                     // still holds it, it is not the player's or in a player-ruled kingdom, it is
@@ -158,9 +151,9 @@ namespace ROT.Events
                         settlement.OwnerClan != Clan.PlayerClan &&
                         !IsPlayerKing(settlement.OwnerClan) &&
                         !settlement.IsUnderSiege &&
-                        !ROTClans.IsEliminated(oldClan))
+                        !ROTClans.IsEliminated(newOwnerClan))
                     {
-                        ChangeOwnerOfSettlementAction.ApplyByDefault(oldClan.Leader, settlement);
+                        ChangeOwnerOfSettlementAction.ApplyByDefault(newOwnerClan.Leader, settlement);
                     }
                 }
 

@@ -12,7 +12,6 @@ using TaleWorlds.Engine;
 using TaleWorlds.Library;
 using TaleWorlds.Localization;
 using TaleWorlds.SaveSystem;
-using static ROT.Events.RedWeddingEvent;
 
 namespace ROT.Events;
 /// <summary>
@@ -262,8 +261,8 @@ internal class RedWeddingEvent : EventBase
             {
                 ChangeOwnerOfSettlementAction.ApplyByDefault(ROTLords.WalderFrey, ROTSettlements.Harroway);
             }
-            var xcNorth = new Clan[] { ROTClans.Bolton, ROTClans.Dustin, ROTClans.Whitehill, ROTClans.Ryswell, ROTClans.Stout, ROTClans.Umber };
-            foreach (var clan in xcNorth)
+            var northClans = new Clan[] { ROTClans.Bolton, ROTClans.Dustin, ROTClans.Whitehill, ROTClans.Ryswell, ROTClans.Stout, ROTClans.Umber };
+            foreach (var clan in northClans)
             {
                 // Only clans still sworn to the North move, and only if the Westerlands still
                 // exists to take them.
@@ -272,8 +271,8 @@ internal class RedWeddingEvent : EventBase
                     ChangeKingdomAction.ApplyByJoinToKingdom(clan, ROTKingdoms.Westerlands, true);
                 }
             }
-            var xcRiverlands = new Clan[] { ROTClans.Frey, ROTClans.Mooton, ROTClans.Cox, ROTClans.Bracken };
-            foreach (var clan in xcRiverlands)
+            var riverlandsClans = new Clan[] { ROTClans.Frey, ROTClans.Mooton, ROTClans.Cox, ROTClans.Bracken };
+            foreach (var clan in riverlandsClans)
             {
                 if (!ROTClans.IsEliminated(clan) && clan.Kingdom == ROTKingdoms.Riverlands && !ROTKingdoms.IsEliminated(ROTKingdoms.Westerlands))
                 {
@@ -314,8 +313,7 @@ internal class RedWeddingEvent : EventBase
             // Saved so that DailyTickEvent still runs the wedding after a reload, because a
             // timed-out quest is finalized.
             this.IsTimedOut = true;
-            var logText = new TextObject("{=JTPmw3cb}You couldn't complete the quest in time.");
-            AddLog(logText, false);
+            AddLog(new TextObject("{=JTPmw3cb}You couldn't complete the quest in time."), false);
         }
     }
 }
