@@ -670,7 +670,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             }
 
             //defend
-            float score2 = 400f;
+            float defendScore = 400f;
             // An ongoing defence is kept only while the target is still under siege, held by a
             // non-enemy, and still more than 2.5 fortification spacings away. Otherwise a new
             // target is chosen.
@@ -683,7 +683,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             {
                 AIBehaviorTuple tuple = new AIBehaviorTuple(mobileParty.TargetSettlement, AiBehavior.DefendSettlement,
                     false);
-                p.AddBehaviorScore((tuple, score2));
+                p.AddBehaviorScore((tuple, defendScore));
             }
             else
             {
@@ -726,35 +726,35 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
                 if (fortification != null)
                 {
                     AIBehaviorTuple tuple = new AIBehaviorTuple(fortification, AiBehavior.DefendSettlement, false);
-                    p.AddBehaviorScore((tuple, score2));
+                    p.AddBehaviorScore((tuple, defendScore));
                 }
             }
 
             //migrate
 
-            float score3 = 0.6f;
+            float patrolScore = 0.6f;
             // Before the invasion, parties wander between settlements north of the Wall. A low
             // score of 0.6 leaves this as a fallback when nothing else is proposed.
             if (!IsInvasionStarted)
             {
-                Settlement beyondWallSettlment;
+                Settlement beyondWallSettlement;
                 if (mobileParty.DefaultBehavior == AiBehavior.PatrolAroundPoint &&
                     Campaign.Current.CampaignStartTime.ElapsedDaysUntilNow % 4 > 0)
                 {
-                    beyondWallSettlment = mobileParty.TargetSettlement;
+                    beyondWallSettlement = mobileParty.TargetSettlement;
                 }
                 else
                 {
-                    beyondWallSettlment =
+                    beyondWallSettlement =
                         SettlementHelper.FindRandomSettlement(s =>
                             !s.IsHideout && s.Position2D.IsBeyondTheWall());
                 }
 
-                if (beyondWallSettlment != null)
+                if (beyondWallSettlement != null)
                 {
                     AIBehaviorTuple tuple =
-                        new AIBehaviorTuple(beyondWallSettlment, AiBehavior.PatrolAroundPoint, false);
-                    p.AddBehaviorScore((tuple, score3));
+                        new AIBehaviorTuple(beyondWallSettlement, AiBehavior.PatrolAroundPoint, false);
+                    p.AddBehaviorScore((tuple, patrolScore));
                 }
             }
         }
@@ -801,19 +801,19 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             // share of the winners' contribution, times the multiplier, capped at free party
             // space. For example, 1000 enemies with a 30% share and a multiplier of 1 gives 300
             // wights. If the White Walkers lost, the share is 0 and nothing is raised.
-            int num = mapEvent.GetMapEventSide(mapEvent.WinningSide.GetOppositeSide()).Parties
+            int losersAtStart = mapEvent.GetMapEventSide(mapEvent.WinningSide.GetOppositeSide()).Parties
                 .Sum(p => p.HealthyManCountAtStart);
-            int num2 = mapEvent.GetMapEventSide(mapEvent.WinningSide).Parties.Sum(p => p.ContributionToBattle);
-            if (num2 > 0 && mapEventParty.Party.Side == mapEvent.WinningSide)
+            int winnersContribution = mapEvent.GetMapEventSide(mapEvent.WinningSide).Parties.Sum(p => p.ContributionToBattle);
+            if (winnersContribution > 0 && mapEventParty.Party.Side == mapEvent.WinningSide)
             {
-                float num3 = mapEventParty.ContributionToBattle / (float)num2;
-                int num4 = (int)(num * num3 * ROTSettings.OthersNecromancyMultiplier);
-                if (num4 > 0)
+                float share = mapEventParty.ContributionToBattle / (float)winnersContribution;
+                int wights = (int)(losersAtStart * share * ROTSettings.OthersNecromancyMultiplier);
+                if (wights > 0)
                 {
-                    num4 = Math.Min(num4,
+                    wights = Math.Min(wights,
                         (int)((1f - mapEventParty.Party.MobileParty.PartySizeRatio) *
                               mapEventParty.Party.PartySizeLimit));
-                    mapEventParty.Party.MobileParty.MemberRoster.AddToCounts(_wight, num4);
+                    mapEventParty.Party.MobileParty.MemberRoster.AddToCounts(_wight, wights);
                 }
             }
 
