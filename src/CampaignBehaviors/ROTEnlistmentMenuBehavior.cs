@@ -57,7 +57,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
             {
                 // The handler is called with no menu arguments. It never reads its argument, so
                 // the null default is enough.
-                EnlistmenWaitMenuEnterSettlementConsequence();
+                EnlistmentWaitMenuEnterSettlementConsequence();
             }
         }
 
@@ -156,7 +156,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         starter.AddGameMenuOption("enlistment_wait_at_settlement", "wait_in_towns", "{=ROT5Y4ZjEms}Pause in Towns: {WAITINTOWNS}", EnlistmentWaitInTownsCondition, EnlistmentWaitInTownsConsequence);
 
         // enlistment_wait_at_settlement
-        starter.AddGameMenuOption("enlistment_wait_at_settlement", "enter_settlement", "{=!}{ENTER_SETTLEMENT}", EnlistmenWaitMenuEnterSettlementCondition, EnlistmenWaitMenuEnterSettlementConsequence);
+        starter.AddGameMenuOption("enlistment_wait_at_settlement", "enter_settlement", "{=!}{ENTER_SETTLEMENT}", EnlistmentWaitMenuEnterSettlementCondition, EnlistmentWaitMenuEnterSettlementConsequence);
 
         // enlistment_companion_equipment
         starter.AddGameMenuOption("enlistment_companion_equipment", "choose_companion_equipment", "{=!}{EQUIPMENT}", EnlistmentCompanionMenuCondition, EnlistmentCompanionMenuConsequence, true);
@@ -332,7 +332,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
 
     //_____________________________________BEGIN Conditions Enlistment_____________________________________
 
-    private bool EnlistmenWaitMenuEnterSettlementCondition(MenuCallbackArgs args)
+    private bool EnlistmentWaitMenuEnterSettlementCondition(MenuCallbackArgs args)
     {
         // The enlistment check comes first because the lines after it read EnlistedParty.
         if (SubModule.EnlistmentBehavior.IsEnlisted == false)
@@ -364,7 +364,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         }
     }
 
-    private void EnlistmenWaitMenuEnterSettlementConsequence(MenuCallbackArgs a = null)
+    private void EnlistmentWaitMenuEnterSettlementConsequence(MenuCallbackArgs args = null)
     {
         // The player's current settlement is copied from the lord's party before the encounter
         // starts. This is why the encounter below and the menu choice read it from MainParty.
@@ -418,9 +418,9 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         Campaign.Current.CurrentConversationContext = ConversationContext.PrisonerRecruitment;
         // The flags on the player side of the conversation are positional arguments of
         // ConversationCharacterData. The lord side keeps its defaults.
-        ConversationCharacterData heroCharacterData1 = new ConversationCharacterData(CharacterObject.PlayerCharacter, MobileParty.MainParty.Party, true, true, false, false, false, true);
-        ConversationCharacterData heroCharacterData2 = new ConversationCharacterData(SubModule.EnlistmentBehavior.EnlistedHero.CharacterObject, SubModule.EnlistmentBehavior.EnlistedParty.Party);
-        CampaignMapConversation.OpenConversation(heroCharacterData1, heroCharacterData2);
+        ConversationCharacterData playerCharacterData = new ConversationCharacterData(CharacterObject.PlayerCharacter, MobileParty.MainParty.Party, true, true, false, false, false, true);
+        ConversationCharacterData leaderCharacterData = new ConversationCharacterData(SubModule.EnlistmentBehavior.EnlistedHero.CharacterObject, SubModule.EnlistmentBehavior.EnlistedParty.Party);
+        CampaignMapConversation.OpenConversation(playerCharacterData, leaderCharacterData);
     }
 
     private bool EnlistmentPromoteToVassalCondition(MenuCallbackArgs args)
@@ -941,14 +941,14 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         // bought.
         if (SubModule.EnlistmentBehavior.EnlistedHero.MapFaction == ROTKingdoms.FreeFolk)
         {
-            CharacterObject mag = CharacterObject.Find("giant");
+            CharacterObject giant = CharacterObject.Find("giant");
 
-            TextObject hint = SubModule.EnlistmentBehavior.UnlockedCharacters.Contains(mag)
+            TextObject hint = SubModule.EnlistmentBehavior.UnlockedCharacters.Contains(giant)
                 ? new TextObject("{=!}SMAAAAAAAAAAAASSHH!!!")
                 : new TextObject("{=ROTSJfzWuLE}Learn Mag's Secret");
 
-            inquiryElements = inquiryElements.Append(new InquiryElement(mag, mag.Name.ToString(), new ImageIdentifier(CampaignUIHelper.GetCharacterCode(mag)),
-                                                                        SubModule.EnlistmentBehavior.UnlockedCharacters.Contains(mag), hint.ToString())).ToList();
+            inquiryElements = inquiryElements.Append(new InquiryElement(giant, giant.Name.ToString(), new ImageIdentifier(CampaignUIHelper.GetCharacterCode(giant)),
+                                                                        SubModule.EnlistmentBehavior.UnlockedCharacters.Contains(giant), hint.ToString())).ToList();
         }
 
         MBInformationManager.ShowMultiSelectionInquiry(new MultiSelectionInquiryData(title,
@@ -1061,14 +1061,14 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
                                                                                          for (var i = 0; i < 12; i++)
                                                                                          {
                                                                                              ItemObject current = hero.BattleEquipment[i].Item;
-                                                                                             ItemObject tmp = template.FirstBattleEquipment[i].Item;
+                                                                                             ItemObject templateItem = template.FirstBattleEquipment[i].Item;
 
                                                                                              if (current == null)
                                                                                              {
                                                                                                  continue;
                                                                                              }
 
-                                                                                             var hint = tmp == null ? "Replacing empty slot" : "Replacing " + tmp.Name;
+                                                                                             var hint = templateItem == null ? "Replacing empty slot" : "Replacing " + templateItem.Name;
 
                                                                                              inquiryElements.Add(new InquiryElement(i, current.Name.ToString(), new ImageIdentifier(current), true, hint));
                                                                                          }
@@ -1081,14 +1081,14 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
                                                                                                                                                                       inquiryElements.Count,
                                                                                                                                                                       GameTexts.FindText("str_done").ToString(),
                                                                                                                                                                       GameTexts.FindText("str_cancel").ToString(),
-                                                                                                                                                                      delegate(List<InquiryElement> result2)
+                                                                                                                                                                      delegate(List<InquiryElement> chosenSlots)
                                                                                                                                                                       {
                                                                                                                                                                           // The overrides are replaced wholesale, so slots
                                                                                                                                                                           // chosen in an earlier hybrid setup don't carry
                                                                                                                                                                           // over.
                                                                                                                                                                           SubModule.EnlistmentBehavior.GearOverrides[hero] = new List<int>();
 
-                                                                                                                                                                          foreach (InquiryElement i in result2)
+                                                                                                                                                                          foreach (InquiryElement i in chosenSlots)
                                                                                                                                                                           {
                                                                                                                                                                               // The identifiers are the slot indexes stored when
                                                                                                                                                                               // the list was built, so the cast to int holds.
