@@ -227,7 +227,7 @@ namespace ROT.CampaignBehaviors
             });
         }
         
-        private bool Condition()
+        private bool InquireUpgradeGearCondition()
         {
             // The upgrade option appears only for weaponsmith-occupation workers standing in a
             // smithy, tannery or wood workshop.
@@ -242,7 +242,7 @@ namespace ROT.CampaignBehaviors
             return false;
         }
 
-        private void Consequence()
+        private void InquireUpgradeGearConsequence()
         {
             var match = FindCurrentWorkshop(ConversationMission.OneToOneConversationAgent);
             var upgradableItems = FindUpgradableItems(match);
@@ -254,8 +254,8 @@ namespace ROT.CampaignBehaviors
         private void AddWorkshopDialogs(CampaignGameStarter starter)
         {
             //Armorer Dialog
-            starter.AddPlayerLine("inquire_upgrade_gear_affixes", "shopworker_npc_player", "upgrade_gear_affixes_response", "{=ROTXZTcIdPC}I'm interested in upgrading some of my equipment.", Condition, Consequence);
-            starter.AddPlayerLine("inquire_upgrade_gear_affixes_owner", "player_options", "upgrade_gear_affixes_response", "{=ROTXZTcIdPC}I'm interested in upgrading some of my equipment.", Condition, Consequence);
+            starter.AddPlayerLine("inquire_upgrade_gear_affixes", "shopworker_npc_player", "upgrade_gear_affixes_response", "{=ROTXZTcIdPC}I'm interested in upgrading some of my equipment.", InquireUpgradeGearCondition, InquireUpgradeGearConsequence);
+            starter.AddPlayerLine("inquire_upgrade_gear_affixes_owner", "player_options", "upgrade_gear_affixes_response", "{=ROTXZTcIdPC}I'm interested in upgrading some of my equipment.", InquireUpgradeGearCondition, InquireUpgradeGearConsequence);
 
             starter.AddDialogLine("upgrade_gear_affixes_response", "upgrade_gear_affixes_response", "choose_gear_to_upgrade", "{=ROTnu1T5SP7}Aye, we can do that. What equipment did you have in mind?", null, null);
             starter.AddPlayerLine("nevermind_gear_upgrade", "choose_gear_to_upgrade", "start_2", "{=ROTb6IG81xU}Nevermind.", null, null);
@@ -334,10 +334,10 @@ namespace ROT.CampaignBehaviors
                         _lastSelectedEquipment.Item1.BattleEquipment[_lastSelectedEquipment.Item3] = _lastSelectedEquipment.Item2;
                     }
 
-                    var shopOwner = FindCurrentWorkshop(ConversationMission.OneToOneConversationAgent);
+                    var workshop = FindCurrentWorkshop(ConversationMission.OneToOneConversationAgent);
                     // When the player owns the workshop, no receiver is passed, so the player does
                     // not pay their own shop. Otherwise the owner gets the gold.
-                    var goldReceiver = shopOwner.Owner == Hero.MainHero ? null : shopOwner.Owner;
+                    var goldReceiver = workshop.Owner == Hero.MainHero ? null : workshop.Owner;
                     GiveGoldAction.ApplyBetweenCharacters(Hero.MainHero, goldReceiver, cost);
                     InformationManager.DisplayMessage(new InformationMessage(itemName + " upgraded to " + _lastSelectedEquipment.Item2.GetModifiedItemName() + "!"));
                 },
