@@ -25,7 +25,7 @@ namespace ROT.CampaignBehaviors
         /// <summary>
         /// Hour of the day at which the wait ends.
         /// </summary>
-        private readonly int CanAttackHideoutStart = 23;
+        private readonly int NightfallHour = 23;
 
         /// <summary>
         /// Wait progress and target are both in campaign hours and are not saved.
@@ -125,10 +125,10 @@ namespace ROT.CampaignBehaviors
                     ROTLords.CatelynStark.IsKnownToPlayer = true;
 
                     // Open the prison break mission
-                    Location prison_location = LocationComplex.Current.GetLocationWithId("prison");
+                    Location prisonLocation = LocationComplex.Current.GetLocationWithId("prison");
                     // The stock prison-break controller is taken out of the returned mission and
                     // replaced with ROTRedWeddingController.
-                    var mission = (Mission)CampaignMission.OpenPrisonBreakMission("ROT_red_wedding", prison_location, null, null);
+                    var mission = (Mission)CampaignMission.OpenPrisonBreakMission("ROT_red_wedding", prisonLocation, null, null);
                     mission.RemoveMissionBehavior(mission.GetMissionBehavior<PrisonBreakMissionController>());
                     mission.AddMissionBehavior(new ROTRedWeddingController(1));
 
@@ -184,9 +184,9 @@ namespace ROT.CampaignBehaviors
                 // Calculate the total target time only once at the start
                 if (MBMath.ApproximatelyEqualsTo(_eventWaitTargetHours, 0f, 1E-05f))
                 {
-                    _eventWaitTargetHours = CanAttackHideoutStart > CampaignTime.Now.CurrentHourInDay
-                        ? CanAttackHideoutStart - CampaignTime.Now.CurrentHourInDay // Time until CanAttackHideoutStart on the same day
-                        : 24 - CampaignTime.Now.CurrentHourInDay + CanAttackHideoutStart; // Wrap around to next day
+                    _eventWaitTargetHours = NightfallHour > CampaignTime.Now.CurrentHourInDay
+                        ? NightfallHour - CampaignTime.Now.CurrentHourInDay // Time until NightfallHour on the same day
+                        : 24 - CampaignTime.Now.CurrentHourInDay + NightfallHour; // Wrap around to next day
                 }
                 // Update the progress of waiting in the game menu
                 args.MenuContext.GameMenu.SetProgressOfWaitingInMenu(_eventWaitProgressHours / _eventWaitTargetHours);
