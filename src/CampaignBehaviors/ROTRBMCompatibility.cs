@@ -83,7 +83,7 @@ namespace ROT.CampaignBehaviors
                 }
             };
 
-            Dictionary<string, Dictionary<string, object>> modsToModify = new Dictionary<string, Dictionary<string, object>>
+            Dictionary<string, Dictionary<string, object>> arrowsToModify = new Dictionary<string, Dictionary<string, object>>
             {
                 {
                     "giant_arrows", new Dictionary<string, object>
@@ -104,7 +104,7 @@ namespace ROT.CampaignBehaviors
             };
             // Bows and arrows go through the same routine. The two tables only group the entries.
             ModifyWeaponStats(itemsToModify);
-            ModifyWeaponStats(modsToModify);
+            ModifyWeaponStats(arrowsToModify);
         }
 
         private void ModifyWeaponStats(Dictionary<string, Dictionary<string, object>> itemsToModify)

@@ -41,10 +41,10 @@ namespace ROT.CampaignBehaviors
 					{
 						// The line is built here, in the condition, so WALLTEXT is set before the
 						// option text is shown.
-						TextObject TextReleasedByChoice = new TextObject("{=ROTpcIHxVeN}Let it not be said that I am not a merciful {?HERO.GENDER}queen{?}king{\\?}. Though I could execute you for taking up arms against me, I instead sentence you to life at The Wall.");
-						StringHelpers.SetCharacterProperties("HERO", CharacterObject.PlayerCharacter, TextReleasedByChoice);
+						TextObject wallText = new TextObject("{=ROTpcIHxVeN}Let it not be said that I am not a merciful {?HERO.GENDER}queen{?}king{\\?}. Though I could execute you for taking up arms against me, I instead sentence you to life at The Wall.");
+						StringHelpers.SetCharacterProperties("HERO", CharacterObject.PlayerCharacter, wallText);
 
-						MBTextManager.SetTextVariable("WALLTEXT", TextReleasedByChoice);
+						MBTextManager.SetTextVariable("WALLTEXT", wallText);
 
 						return true;
 					}
@@ -72,11 +72,11 @@ namespace ROT.CampaignBehaviors
 					// Read after the clan change, so this is the new Watch clan's leader.
 					ChangeRelationAction.ApplyPlayerRelation(hero.Clan.Leader, 10, true, true);
 
-					var TextReleasedByChoice = new TextObject("{=ROTjmCanLd1}By order of {?HERO.GENDER}Her{?}His{\\?} Grace {?HERO.GENDER}Queen{?}King{\\?} {HERO.NAME}, {PRISONER.NAME} is hereby sentenced to life on The Wall.");
-					StringHelpers.SetCharacterProperties("HERO", CharacterObject.PlayerCharacter, TextReleasedByChoice);
-					StringHelpers.SetCharacterProperties("PRISONER", hero.CharacterObject, TextReleasedByChoice);
+					var sentenceText = new TextObject("{=ROTjmCanLd1}By order of {?HERO.GENDER}Her{?}His{\\?} Grace {?HERO.GENDER}Queen{?}King{\\?} {HERO.NAME}, {PRISONER.NAME} is hereby sentenced to life on The Wall.");
+					StringHelpers.SetCharacterProperties("HERO", CharacterObject.PlayerCharacter, sentenceText);
+					StringHelpers.SetCharacterProperties("PRISONER", hero.CharacterObject, sentenceText);
 
-					InformationManager.DisplayMessage(new InformationMessage(TextReleasedByChoice.ToString(), Colors.Magenta));
+					InformationManager.DisplayMessage(new InformationMessage(sentenceText.ToString(), Colors.Magenta));
 				}, 100, (out TextObject explanation) =>
 				{
 					// Each failed rule appends its reason, separated from earlier ones by a blank
