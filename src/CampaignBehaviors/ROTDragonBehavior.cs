@@ -30,8 +30,8 @@ namespace ROT.CampaignBehaviors {
         /// null hero, gives false.
         /// </summary>
         internal bool DragonEquipped(Hero hero){
-            string a = hero?.BattleEquipment[EquipmentIndex.ArmorItemEndSlot].Item?.HorseComponent?.Monster?.MonsterUsage;
-            if (a == null || !_dragons.Contains(a)) {
+            string monsterUsage = hero?.BattleEquipment[EquipmentIndex.ArmorItemEndSlot].Item?.HorseComponent?.Monster?.MonsterUsage;
+            if (monsterUsage == null || !_dragons.Contains(monsterUsage)) {
                 return false;
             }
 
@@ -61,14 +61,14 @@ namespace ROT.CampaignBehaviors {
             // Any mountable item qualifies unless its monster usage is listed in _dragons. Items
             // with no horse component or monster still qualify, so the perk can never hand out a
             // dragon.
-            ItemObject randomElementWithPredicate =
+            ItemObject mount =
                 TaleWorlds.CampaignSystem.Extensions.Items.All.GetRandomElementWithPredicate(x =>
                                                                        x.IsMountable && (x.HorseComponent?.Monster?.MonsterUsage == null
                                                                          || !_dragons.Contains(
                                                                              x.HorseComponent.Monster.MonsterUsage)));
 
-            if (randomElementWithPredicate != null) {
-                party.ItemRoster.AddToCounts(randomElementWithPredicate, 1);
+            if (mount != null) {
+                party.ItemRoster.AddToCounts(mount, 1);
                 if (party.IsMainParty) {
                     TextObject textObject = new TextObject(
                         "{=vl9bawa7}{COUNT} {?(COUNT > 1)}{PLURAL(ANIMAL_NAME)} are{?}{ANIMAL_NAME} is{\\?} added to your party.",
@@ -76,7 +76,7 @@ namespace ROT.CampaignBehaviors {
                     // COUNT is always 1, so the message always takes the singular form
                     // "{ANIMAL_NAME} is added".
                     textObject.SetTextVariable("COUNT", 1);
-                    textObject.SetTextVariable("ANIMAL_NAME", randomElementWithPredicate.Name);
+                    textObject.SetTextVariable("ANIMAL_NAME", mount.Name);
                     InformationManager.DisplayMessage(new InformationMessage(textObject.ToString()));
                 }
             }

@@ -805,8 +805,8 @@ namespace ROT.CampaignBehaviors
             if (hero == null) return 0;
             // The effective relation pair accounts for clan leaders standing in for members, so
             // the check matches what the diplomacy model uses.
-            Campaign.Current.Models.DiplomacyModel.GetHeroesForEffectiveRelation(Hero.MainHero, hero, out Hero originalObject, out Hero other);
-            return CharacterRelationManager.GetHeroRelation(originalObject, other);
+            Campaign.Current.Models.DiplomacyModel.GetHeroesForEffectiveRelation(Hero.MainHero, hero, out Hero effectiveMainHero, out Hero effectiveHero);
+            return CharacterRelationManager.GetHeroRelation(effectiveMainHero, effectiveHero);
         }
 
         public override void SyncData(IDataStore dataStore)

@@ -387,7 +387,7 @@ namespace ROT.CampaignBehaviors
                                             // captured, so it follows the settlement current at
                                             // confirm time: 25 troops cost 12500 gold at the Red
                                             // Keep and 5000 elsewhere.
-                                            int num = (int)e.FirstOrDefault().Identifier;
+                                            int count = (int)e.FirstOrDefault().Identifier;
                                             // A null giver with a negative amount takes the gold
                                             // from the player. The only guard against overspending
                                             // is the per-option enabled flag computed when the
@@ -395,10 +395,10 @@ namespace ROT.CampaignBehaviors
                                             GiveGoldAction.ApplyBetweenCharacters(
                                                 null,
                                                 Hero.MainHero,
-                                                -RecruitmentCost * num,
+                                                -RecruitmentCost * count,
                                                 disableNotification: false
                                             );
-                                            MobileParty.MainParty.AddElementToMemberRoster(troop, num);
+                                            MobileParty.MainParty.AddElementToMemberRoster(troop, count);
                                         },
                                         negativeAction: null
                                     )
