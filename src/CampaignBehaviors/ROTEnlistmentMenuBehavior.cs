@@ -162,7 +162,7 @@ internal class ROTEnlistmentMenuBehavior : CampaignBehaviorBase
         starter.AddGameMenuOption("enlistment_companion_equipment", "choose_companion_equipment", "{=!}{EQUIPMENT}", EnlistmentCompanionMenuCondition, EnlistmentCompanionMenuConsequence, true);
         // Leaving goes back to the main camp menu through activation rather than ExitToLast, so
         // the player lands in the camp and not the menu before it.
-        starter.AddGameMenuOption("enlistment_companion_equipment", "back", ((object)GameTexts.FindText("str_back")).ToString(), args =>
+        starter.AddGameMenuOption("enlistment_companion_equipment", "back", GameTexts.FindText("str_back").ToString(), args =>
         {
             args.optionLeaveType = GameMenuOption.LeaveType.Leave;
             return true;

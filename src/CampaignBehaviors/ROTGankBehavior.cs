@@ -238,7 +238,7 @@ namespace ROT.CampaignBehaviors
         {
             // Sorted by tier and then value so the weighted draw below always runs in the same
             // order.
-            List<ItemObject> list = (from i in Game.Current.ObjectManager.GetObjectTypeList<ItemObject>() where i != null && i.Type.Equals(type) orderby i.Tier, i.Value select i).ToList<ItemObject>();
+            List<ItemObject> list = (from i in Game.Current.ObjectManager.GetObjectTypeList<ItemObject>() where i != null && i.Type.Equals(type) orderby i.Tier, i.Value select i).ToList();
             float totalWeight = 0f;
             ItemObject chosenItem = null;
             foreach (ItemObject item in list)

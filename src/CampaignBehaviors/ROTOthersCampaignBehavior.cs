@@ -182,7 +182,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
                 "wight_walker_nods",
                 "{=ROTXFbqa7Dd}[Beckon to your command]",
                 () => !Hero.OneToOneConversationHero.IsPlayerCompanion &&
-                      !(Hero.OneToOneConversationHero.HeroState == Hero.CharacterStates.Prisoner),
+                      Hero.OneToOneConversationHero.HeroState != Hero.CharacterStates.Prisoner,
                 delegate
                 {
                     AddCompanionAction.Apply(Clan.PlayerClan, Hero.OneToOneConversationHero);
@@ -315,7 +315,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
                 false, 1, 1, affirmativeText, string.Empty,
                 delegate(List<InquiryElement> resp)
                 {
-                    if (resp.FirstOrDefault()?.Identifier is not Hero hero || hero == null) return;
+                    if (resp.FirstOrDefault()?.Identifier is not Hero hero) return;
                     SubModule.EnlistmentBehavior.Enlist(hero, true);
                     Campaign.Current.TimeControlMode = CampaignTimeControlMode.StoppablePlay;
                 }, delegate { }), false, false);
@@ -921,7 +921,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
             // Villages that are already converted are skipped, so their saved culture is not
             // replaced by the White Walker culture.
             foreach (Village v in settlement.BoundVillages.Where(v =>
-                         !(v.Settlement.Culture == ROTClans.WhiteWalkers.Culture)))
+                         v.Settlement.Culture != ROTClans.WhiteWalkers.Culture))
             {
                 _cultureMap[v.Settlement] = v.Settlement.Culture;
                 v.Settlement.Culture = ROTClans.WhiteWalkers.Culture;
@@ -942,7 +942,7 @@ internal class ROTOthersCampaignBehavior : CampaignBehaviorBase
         {
             // When converting, refugees go to towns that are not of the White Walker culture. When
             // reverting, they go to towns that are.
-            MBList<Town> towns = Town.AllTowns.Where(t => !(t.Culture == ROTClans.WhiteWalkers.Culture) == others)
+            MBList<Town> towns = Town.AllTowns.Where(t => (t.Culture != ROTClans.WhiteWalkers.Culture) == others)
                 .ToMBList();
 
             List<Hero> heroesToEvac = settlement.HeroesWithoutParty.AsEnumerable().Reverse().Where(

@@ -218,8 +218,7 @@ namespace ROT.CampaignBehaviors
         private bool QuestIsActive()
         {
             // True if any RedWeddingQuest is ongoing.
-            if (!Campaign.Current.QuestManager.Quests.Any(q => q is RedWeddingQuest { IsOngoing: true })) { return false; }
-            else return true;
+            return Campaign.Current.QuestManager.Quests.Any(q => q is RedWeddingQuest { IsOngoing: true });
 
         }
 

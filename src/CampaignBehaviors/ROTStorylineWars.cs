@@ -224,8 +224,7 @@ namespace ROT.CampaignBehaviors
 		/// </summary>
 		internal bool IsWarForced(IFaction k1, IFaction k2)
         {
-            bool enforcing = _storyLineWars.Where(w => new IFaction[] { k1, k2 }.Contains(w.Faction1) && new IFaction[] { k1, k2 }.Contains(w.Faction2)).Any(f => f.Enforced(out _));
-            return enforcing;
+            return _storyLineWars.Where(w => new IFaction[] { k1, k2 }.Contains(w.Faction1) && new IFaction[] { k1, k2 }.Contains(w.Faction2)).Any(f => f.Enforced(out _));
         }
 
         /// <summary>
@@ -262,7 +261,7 @@ namespace ROT.CampaignBehaviors
                 // Repeats the elimination check even though eliminated wars were just pruned.
                 if (war.Faction1 != null && !war.Faction1.IsEliminated && war.Faction2 != null && !war.Faction2.IsEliminated)
                 {
-                    if (war.Enforced(out string reason) == true)
+                    if (war.Enforced(out _))
                     {
                         if (!FactionManager.IsAtWarAgainstFaction(war.Faction1, war.Faction2))
                         {
