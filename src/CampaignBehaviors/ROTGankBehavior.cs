@@ -55,11 +55,11 @@ namespace ROT.CampaignBehaviors
 
         private void OnHeroPrisonerReleased(Hero prisoner, PartyBase party, IFaction capturerFaction, EndCaptivityDetail detail)
         {
-            // On release, Daenerys gets one untaken dragon back in slot 10, but only if that slot
-            // is empty; once all three are stolen she gets none.
+            // On release, Daenerys gets one untaken dragon back in the horse slot, but only if that
+            // slot is empty; once all three are stolen she gets none.
             if (prisoner == Misc.ROTLords.DaenerysTargaryen)
             {
-                if (prisoner.BattleEquipment[10].Item?.StringId != null)
+                if (prisoner.BattleEquipment[EquipmentIndex.Horse].Item?.StringId != null)
                     return;
 
                 var availableDragon = _dragons.Except(_stolenDragons).FirstOrDefault();
@@ -68,7 +68,7 @@ namespace ROT.CampaignBehaviors
                 {
                     var item = Campaign.Current.ObjectManager.GetObject<ItemObject>(i => i != null && i.StringId != null && i.StringId == availableDragon);
 
-                    prisoner.BattleEquipment[10] = new EquipmentElement(item);
+                    prisoner.BattleEquipment[EquipmentIndex.Horse] = new EquipmentElement(item);
                 }
             }
         }
