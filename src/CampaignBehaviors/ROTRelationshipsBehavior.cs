@@ -51,22 +51,22 @@ namespace ROT.CampaignBehaviors
                 return;
             }
 
-            foreach (var hero1 in clan.Lords.ToList())
+            foreach (var lord in clan.Lords.ToList())
             {
-                if (!hero1.CanMarry())
+                if (!lord.CanMarry())
                 {
                     continue;
                 }
 
                 // Lazy query: suitability is re-evaluated against the pool only when a random
                 // element is drawn.
-                var availableHeroes = _unmarriedHeroes.Where(h => marriageModel.IsCoupleSuitableForMarriage(hero1, h));
+                var availableHeroes = _unmarriedHeroes.Where(h => marriageModel.IsCoupleSuitableForMarriage(lord, h));
                 var randomHero = availableHeroes.GetRandomElementInefficiently();
 
                 // An empty pool or no suitable partner yields null, and the lord is skipped.
                 if (randomHero == null) continue;
 
-                var marrChance = marriageModel.NpcCoupleMarriageChance(hero1, randomHero);
+                var marrChance = marriageModel.NpcCoupleMarriageChance(lord, randomHero);
                 // A chance of zero or less never marries; otherwise a roll below the chance
                 // succeeds, e.g. 0.2 passes on about one day in five.
                 if (!(marrChance > 0) || !(MBRandom.RandomFloat < marrChance)) continue;
@@ -77,7 +77,7 @@ namespace ROT.CampaignBehaviors
                 foreach (var item in Romance.RomanticStateList)
                 {
                     if (item.Level >= Romance.RomanceLevelEnum.CoupleDecidedThatTheyAreCompatible &&
-                        (item.Person1 == hero1 || item.Person2 == hero1 || item.Person1 == randomHero ||
+                        (item.Person1 == lord || item.Person2 == lord || item.Person1 == randomHero ||
                          item.Person2 == randomHero))
                     {
                         alreadyEngaged = true;
@@ -87,7 +87,7 @@ namespace ROT.CampaignBehaviors
 
                 if (!alreadyEngaged)
                 {
-                    MarriageAction.Apply(hero1, randomHero, true);
+                    MarriageAction.Apply(lord, randomHero, true);
                     // At most one marriage per clan per day; the remaining lords wait for a later
                     // tick.
                     return;
