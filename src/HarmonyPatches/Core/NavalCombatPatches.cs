@@ -140,27 +140,27 @@ namespace ROT.HarmonyPatches.Core
                     return true;
                 }
 
-	            int batSiz = 123;
+	            int waveSize = 123;
 
-                int pBar = ____mapEvent.GetNumberOfInvolvedMen(BattleSideEnum.Attacker);
-                int sBar = ____mapEvent.GetNumberOfInvolvedMen(BattleSideEnum.Defender);
+                int attackerCount = ____mapEvent.GetNumberOfInvolvedMen(BattleSideEnum.Attacker);
+                int defenderCount = ____mapEvent.GetNumberOfInvolvedMen(BattleSideEnum.Defender);
 
                 // Wave counts round up: 250 men gives 3 waves, 246 gives 2.
-                int nSetPBar = ((pBar % batSiz != 0) ? 1 : 0) + (pBar / batSiz);
+                int attackerWaves = ((attackerCount % waveSize != 0) ? 1 : 0) + (attackerCount / waveSize);
 
-                int numWav2 = ((sBar % batSiz != 0) ? 1 : 0) + (sBar / batSiz);
+                int defenderWaves = ((defenderCount % waveSize != 0) ? 1 : 0) + (defenderCount / waveSize);
 
-                int difference = System.Math.Abs(nSetPBar - numWav2);
+                int difference = System.Math.Abs(attackerWaves - defenderWaves);
                 // Wave counts within one of each other keep the vanilla spawn setup.
                 if (difference <= 1)
                 {
                     return true;
                 }
                 
-                if (nSetPBar > numWav2)
+                if (attackerWaves > defenderWaves)
                 {
 
-                    nSetPBar = numWav2 + 1;
+                    attackerWaves = defenderWaves + 1;
 
                 }
 
@@ -168,15 +168,15 @@ namespace ROT.HarmonyPatches.Core
 
                 {
 
-                    numWav2 = nSetPBar + 1;
+                    defenderWaves = attackerWaves + 1;
 
                 }
 
                 // Example: 500 attackers (5 waves) against 200 defenders (2 waves) caps attackers
                 // at 3 waves, 369 men.
-                pBar = System.Math.Min(pBar, nSetPBar * batSiz);
+                attackerCount = System.Math.Min(attackerCount, attackerWaves * waveSize);
 
-                sBar = System.Math.Min(sBar, numWav2 * batSiz);
+                defenderCount = System.Math.Min(defenderCount, defenderWaves * waveSize);
 
                 ____missionAgentSpawnLogic.SetSpawnHorses(BattleSideEnum.Attacker, !____mapEvent.IsSiegeAssault);
 
@@ -186,7 +186,7 @@ namespace ROT.HarmonyPatches.Core
 
                 // The capped counts serve as both the total and initial troop counts; returning
                 // false skips the vanilla AfterStart.
-                ____missionAgentSpawnLogic.InitWithSinglePhase(sBar, pBar, sBar, pBar, true, true, ref missionSpawnSettings);
+                ____missionAgentSpawnLogic.InitWithSinglePhase(defenderCount, attackerCount, defenderCount, attackerCount, true, true, ref missionSpawnSettings);
                 return false;
             }
         }
