@@ -34,7 +34,7 @@ internal class AIThinkPatch
 				bool isBehaviourNorth = item.Party.Position2D.IsBeyondTheWall();
 				// Targets across the wall are dropped unless they are the crossing settlement for
 				// that side, or the party's faction holds the wall.
-				if (isAtNorth != isBehaviourNorth && item.Party is Settlement settlement2 && (settlement2 != ROTSettlements.TheWall && isAtNorth || settlement2 != ROTSettlements.CastleBlack && !isAtNorth) && isAtNorth != isBehaviourNorth && ROTSettlements.TheWall.MapFaction != party.MapFaction) continue;
+				if (isAtNorth != isBehaviourNorth && item.Party is Settlement settlement && (settlement != ROTSettlements.TheWall && isAtNorth || settlement != ROTSettlements.CastleBlack && !isAtNorth) && isAtNorth != isBehaviourNorth && ROTSettlements.TheWall.MapFaction != party.MapFaction) continue;
 			}
 
 			if (party.MapFaction == ROTKingdoms.NightsWatch)
@@ -59,7 +59,7 @@ internal class AIThinkPatch
 
 			if (party.MapFaction == ROTClans.WhiteWalkers)
 			{
-				if (item.AiBehavior == AiBehavior.DefendSettlement && item.Party is Settlement settlement3 && FactionManager.IsAtWarAgainstFaction(party.MapFaction, settlement3.MapFaction))
+				if (item.AiBehavior == AiBehavior.DefendSettlement && item.Party is Settlement settlement && FactionManager.IsAtWarAgainstFaction(party.MapFaction, settlement.MapFaction))
 					continue;
 				// White Walker parties never take targets on fording terrain.
 				if (Campaign.Current.MapSceneWrapper.GetTerrainTypeAtPosition(item.Party.Position2D) == TerrainType.Fording) continue;

@@ -81,18 +81,18 @@ namespace ROT.HarmonyPatches.Core
             }
             else
             {
-                int num;
-                bool flag;
+                int image;
+                bool recentlyShown;
                 do
                 {
                     // Random.Next excludes its upper bound, so the generic image is between 1 and
                     // the total count minus one.
-                    num = random.Next(1, ____totalGenericImageCount);
+                    image = random.Next(1, ____totalGenericImageCount);
                     // Avoiding the last four picks only applies above 8 images; with fewer, the
                     // loop could fail to find a fresh image.
-                    flag = (____totalGenericImageCount > 8 && _lastFourImages.Contains(num));
-                } while (flag);
-                _lastFourImages.Add(num);
+                    recentlyShown = (____totalGenericImageCount > 8 && _lastFourImages.Contains(image));
+                } while (recentlyShown);
+                _lastFourImages.Add(image);
                 if (_lastFourImages.Count > 4)
                 {
                     _lastFourImages.RemoveAt(0);
@@ -102,10 +102,10 @@ namespace ROT.HarmonyPatches.Core
                 // partial-loaded image stays resident.
                 ____handleSPPartialLoading?.Invoke(false, _lastRandomImage);
 
-                ____handleSPPartialLoading?.Invoke(true, num);
+                ____handleSPPartialLoading?.Invoke(true, image);
 
-                __instance.LoadingImageName = "loading_" + num.ToString("00");
-                _lastRandomImage = num;
+                __instance.LoadingImageName = "loading_" + image.ToString("00");
+                _lastRandomImage = image;
             }
         }
 

@@ -114,11 +114,11 @@ namespace ROT.HarmonyPatches.Core
             foreach (var name in namesToAdd)
             {
                 // Ids that no loaded item matches return null and are skipped.
-                var item2 = MBObjectManager.Instance.GetObject<ItemObject>(name);
+                var item = MBObjectManager.Instance.GetObject<ItemObject>(name);
                 // No Contains check, so an item already cached gains a second entry.
-                if (item2 != null)
+                if (item != null)
                 {
-                    ____possibleEliteRewardItemObjectsCache.Add(item2);
+                    ____possibleEliteRewardItemObjectsCache.Add(item);
                 }
             }
         }

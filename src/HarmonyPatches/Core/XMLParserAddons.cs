@@ -34,8 +34,8 @@ namespace ROT.HarmonyPatches.Core
             {
                 // Crafted items may state their difficulty directly in XML. A value that isn't a
                 // number throws here.
-                int StringId2 = int.Parse(node.Attributes["difficulty"]?.Value);
-                AccessTools.Property(typeof(ItemObject), "Difficulty").SetValue(__instance, StringId2);
+                int difficulty = int.Parse(node.Attributes["difficulty"]?.Value);
+                AccessTools.Property(typeof(ItemObject), "Difficulty").SetValue(__instance, difficulty);
             }
 
             // Armor and melee weapons with a missing or zero difficulty get one from their tier,

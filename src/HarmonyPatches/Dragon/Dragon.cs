@@ -105,12 +105,12 @@ namespace ROT.HarmonyPatches.Dragon
                 if (bredAnimal.EquipmentElement.Item == null)
                     return false;
                 // At least one animal, else one per 50: 120 animals gives Round(2.4) = 2.
-                int num = MathF.Round(MathF.Max(1f, (float)totalAnimalsCount / 50f));
-                party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, num);
+                int bredCount = MathF.Round(MathF.Max(1f, (float)totalAnimalsCount / 50f));
+                party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, bredCount);
                 if (party.IsMainParty)
                 {
                     TextObject textObject = new TextObject("{=vl9bawa7}{COUNT} {?(COUNT > 1)}{PLURAL(ANIMAL_NAME)} are{?}{ANIMAL_NAME} is{\\?} added to your party.");
-                    textObject.SetTextVariable("COUNT", num);
+                    textObject.SetTextVariable("COUNT", bredCount);
                     textObject.SetTextVariable("ANIMAL_NAME", bredAnimal.EquipmentElement.Item.Name);
                     InformationManager.DisplayMessage(new InformationMessage(textObject.ToString()));
                 }
