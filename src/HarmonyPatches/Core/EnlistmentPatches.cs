@@ -180,13 +180,13 @@ namespace ROT.HarmonyPatches.Core
             }
             if (MapEvent.PlayerMapEvent != null)
             {
-                var num = 0;
+                var healthyFighters = 0;
                 foreach (var party in MapEvent.PlayerMapEvent.PartiesOnSide(MobileParty.MainParty.Party.Side))
                 {
                     // Counts healthy fighters on the player's side. Regular troops count as their
                     // number minus wounded. Other heroes count as 1 unless wounded. The player
                     // always counts 0, so the option depends on allies alone.
-                    num += party.Party.MemberRoster.Sum(x =>
+                    healthyFighters += party.Party.MemberRoster.Sum(x =>
                     {
                         if (!x.Character.IsHero)
                             return x.Number - x.WoundedNumber;
@@ -196,7 +196,7 @@ namespace ROT.HarmonyPatches.Core
                     });
                 }
 
-                if (MapEvent.PlayerMapEvent.HasTroopsOnBothSides() && num > 0)
+                if (MapEvent.PlayerMapEvent.HasTroopsOnBothSides() && healthyFighters > 0)
                 {
                     __result = true;
                 }
@@ -522,14 +522,14 @@ namespace ROT.HarmonyPatches.Core
                 // leading its army.
                 if (!(mapFaction != null && mapFaction.IsAtWarWith(____mobileParty.MapFaction)) || (mobileParty.Army != null && mobileParty != mobileParty.Army.LeaderParty))
                     continue;
-                var num2 = ____mobileParty.GetTotalStrengthWithFollowers();
+                var lordStrength = ____mobileParty.GetTotalStrengthWithFollowers();
                 // The divisor is at least 1, so a zero-strength lord cannot cause a division by
                 // zero.
-                num2 = num2 > 0.0 ? num2 : 1f;
-                var num3 = mobileParty.GetTotalStrengthWithFollowers() / num2;
+                lordStrength = lordStrength > 0.0 ? lordStrength : 1f;
+                var strengthRatio = mobileParty.GetTotalStrengthWithFollowers() / lordStrength;
                 // It only engages targets between 5% and 80% of the lord's strength, no faster
                 // than the lord, and within 100 of the patrol point. The first match wins.
-                if (num3 > 0.8 || num3 < 0.05)
+                if (strengthRatio > 0.8 || strengthRatio < 0.05)
                     continue;
                 if (mobileParty.Speed > ____mobileParty.Speed)
                     continue;
@@ -599,16 +599,16 @@ namespace ROT.HarmonyPatches.Core
             {
                 // A random battle set from the assigned gear is used. Slots listed in
                 // GearOverrides keep the hero's own battle equipment.
-                var equipment2 = new Equipment(equipment.RandomBattleEquipment);
+                var battleEquipment = new Equipment(equipment.RandomBattleEquipment);
                 if (SubModule.EnlistmentBehavior.GearOverrides.ContainsKey(hero))
                 {
                     foreach (var key in SubModule.EnlistmentBehavior.GearOverrides[hero].Select(v => (EquipmentIndex)v))
-                        equipment2[key] = new EquipmentElement(hero.BattleEquipment[key]);
+                        battleEquipment[key] = new EquipmentElement(hero.BattleEquipment[key]);
                 }
                 AccessTools.Property(typeof(AgentData), "AgentOverridenEquipment").SetValue(agentBuildData.AgentData,
-                    equipment2);
+                    battleEquipment);
                 AccessTools.Property(typeof(AgentBuildData), "AgentOverridenSpawnMissionEquipment").SetValue(
-                    agentBuildData, new MissionEquipment(equipment2, agentBuildData.AgentBanner));
+                    agentBuildData, new MissionEquipment(battleEquipment, agentBuildData.AgentBanner));
                 // In siege battles and lord's-hall fights these heroes spawn without horses.
                 if (__instance.IsSiegeBattle || PlayerEncounter.Current?.EncounterSettlementAux?.CurrentSiegeState == Settlement.SiegeState.InTheLordsHall)
                 {
@@ -905,12 +905,12 @@ namespace ROT.HarmonyPatches.Core
                 if (settlement != null && settlement.IsUnderSiege)
                 {
                     var leaderParty = SubModule.EnlistmentBehavior.EnlistedParty;
-                    var settlement2 = leaderParty.CurrentSettlement;
+                    var lordSettlement = leaderParty.CurrentSettlement;
                     // When the lord is inside the besieged settlement on friendly terms, the
                     // attack becomes the player starting the siege mission as a defender.
-                    if (settlement2 == settlement && !settlement2.MapFaction.IsAtWarWith(leaderParty.MapFaction))
+                    if (lordSettlement == settlement && !lordSettlement.MapFaction.IsAtWarWith(leaderParty.MapFaction))
                     {
-                        PlayerSiege.StartSiegeMission(settlement2);
+                        PlayerSiege.StartSiegeMission(lordSettlement);
                         return false;
                     }
                 }

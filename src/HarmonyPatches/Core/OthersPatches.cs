@@ -296,24 +296,24 @@ namespace ROT.HarmonyPatches.Core
 
             // The list is split into two halves. A wanderer from a random town in the first half
             // moves to a random town in the second half, and that town's wanderer moves back. For
-            // example, 31 towns give num = 15 and an offset of 0.
-            int num = towns.Count / 2;
+            // example, 31 towns give halfCount = 15 and an offset of 0.
+            int halfCount = towns.Count / 2;
             // RandomInt(count % 2) is 0 for an even count, and for an odd count is also 0 if
             // RandomInt(1) returns 0, so the halves start at index 0.
-            int num2 = MBRandom.RandomInt(towns.Count % 2);
-            var first = towns[num2 + MBRandom.RandomInt(num)];
+            int offset = MBRandom.RandomInt(towns.Count % 2);
+            var first = towns[offset + MBRandom.RandomInt(halfCount)];
             Hero hero = first.Settlement.HeroesWithoutParty
                 .Where(x => x.IsWanderer && x.CompanionOf == null).GetRandomElementInefficiently();
             for (int j = 1; j < 2; j++)
             {
-                var town = towns[j * num + num2 + MBRandom.RandomInt(num)];
-                var source2 = town.Settlement.HeroesWithoutParty
+                var town = towns[j * halfCount + offset + MBRandom.RandomInt(halfCount)];
+                var townWanderers = town.Settlement.HeroesWithoutParty
                     .Where((Hero x) => x.IsWanderer && x.CompanionOf == null);
-                Hero hero2 = null;
-                if (source2.Any())
+                Hero otherWanderer = null;
+                if (townWanderers.Any())
                 {
-                    hero2 = source2.GetRandomElementInefficiently();
-                    LeaveSettlementAction.ApplyForCharacterOnly(hero2);
+                    otherWanderer = townWanderers.GetRandomElementInefficiently();
+                    LeaveSettlementAction.ApplyForCharacterOnly(otherWanderer);
                 }
 
                 if (hero != null)
@@ -321,7 +321,7 @@ namespace ROT.HarmonyPatches.Core
                     EnterSettlementAction.ApplyForCharacterOnly(hero, town.Settlement);
                 }
 
-                hero = hero2;
+                hero = otherWanderer;
             }
 
             if (hero != null)
@@ -521,10 +521,10 @@ namespace ROT.HarmonyPatches.Core
 
             if (____capturedHeroes.Count > 0)
             {
-                var n = ____capturedHeroes[____capturedHeroes.Count - 1];
-                if (Hero.MainHero.IsWhiteWalker() || (n.Character.HeroObject?.IsWhiteWalker() ?? false))
+                var capturedHero = ____capturedHeroes[____capturedHeroes.Count - 1];
+                if (Hero.MainHero.IsWhiteWalker() || (capturedHero.Character.HeroObject?.IsWhiteWalker() ?? false))
                 {
-                    TakePrisonerAction.Apply(PartyBase.MainParty, n.Character.HeroObject);
+                    TakePrisonerAction.Apply(PartyBase.MainParty, capturedHero.Character.HeroObject);
                     ____capturedHeroes.RemoveRange(____capturedHeroes.Count - 1, 1);
                     ____stateHandled = true;
                 }
