@@ -318,20 +318,19 @@ namespace ROT.HarmonyPatches.Core
         {
             if (!SubModule.EnlistmentBehavior.IsEnlisted)
                 return true;
-            // The names follow the reflected methods oddly: this first roster is the member
-            // roster, priced below at recruitment cost. The second is prisoners, priced at ransom
+            // The member roster is priced below at recruitment cost, the prisoners at ransom
             // value.
-            var itemRosterReceivingLootShare = (TroopRoster)AccessTools.Method(typeof(MapEvent), "GetMemberRosterReceivingLootShare").Invoke(____mapEvent, new object[] { PartyBase.MainParty });
-            var rosterReceivingLootShare = (TroopRoster)AccessTools.Method(typeof(MapEvent), "GetPrisonerRosterReceivingLootShare").Invoke(____mapEvent, new object[] { PartyBase.MainParty });
+            var memberRosterReceivingLootShare = (TroopRoster)AccessTools.Method(typeof(MapEvent), "GetMemberRosterReceivingLootShare").Invoke(____mapEvent, new object[] { PartyBase.MainParty });
+            var prisonerRosterReceivingLootShare = (TroopRoster)AccessTools.Method(typeof(MapEvent), "GetPrisonerRosterReceivingLootShare").Invoke(____mapEvent, new object[] { PartyBase.MainParty });
 
             var totalLootValue = 0;
             // Both rosters must come back non-null. The ?. does not stop the foreach from throwing
             // when a roster is null.
-            foreach (var troopRosterElement in itemRosterReceivingLootShare?.GetTroopRoster())
+            foreach (var troopRosterElement in memberRosterReceivingLootShare?.GetTroopRoster())
             {
                 totalLootValue += Campaign.Current.Models.PartyWageModel.GetTroopRecruitmentCost(troopRosterElement.Character, Hero.MainHero) * troopRosterElement.Number;
             }
-            foreach (var troopRosterElement in rosterReceivingLootShare?.GetTroopRoster())
+            foreach (var troopRosterElement in prisonerRosterReceivingLootShare?.GetTroopRoster())
             {
                 totalLootValue += Campaign.Current.Models.RansomValueCalculationModel.PrisonerRansomValue(troopRosterElement.Character, Hero.MainHero) * troopRosterElement.Number;
             }
