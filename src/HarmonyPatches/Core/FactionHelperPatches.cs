@@ -16,7 +16,7 @@ namespace ROT.HarmonyPatches.Core
             // culture instead.
             if (culture.StringId == "vlandia")
             {
-                __result = NameGenerator.Current.GenerateClanName(MBObjectManager.Instance.GetFirstObject<CultureObject>(), (Settlement)null);
+                __result = NameGenerator.Current.GenerateClanName(MBObjectManager.Instance.GetFirstObject<CultureObject>(), null);
             }
         }
     }

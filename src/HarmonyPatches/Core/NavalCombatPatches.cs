@@ -182,7 +182,7 @@ namespace ROT.HarmonyPatches.Core
 
                 ____missionAgentSpawnLogic.SetSpawnHorses(BattleSideEnum.Defender, !____mapEvent.IsSiegeAssault);
 
-                MissionSpawnSettings missionSpawnSettings = (MissionSpawnSettings)AccessTools.Method(typeof(SandBoxMissionSpawnHandler), "CreateSandBoxBattleWaveSpawnSettings", (Type[])null, (Type[])null).Invoke(null, BindingFlags.Static, null, new object[0], null);
+                MissionSpawnSettings missionSpawnSettings = (MissionSpawnSettings)AccessTools.Method(typeof(SandBoxMissionSpawnHandler), "CreateSandBoxBattleWaveSpawnSettings", null, null).Invoke(null, BindingFlags.Static, null, new object[0], null);
 
                 // The capped counts serve as both the total and initial troop counts; returning
                 // false skips the vanilla AfterStart.

@@ -97,7 +97,7 @@ namespace ROT.HarmonyPatches.Core
             if (hasMultiplePenetration)
             {
                 // Share of damage that got through armor: 30 / 40 = 0.75.
-                float damagePercentage = (float)collisionData.InflictedDamage / (float)(inflictedAndArmor);
+                float damagePercentage = (float)collisionData.InflictedDamage / inflictedAndArmor;
                 // Momentum left for further targets is the incoming one scaled by 0.75 * 0.8 = 0.6,
                 // so it always shrinks and drops more against armor.
                 inOutMomentumRemaining = __state * damagePercentage * 0.8f;

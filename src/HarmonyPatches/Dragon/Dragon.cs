@@ -105,7 +105,7 @@ namespace ROT.HarmonyPatches.Dragon
                 if (bredAnimal.EquipmentElement.Item == null)
                     return false;
                 // At least one animal, else one per 50: 120 animals gives Round(2.4) = 2.
-                int bredCount = MathF.Round(MathF.Max(1f, (float)totalAnimalsCount / 50f));
+                int bredCount = MathF.Round(MathF.Max(1f, totalAnimalsCount / 50f));
                 party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, bredCount);
                 if (party.IsMainParty)
                 {
@@ -147,14 +147,14 @@ namespace ROT.HarmonyPatches.Dragon
                      mainHero.Equipment.Horse.Item.HorseComponent.Monster.MonsterUsage == "wolf"))
                 {
 
-                    MBInformationManager.ShowSceneNotification((SceneNotificationData)ROT.Dragon.CustomHeroExecution.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
+                    MBInformationManager.ShowSceneNotification(ROT.Dragon.CustomHeroExecution.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
                     {
                         partyVm.ExecuteExecution();
                     }, SceneNotificationData.RelevantContextType.Any));
                 }
                 else
                 {
-                    MBInformationManager.ShowSceneNotification((SceneNotificationData)SceneInformationPopupTypes.HeroExecutionSceneNotificationData.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
+                    MBInformationManager.ShowSceneNotification(SceneInformationPopupTypes.HeroExecutionSceneNotificationData.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
                     {
                         partyVm.ExecuteExecution();
                     }));

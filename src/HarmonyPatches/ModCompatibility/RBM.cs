@@ -256,7 +256,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
                         break;
                     case ArmorComponent.ArmorMaterialTypes.Plate:
                         // Plate, body 40: legs 40, arms 24, head 48, body 44.
-                        legs.Value = ((int)defaultArmor).ToString();
+                        legs.Value = defaultArmor.ToString();
                         arms.Value = ((int)(defaultArmor * 0.6f)).ToString();
                         head.Value = ((int)(defaultArmor * 1.2f)).ToString();
                         node.Attributes["body_armor"].Value = ((int)(defaultArmor * 1.1f)).ToString();

@@ -23,10 +23,10 @@ namespace ROT.HarmonyPatches.NativeBugfixes
                 Clan clan1 = __0;
                 // The player's own clan, and a null clan, never run the native tick.
                 if (clan1 == null || clan1 == Clan.PlayerClan) return false;
-                foreach (Hero hero1 in (List<Hero>)clan1.Heroes)
+                foreach (Hero hero1 in clan1.Heroes)
                 {
                     if (!IsMarriageCandidate(hero1)) { continue; }
-                    foreach (Hero hero2 in (List<Hero>)Clan.PlayerClan.Heroes)
+                    foreach (Hero hero2 in Clan.PlayerClan.Heroes)
                     {
                         if (!IsMarriageCandidate(hero2)) { continue; }
                         MarriageModel marriageModel = Campaign.Current.Models.MarriageModel;
