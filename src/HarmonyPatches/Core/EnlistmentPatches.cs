@@ -582,9 +582,8 @@ namespace ROT.HarmonyPatches.Core
             
             if (!SubModule.EnlistmentBehavior.IsEnlisted)
                 return;
-            var data = agentBuildData;
             // Only heroes of the player clan get enlisted gear. Other agents spawn unchanged.
-            var hero = Clan.PlayerClan.Heroes.FirstOrDefault(h => h.StringId == data.AgentCharacter.StringId);
+            var hero = Clan.PlayerClan.Heroes.FirstOrDefault(h => h.StringId == agentBuildData.AgentCharacter.StringId);
             if (hero == null)
             {
                 return;

@@ -20,16 +20,13 @@ namespace ROT.HarmonyPatches.CustomCompanions
                 // relabelled.
                 if (hero.IsWanderer && hero.Clan == Hero.MainHero.Clan && hero.Template.StringId.Contains("ROTwanderer"))
                 {
-                    var itemObj = __instance;
                     var itemName = hero.Name.ToString();
                     if (SHOULD_SHOW_CLAN_NAME)
                         itemName += $" of the {hero.Clan.Name}";
 
                     // Name is set by reflection on the public instance field of the list item that
                     // was just constructed.
-                    typeof(EncyclopediaListItem).GetField("Name", BindingFlags.Public | BindingFlags.Instance).SetValue(itemObj, itemName);
-
-                    __instance = itemObj;
+                    typeof(EncyclopediaListItem).GetField("Name", BindingFlags.Public | BindingFlags.Instance).SetValue(__instance, itemName);
                 }
             }
         }
