@@ -34,7 +34,7 @@ internal class AIThinkPatch
 				bool isBehaviourNorth = item.Party.Position2D.IsBeyondTheWall();
 				// Targets across the wall are dropped unless they are the crossing settlement for
 				// that side, or the party's faction holds the wall.
-				if (isAtNorth != isBehaviourNorth && item.Party is Settlement settlement && (settlement != ROTSettlements.TheWall && isAtNorth || settlement != ROTSettlements.CastleBlack && !isAtNorth) && isAtNorth != isBehaviourNorth && ROTSettlements.TheWall.MapFaction != party.MapFaction) continue;
+				if (isAtNorth != isBehaviourNorth && item.Party is Settlement settlement && (settlement != ROTSettlements.TheWall && isAtNorth || settlement != ROTSettlements.CastleBlack && !isAtNorth) && ROTSettlements.TheWall.MapFaction != party.MapFaction) continue;
 			}
 
 			if (party.MapFaction == ROTKingdoms.NightsWatch)

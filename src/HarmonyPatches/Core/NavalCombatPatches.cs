@@ -98,7 +98,7 @@ namespace ROT.HarmonyPatches.Core
 
                 {
 
-                    if (!(missionView is MissionOrderOfBattleUIHandler) && !(missionView is MissionBoundaryCrossingView) && !(missionView is MissionGauntletBoundaryCrossingView) && !(missionView is MissionDeploymentBoundaryMarker) && !(missionView is MissionDeploymentBoundaryMarker) && !(missionView is MissionBoundaryWallView)  && !(missionView is ROTPoppyMissionView)) 
+                    if (!(missionView is MissionOrderOfBattleUIHandler) && !(missionView is MissionBoundaryCrossingView) && !(missionView is MissionGauntletBoundaryCrossingView) && !(missionView is MissionDeploymentBoundaryMarker) && !(missionView is MissionBoundaryWallView)  && !(missionView is ROTPoppyMissionView)) 
 
                         list.Add(missionView);
 
