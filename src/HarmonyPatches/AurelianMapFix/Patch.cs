@@ -18,7 +18,7 @@ namespace ROT.HarmonyPatches.AurelianMapFix
         private static IEnumerable<CodeInstruction> Transpiler(IEnumerable<CodeInstruction> instructions)
         {
             // Counts the ldloca.s instructions seen. Index 0 is the first one.
-            int truthOccurance = -1;
+            int truthOccurrence = -1;
             bool truthFlag = false;
             foreach (CodeInstruction instruction in instructions)
             {
@@ -28,7 +28,7 @@ namespace ROT.HarmonyPatches.AurelianMapFix
                 }
                 else if (instruction.opcode == OpCodes.Ldloca_S) //updates if we reach a new loadlocal operation
                 {
-                    truthOccurance++;
+                    truthOccurrence++;
                     truthFlag = true;
                 }
                 else if (instruction.opcode == OpCodes.Stfld) //we should always switch off truth if we previously used a ldloca_s
@@ -37,7 +37,7 @@ namespace ROT.HarmonyPatches.AurelianMapFix
                     // constants after it are left alone.
                     truthFlag = false;
                 }
-                else if (instruction.opcode == OpCodes.Ldc_I4_0 & truthFlag && (truthOccurance == 1 || truthOccurance == 3))
+                else if (instruction.opcode == OpCodes.Ldc_I4_0 & truthFlag && (truthOccurrence == 1 || truthOccurrence == 3))
                 {
                     instruction.opcode = OpCodes.Ldc_I4_1;
                 }

@@ -88,7 +88,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
         private static void ParseEquipment(XmlNode node)
         {
             const string HARNESSSLOT = "HorseHarness";
-            const string HORSSEID = "dragon";
+            const string HORSEID = "dragon";
 
             string cachedWeapon = null;
             bool isDragon = false;
@@ -96,7 +96,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
             {
                 // Substring match, so any horse id containing "dragon" counts, not only an exact
                 // id.
-                if (kid.Attributes["slot"]?.Value == "Horse" && kid.Attributes["id"]?.Value.Contains(HORSSEID) == true)
+                if (kid.Attributes["slot"]?.Value == "Horse" && kid.Attributes["id"]?.Value.Contains(HORSEID) == true)
                 {
                     isDragon = true;
                 }
