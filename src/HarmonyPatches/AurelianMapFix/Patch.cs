@@ -37,7 +37,7 @@ namespace ROT.HarmonyPatches.AurelianMapFix
                     // constants after it are left alone.
                     truthFlag = false;
                 }
-                else if (instruction.opcode == OpCodes.Ldc_I4_0 & truthFlag && (truthOccurrence == 1 || truthOccurrence == 3))
+                else if (instruction.opcode == OpCodes.Ldc_I4_0 && truthFlag && (truthOccurrence == 1 || truthOccurrence == 3))
                 {
                     instruction.opcode = OpCodes.Ldc_I4_1;
                 }
