@@ -38,8 +38,8 @@ namespace ROT.HarmonyPatches.ModCompatibility
         {
             if (!_rbmLoaded || !ROTSettings.RBMIntegration) { return; }
 
-            // Only nodes tagged by XmlFoo are touched; troops from other modules keep their stock
-            // equipment.
+            // Only nodes tagged by TagROTContentNodes are touched; troops from other modules keep
+            // their stock equipment.
             if (node.Attributes["isROT"]?.Value != "True")
             {
                 return;
@@ -274,7 +274,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
         /// </summary>
         [HarmonyPostfix]
         [HarmonyPatch(typeof(MBObjectManager), "CreateDocumentFromXmlFile")]
-        private static void XmlFoo(ref XmlDocument __result, string xmlPath, string xsdPath, bool forceSkipValidation = false)
+        private static void TagROTContentNodes(ref XmlDocument __result, string xmlPath, string xsdPath, bool forceSkipValidation = false)
         {
             if (!_rbmLoaded || !ROTSettings.RBMIntegration) { return; }
 
