@@ -67,9 +67,9 @@ namespace ROT.HarmonyPatches.Dragon
             if (string.IsNullOrEmpty(categoryStr))
                 return;
 
-            // True when the party holds at least one non-dragon mount of the required category;
-            // despite the name, this then marks the upgrade unavailable.
-            bool isValid = !MobileParty.MainParty.ItemRoster.Any(x =>
+            // True when the party holds no non-dragon mount of the required category, which then
+            // marks the upgrade unavailable.
+            bool hasNoUsableMount = !MobileParty.MainParty.ItemRoster.Any(x =>
                 x.EquipmentElement.Item != null
                 && x.EquipmentElement.Item.HasHorseComponent
                 && x.EquipmentElement.Item.ItemCategory?.StringId?.ToLower() == categoryStr.ToLower()
@@ -77,7 +77,7 @@ namespace ROT.HarmonyPatches.Dragon
                     || !new List<string> { "dragon", "dragonfly" }.Contains(x.EquipmentElement.Item.HorseComponent.Monster.MonsterUsage.ToLower()))
                 && x.Amount > 0);
 
-            if (isValid)
+            if (hasNoUsableMount)
             {
                 isAvailable = false;
             }
