@@ -67,9 +67,9 @@ namespace ROT.HarmonyPatches.Dragon
             if (string.IsNullOrEmpty(categoryStr))
                 return;
 
-            // True when the party holds at least one non-dragon mount of the required category;
-            // despite the name, this then marks the upgrade unavailable.
-            bool isValid = !MobileParty.MainParty.ItemRoster.Any(x =>
+            // True when the party holds no non-dragon mount of the required category, which then
+            // marks the upgrade unavailable.
+            bool hasNoUsableMount = !MobileParty.MainParty.ItemRoster.Any(x =>
                 x.EquipmentElement.Item != null
                 && x.EquipmentElement.Item.HasHorseComponent
                 && x.EquipmentElement.Item.ItemCategory?.StringId?.ToLower() == categoryStr.ToLower()
@@ -77,7 +77,7 @@ namespace ROT.HarmonyPatches.Dragon
                     || !new List<string> { "dragon", "dragonfly" }.Contains(x.EquipmentElement.Item.HorseComponent.Monster.MonsterUsage.ToLower()))
                 && x.Amount > 0);
 
-            if (isValid)
+            if (hasNoUsableMount)
             {
                 isAvailable = false;
             }
@@ -105,12 +105,12 @@ namespace ROT.HarmonyPatches.Dragon
                 if (bredAnimal.EquipmentElement.Item == null)
                     return false;
                 // At least one animal, else one per 50: 120 animals gives Round(2.4) = 2.
-                int num = MathF.Round(MathF.Max(1f, (float)totalAnimalsCount / 50f));
-                party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, num);
+                int bredCount = MathF.Round(MathF.Max(1f, totalAnimalsCount / 50f));
+                party.ItemRoster.AddToCounts(bredAnimal.EquipmentElement.Item, bredCount);
                 if (party.IsMainParty)
                 {
                     TextObject textObject = new TextObject("{=vl9bawa7}{COUNT} {?(COUNT > 1)}{PLURAL(ANIMAL_NAME)} are{?}{ANIMAL_NAME} is{\\?} added to your party.");
-                    textObject.SetTextVariable("COUNT", num);
+                    textObject.SetTextVariable("COUNT", bredCount);
                     textObject.SetTextVariable("ANIMAL_NAME", bredAnimal.EquipmentElement.Item.Name);
                     InformationManager.DisplayMessage(new InformationMessage(textObject.ToString()));
                 }
@@ -147,14 +147,14 @@ namespace ROT.HarmonyPatches.Dragon
                      mainHero.Equipment.Horse.Item.HorseComponent.Monster.MonsterUsage == "wolf"))
                 {
 
-                    MBInformationManager.ShowSceneNotification((SceneNotificationData)ROT.Dragon.CustomHeroExecution.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
+                    MBInformationManager.ShowSceneNotification(ROT.Dragon.CustomHeroExecution.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
                     {
                         partyVm.ExecuteExecution();
                     }, SceneNotificationData.RelevantContextType.Any));
                 }
                 else
                 {
-                    MBInformationManager.ShowSceneNotification((SceneNotificationData)SceneInformationPopupTypes.HeroExecutionSceneNotificationData.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
+                    MBInformationManager.ShowSceneNotification(SceneInformationPopupTypes.HeroExecutionSceneNotificationData.CreateForPlayerExecutingHero(__instance.Character.HeroObject, () =>
                     {
                         partyVm.ExecuteExecution();
                     }));

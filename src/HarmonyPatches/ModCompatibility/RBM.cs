@@ -38,8 +38,8 @@ namespace ROT.HarmonyPatches.ModCompatibility
         {
             if (!_rbmLoaded || !ROTSettings.RBMIntegration) { return; }
 
-            // Only nodes tagged by XmlFoo are touched; troops from other modules keep their stock
-            // equipment.
+            // Only nodes tagged by TagROTContentNodes are touched; troops from other modules keep
+            // their stock equipment.
             if (node.Attributes["isROT"]?.Value != "True")
             {
                 return;
@@ -88,7 +88,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
         private static void ParseEquipment(XmlNode node)
         {
             const string HARNESSSLOT = "HorseHarness";
-            const string HORSSEID = "dragon";
+            const string HORSEID = "dragon";
 
             string cachedWeapon = null;
             bool isDragon = false;
@@ -96,7 +96,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
             {
                 // Substring match, so any horse id containing "dragon" counts, not only an exact
                 // id.
-                if (kid.Attributes["slot"]?.Value == "Horse" && kid.Attributes["id"]?.Value.Contains(HORSSEID) == true)
+                if (kid.Attributes["slot"]?.Value == "Horse" && kid.Attributes["id"]?.Value.Contains(HORSEID) == true)
                 {
                     isDragon = true;
                 }
@@ -256,7 +256,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
                         break;
                     case ArmorComponent.ArmorMaterialTypes.Plate:
                         // Plate, body 40: legs 40, arms 24, head 48, body 44.
-                        legs.Value = ((int)defaultArmor).ToString();
+                        legs.Value = defaultArmor.ToString();
                         arms.Value = ((int)(defaultArmor * 0.6f)).ToString();
                         head.Value = ((int)(defaultArmor * 1.2f)).ToString();
                         node.Attributes["body_armor"].Value = ((int)(defaultArmor * 1.1f)).ToString();
@@ -274,7 +274,7 @@ namespace ROT.HarmonyPatches.ModCompatibility
         /// </summary>
         [HarmonyPostfix]
         [HarmonyPatch(typeof(MBObjectManager), "CreateDocumentFromXmlFile")]
-        private static void XmlFoo(ref XmlDocument __result, string xmlPath, string xsdPath, bool forceSkipValidation = false)
+        private static void TagROTContentNodes(ref XmlDocument __result, string xmlPath, string xsdPath, bool forceSkipValidation = false)
         {
             if (!_rbmLoaded || !ROTSettings.RBMIntegration) { return; }
 
